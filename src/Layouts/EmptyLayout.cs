@@ -1,0 +1,53 @@
+using Microsoft.AspNetCore.Components;
+using GaldaTra.Common.Helper.BillingHelpers;
+
+namespace GaldaTra.Common.Layouts
+{
+    /// <summary>
+    /// Renders the page body and a toast host, and watches network status for the layout's
+    /// lifetime. The helper is released on disposal.
+    /// </summary>
+    public class EmptyLayout : LayoutComponentBase,IAsyncDisposable
+    {
+        [Inject] 
+        NetworkStatusHelper NetworkStatusHelper { get; set; }
+
+        /// <summary>
+        /// Blazor diffs by these sequence numbers, so each must stay a fixed constant and increase
+        /// in source order when lines are added.
+        /// </summary>
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        {
+            __builder.AddContent(0, Body);
+            __builder.AddMarkupContent(1, "\n\n");
+            __builder.OpenComponent<Blazored.Toast.BlazoredToasts>(2);
+            __builder.AddComponentParameter(3, "Position", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Blazored.Toast.Configuration.ToastPosition>((Blazored.Toast.Configuration.ToastPosition)2));
+            __builder.AddComponentParameter(4, "Timeout", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(8));
+            __builder.AddComponentParameter(5, "IconType", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Blazored.Toast.Configuration.IconType>((Blazored.Toast.Configuration.IconType)3));
+            __builder.AddComponentParameter(6, "SuccessClass", (object)"success-toast-override");
+            __builder.AddComponentParameter(7, "SuccessIcon", (object)"fa fa-thumbs-up");
+            __builder.AddComponentParameter(8, "WarningIcon", (object)"fa fa-exclamation-triangle");
+            __builder.AddComponentParameter(9, "InfoIcon", (object)"fa fa-info-circle");
+            __builder.AddComponentParameter(10, "ErrorIcon", (object)"fa fa-bug");
+            __builder.AddComponentParameter(11, "ShowCloseButton", (object)true);
+            __builder.AddComponentParameter(12, "ShowProgressBar", (object)true);
+            __builder.AddComponentParameter(13, "PauseProgressOnHover", (object)true);
+            __builder.CloseComponent();
+        }
+        protected override async Task OnInitializedAsync()
+        {
+
+            await base.OnInitializedAsync();
+            // Passes false, while OfflineAlertLayout passes true; this argument is the only
+            // difference in behaviour between the two layouts.
+            await this.NetworkStatusHelper.InitializeAsync(false);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            // Releases the injected helper when the layout goes away, pairing with InitializeAsync
+            // above.
+            await this.NetworkStatusHelper.DisposeAsync();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using GaldaTra.Common.Layouts;
+using GaldaTra.Common.Pages.Transactions.TransactionDetail.Components;
+
+namespace GaldaTra.Common.Pages.Transactions.TransactionDetail;
+
+/// <summary>
+/// Detail page for a purchase return; the New route leaves DocumentId at 0.
+/// </summary>
+[Authorize]
+[Layout(typeof(MainLayout))]
+[Route("/BO/PurchaseReturn/{DocumentId:int}")]
+[Route("/BO/PurchaseReturn/New")]
+public class PurchaseReturn : ComponentBase
+{
+    [Parameter]
+    public int DocumentId { get; set; }
+
+    /// <summary>
+    /// Optional query value forwarded to the detail component.
+    /// </summary>
+    [SupplyParameterFromQuery]
+    [Parameter]
+    public string? RetrieveReferenceNumber { get; set; }
+
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    {
+        builder.OpenComponent<StockDetailComponent>(0);
+        builder.AddComponentParameter(1, "DocumentTypeId", (byte)InventoryTransactionHeaderId.PurchaseReturn);
+        builder.AddComponentParameter(2, "DocumentId", DocumentId);
+        builder.AddComponentParameter(3, "BaseRoute", "/BO/PurchaseReturn");
+        // Must match the screen code the purchases list uses for returns.
+        builder.AddComponentParameter(4, "ScreenCode", "PPR");
+        builder.AddComponentParameter(5, "RetrieveReferenceNumber", RetrieveReferenceNumber);
+        builder.CloseComponent();
+    }
+}

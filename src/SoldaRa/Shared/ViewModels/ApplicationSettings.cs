@@ -1,0 +1,14 @@
+namespace SoldaRa.Shared.ViewModels
+{
+    /// <summary>
+    /// Client settings read from configuration; empty strings are the defaults when a setting is
+    /// missing.
+    /// </summary>
+    public class ApplicationSettings
+    {
+        public string BaseAddress { get; set; } = string.Empty;
+        public string WhatsappApiAddress { get; set; } = string.Empty;
+        public string Subdomain { get; set; } = string.Empty;
+        public string UIFramework { get; set; } = string.Empty;
+    }
+}

@@ -1,0 +1,11 @@
+using SoldaRa.Shared.ResponseDto;
+namespace GaldaTra.Common.ViewModels.RequestViewModel;
+/// <summary>
+/// Carries the full set of screen claims for one screen of one user.
+/// </summary>
+public class UpdateUserScreenClaimsRequestDto
+{
+    public int UserId { get; set; }
+    public string ScreenCode { get; set; }
+    public IEnumerable<ScreenClaimDto> UpdatedScreenClaims { get; set; }
+}

@@ -1,0 +1,22 @@
+namespace GaldaTra.Common.ViewModels.SeenCRM
+{
+    /// <summary>
+    /// A file attached to a ticket; CommentId is null when the file belongs to the ticket itself
+    /// rather than to a comment.
+    /// </summary>
+    public class AttachmentView
+    {
+        public byte Id { get; set; }
+
+        public byte SupportTicketId { get; set; }
+
+        public byte? CommentId { get; set; }
+
+        public string? AttachmentPath { get; set; }
+
+
+
+
+
+    }
+}
