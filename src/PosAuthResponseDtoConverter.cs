@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SoldaRa.PointOfSale.ViewModels;
+using JsonSerializer = Newtonsoft.Json.JsonSerializer;
 
 public class PosAuthResponseDtoConverter : JsonConverter<PosAuthResponseDto>
 {

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.Data;
 using SoldaRa.Shared.ViewModels;
+using GaldaTra.Common.Helper.BillingHelpers;
 
 namespace GaldaTra.Common.Helper
 {

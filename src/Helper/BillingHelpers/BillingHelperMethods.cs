@@ -18,6 +18,7 @@ using SoldaRa.Shared.Extensions;
 using SoldaRa.Shared.PaymentRequests;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Interfaces;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Helper.BillingHelpers
 {

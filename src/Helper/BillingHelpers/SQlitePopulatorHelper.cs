@@ -6,6 +6,7 @@ using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared.Extensions;
 using GaldaTra.Common.Services;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Helper.BillingHelpers
 {

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
+using Module = GaldaTra.Common.ViewModels.ResponseDto.Module;
 
 namespace GaldaTra.Common.Services.Administration
 {

@@ -5,7 +5,6 @@ using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Services.POSServices;
-using static GaldaTra.Common.Services.IdentityAuthenticationService;
 
 namespace GaldaTra.Common.Services.BillingServices
 {

@@ -1,6 +1,6 @@
-using ISO3166;
 using System.Text.RegularExpressions;
 using SoldaRa.PointOfSale.ViewModels;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Services.BillingServices;
 

@@ -4,6 +4,7 @@ using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Services.POSServices;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Services.BillingServices
 {

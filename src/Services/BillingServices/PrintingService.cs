@@ -6,6 +6,7 @@ using GaldaTra.Common.Helper.BillingHelpers;
 using SoldaRa.PointOfSale.Data;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Services.BillingServices
 {

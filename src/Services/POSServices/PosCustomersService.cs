@@ -1,6 +1,7 @@
 using SoldaRa.Shared.ResponseDto;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.ViewModels.POS;
+using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Services.POSServices
 {

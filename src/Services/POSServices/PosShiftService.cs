@@ -8,7 +8,6 @@ using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.ViewModels.FIL;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;
-using static GaldaTra.Common.Enums.POSEnums;
 
 namespace GaldaTra.Common.Services.POSServices
 {

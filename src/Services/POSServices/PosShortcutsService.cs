@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Models.POS;
 using GaldaTra.Common.ViewModels.POS;
+using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Services.POSServices
 {

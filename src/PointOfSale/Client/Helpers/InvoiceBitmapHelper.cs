@@ -6,6 +6,7 @@ using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.Services.BillingServices;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace PointOfSale.Client.Helpers;
 public class InvoiceBitmapHelper

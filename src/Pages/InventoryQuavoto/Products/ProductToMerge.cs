@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.Pages.InventoryQuavoto.Products;
+
+public class ProductToMerge
+{
+}

@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.Pages.InventoryQuavoto.Response;
+
+public class BarcodeprintingDto
+{
+}

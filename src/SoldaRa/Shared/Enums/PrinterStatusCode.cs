@@ -1,0 +1,5 @@
+namespace SoldaRa.Shared.Enums;
+
+public class PrinterStatusCode
+{
+}

@@ -1,0 +1,5 @@
+namespace SoldaRa.Shared.SharedClasses;
+
+public class StockSummary
+{
+}

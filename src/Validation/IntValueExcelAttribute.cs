@@ -1,0 +1,7 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace GaldaTra.Common.Validation;
+
+public class IntValueExcelAttribute : ValidationAttribute
+{
+}

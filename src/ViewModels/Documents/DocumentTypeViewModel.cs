@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.Documents;
+
+public class DocumentTypeViewModel
+{
+}

@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.GeneralViewModels;
+
+public class DocumentHeaderForReportsViewModel
+{
+}

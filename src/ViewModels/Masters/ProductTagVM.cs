@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.Masters;
+
+public class ProductTagVM
+{
+}

@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.Partners;
+
+public class CustomerActionResponseView
+{
+}

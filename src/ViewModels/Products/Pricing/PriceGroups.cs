@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.Products.Pricing;
+
+public class PriceGroups
+{
+}

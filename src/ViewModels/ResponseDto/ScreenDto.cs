@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.ResponseDto;
+
+public class ScreenDto
+{
+}

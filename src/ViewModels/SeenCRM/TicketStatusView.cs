@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.SeenCRM;
+
+public class TicketStatusView
+{
+}
