@@ -35,6 +35,7 @@ using PosCustomerService = GaldaTra.Common.Services.BillingServices.PosCustomerS
 using UserService = GaldaTra.Common.Services.Administration.UserService;
 using GaldaTra.Common.Services.Settings;
 using GaldaTra.Common.ViewModels.BarcodePrinting;
+using PointOfSale.Client.Services;
 
 
 namespace GaldaTra.Common

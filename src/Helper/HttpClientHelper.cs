@@ -57,9 +57,9 @@ public class HttpClientHelper
 	/// Each verb wrapper hands SendRequest a delegate that takes the request body, so header setup
 	/// always runs before the call is made.
 	/// </summary>
-	public async Task<ResultDto> Get<ResultDto>(string route, bool tryRefresh = true)
+	public async Task<ResultDto> Get<ResultDto>(string route, bool tryRefresh = true, bool isMultiDomainSession = false)
 		=> await SendRequest<ResultDto, object>(async (req) => await HttpClient.GetAsync(route), null, tryRefresh);
-	public async Task<byte[]> GetReport(string Route, bool TryRefresh = true)
+	public async Task<byte[]> GetReport(string Route, bool TryRefresh = true, bool isMultiDomainSession = false)
 	{
 		try
 		{
@@ -79,15 +79,15 @@ public class HttpClientHelper
 		=> await SendRequest<ResultDto, object>(async (req) => await HttpClient.PostAsJsonAsync(route, req), null, tryRefresh);
 	public async Task Add<RequestDto>(string route, RequestDto requestDto, bool tryRefresh = true)
 		=> await SendRequest<object, RequestDto>(async req => await HttpClient.PostAsJsonAsync(route, req), requestDto, tryRefresh);
-	public async Task<ResultDto> Add<ResultDto, RequestDto>(string route, RequestDto requestDto, bool tryRefresh = true)
-		=> await SendRequest<ResultDto, RequestDto>(async req => await HttpClient.PostAsJsonAsync(route, req), requestDto, tryRefresh);
+	public async Task<ResultDto> Add<ResultDto, RequestDto>(string route, RequestDto requestDto, bool tryRefresh = true, CancellationToken cancellationToken = default)
+		=> await SendRequest<ResultDto, RequestDto>(async req => await HttpClient.PostAsJsonAsync(route, req, cancellationToken), requestDto, tryRefresh);
 	public async Task Post(string route, bool tryRefresh = true)
 		=> await SendRequest<object, object>(async req => await HttpClient.PostAsJsonAsync(route, req), null, tryRefresh);
 
 
 
-	public async Task<ResultDto> Update<ResultDto, RequestDto>(string route, RequestDto requestDto, bool tryRefresh = true)
-		=> await SendRequest<ResultDto, RequestDto>(async req => await HttpClient.PutAsJsonAsync(route, req), requestDto, tryRefresh);
+	public async Task<ResultDto> Update<ResultDto, RequestDto>(string route, RequestDto requestDto, bool tryRefresh = true, CancellationToken cancellationToken = default)
+		=> await SendRequest<ResultDto, RequestDto>(async req => await HttpClient.PutAsJsonAsync(route, req, cancellationToken), requestDto, tryRefresh);
 	public async Task<ResultDto> Update<ResultDto>(string route, bool tryRefresh = true)
 		=> await SendRequest<ResultDto, object>(async req => await HttpClient.PutAsync(route, null), null, tryRefresh);
 	public async Task Update(string route, bool tryRefresh = true)

@@ -7,7 +7,6 @@ using Microsoft.JSInterop;
 using Newtonsoft.Json;
 using System.Net.Http.Json;
 using SoldaRa.PointOfSale.ViewModels;
-using PointOfSale.Client.Shared.ViewModels;
 using SoldaRa.Shared.Models;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Interfaces;
@@ -125,7 +124,7 @@ namespace GaldaTra.Common.Helper.BillingAuth
                         var isSessionActive = root.GetProperty("isSessionActive").GetBoolean();
                         var responseMessage = root.GetProperty("message").GetString() ?? string.Empty;
                         var canOpenNewSession = root.GetProperty("canOpenNewSession").GetBoolean();
-                        throw new PointOfSale.Client.Shared.ViewModels.JsonException(isSuccessfull, isSessionActive, responseMessage, canOpenNewSession);
+                        throw new SoldaRa.Shared.CustomException.JsonException(isSuccessfull, isSessionActive, responseMessage, canOpenNewSession);
                     }
 
                     var errorMessage = response?.Content != null
@@ -147,9 +146,9 @@ namespace GaldaTra.Common.Helper.BillingAuth
                 // check against it.
                 await _helperMethods.SavePassword(userAuth.Id ?? string.Empty, userAuth.Password);
             }
-            catch (PointOfSale.Client.Shared.ViewModels.JsonException ex)
+            catch (SoldaRa.Shared.CustomException.JsonException ex)
             {
-                throw new PointOfSale.Client.Shared.ViewModels.JsonException(ex.IsSuccessfull, ex.IsSessionActive, ex.Message, ex.CanOpenNewSession);
+                throw new SoldaRa.Shared.CustomException.JsonException(ex.IsSuccessfull, ex.IsSessionActive, ex.Message, ex.CanOpenNewSession);
             }
             catch (Exception ex)
             {

@@ -7,6 +7,7 @@ using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared.Extensions;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.ViewModels.POS;
+using GaldaTra.Common.ViewModels.Masters;
 
 namespace GaldaTra.Common.Helper.BillingHelpers
 {

@@ -16,6 +16,7 @@ using SoldaRa.Shared.Abstractions;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Interfaces;
+using GaldaTra.Common.ViewModels.Masters;
 
 namespace GaldaTra.Common.Helper.BillingHelpers
 {

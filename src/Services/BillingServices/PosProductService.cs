@@ -165,7 +165,7 @@ namespace GaldaTra.Common.Services.BillingServices
             });
             // A null from the cache becomes an empty sequence so callers can enumerate the result
             // directly.
-            return result ?? Array.Empty<PosCategoryView>();
+            return result ?? new List<PosCategoryView>();
         }
         public async Task<IEnumerable<ProductView>> GetProducts(int pageNumber = 1, int categoryId = 0, int ItemsperPage = 12, string SearchString = "", bool? RequirePluProducts = false)
         {

@@ -14,6 +14,7 @@ using Microsoft.EntityFrameworkCore;
 using System.IdentityModel.Tokens.Jwt;
 using Microsoft.IdentityModel.Tokens;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
+using JsonException = SoldaRa.Shared.CustomException.JsonException;
 
 namespace GaldaTra.Common.Services.POSServices;
 public class PosAuthController
@@ -211,7 +212,7 @@ public class PosAuthController
                 bool allowOpeningShiftPermission = Profile?.PosProfilePolicies.Any(p => p.PolicyId == 36 && p.IsActive) ?? false;
                 if (hasPermission && allowOpeningShiftPermission)
                 {
-                    throw new JsonException(false, false, "User Has No Active Shift!", canOpenNewSession: true);
+                    throw new JsonException(false, false, "User Has No Active Shift!", CanOpenNewSession: true);
                 }
                 else
                 {

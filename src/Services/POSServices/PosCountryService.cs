@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using GaldaTra.Common.ViewModels.POS;
+using Match = System.Text.RegularExpressions.Match;
 
 namespace GaldaTra.Common.Services.POSServices;
 

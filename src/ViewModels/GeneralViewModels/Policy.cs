@@ -2,4 +2,5 @@ namespace GaldaTra.Common.ViewModels.GeneralViewModels;
 
 public class Policy
 {
+    public int Id { get; set; }
 }

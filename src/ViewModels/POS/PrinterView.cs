@@ -2,4 +2,6 @@ namespace GaldaTra.Common.ViewModels.POS;
 
 public class PrinterView
 {
+    public bool IsPrintPaperless { get; set; }
+    public List<LineView> Lines { get; set; } = new();
 }

@@ -2,4 +2,5 @@ namespace GaldaTra.Common.ViewModels.Partners;
 
 public class CustomerDto
 {
+    public int Id { get; set; }
 }

@@ -2,4 +2,5 @@ namespace GaldaTra.Common.ViewModels.Partners;
 
 public class SupplierDto
 {
+    public int Id { get; set; }
 }

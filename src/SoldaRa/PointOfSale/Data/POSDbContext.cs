@@ -1,13 +1,51 @@
 using Microsoft.EntityFrameworkCore;
 using SoldaRa.PointOfSale.ViewModels;
+using GaldaTra.Common.ViewModels.Masters;
 using GaldaTra.Common.ViewModels.POS;
 
 namespace SoldaRa.PointOfSale.Data;
 
 /// <summary>
-/// The POS store: the local SQLite copy of what the till needs offline (profile, users, products,
-/// shifts, invoices), filled from the server by SQlitePopulatorHelper.
+/// The POS store: the local SQLite copy of what the till needs offline (company, profile, users,
+/// permissions, products, shifts, invoices), filled from the server by SQlitePopulatorHelper. Each
+/// table is named as its set, as the raw DELETE statements of the callers expect.
 /// </summary>
 public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(options)
 {
+    public DbSet<CompanyView> Company { get; set; }
+    public DbSet<PosProfileView> PosProfile { get; set; }
+    public DbSet<PosProfilePaymentView> PosProfilePayment { get; set; }
+    public DbSet<PosProfilePolicyView> PosProfilePolicies { get; set; }
+    public DbSet<PosDeliveryProfileView> PosDeliveryProfiles { get; set; }
+    public DbSet<PosProfileProductView> PosProfileProducts { get; set; }
+    public DbSet<CustomerServiceDeviceView> CustomerServiceDevices { get; set; }
+    public DbSet<InventoryProductsPolicyView> InventoryProductsPolicies { get; set; }
+    public DbSet<WhatsAppPolicyView> WhatsAppPolicies { get; set; }
+    public DbSet<LoyaltyPgrmSettingsView> LoyaltyPgrm { get; set; }
+    public DbSet<PaymentType> PosPaymentTypes { get; set; }
+    public DbSet<Currency> PosCurrencies { get; set; }
+    public DbSet<PosCurrencyDenominationView> PosCurrencyDenominations { get; set; }
+    public DbSet<PosOpeningBalanceByDenominationDto> OpeningBalanceDenominations { get; set; }
+    public DbSet<PosShortcutsView> PosShortcuts { get; set; }
+    public DbSet<PosCategoryView> PosCategories { get; set; }
+    public DbSet<ProductView> PosProducts { get; set; }
+    public DbSet<TagVM> PosTags { get; set; }
+    public DbSet<PosMachineView> Machines { get; set; }
+    public DbSet<PosUser> PosUsers { get; set; }
+    public DbSet<UserPermissions> UserPermissins { get; set; }
+    public DbSet<OfflinePassword> OfflinePasswords { get; set; }
+    public DbSet<PosShiftUserView> ShiftUsers { get; set; }
+    public DbSet<OfflineShift> Shifts { get; set; }
+    public DbSet<UserSessionView> UserSessions { get; set; }
+    public DbSet<PosCustomerView> PosCustomers { get; set; }
+    public DbSet<InvoiceHeaderViewModel> Invoices { get; set; }
+    public DbSet<InvoiceDetailViewModel> InvoiceDetails { get; set; }
+    public DbSet<InvoicePaymentView> InvoicePayments { get; set; }
+    public DbSet<PosInvoiceDesignerView> PosInvoiceDesign { get; set; }
+    public DbSet<PosInvoiceTemplate> PosInvoiceTemplates { get; set; }
+    public DbSet<PosInvoiceFont> PosInvoiceFonts { get; set; }
+    public DbSet<PrinterView> Printer { get; set; }
+    public DbSet<LineView> PrinterLines { get; set; }
+    public DbSet<SyncLog> SyncLogs { get; set; }
+    public DbSet<UserDto> UserDetails { get; set; }
 }

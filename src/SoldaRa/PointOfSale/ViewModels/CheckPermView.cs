@@ -2,4 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class CheckPermView
 {
+    public string Claim { get; set; } = string.Empty;
+    public string Id { get; set; } = string.Empty;
 }

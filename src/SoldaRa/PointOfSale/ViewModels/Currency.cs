@@ -2,4 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class Currency
 {
+    public List<PosCurrencyDenominationView> PosCurrencyDenominations { get; set; } = new();
+    public int Id { get; set; }
 }

@@ -2,4 +2,18 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class InvoicePaymentView
 {
+    public decimal Amount { get; set; }
+
+    public int? CurrencyId { get; set; }
+    public string CurrencyName { get; set; } = string.Empty;
+    public decimal ExtraAmount { get; set; }
+    public int Id { get; set; }
+    public int InvoiceHeaderId { get; set; }
+    public byte PaymentTypeId { get; set; }
+    public string PaymentTypeName { get; set; } = string.Empty;
+    public decimal? Rate { get; set; }
+    public string ReturnInvoiceBarcode { get; set; } = string.Empty;
+    public bool UpdatedOffline { get; set; }
+
+    public InvoicePaymentView Clone() => (InvoicePaymentView)MemberwiseClone();
 }

@@ -2,4 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosCategoryView
 {
+    public int Id { get; set; }
+    public int ParentId { get; set; }
 }

@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosOpeningBalanceByDenominationDto
 {
+    public short PosProfileId { get; set; }
 }

@@ -2,4 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class SyncLog
 {
+    public DateTime DisconnectionTime { get; set; }
+    public bool IsSynced { get; set; }
 }

@@ -2,4 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class UserPermissions
 {
+    public string PermName { get; set; } = string.Empty;
+    public int UserId { get; set; }
 }

@@ -13,13 +13,13 @@ namespace SoldaRa.Shared.CustomException
         public bool IsSessionActive { get;}
         public bool CanOpenNewSession { get;}
         public string ExceptionMessage { get; }
-        public JsonException(bool isActive, bool isSuccess, string message,bool canOpenNewSession)
-        : base(message)
+        public JsonException(bool IsSuccessfull, bool IsSessionActive, string Message, bool CanOpenNewSession = false)
+        : base(Message)
         {
-            IsSuccessfull = isActive;
-            IsSessionActive = isSuccess;
-            ExceptionMessage = message;
-            CanOpenNewSession = canOpenNewSession;
+            this.IsSuccessfull = IsSuccessfull;
+            this.IsSessionActive = IsSessionActive;
+            ExceptionMessage = Message;
+            this.CanOpenNewSession = CanOpenNewSession;
         }
         /// <summary>
         /// The result is JSON text rather than the usual exception text, so logs and callers get a

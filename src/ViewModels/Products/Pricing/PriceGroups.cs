@@ -2,4 +2,5 @@ namespace GaldaTra.Common.ViewModels.Products.Pricing;
 
 public class PriceGroups
 {
+    public int Id { get; set; }
 }

@@ -1,5 +1,5 @@
 namespace SoldaRa.PointOfSale.ViewModels;
 
-public class PrintFilePDF
+public class PosDeliveryProfileView
 {
 }

@@ -1,0 +1,5 @@
+namespace SoldaRa.PointOfSale.ViewModels;
+
+public class CustomerServiceDeviceView
+{
+}

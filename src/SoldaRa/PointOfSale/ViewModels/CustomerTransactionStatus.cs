@@ -1,0 +1,6 @@
+namespace SoldaRa.PointOfSale.ViewModels;
+
+public enum CustomerTransactionStatus : byte
+{
+    Invoice = 1,
+}

@@ -1,0 +1,7 @@
+namespace SoldaRa.PointOfSale.ViewModels;
+
+public enum OfflineShiftUserStatusViewList : byte
+{
+    Active = 1,
+    Pending = 2,
+}

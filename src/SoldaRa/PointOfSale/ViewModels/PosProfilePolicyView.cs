@@ -1,0 +1,9 @@
+namespace SoldaRa.PointOfSale.ViewModels;
+
+public class PosProfilePolicyView
+{
+    public int PolicyId { get; set; }
+    public bool IsActive { get; set; }
+
+    public PosProfilePolicyView Clone() => (PosProfilePolicyView)MemberwiseClone();
+}

@@ -1,0 +1,6 @@
+namespace SoldaRa.Shared.Enums;
+
+public enum PaymentTypes : byte
+{
+    CreditNote = 1,
+}

@@ -1,0 +1,10 @@
+namespace SoldaRa.Shared.Enums;
+
+/// <summary>
+/// Product type ids as the server sends them in ProductTypeId.
+/// </summary>
+public static class ProductTypes
+{
+    public const byte Product = 1;
+    public const byte Service = 2;
+}

@@ -1,0 +1,9 @@
+namespace GaldaTra.Common.ViewModels.Documents;
+
+public static class DocumentStatues
+{
+    public enum Type : byte
+    {
+        Draft = 1,
+    }
+}
