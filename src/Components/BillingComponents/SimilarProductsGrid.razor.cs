@@ -1,4 +1,3 @@
-using ISO3166;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Buttons;

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using ISO3166;
 using Syncfusion.Blazor.DropDowns;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Pages.Accounting.Currencies;

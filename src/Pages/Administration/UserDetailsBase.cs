@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.CompilerServices;
-using Neodynamic.Blazor.JSPrintManager;
 using Syncfusion.Blazor.Calendars;
 using Syncfusion.Blazor.Inputs;
 using SoldaRa.PointOfSale.ViewModels;

@@ -1,5 +1,4 @@
 #nullable disable
-using ISO3166;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using SoldaRa.PointOfSale.DTOs.Catalog;

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using Neodynamic.Blazor.JSPrintManager;
 using Newtonsoft.Json;
 using Stimulsoft.Report;
 using Syncfusion.Blazor.Buttons;

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.JSInterop;
-using Neodynamic.Blazor.JSPrintManager;
 using Newtonsoft.Json;
 using QRCoder;
 using Syncfusion.Blazor.Grids;

@@ -1,4 +1,3 @@
-using ISO3166;
 using System.Text.RegularExpressions;
 using GaldaTra.Common.ViewModels.POS;
 

@@ -27,7 +27,6 @@ using GaldaTra.Common.ViewModels.Transactions;
 using Blazored.Toast.Services;
 using GaldaTra.Common.Helpers;
 using GaldaTra.Common.UIComponents;
-using ISO3166;
 using SoldaRa.Shared;
 using GaldaTra.Common.Interfaces;
 using Syncfusion.Blazor.Inputs;

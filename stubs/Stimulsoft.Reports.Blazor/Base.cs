@@ -1,0 +1,40 @@
+// Stand-in for the Stimulsoft report renderer (not the real one): the licence key, which is kept
+// and never counted valid, and the font registry the report services fill.
+using System.Security.Cryptography;
+
+namespace Stimulsoft.Base
+{
+    public static class StiLicense
+    {
+        public static string Key { get; set; }
+
+        /// <summary>No key is ever valid: every rendered page says it is unlicensed.</summary>
+        internal static bool IsValid => false;
+    }
+
+    public static class StiFontCollection
+    {
+        private static readonly Dictionary<string, byte[]> Fonts = new();
+
+        /// <summary>
+        /// Keeps each distinct font once; empty input is ignored. The stand-in writes its pages in
+        /// a standard PDF font, so the registered fonts are only kept.
+        /// </summary>
+        public static void AddFontBytes(byte[] fontBytes)
+        {
+            if (fontBytes == null || fontBytes.Length == 0)
+                return;
+            Fonts.TryAdd(Convert.ToHexString(SHA256.HashData(fontBytes)), fontBytes);
+        }
+    }
+}
+
+namespace Stimulsoft.Base.Drawing
+{
+    public class StiWatermark
+    {
+        public string Text { get; set; } = string.Empty;
+
+        public bool Enabled { get; set; }
+    }
+}
