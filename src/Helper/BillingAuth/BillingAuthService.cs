@@ -7,7 +7,6 @@ using Microsoft.JSInterop;
 using Newtonsoft.Json;
 using System.Net.Http.Json;
 using SoldaRa.PointOfSale.ViewModels;
-using SoldaRa.Shared.Models;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.Services.AuthproviderServices;

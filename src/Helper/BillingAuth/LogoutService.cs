@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Net.Http.Headers;
-using SoldaRa.Shared.Constants;
-using SoldaRa.Shared.Constants.Role;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.Services.AuthproviderServices;
 

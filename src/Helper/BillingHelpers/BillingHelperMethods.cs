@@ -15,7 +15,6 @@ using SoldaRa.PointOfSale.Data;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared.Extensions;
-using SoldaRa.Shared.PaymentRequests;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.ViewModels.POS;

@@ -12,7 +12,6 @@ using SoldaRa.PointOfSale.Data;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared;
-using SoldaRa.Shared.Abstractions;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Interfaces;

@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using Syncfusion.Blazor.TreeGrid;
-using SoldaRa.Shared.RequestDto;
 using SoldaRa.Shared.ResponseDto;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.ViewModels.DictionaryViewModels;

@@ -6,7 +6,6 @@ using SoldaRa.Shared;
 using SoldaRa.Shared.SharedClasses;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.UtilitiesAndHelper.ReportsHelper.ReportUttilities;
 using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.ResponseDto;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Models.Partners;
 using GaldaTra.Common.ViewModels.Partners;
 
 namespace GaldaTra.Common.Services.General

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.ViewModels.FINV;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 
 namespace GaldaTra.Common.Services.General

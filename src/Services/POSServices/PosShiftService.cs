@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Models.POS;
 using GaldaTra.Common.ViewModels;
 using GaldaTra.Common.ViewModels.POS;
-using GaldaTra.Common.ViewModels.FIL;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;
 

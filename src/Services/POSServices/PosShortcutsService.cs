@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Models.POS;
 using GaldaTra.Common.ViewModels.POS;
 using SoldaRa.PointOfSale.ViewModels;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Models.POS;
 using GaldaTra.Common.ViewModels;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.ViewModels.RequestViewModel;

@@ -4,7 +4,6 @@ using System.Text.Json;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.ViewModels.Masters;
-using GaldaTra.Common.ViewModels.Masters.Categories;
 using GaldaTra.Common.ViewModels.Products;
 namespace GaldaTra.Common.Services.Product;
 

@@ -1,4 +1,3 @@
-using SoldaRa.Shared.ResponseDto.V01;
 
 namespace GaldaTra.Common.ViewModels.DictionaryViewModels
 {

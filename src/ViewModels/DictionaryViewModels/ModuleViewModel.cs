@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SoldaRa.Shared.ResponseDto.V01;
 
 namespace GaldaTra.Common.ViewModels.DictionaryViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GaldaTra.Common.Constants.Functions;
 using GaldaTra.Common.Validation;
 using GaldaTra.Common.ViewModels.Products;
 using SoldaRa.Shared.Helpers;

@@ -1,6 +1,3 @@
-using SoldaRa.Shared.Constants;
-using GaldaTra.Common.Constants;
-using GaldaTra.Common.ViewModels.Assets;
 using GaldaTra.Common.ViewModels.Products;
 namespace GaldaTra.Common.Pages.InventoryQuavoto.Products;
 

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using SoldaRa.Shared.Models;
 
 
 namespace SoldaRa.Shared.ViewModels
