@@ -35,6 +35,10 @@ using PosCustomerService = GaldaTra.Common.Services.BillingServices.PosCustomerS
 using UserService = GaldaTra.Common.Services.Administration.UserService;
 using GaldaTra.Common.Services.Settings;
 using GaldaTra.Common.ViewModels.BarcodePrinting;
+using Microsoft.EntityFrameworkCore;
+using SoldaRa.PointOfSale.Data;
+using SoldaRa.PointOfSale.DataSqliteWasmHelper;
+using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using PointOfSale.Client.Services;
 
 
@@ -88,6 +92,17 @@ namespace GaldaTra.Common
             services.AddScoped<UserDataHelper>();
             services.AddScoped<SharedAuthService>();
             services.AddScoped<HttpClientHelper>();
+            services.AddScoped<IAppLocalStorageService, BlazorLocalStorageService>();
+            services.AddScoped<IAppSessionStorageService, BlazorSessionStorageService>();
+            // The POS store: one SQLite file, opened through the factory the billing services use.
+            services.AddDbContextFactory<POSDbContext>(options => options.UseSqlite("Data Source=POS.db"));
+            services.AddSingleton(typeof(ISqliteWasmDbContextFactory<>), typeof(SqliteWasmDbContextFactory<>));
+            // Log entries queue through LogWriter to LoggerJob, which App starts and stops.
+            services.AddSingleton<LogQueue>();
+            services.AddSingleton<LogWriter>();
+            services.AddSingleton<LogReader>();
+            services.AddSingleton<ILoggerProvider, ApplicationLoggerProvider>();
+            services.AddScoped<LoggerJob>();
             services.AddScoped<DictionaryService>();
             services.AddScoped<LanguageHelper>();
             services.AddScoped<HelperMethods>();
@@ -134,6 +149,8 @@ namespace GaldaTra.Common
             services.AddScoped<SignalrConnectionHelper>();
             services.AddScoped<SQlitePopulatorHelper>();
             services.AddScoped<PrintingService>();
+            services.AddScoped<IPrintingService, JSPrintManagerPrintingService>();
+            services.AddScoped<IPoleDisplayService, PoleDisplayService>();
             services.AddScoped<PosUserShiftService>();
             services.AddScoped<PosProductService>();
             services.AddScoped<InvoiceBitmapHelper>();

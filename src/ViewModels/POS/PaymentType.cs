@@ -2,4 +2,5 @@ namespace GaldaTra.Common.ViewModels.POS;
 
 public class PaymentType
 {
+    public int Id { get; set; }
 }

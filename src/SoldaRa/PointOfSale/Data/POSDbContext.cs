@@ -48,4 +48,17 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
     public DbSet<LineView> PrinterLines { get; set; }
     public DbSet<SyncLog> SyncLogs { get; set; }
     public DbSet<UserDto> UserDetails { get; set; }
+
+    /// <summary>
+    /// Keys of the rows whose id is not named Id: one offline password per user, one permission
+    /// row per user and name, templates and fonts by their own ids.
+    /// </summary>
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        modelBuilder.Entity<PosUser>().HasKey(v => v.UserId);
+        modelBuilder.Entity<OfflinePassword>().HasKey(v => v.PosUserId);
+        modelBuilder.Entity<UserPermissions>().HasKey(v => new { v.UserId, v.PermName });
+        modelBuilder.Entity<PosInvoiceTemplate>().HasKey(v => v.ReportId);
+        modelBuilder.Entity<PosInvoiceFont>().HasKey(v => v.FontId);
+    }
 }

@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class CustomerServiceDeviceView
 {
+    public int Id { get; set; }
 }

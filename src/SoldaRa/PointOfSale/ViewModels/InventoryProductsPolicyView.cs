@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class InventoryProductsPolicyView
 {
+    public int Id { get; set; }
 }

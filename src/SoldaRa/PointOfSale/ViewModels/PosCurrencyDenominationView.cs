@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosCurrencyDenominationView
 {
+    public int Id { get; set; }
 }

@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosProfilePaymentView
 {
+    public int Id { get; set; }
 }

@@ -6,4 +6,5 @@ public class PosProfilePolicyView
     public bool IsActive { get; set; }
 
     public PosProfilePolicyView Clone() => (PosProfilePolicyView)MemberwiseClone();
+    public int Id { get; set; }
 }

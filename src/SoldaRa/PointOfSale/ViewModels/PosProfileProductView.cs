@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosProfileProductView
 {
+    public int Id { get; set; }
 }

@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosShortcutsView
 {
+    public int Id { get; set; }
 }

@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class WhatsAppPolicyView
 {
+    public int Id { get; set; }
 }

@@ -1,5 +1,10 @@
 namespace SoldaRa.Shared.Enums;
 
-public class PrinterStatusCode
+/// <summary>
+/// A printer's state as IPrintingService.CheckPrinterStatus reports it.
+/// </summary>
+public enum PrinterStatusCode
 {
+    Ready,
+    NotConnected,
 }
