@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using Syncfusion.Blazor;
 using Syncfusion.Blazor.Grids;
-using Syncfusion.Blazor.Grids.Exports;
 using Syncfusion.Blazor.Popups;
 using System.Dynamic;
 using System.Net.Http.Json;

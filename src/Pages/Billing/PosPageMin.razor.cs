@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using SoldaRa.PointOfSale;
 using SoldaRa.PointOfSale.Enums;
 using GaldaTra.Common.Services;
-using ColumnDef = Syncfusion.Blazor.Grids.Column;
 using GridComponent = Syncfusion.Blazor.Grids.SfGrid<SoldaRa.PointOfSale.ViewModels.InvoiceDetailViewModel>;
 using Newtonsoft.Json;
 using GaldaTra.Common.Pages.shared;

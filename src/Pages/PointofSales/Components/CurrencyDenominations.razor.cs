@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.Grids;
 using GaldaTra.Common.Components.Utilities;
 using Syncfusion.Blazor.Popups;
-using Syncfusion.Blazor.Spinner;
 using Blazored.Toast.Services;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.Services.ScreenManagementServices;
