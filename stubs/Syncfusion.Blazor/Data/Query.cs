@@ -67,10 +67,8 @@ namespace Syncfusion.Blazor.Data
     public class Query
     {
         internal List<WhereFilter> Wheres { get; } = new();
-        internal List<SearchFilter> Searches { get; } = new();
         internal Dictionary<string, object> Parameters { get; } = new();
         internal List<string> Fields { get; private set; }
-        internal int? SkipCount { get; private set; }
         internal int? TakeCount { get; private set; }
         internal bool Counts { get; private set; }
 
@@ -79,16 +77,7 @@ namespace Syncfusion.Blazor.Data
         public Query Where(string field, string op, object value, bool ignoreCase = false, bool ignoreAccent = false)
             => Where(new WhereFilter { Field = field, Operator = op, value = value, IgnoreCase = ignoreCase, IgnoreAccent = ignoreAccent });
 
-        public Query Search(string key, string[] fields, string op = "contains", bool ignoreCase = true)
-        {
-            Searches.Add(new SearchFilter { Key = key, Fields = fields?.ToList(), Operator = op, IgnoreCase = ignoreCase });
-            return this;
-        }
-
-        public Query Search(string key, List<string> fields, string op = "contains", bool ignoreCase = true) => Search(key, fields?.ToArray(), op, ignoreCase);
-
         public Query Take(int count) { TakeCount = count; return this; }
-        public Query Skip(int count) { SkipCount = count; return this; }
         public Query RequiresCount() { Counts = true; return this; }
         public Query Select(List<string> fields) { Fields = fields; return this; }
         public Query AddParams(string key, object value) { Parameters[key] = value; return this; }
@@ -97,21 +86,19 @@ namespace Syncfusion.Blazor.Data
         internal void ApplyTo(DataManagerRequest dm)
         {
             if (Wheres.Count > 0) (dm.Where ??= new()).AddRange(Wheres);
-            if (Searches.Count > 0) (dm.Search ??= new()).AddRange(Searches);
             if (Parameters.Count > 0)
             {
                 dm.Params ??= new Dictionary<string, object>();
                 foreach (var p in Parameters) dm.Params[p.Key] = p.Value;
             }
             if (Fields != null) dm.Select = Fields;
-            if (SkipCount.HasValue) dm.Skip = SkipCount.Value;
             if (TakeCount.HasValue && dm.Take == 0) dm.Take = TakeCount.Value;
             if (Counts) dm.RequiresCounts = true;
         }
     }
 
     /// <summary>Filtering, searching, sorting, paging and aggregates over an in-memory list.</summary>
-    public static class DataOperations
+    internal static class DataOperations
     {
         public static IEnumerable<T> PerformFiltering<T>(IEnumerable<T> data, List<WhereFilter> where, string condition = "and")
             => where == null || where.Count == 0 ? data : data.Where(x => Matches(x, where, condition)).ToList();

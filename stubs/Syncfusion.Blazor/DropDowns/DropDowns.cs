@@ -282,7 +282,6 @@ namespace Syncfusion.Blazor.DropDowns
         }
 
         public async Task ClearAsync() { FilterText = null; await SetValue(default); StateHasChanged(); }
-        public Task ShowPopupAsync() { PopupOpen = true; StateHasChanged(); return Task.CompletedTask; }
         public Task HidePopupAsync() { PopupOpen = false; StateHasChanged(); return Task.CompletedTask; }
         public Task HideSpinnerAsync() => Task.CompletedTask;
         public Task FocusOutAsync() { PopupOpen = false; StateHasChanged(); return Task.CompletedTask; }

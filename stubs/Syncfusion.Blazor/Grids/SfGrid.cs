@@ -289,8 +289,6 @@ namespace Syncfusion.Blazor.Grids
 
         public Task ExpandAllGroupAsync() => Task.CompletedTask;
 
-        public Task SelectRowAsync(int index, bool isToggle = false) => SelectRow(index, false, isToggle);
-
         public async Task SetRowDataAsync(object key, TValue data)
         {
             var i = await GetRowIndexByPrimaryKeyAsync(key);
@@ -408,7 +406,7 @@ namespace Syncfusion.Blazor.Grids
             });
         }
 
-        public Task StartEditAsync() => _selected.Count > 0 ? BeginEdit(_selected.Min) : Task.CompletedTask;
+        private Task StartEdit() => _selected.Count > 0 ? BeginEdit(_selected.Min) : Task.CompletedTask;
 
         // --- editing helpers ---
 
@@ -594,7 +592,7 @@ namespace Syncfusion.Blazor.Grids
             switch (id)
             {
                 case "Add": if (_edit.AllowAdding) await AddRecordAsync(); break;
-                case "Edit": await StartEditAsync(); break;
+                case "Edit": await StartEdit(); break;
                 case "Delete": if (_edit.AllowDeleting) await DeleteRecordAsync(); break;
                 case "Update": await EndEditAsync(); break;
                 case "Cancel": await CloseEditAsync(); break;

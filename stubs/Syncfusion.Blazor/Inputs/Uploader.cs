@@ -175,7 +175,7 @@ namespace Syncfusion.Blazor.Inputs
         }
 
         /// <summary>Posts the picked files to SaveUrl, one request each.</summary>
-        public async Task UploadAsync(List<object> customFormData = null)
+        private async Task UploadAsync(List<object> customFormData)
         {
             var url = AsyncSettings?.SaveUrl;
             if (string.IsNullOrEmpty(url) || _pending.Count == 0) return;
@@ -229,8 +229,6 @@ namespace Syncfusion.Blazor.Inputs
             }
             if (!args.Cancel) Files.Remove(file);
         }
-
-        public Task ClearAllAsync() { Files.Clear(); _pending = new(); StateHasChanged(); return Task.CompletedTask; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {

@@ -66,7 +66,7 @@ namespace Syncfusion.Blazor.Navigations
 
         internal void Changed() => StateHasChanged();
 
-        public async Task SelectAsync(int index)
+        private async Task SelectAsync(int index)
         {
             if (index == SelectedItem || index < 0 || index >= Items.Count) return;
             var args = new SelectingEventArgs { SelectingIndex = index, PreviousIndex = SelectedItem };
