@@ -82,6 +82,17 @@ namespace Syncfusion.Blazor.Data
         public Query Select(List<string> fields) { Fields = fields; return this; }
         public Query AddParams(string key, object value) { Parameters[key] = value; return this; }
 
+        /// <summary>What the query asks, as text: two queries asking the same thing compare equal.</summary>
+        internal static string Signature(Query q)
+        {
+            if (q == null) return "";
+            static string W(WhereFilter w) => w.IsComplex
+                ? $"({w.Condition}:{string.Join(",", (w.predicates ?? new()).Select(W))})"
+                : $"{w.Field}|{w.Operator}|{DataOperations.Text(w.value)}|{w.IgnoreCase}";
+            return string.Join(";", q.Wheres.Select(W)) + "#" + string.Join(",", q.Parameters.Select(p => p.Key + "=" + DataOperations.Text(p.Value)))
+                + "#" + q.TakeCount + "#" + q.Counts + "#" + string.Join(",", q.Fields ?? new());
+        }
+
         /// <summary>Adds this query's parts to a request.</summary>
         internal void ApplyTo(DataManagerRequest dm)
         {

@@ -168,7 +168,8 @@ namespace Syncfusion.Blazor.DropDowns
         protected bool PopupOpen;
         private bool _rendered;
         private IEnumerable<TItem> _lastSource;
-        private Query _lastQuery;
+        private string _lastQuery;
+        private int _lastCount = -1;
 
         void IDropDownHost.SetFields(string text, string value)
         {
@@ -187,7 +188,8 @@ namespace Syncfusion.Blazor.DropDowns
 
         protected override async Task OnParametersSetAsync()
         {
-            if (_rendered && (!ReferenceEquals(DataSource, _lastSource) || !ReferenceEquals(Query, _lastQuery) || DataManager == null)) await LoadAsync(null);
+            if (_rendered && (!ReferenceEquals(DataSource, _lastSource) || Query.Signature(Query) != _lastQuery
+                || (DataManager == null && (DataSource?.Count() ?? -1) != _lastCount))) await LoadAsync(FilterText);
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -202,7 +204,8 @@ namespace Syncfusion.Blazor.DropDowns
         protected async Task LoadAsync(string filter, IEnumerable<TItem> source = null, Query query = null)
         {
             _lastSource = DataSource;
-            _lastQuery = Query;
+            _lastQuery = Query.Signature(Query);
+            _lastCount = DataSource?.Count() ?? -1;
             var dm = new DataManagerRequest();
             (query ?? Query)?.ApplyTo(dm);
             if (!string.IsNullOrEmpty(filter))

@@ -66,7 +66,9 @@ namespace Syncfusion.Blazor.Grids
         private readonly SortedSet<int> _selected = new();
         private readonly HashSet<int> _expanded = new();
         private string _search;
-        private Query _lastQuery;
+        private string _lastQuery;
+        private object _lastSource;
+        private int _lastCount = -1;
         private bool _rendered, _preventRender, _chooserOpen, _loading;
         private string _menuFor;
         private int? _contextRow;
@@ -108,9 +110,13 @@ namespace Syncfusion.Blazor.Grids
 
         protected override async Task OnParametersSetAsync()
         {
+            // Rows are read again when the data or the query changed, not on every pass: the data
+            // events raised by a read re-render the page, which sets the parameters again.
             if (!_rendered) return;
-            if (DataManager == null) await LoadAsync();
-            else if (!ReferenceEquals(Query, _lastQuery)) { PageSettings.CurrentPage = 1; await LoadAsync(); }
+            var queryChanged = Query.Signature(Query) != _lastQuery;
+            if (queryChanged && DataManager != null) PageSettings.CurrentPage = 1;
+            if (queryChanged || (DataManager == null && (!ReferenceEquals(DataSource, _lastSource) || DataSource?.Count() != _lastCount)))
+                await LoadAsync();
         }
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -164,7 +170,9 @@ namespace Syncfusion.Blazor.Grids
             _loading = true;
             try
             {
-                _lastQuery = Query;
+                _lastQuery = Query.Signature(Query);
+                _lastSource = DataSource;
+                _lastCount = DataSource?.Count() ?? -1;
                 var dm = BuildRequest();
                 var result = DataManager != null
                     ? await DataManager.ReadAsync<TValue>(dm)
