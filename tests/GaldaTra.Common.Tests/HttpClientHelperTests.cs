@@ -1,4 +1,3 @@
-using System.Net.Http.Json;
 using System.Text;
 using Blazored.Toast.Services;
 using GaldaTra.Common.Helper;
@@ -9,23 +8,13 @@ namespace GaldaTra.Common.Tests;
 
 public class HttpClientHelperTests
 {
-    /// <summary>Signs in on the stand-in server and keeps the tokens where the login page keeps them.</summary>
-    private static async Task<string> SignIn(TestHost host)
-    {
-        var response = await host.Get<HttpClient>().PostAsJsonAsync("api/Auth/Login", new { Email = "admin", Password = "Admin@123" });
-        var token = response.Headers.GetValues("token").Single();
-        host.Store("token", token);
-        host.Store("refreshToken", response.Headers.GetValues("refreshToken").Single());
-        return token;
-    }
-
     private static string Header(HttpRequestMessage request, string name) => request.Headers.GetValues(name).Single();
 
     [Fact]
     public async Task Sends_the_token_company_location_and_language_headers()
     {
         await using var host = new TestHost();
-        var token = await SignIn(host);
+        var token = await host.SignIn();
         host.Store("CompanyId", "1");
         host.Store("LocationId", "2");
         host.Store("BlazorCulture", "\"ar\"");
@@ -46,7 +35,7 @@ public class HttpClientHelperTests
     public async Task Refreshes_the_token_when_two_minutes_or_less_remain(int tokenMinutes, bool refreshes)
     {
         await using var host = new TestHost(tokenMinutes);
-        await SignIn(host);
+        await host.SignIn();
 
         await host.Get<HttpClientHelper>().Get<UserDto>("api/User/UserDetails");
 
@@ -58,7 +47,7 @@ public class HttpClientHelperTests
     public async Task A_400_shows_its_message_and_throws()
     {
         await using var host = new TestHost();
-        await SignIn(host);
+        await host.SignIn();
         var shown = new List<string>();
         host.Get<IToastService>().OnShow += (level, _, _) => shown.Add(level.ToString());
 
@@ -88,7 +77,7 @@ public class HttpClientHelperTests
     public async Task A_204_gives_no_result()
     {
         await using var host = new TestHost();
-        await SignIn(host);
+        await host.SignIn();
         host.Store("LocationId", "99");
 
         Assert.Null(await host.Get<HttpClientHelper>().Get<object>("api/SMBDashboard/DataCards"));

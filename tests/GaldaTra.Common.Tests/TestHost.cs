@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Bunit;
 using GaldaTra.Common;
 using Microsoft.AspNetCore.Hosting;
@@ -29,6 +30,16 @@ public sealed class TestHost : IAsyncDisposable
         Context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
         Context.Services.RegisterServices(new ApplicationSettings());
         configure?.Invoke(Context.Services);
+    }
+
+    /// <summary>Signs in on the stand-in server and keeps the tokens where the login page keeps them.</summary>
+    public async Task<string> SignIn()
+    {
+        var response = await Get<HttpClient>().PostAsJsonAsync("api/Auth/Login", new { Email = "admin", Password = "Admin@123" });
+        var token = response.Headers.GetValues("token").Single();
+        Store("token", token);
+        Store("refreshToken", response.Headers.GetValues("refreshToken").Single());
+        return token;
     }
 
     /// <summary>Answers localStorage.getItem for a key as the browser would.</summary>
