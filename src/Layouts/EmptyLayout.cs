@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using GaldaTra.Common.Helper;
 using GaldaTra.Common.Helper.BillingHelpers;
 
 namespace GaldaTra.Common.Layouts

@@ -14,6 +14,8 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.UIComponents;
 using TitleComponent = GaldaTra.Common.UIComponents.Title;
+using Action = System.Action;
+using FilterType = Syncfusion.Blazor.Grids.FilterType;
 
 namespace GaldaTra.Common.Layouts
 {

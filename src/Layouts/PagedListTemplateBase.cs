@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Pages.Transactions.Components;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;

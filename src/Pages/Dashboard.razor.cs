@@ -19,6 +19,7 @@ using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.UIComponents.Cards;
+using Card = GaldaTra.Common.UIComponents.Cards.Card;
 using GaldaTra.Common.ViewModels.Dashboard;
 
 namespace GaldaTra.Common.Pages

@@ -11,7 +11,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.LogViewModels;
-using GaldaTra.Common.StorageService.Services.Interfaces;
 
 namespace GaldaTra.Common.Shared
 {

@@ -83,7 +83,11 @@ namespace GaldaTra.Common.UIComponents
             White,
             Green,
             Purple,
-            Navy
+            Navy,
+            Primary,
+            Secondary,
+            Gray,
+            Teal
         }
         public enum LoadingTypes
         {

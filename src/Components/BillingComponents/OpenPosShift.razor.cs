@@ -263,7 +263,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 Visibility = false;
 
             }
-            catch (PointOfSale.Client.Shared.ViewModels.JsonException jsonEx)
+            catch (SoldaRa.Shared.CustomException.JsonException jsonEx)
             {
                 HandleJsonException(jsonEx);
             }
@@ -278,7 +278,7 @@ namespace GaldaTra.Common.Components.BillingComponents
 
         }
 
-        private void HandleJsonException(PointOfSale.Client.Shared.ViewModels.JsonException ex)
+        private void HandleJsonException(SoldaRa.Shared.CustomException.JsonException ex)
         {
             Message = ex.Message;
             // The spinner is also cleared in OpenShift's finally block; clearing it here lets the

@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Grids;
+using ColumnType = Syncfusion.Blazor.Grids.ColumnType;
 using System.Collections.Generic;
 
 namespace GaldaTra.Common.Components.GridComponents

@@ -142,7 +142,7 @@ namespace GaldaTra.Common.Components.GridComponents
 			builder.CloseComponent();
 		}
 
-		private void AddAmountColumn(RenderTreeBuilder builder, string headerText, string field, Func<TaxDeclarationDetailDto, decimal> amount, bool? visible = null)
+		private void AddAmountColumn(RenderTreeBuilder builder, string headerText, string field, Func<TaxDeclarationDetailDto, double> amount, bool? visible = null)
 		{
 			builder.OpenComponent<GridColumn>(0);
 			builder.AddAttribute(1, "HeaderText", headerText);
@@ -156,7 +156,7 @@ namespace GaldaTra.Common.Components.GridComponents
 			{
 				// A context that is not a row renders as an empty row instead of throwing.
 				TaxDeclarationDetailDto row = context as TaxDeclarationDetailDto ?? new TaxDeclarationDetailDto();
-				RenderAmount(cell, "span", amount(row));
+				RenderAmount(cell, "span", (decimal)amount(row));
 			}));
 			builder.CloseComponent();
 		}

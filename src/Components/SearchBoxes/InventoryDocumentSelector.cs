@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.DropDowns;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
-using GaldaTra.Common.ViewModels.CommonUX;
 using GaldaTra.Common.ViewModels.Reports;
 
 namespace GaldaTra.Common.Components.SearchBoxes

@@ -9,7 +9,6 @@ using Syncfusion.Blazor.Data;
 using Syncfusion.Blazor.DropDowns;
 using GaldaTra.Common.Components.Dialogs;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Messages;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.Partners;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Syncfusion.Blazor.Inputs;
 using System.Net.Http.Headers;
-using GaldaTra.Common.Enums;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services.AuthproviderServices;

@@ -12,7 +12,6 @@ using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
-using GaldaTra.Common.Pages.SettingScreen;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.Settings;

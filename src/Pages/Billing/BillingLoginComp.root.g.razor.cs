@@ -22,7 +22,7 @@ using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Administration;
 using GaldaTra.Common.Services.BillingServices;
-using JsonException = PointOfSale.Client.Shared.ViewModels.JsonException;
+using JsonException = SoldaRa.Shared.CustomException.JsonException;
 
 namespace GaldaTra.Common.Pages.Billing
 {

@@ -161,7 +161,7 @@ namespace GaldaTra.Common.UIComponents.Tables
 
             // Url must already hold a query string, because the paging parameters are appended
             // with "&".
-            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={paginationParams.SearchString}", useCache: true);
+            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={paginationParams.SearchString}");
 
 
             if (this.Items == null)

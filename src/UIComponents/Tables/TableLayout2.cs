@@ -98,7 +98,7 @@ namespace GaldaTra.Common.UIComponents.Tables
             if (metaData != null && !metaData.HasNext)
                 return;
 
-            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={paginationParams.SearchString}", useCache: true);
+            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={paginationParams.SearchString}");
 
 
             if (this.Items == null)

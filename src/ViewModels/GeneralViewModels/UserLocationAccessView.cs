@@ -4,4 +4,8 @@ public class UserLocationAccessView
 {
     public int Id { get; set; }
     public bool IsInventory { get; set; }
+    public short LocationId { get; set; }
+    public string LocationName { get; set; } = string.Empty;
+    public string LocationCode { get; set; } = string.Empty;
+    public bool IsDefault { get; set; }
 }

@@ -72,6 +72,7 @@ namespace Syncfusion.Blazor.Grids
         [Parameter] public bool DisplayAsCheckBox { get; set; }
         [Parameter] public bool ShowInColumnChooser { get; set; } = true;
         [Parameter] public ClipMode ClipMode { get; set; }
+        [Parameter] public List<GridColumn> Columns { get; set; }
         [Parameter] public object DefaultValue { get; set; }
         [Parameter] public int Index { get; set; }
         [Parameter] public IDictionary<string, object> CustomAttributes { get; set; }
@@ -146,10 +147,10 @@ namespace Syncfusion.Blazor.Grids
         protected override void BuildRenderTree(RenderTreeBuilder builder) => builder.AddContent(0, ChildContent);
     }
 
-    internal class CommandButton
+    public class CommandButton
     {
         public CommandButtonType Type;
-        public CommandButtonOptions Options;
+        public CommandButtonOptions ButtonOption;
         public string Title;
     }
 
@@ -166,7 +167,7 @@ namespace Syncfusion.Blazor.Grids
         {
             if (_button == null) { _button = new CommandButton(); Column?.Commands.Add(_button); }
             _button.Type = Type;
-            _button.Options = ButtonOption ?? new CommandButtonOptions();
+            _button.ButtonOption = ButtonOption ?? new CommandButtonOptions();
             _button.Title = Title;
         }
     }

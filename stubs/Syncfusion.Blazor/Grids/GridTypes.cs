@@ -90,7 +90,7 @@ namespace Syncfusion.Blazor.Grids
     public class CommandClickEventArgs<T>
     {
         public T RowData { get; set; }
-        public CommandButtonOptions CommandColumn { get; set; }
+        public CommandButton CommandColumn { get; set; }
         public bool Cancel { get; set; }
     }
 
@@ -175,6 +175,12 @@ namespace Syncfusion.Blazor.Grids
         public string Id { get; set; }
         public string IconCss { get; set; }
         public bool Separator { get; set; }
+    }
+
+    public class Operators
+    {
+        public string Text { get; set; }
+        public string Value { get; set; }
     }
 
     public class CommandButtonOptions

@@ -362,12 +362,12 @@ namespace Syncfusion.Blazor.Grids
                 if (forEdit != editing && cmd.Type != CommandButtonType.None) continue;
                 b.OpenElement(200, "button");
                 b.AddAttribute(201, "type", "button");
-                b.AddAttribute(202, "class", $"e-btn e-unboundcelldiv {cmd.Options.CssClass}".Trim());
+                b.AddAttribute(202, "class", $"e-btn e-unboundcelldiv {cmd.ButtonOption.CssClass}".Trim());
                 b.AddAttribute(203, "title", cmd.Title ?? cmd.Type.ToString());
                 b.AddAttribute(204, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Command(i, cmd)));
                 b.AddEventStopPropagationAttribute(205, "onclick", true);
-                if (cmd.Options.IconCss != null) { b.OpenElement(206, "span"); b.AddAttribute(207, "class", cmd.Options.IconCss); b.CloseElement(); }
-                b.AddContent(208, cmd.Options.Content ?? (cmd.Options.IconCss == null ? cmd.Type.ToString() : null));
+                if (cmd.ButtonOption.IconCss != null) { b.OpenElement(206, "span"); b.AddAttribute(207, "class", cmd.ButtonOption.IconCss); b.CloseElement(); }
+                b.AddContent(208, cmd.ButtonOption.Content ?? (cmd.ButtonOption.IconCss == null ? cmd.Type.ToString() : null));
                 b.CloseElement();
             }
         }

@@ -580,7 +580,7 @@ namespace Syncfusion.Blazor.Grids
         private async Task Command(int index, CommandButton button)
         {
             var row = index == NewRow || index == _editIndex ? _editRow : _view[index];
-            var args = new CommandClickEventArgs<TValue> { RowData = row, CommandColumn = button.Options };
+            var args = new CommandClickEventArgs<TValue> { RowData = row, CommandColumn = button };
             if (_events != null) await _events.CommandClicked.InvokeAsync(args);
             if (args.Cancel) return;
             switch (button.Type)

@@ -14,6 +14,7 @@ namespace Syncfusion.Blazor.Inputs
         public string Name { get; set; }
         public double Size { get; set; }
         public string Type { get; set; }
+        public string MimeContentType { get; set; }
         public string Status { get; set; }
         public int StatusCode { get; set; }
     }
@@ -154,7 +155,7 @@ namespace Syncfusion.Blazor.Inputs
             return AllowedExtensions.Split(',').Select(x => x.Trim().TrimStart('.').ToLowerInvariant()).Contains(ext);
         }
 
-        private static FileInfo Info(IBrowserFile f) => new() { Name = f.Name, Size = f.Size, Type = Path.GetExtension(f.Name).TrimStart('.'), Status = "Ready to upload" };
+        private static FileInfo Info(IBrowserFile f) => new() { Name = f.Name, Size = f.Size, Type = Path.GetExtension(f.Name).TrimStart('.'), MimeContentType = f.ContentType, Status = "Ready to upload" };
 
         private async Task Picked(InputFileChangeEventArgs e)
         {

@@ -4,8 +4,6 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.JSInterop;
 using System.Net.NetworkInformation;
 using System.Security.Claims;
-using GaldaTra.Common.Adapters;
-using GaldaTra.Common.Data;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
 

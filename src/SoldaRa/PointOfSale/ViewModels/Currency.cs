@@ -4,4 +4,6 @@ public class Currency
 {
     public List<PosCurrencyDenominationView> PosCurrencyDenominations { get; set; } = new();
     public int Id { get; set; }
+    public string CurrencyName { get; set; } = string.Empty;
+    public byte DecimalPlaces { get; set; }
 }
