@@ -23,19 +23,15 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
-using GaldaTra.Common.Services.DebuggingServices;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.UIComponents.Cards;
 using GaldaTra.Common.ViewModels;
-using GaldaTra.Common.ViewModels.Logs;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.ViewModels.SeenCRM;
-using GaldaTra.Common.ViewModels.Workplace.Cafeterias;
 using SoldaRa.Shared.Enums;
 using SoldaRa.Shared.Helpers;
 using SoldaRa.Shared.ViewModels;
-using SoldaRa.Shared.Constants;
 
 using EldeLin.Blazor.Shared.Services.CRMServices;
 namespace GaldaTra.Common.Pages.HelpandSupport

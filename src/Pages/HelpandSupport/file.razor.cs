@@ -4,7 +4,6 @@ using Syncfusion.Blazor;
 using Syncfusion.Blazor.Data;
 using Syncfusion.Blazor.DropDowns;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
-using GaldaTra.Common.Models.Shared.Constant;
 using GaldaTra.Common.Services.CRMServices;
 using GaldaTra.Common.ViewModels.SeenCRM;
 
