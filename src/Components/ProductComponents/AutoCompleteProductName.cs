@@ -1,13 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.DropDowns;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
-using GaldaTra.Common.Pages.Accounting.Currencies;
-using GaldaTra.Common.Pages.DashboardAndSettings;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
-using GaldaTra.Common.Pages.InventoryQuavoto.Variants;
-using GaldaTra.Common.Data;
-using GaldaTra.Common.Pages.InventoryQuavoto.Attributes;
-using GaldaTra.Common.Pages.PosQuavoto.Tables;
 using GaldaTra.Common.Services;
 
 namespace GaldaTra.Common.Components.ProductComponents

@@ -1,4 +1,3 @@
-using ErpLite.Common.Models.Helpers;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Newtonsoft.Json;
@@ -7,7 +6,6 @@ using Stimulsoft.Data.Extensions;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Navigations;
-using SoldaRa.PointOfSale.Shared.Services.PointOfSale.Helper.InventoryStatuses;
 using GaldaTra.Common.Components.Dialogs;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;

@@ -3,13 +3,11 @@ using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.Data;
 using GaldaTra.Common.Components.Dialogs;
-using GaldaTra.Common.Enums;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Product;
-using GaldaTra.Common.ViewModels.Pos;
+using GaldaTra.Common.ViewModels.Masters;
 using GaldaTra.Common.ViewModels.Products;
-using GaldaTra.Common.ViewModels.Stocks;
 using Syncfusion.Blazor.Grids;
 
 namespace GaldaTra.Common.Components.ProductComponents

@@ -6,12 +6,10 @@ using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Pages.Salesman;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.ViewModels.Categories;
 using GaldaTra.Common.ViewModels.Products;
-using GaldaTra.Shared.Services;
 
 namespace GaldaTra.Common.Components.ProductComponents
 {

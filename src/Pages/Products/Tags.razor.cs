@@ -14,8 +14,6 @@ using GaldaTra.Common.UIComponents;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Buttons;
 using GaldaTra.Common.Shared;
-using CategorySetupsService = EldeLin.Blazor.Shared.Services.InventoryServices.ProductSetups.CategorySetupsService;
-using BrandService = EldeLin.Blazor.Shared.Services.InventoryServices.ProductSetups.BrandService;
 using Action = Syncfusion.Blazor.Grids.Action;
 
 namespace GaldaTra.Common.Pages.Products

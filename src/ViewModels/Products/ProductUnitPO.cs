@@ -1,3 +1,4 @@
+using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.ViewModels.UOM;
 
 namespace GaldaTra.Common.ViewModels.Products;
@@ -11,4 +12,6 @@ public class ProductUnitPO
     public UnitOfMeasureDto UnitOfMeasure { get; set; } = new();
 
     public ProductUnitPO Clone() => (ProductUnitPO)MemberwiseClone();
+    public List<ProductSearchBarcodeDto>? ProductBarcodes { get; set; }
+    public List<RetailDto>? Retails { get; set; }
 }

@@ -491,7 +491,15 @@ namespace Syncfusion.Blazor.DropDowns
     {
         [Parameter] public bool ShowPopupButton { get; set; }
 
-        public Task HighLightSearch() => Task.CompletedTask;
+        /// <summary>The text with the part that matches the typed filter text wrapped in a span of the given class.</summary>
+        public string HighLightSearch(string textValue, bool ignoreCase, Syncfusion.Blazor.DropDowns.FilterType type, string hiLightClass = "e-highlight")
+        {
+            if (string.IsNullOrEmpty(FilterText) || string.IsNullOrEmpty(textValue)) return textValue;
+            var at = type == Syncfusion.Blazor.DropDowns.FilterType.EndsWith ? textValue.Length - FilterText.Length : textValue.IndexOf(FilterText, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+            if (at < 0 || (type == Syncfusion.Blazor.DropDowns.FilterType.StartsWith && at != 0)
+                || string.Compare(textValue, at, FilterText, 0, FilterText.Length, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) != 0) return textValue;
+            return $"{textValue[..at]}<span class=\"{hiLightClass ?? "e-highlight"}\">{textValue.Substring(at, FilterText.Length)}</span>{textValue[(at + FilterText.Length)..]}";
+        }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {

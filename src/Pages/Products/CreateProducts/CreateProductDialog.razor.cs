@@ -8,7 +8,6 @@ using GaldaTra.Common.Components.SearchBoxes;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
-using GaldaTra.Common.Pages.MasterInv.Suppliers;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.Services.Settings;
@@ -19,14 +18,11 @@ using GaldaTra.Common.ViewModels.Products.Pricing;
 using GaldaTra.Common.ViewModels.UOM;
 using Microsoft.AspNetCore.Authorization;
 using SoldaRa.Shared.Extensions;
-using GaldaTra.Common.ViewModels.MasterInv.PriceGroup;
-using GaldaTra.Common.ViewModels.MasterInv.Suppliers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using GaldaTra.Common.UIComponents;
-using GaldaTra.Common.Providers;
 
 namespace GaldaTra.Common.Pages.Products.CreateProducts
 {

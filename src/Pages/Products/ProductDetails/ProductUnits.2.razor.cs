@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
+using EditMode = Syncfusion.Blazor.Grids.EditMode;
 using GaldaTra.Common.Components.GridComponents;
 using GaldaTra.Common.Components.ProductComponents;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;

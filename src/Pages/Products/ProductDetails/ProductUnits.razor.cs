@@ -21,18 +21,14 @@ using System.Web;
 using SoldaRa.PointOfSale;
 using GaldaTra.Blazor.Shared.Services;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Pages.InventoryQuavoto.AppLanguage;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.Pages.Products;
-using GaldaTra.Common.Pages.Settings.BarcodeSetup;
-using GaldaTra.Common.Providers;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.Services.Settings;
 using GaldaTra.Common.Shared;
 using GaldaTra.Common.ViewModels.BarcodePrinting;
-using GaldaTra.Common.ViewModels.PointsOfSale;
 using GaldaTra.Common.ViewModels.Products;
 using GaldaTra.Common.ViewModels.Products.Pricing;
 using GaldaTra.Common.ViewModels.UOM;
@@ -304,7 +300,7 @@ namespace GaldaTra.Common.Pages.Products.ProductDetails
                     {
                         // Cancel is cleared before the delete call so the grid removes the row.
                         args.Cancel = false;
-                        await ProductsService.DeleteProductUnit(args.Data.Id);
+                        await ProductsService.DeleteProductUnit(args.Data.Id, false);
                         ToastService.ShowSuccess(" \" " + args.Data.UoMName + "\" " + TranslateTxt("Deleted Successfully"));
                     }
 

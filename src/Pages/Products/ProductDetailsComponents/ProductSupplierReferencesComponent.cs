@@ -20,6 +20,7 @@ using GaldaTra.Common.Services;
 using GaldaTra.Common.Shared;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.Helper;
+using GaldaTra.Common.ViewModels.Masters;
 using GaldaTra.Common.ViewModels.Partners;
 
 namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents

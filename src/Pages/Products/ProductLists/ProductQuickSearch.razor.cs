@@ -8,16 +8,12 @@ using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Navigations;
 using SoldaRa.Shared;
-using SoldaRa.Shared.Application.DTOs.Inventory.Product;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.Pages.Inventory.StockTransfer;
 using GaldaTra.Common.Shared;
 using Syncfusion.Blazor.Popups;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.Pages.Products.ProductDetails;
 using Microsoft.JSInterop;
-using GaldaTra.Common.Pages.Inventory.Settings.Supplier;
-using Quavoto.Shared;
 
 namespace GaldaTra.Common.Pages.Products.ProductLists
 {

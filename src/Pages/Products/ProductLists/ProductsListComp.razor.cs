@@ -7,27 +7,24 @@ using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.QueryBuilder;
+using ChangedEventArgs = Syncfusion.Blazor.Inputs.ChangedEventArgs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using GaldaTra.Common.Components;
-using GaldaTra.Common.Components.IconPickers;
-using GaldaTra.Common.Enums;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.Pages.Products.ProductLists;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
-using GaldaTra.Common.Services.AuthServices;
 using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.Shared;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels;
 using GaldaTra.Common.ViewModels.Masters;
-using GaldaTra.Common.ViewModels.Tenancy;
 
 namespace GaldaTra.Common.Pages.Products.ProductLists
 {
@@ -137,7 +134,7 @@ namespace GaldaTra.Common.Pages.Products.ProductLists
             try //try 
             {
                 //Initialize Dictionary
-                PDictionary = await DictionarySrv.GetScreenDictionaryAsync(scrID: 38);
+                PDictionary = await DictionarySrv.GetScreenDictionaryAsync(screenCode: 38);
                 AdaptorUrl = MainAdaptorUrl;
                 // Lower-cases only the company's code before comparing it with LangCode. The
                 // result decides which product name the Name column shows.

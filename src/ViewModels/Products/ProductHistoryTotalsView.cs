@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.Products;
+
+public class ProductHistoryTotalsView
+{
+}
