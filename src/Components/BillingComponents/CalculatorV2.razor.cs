@@ -6,7 +6,6 @@ using Syncfusion.Blazor.Popups;
 using System.Data;
 using System.Linq;
 using GaldaTra.Common.Services;
-using static GaldaTra.Common.Utility.Helper;
 
 namespace GaldaTra.Common.Components.BillingComponents
 {

@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.BillingServices;
-using GaldaTra.Common.Utilities;
 using GaldaTra.Common.UIComponents;
 using Syncfusion.Blazor.DropDowns;
 

@@ -5,7 +5,6 @@ using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Popups;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
-using SoldaRa.PointOfSale.Library;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.BillingServices;

@@ -210,7 +210,7 @@ namespace GaldaTra.Common.Components.BillingComponents
 
                 credentials = new();
             }
-            catch (PointOfSale.Client.Shared.ViewModels.JsonException e)
+            catch (SoldaRa.Shared.CustomException.JsonException e)
             {
                 Message = e.ExceptionMessage;
 
@@ -261,7 +261,7 @@ namespace GaldaTra.Common.Components.BillingComponents
 
                 credentials = new();
             }
-            catch (PointOfSale.Client.Shared.ViewModels.JsonException e)
+            catch (SoldaRa.Shared.CustomException.JsonException e)
             {
                 Message = e.ExceptionMessage;
             }

@@ -1,5 +1,4 @@
 using GaldaTra.Common;
-using static GaldaTra.Common.Services.IdentityService.AuthenticationService;
 using Timer = System.Threading.Timer;
 using System.Threading;
 using GaldaTra.Common.Helper.BillingHelpers;
@@ -16,6 +15,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PSC.Blazor.Components.BrowserDetect;
 using System.Linq;
+using GaldaTra.Common.Helper;
 
 namespace GaldaTra.Common.Components.BillingComponents
 {

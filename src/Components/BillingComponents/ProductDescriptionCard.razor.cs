@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Options;
 using SoldaRa.Shared.ViewModels;
+using CompanyView = SoldaRa.PointOfSale.ViewModels.CompanyView;
 using GaldaTra.Common.Services.BillingServices;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Helper;

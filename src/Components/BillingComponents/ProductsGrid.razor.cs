@@ -6,6 +6,7 @@ using Microsoft.Extensions.Options;
 using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared.Enums;
 using SoldaRa.Shared.ViewModels;
+using CompanyView = SoldaRa.PointOfSale.ViewModels.CompanyView;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.BillingServices;

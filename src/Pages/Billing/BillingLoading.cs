@@ -14,6 +14,7 @@ using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.BillingServices;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels;
+using GaldaTra.Common.Helper;
 
 namespace GaldaTra.Common.Pages.Billing
 {

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Components.Web.RenderTree;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
@@ -37,6 +36,7 @@ using Microsoft.IdentityModel.Tokens;
 using System.Text.Json;
 using POSBase = GaldaTra.Common.Components.BillingComponents.POSBase;
 using System.Text.RegularExpressions;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Pages.Billing
 {
@@ -1690,7 +1690,7 @@ namespace GaldaTra.Common.Pages.Billing
             var priceNoTax = product.IsTaxInclusive
             ? _HelperMethods.RoundValue(product.Price / (1 + (product.Tax / 100)), CompanyInfo.DecimalPlaces + 1)
             : _HelperMethods.RoundValue(product.Price, CompanyInfo.DecimalPlaces + 1);
-            return priceNoTax;
+            return (double)priceNoTax;
         }
         /// <summary>
         /// Points are 0 unless profile policy 31 is active. Example: 2% on a 50 pre-tax price with

@@ -1,12 +1,7 @@
 #nullable disable
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using SoldaRa.PointOfSale.DTOs.Catalog;
-using SoldaRa.PointOfSale.DTOs.CustomersAndTransactions;
 using SoldaRa.PointOfSale.ViewModels;
-using SoldaRa.PointOfSale.ViewModels.UserFundsReconciliation;
-using GaldaTra.Common.Popups;
-using static GaldaTra.Common.Service.Models.HelperMethods;
 
 namespace GaldaTra.Common.Pages.Billing
 {

@@ -11,7 +11,6 @@ using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Popups;
 using System;
 using System.Linq;
-using SoldaRa.PointOfSale.Models;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Components;
 using GaldaTra.Common.Components.BillingComponents;
@@ -22,8 +21,6 @@ using GaldaTra.Common.UIComponents;
 namespace GaldaTra.Common.Pages.Billing
 {
     [Authorize]
-    [Layout(typeof(BillingLoading))]
-    [Route("/POS/Billing")]
     public partial class PosPageMin : CommonPOSFunctions
     {
         /// <summary>

@@ -81,7 +81,8 @@ public class InvoiceBitmapHelper
     string Trn,
     string Clerk,
     string MachineName,
-    bool? darkenLogo = false)
+    bool? darkenLogo = false,
+    bool IsEmailInvoicePrinting = false)
     {
         // Line type ids select the printer line groups: 1 is header, 3 is top header, 4 is bottom
         // header and 2 is the footer. Only the first footer line is used.

@@ -30,7 +30,7 @@ public class CompanyReciptView
     public string InvoiceQRCode { get; set; } = string.Empty;
     public byte LanguageId { get; set; }
     public bool LogoExists { get; set; }
-    public byte MainCurrencyId { get; set; }
+    public byte? MainCurrencyId { get; set; }
     public string Mobile { get; set; } = string.Empty;
     public string Phone { get; set; } = string.Empty;
     public bool PrintforignDescription { get; set; }

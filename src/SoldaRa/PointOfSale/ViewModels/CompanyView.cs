@@ -18,7 +18,7 @@ public class CompanyView
     public byte Id { get; set; }
     public byte LanguageId { get; set; }
     public bool LogoExists { get; set; }
-    public byte MainCurrencyId { get; set; }
+    public byte? MainCurrencyId { get; set; }
     public string Mobile { get; set; } = string.Empty;
     public string Phone { get; set; } = string.Empty;
     public string RegistrationNumber { get; set; } = string.Empty;

@@ -6,4 +6,5 @@ public class Currency
     public int Id { get; set; }
     public string CurrencyName { get; set; } = string.Empty;
     public byte DecimalPlaces { get; set; }
+    public decimal? Rate { get; set; }
 }

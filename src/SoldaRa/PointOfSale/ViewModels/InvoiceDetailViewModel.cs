@@ -17,4 +17,12 @@ public class InvoiceDetailViewModel
     public decimal? DiscountAmount { get; set; }
     public bool IsDiscountByPercent { get; set; }
     public decimal TaxPercentage { get; set; }
+    public DateTime CreatedOrUpdatedAt { get; set; }
+    public decimal OriginalQuantity { get; set; }
+    public int ProductBarcodeId { get; set; }
+    public string ProductCode { get; set; } = string.Empty;
+    public string ProductDescription { get; set; } = string.Empty;
+    public string ProductDescription2 { get; set; } = string.Empty;
+    public int ProductTypeId { get; set; }
+    public int? TaxId { get; set; }
 }

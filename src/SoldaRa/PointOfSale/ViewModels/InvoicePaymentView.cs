@@ -16,4 +16,5 @@ public class InvoicePaymentView
     public bool UpdatedOffline { get; set; }
 
     public InvoicePaymentView Clone() => (InvoicePaymentView)MemberwiseClone();
+    public string PaymentTypeForignName { get; set; } = string.Empty;
 }

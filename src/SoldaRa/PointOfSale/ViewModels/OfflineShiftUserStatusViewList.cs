@@ -2,6 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public enum OfflineShiftUserStatusViewList : byte
 {
-    Active = 1,
-    Pending = 2,
+    Pending = 1,
+    Active = 2,
 }

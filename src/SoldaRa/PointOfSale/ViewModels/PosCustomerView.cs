@@ -7,4 +7,12 @@ public class PosCustomerView
     public string Name { get; set; } = string.Empty;
     public string Contact { get; set; } = string.Empty;
     public string Barcode { get; set; } = string.Empty;
+    public string Email { get; set; } = string.Empty;
+    public DateTime RegistrationDate { get; set; }
+    public string RegistrationLocationName { get; set; } = string.Empty;
+    public int RegistrationType { get; set; }
+    public string RegistrationTypeName { get; set; } = string.Empty;
+    public decimal TotalRoyaltyPts { get; set; }
+
+    public PosCustomerView Clone() => (PosCustomerView)MemberwiseClone();
 }

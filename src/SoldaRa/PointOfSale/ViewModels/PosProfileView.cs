@@ -12,4 +12,10 @@ public class PosProfileView
     public List<PosProfilePaymentView> PosProfilePayments { get; set; } = new();
     public List<CustomerServiceDeviceView> CustomerServiceDevices { get; set; } = new();
     public int? RefundExpiryPeriod { get; set; }
+    public string Footer { get; set; } = string.Empty;
+    public string Header { get; set; } = string.Empty;
+    public short MaxDiscountPermissible { get; set; }
+    public short MaximumQtyPermissible { get; set; }
+    public short ReplacementExpiryPeriod { get; set; }
+    public int? NumberOfPrints { get; set; }
 }

@@ -15,4 +15,16 @@ public class ProductView
     public string Barcode { get; set; } = string.Empty;
     public string Sku { get; set; } = string.Empty;
     public string ImagePath { get; set; } = string.Empty;
+    public decimal Price { get; set; }
+    public decimal Tax { get; set; }
+    public int? TaxId { get; set; }
+    public bool IsTaxInclusive { get; set; }
+    public bool IsBarcodeTaxInclusive { get; set; }
+    public decimal DiscountAmount { get; set; }
+    public bool IsDiscountPrecentage { get; set; }
+    public decimal Quantity { get; set; }
+    public decimal? RoyalityPtsPercentage { get; set; }
+    public bool PrintWeight { get; set; }
+    public bool HasImage { get; set; }
+    public bool IsDisabled { get; set; }
 }

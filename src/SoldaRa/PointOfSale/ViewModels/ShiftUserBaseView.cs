@@ -2,4 +2,6 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class ShiftUserBaseView
 {
+    public string MachineName { get; set; } = string.Empty;
+    public byte StatusId { get; set; }
 }

@@ -3,7 +3,7 @@ namespace SoldaRa.PointOfSale.ViewModels;
 public class UserProfileOpeningBalanceDto
 {
     public short CompanyId { get; set; }
-    public byte CurrencyId { get; set; }
+    public byte? CurrencyId { get; set; }
     public double DefaultOpeningBalance { get; set; }
     public short LocationId { get; set; }
     public string LocationName { get; set; } = string.Empty;

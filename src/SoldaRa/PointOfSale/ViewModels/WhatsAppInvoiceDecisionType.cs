@@ -2,4 +2,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class WhatsAppInvoiceDecisionType
 {
+    public bool DoSendInvoice { get; set; }
 }

@@ -6,4 +6,5 @@ public class userAuth
     public string Id { get; set; } = string.Empty;
     public string Password { get; set; } = string.Empty;
     public string Username { get; set; } = string.Empty;
+    public bool ByPassSessionValidation { get; set; }
 }
