@@ -23,7 +23,6 @@ using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.UIComponents;
-using GaldaTra.Common.Utilities;
 using GaldaTra.Common.ViewModels.Products;
 using GaldaTra.Common.ViewModels.Reports;
 

@@ -1,11 +1,11 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;
 using SoldaRa.Shared.Enums;
-using SoldaRa.Shared.Library;
 using System;
 using System.Collections.Generic;
 using GaldaTra.Common.ViewModels.Products;
 using GaldaTra.Common.ViewModels.Reports;
+using Operator = GaldaTra.Common.ViewModels.Reports.Operator;
 using Syncfusion.Blazor.Grids;
 using Newtonsoft.Json;
 using System.Net.NetworkInformation;
@@ -13,8 +13,6 @@ using System.Threading.Tasks;
 using Stimulsoft.Data.Extensions;
 using GaldaTra.Common.Components.ProductComponents;
 using GaldaTra.Common.Services;
-using Product = SoldaRa.Shared.DBModels.Product;
-using GaldaTra.Common.AttributeFilters;
 
 namespace GaldaTra.Common.Pages.Reports;
 

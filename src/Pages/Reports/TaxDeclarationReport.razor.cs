@@ -16,12 +16,10 @@ using GaldaTra.Common.Components.GridComponents;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.Models.StockValuation;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Administration;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.General;
-using GaldaTra.Common.ViewModels.Configuration;
 using GaldaTra.Common.ViewModels.Reports;
 
 namespace GaldaTra.Common.Pages.Reports

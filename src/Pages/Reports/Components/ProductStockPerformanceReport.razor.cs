@@ -13,12 +13,8 @@ using System.Net.Http;
 using Blazored.SessionStorage;
 using Syncfusion.Blazor.Grids;
 using SoldaRa.Shared.ViewModels;
-using SoldaRa.Shared.ViewModels.POS;
-using SoldaRa.Shared.ViewModels.Reports;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
-using GaldaTra.Common.ComponetsModels.Report;
 using GaldaTra.Common.Pages.Reports.Componets;
-using GaldaTra.Common.Pages.Reports.Reports;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.ViewModels.Reports;
 
@@ -192,7 +188,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                     // Cost, profit and profit-margin columns are added only for this filter type.
                     // Because FilterType is read while the column list is being built, changing it
                     // takes effect on the next render.
-                    if (this.FilterType == EnumReportFilterType.LibreDistribution)
+                    if (this.FilterType == Documents.Sales)
                     {
                         __builder3.OpenComponent<Syncfusion.Blazor.Grids.GridColumn>(85);
                         __builder3.AddComponentParameter(86, "Field", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(nameof(StockReportView.AvgCost)));
@@ -303,7 +299,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                     }
                     ));
                     __builder3.CloseComponent();
-                    if (this.FilterType == EnumReportFilterType.LibreDistribution)
+                    if (this.FilterType == Documents.Sales)
                     {
                         __builder3.OpenComponent<Syncfusion.Blazor.Grids.GridColumn>(129);
                         __builder3.AddComponentParameter(130, "HeaderText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Translate("Profit")));
