@@ -4,17 +4,25 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | get | add | update | delete.
+// action: list | paged | first | last | get | add | update | delete.
 // where: item property -> value source; a source is a route or query value name, "header:Name",
-//   "claim:name" (from the signed-in user's token), or "=literal". An empty source value skips
+//   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
+//   (that property of the collection's item whose Id is the source's value). A property ending in
+//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's. An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // first answers 204 and get, update and delete answer 404 when nothing matches.
+// set: property -> value source, written into the item an add or update (which then needs no body)
+//   answers; "{Prop}" in it stands for that property of the item, e.g. "=TXD-{Id}".
+// A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
+// IsExcel=true as a base64 workbook (ReportDocuments.cs).
 // select answers one property of the item; dictKey/dictValue turn a list into a dictionary;
 // returns "true" answers true, "none" answers 204. A user's Password is never answered.
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 public class RouteEntry
 {
@@ -23,6 +31,7 @@ public class RouteEntry
 	public string Collection { get; set; } = "";
 	public string Action { get; set; } = "list";
 	public Dictionary<string, string> Where { get; set; }
+	public Dictionary<string, string> Set { get; set; }
 	public string Select { get; set; }
 	public string DictKey { get; set; }
 	public string DictValue { get; set; }
@@ -115,20 +124,34 @@ public class Store
 			if (routeKeys.Count == 1) where = new() { ["Id"] = routeKeys[0] };
 			else if (r.Action == "update" && body is JsonObject b) where = new() { ["Id"] = "=" + Text(b, "Id") };
 		}
+		string Source(string source) => source switch
+		{
+			_ when source.StartsWith('=') => source[1..],
+			_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
+			_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
+			_ when source.StartsWith("lookup:") => Lookup(source[7..]),
+			_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault(),
+		};
+		string Lookup(string spec)
+		{
+			var (path, key) = (spec[..spec.IndexOf(':')], Source(spec[(spec.IndexOf(':') + 1)..]));
+			return Query(path[..path.IndexOf('.')], i => Text(i, "Id") == key).Select(i => Text(i, path[(path.IndexOf('.') + 1)..])).FirstOrDefault();
+		}
+		JsonObject Settings(JsonObject item) => WithFilters(new JsonObject(), (r.Set ?? new()).Select(p =>
+			(p.Key, Source(Regex.Replace(p.Value, @"\{(\w+)\}", m => Text(item, m.Groups[1].Value))))).ToList());
 		var filters = new List<(string Property, string Value)>();
 		foreach (var (property, source) in where)
 		{
-			string value = source switch
-			{
-				_ when source.StartsWith('=') => source[1..],
-				_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
-				_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
-				_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault(),
-			};
+			var value = Source(source);
 			if (!string.IsNullOrEmpty(value)) filters.Add((property, value));
 			else if (r.Action is "get" or "update" or "delete") return Results.NotFound();
 		}
-		bool Match(JsonObject item) => filters.All(f => string.Equals(Text(item, f.Property), f.Value, StringComparison.OrdinalIgnoreCase));
+		bool Match(JsonObject item) => filters.All(f => Meets(item, f.Property, f.Value));
+		var query = ctx.Request.Query;
+		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
+			return Json(Convert.ToBase64String(query["IsPrint"] == "true"
+				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Query(r.Collection, Match))
+				: ReportDocuments.Xlsx(query["ColumnsName"], Query(r.Collection, Match))));
 
 		switch (r.Action)
 		{
@@ -137,17 +160,22 @@ public class Store
 			case "paged":
 				return Paged(r, ctx.Request.Query, Query(r.Collection, Match));
 			case "first":
+			case "last":
 			case "get":
-				var found = Query(r.Collection, Match).FirstOrDefault();
-				if (found is null) return r.Action == "first" ? Results.NoContent() : Results.NotFound();
+				var matches = Query(r.Collection, Match);
+				var found = r.Action == "last" ? matches.LastOrDefault() : matches.FirstOrDefault();
+				if (found is null) return r.Action == "get" ? Results.NotFound() : Results.NoContent();
 				return Answer(r, found);
 			case "add":
 				if (body is JsonArray many)
 					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
 				if (body is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
-				return Answer(r, Add(r.Collection, WithFilters(one, filters)));
+				var added = Add(r.Collection, WithFilters(one, filters));
+				return Answer(r, r.Set is null ? added : Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added)));
 			case "update":
-				if (body is not JsonObject changes) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				var changes = body as JsonObject ?? (r.Set is null ? null : new JsonObject());
+				if (changes is null) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				foreach (var (key, value) in Settings(changes)) changes[key] = value?.DeepClone();
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? Results.NotFound() : Answer(r, updated);
 			case "delete":
@@ -156,6 +184,17 @@ public class Store
 				return deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted);
 		}
 		return Results.Problem($"Unknown action {r.Action} in routes.json.");
+	}
+
+	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
+	private static bool Meets(JsonObject item, string property, string value)
+	{
+		if (!property.EndsWith(">=") && !property.EndsWith("<="))
+			return string.Equals(Text(item, property), value, StringComparison.OrdinalIgnoreCase);
+		var have = Text(item, property[..^2]);
+		int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
+			: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
+		return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
 	}
 
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
