@@ -4,19 +4,22 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | last | get | add | update | delete.
+// action: list | paged | first | last | get | add | update | delete | count (the number of matches)
+//   | chain (the matched item and its ancestors through the "parent" property, root first).
 // where: item property -> value source; a source is a route or query value name, "header:Name",
 //   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
 //   (that property of the collection's item whose Id is the source's value). A property ending in
-//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's. An empty source value skips
+//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
+//   one ending in "~" those whose text contains it. An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // first answers 204 and get, update and delete answer 404 when nothing matches.
-// set: property -> value source, written into the item an add or update (which then needs no body)
+// set: property -> value source, written into the item an add or update (which then need no body)
 //   answers; "{Prop}" in it stands for that property of the item, e.g. "=TXD-{Id}".
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
 // IsExcel=true as a base64 workbook (ReportDocuments.cs).
+// nest answers the item with a copy of itself under that property (a reply that carries the request back);
 // select answers one property of the item; dictKey/dictValue turn a list into a dictionary;
 // returns "true" answers true, "none" answers 204. A user's Password is never answered.
 using System.Globalization;
@@ -36,6 +39,8 @@ public class RouteEntry
 	public string DictKey { get; set; }
 	public string DictValue { get; set; }
 	public string Returns { get; set; }
+	public string Parent { get; set; }
+	public string Nest { get; set; }
 }
 
 public class Store
@@ -169,7 +174,7 @@ public class Store
 			case "add":
 				if (body is JsonArray many)
 					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
-				if (body is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				if ((body ?? (r.Set is null ? null : new JsonObject())) is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
 				var added = Add(r.Collection, WithFilters(one, filters));
 				return Answer(r, r.Set is null ? added : Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added)));
 			case "update":
@@ -178,6 +183,17 @@ public class Store
 				foreach (var (key, value) in Settings(changes)) changes[key] = value?.DeepClone();
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? Results.NotFound() : Answer(r, updated);
+			case "count":
+				return Json(Query(r.Collection, Match).Count);
+			case "chain":
+				var chain = Query(r.Collection, Match).Take(1).ToList();
+				while (chain.Count > 0 && Text(chain[0], r.Parent) is { Length: > 0 } parent && chain.Count < 100)
+				{
+					var up = Query(r.Collection, i => Text(i, "Id") == parent).FirstOrDefault();
+					if (up is null) break;
+					chain.Insert(0, up);
+				}
+				return Answer(r, chain);
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
 				if (deleted.Count == 0) return Results.NotFound();
@@ -189,6 +205,8 @@ public class Store
 	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
 	private static bool Meets(JsonObject item, string property, string value)
 	{
+		if (property.EndsWith('~'))
+			return Text(item, property[..^1]).Contains(value, StringComparison.OrdinalIgnoreCase);
 		if (!property.EndsWith(">=") && !property.EndsWith("<="))
 			return string.Equals(Text(item, property), value, StringComparison.OrdinalIgnoreCase);
 		var have = Text(item, property[..^2]);
@@ -237,6 +255,7 @@ public class Store
 	{
 		if (r.Returns == "true") return Json(true);
 		if (r.Returns == "none") return Results.NoContent();
+		if (r.Nest is not null) item[r.Nest] = item.DeepClone();
 		return Json(r.Select is null ? Hide(r, item) : item[r.Select]?.DeepClone());
 	}
 

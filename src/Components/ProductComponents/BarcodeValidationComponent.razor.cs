@@ -105,6 +105,8 @@ namespace GaldaTra.Common.Components.ProductComponents
         {
             Barcode = args;
             await BarcodeChanged.InvokeAsync(args);
+            // Opened on its own route, with no parent to ask, the box checks the code itself.
+            if (!BarcodeChanged.HasDelegate) await IsDuplicateBarcode();
         }
 
         /// <summary>

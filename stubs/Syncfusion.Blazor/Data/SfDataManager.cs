@@ -69,7 +69,8 @@ namespace Syncfusion.Blazor.Data
         {
             if (AdaptorInstance != null)
                 return Normalize<T>(await AdaptorInstance.ReadAsync(dm), dm, false);
-            if (Data != null)
+            // A web address, when given, is read in place of a local list.
+            if (Data != null && string.IsNullOrEmpty(Url))
                 return DataOperations.Execute(Data.OfType<T>(), dm);
             if (string.IsNullOrEmpty(Url))
                 return new DataResult { Result = new List<T>() };

@@ -335,7 +335,7 @@ namespace Syncfusion.Blazor.Grids
             if (data != null)
             {
                 var args = new ActionEventArgs<TValue> { RequestType = Action.Save, Action = "Add", Data = data, RowIndex = index ?? 0 };
-                await RunAction(args, () => { Insert(data, index ?? 0); return Task.CompletedTask; });
+                await RunAction(args, () => { Insert(args.Data ?? data, index ?? 0); return Task.CompletedTask; });
                 return;
             }
             var add = new ActionEventArgs<TValue> { RequestType = Action.Add, Data = NewItem(), RowIndex = NewRow };
@@ -358,8 +358,9 @@ namespace Syncfusion.Blazor.Grids
                 RowData = _editOriginal, RowIndex = isAdd ? 0 : _editIndex
             };
             if (!await ActionBegin(args)) return;
-            if (isAdd) Insert(_editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
-            else Copy(_editRow, _editOriginal);
+            // The handler may swap args.Data for the record it saved (with the server's Id).
+            if (isAdd) Insert(args.Data ?? _editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
+            else Copy(args.Data ?? _editRow, _editOriginal);
             StopEditing();
             await LoadAsync();
             await ActionComplete(args);

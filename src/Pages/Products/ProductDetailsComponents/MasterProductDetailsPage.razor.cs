@@ -126,11 +126,8 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
 					// Throws if ProductId is not among the master's variants, because First finds
 					// no match; the index is only 0 when Products itself is null.
 					var index = ProductMaster.Products?.ToList().IndexOf(ProductMaster.Products.First(p => p.Id == ProductId)) ?? 0;
-					// The tab index is shifted by one while ShowEcommerceDescription is true.
-					// Example: a variant at list index 2 selects tab 3. OnInitializedAsync sets
-					// the flag before parameters are first applied, so the shift holds on the
-					// first load.
-					SelectedVariant = ShowEcommerceDescription ? index + 1 : index;
+					// Each variant has one tab, in list order, so its index is the tab to select.
+					SelectedVariant = index;
 				}
 				InformationFetched = true;
 			}
