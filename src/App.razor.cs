@@ -140,7 +140,7 @@ public class App : ComponentBase, IDisposable, IAsyncDisposable
     {
         builder.OpenComponent<LayoutView>(0);
         builder.AddComponentParameter(1, "Layout", typeof(EmptyLayout));
-        builder.AddAttribute(2, "ChildContent", (RenderFragment)(content => content.AddMarkupContent(0, "<_404></_404>")));
+        builder.AddAttribute(2, "ChildContent", (RenderFragment)(content => { content.OpenComponent<Pages._404>(0); content.CloseComponent(); }));
         builder.CloseComponent();
     }
 

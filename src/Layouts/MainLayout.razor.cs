@@ -211,6 +211,7 @@ namespace GaldaTra.Common.Layouts
         protected override async Task OnInitializedAsync()
         {
             await base.OnInitializedAsync();
+            sidebarService.OnSidebarCollapseChanged += OnSidebarChanged;
             IsConnectedToInternet = await NetworkStatusHelper.CheckInternetConnection();
             await this.sharedAuthService.GetActiveUserCompany(false);
             await NetworkStatusHelper.InitializeAsync(true);

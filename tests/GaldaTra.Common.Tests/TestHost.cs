@@ -2,9 +2,17 @@ using System.Net.Http.Json;
 using Bunit;
 using GaldaTra.Common;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using SoldaRa.PointOfSale.Data;
 using SoldaRa.Shared.ViewModels;
 
 namespace GaldaTra.Common.Tests;
@@ -12,30 +20,43 @@ namespace GaldaTra.Common.Tests;
 /// <summary>
 /// The services as the client builds them: RegisterServices plus what the WebAssembly host adds
 /// (an HttpClient with a BaseAddress, configuration; bunit gives NavigationManager and IJSRuntime),
-/// with the HttpClient talking to stubs/Api in process. Every request sent is kept in Sent.
+/// with the HttpClient talking to stubs/Api in process on a local port (so the SignalR hubs answer
+/// too), the browser online and the POS store on a SQLite file of its own. Every request sent is
+/// kept in Sent.
 /// </summary>
 public sealed class TestHost : IAsyncDisposable
 {
     public BunitContext Context { get; } = new();
     public List<HttpRequestMessage> Sent { get; } = new();
     private readonly WebApplicationFactory<global::Program> api;
+    private readonly string store = Path.Combine(Path.GetTempPath(), $"pos-{Guid.NewGuid():N}.db");
 
     public TestHost(int tokenMinutes = 30, Action<IServiceCollection> configure = null)
     {
         api = new WebApplicationFactory<global::Program>()
-            .WithWebHostBuilder(b => b.UseSetting("TokenMinutes", tokenMinutes.ToString()));
-        var http = api.CreateDefaultClient(new Recorder(Sent));
+            .WithWebHostBuilder(b => b.UseSetting("TokenMinutes", tokenMinutes.ToString()).UseSetting("Urls", "http://127.0.0.1:0"));
+        api.UseKestrel();
+        api.StartServer();
+        var address = api.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+        var http = new HttpClient(new Recorder(Sent) { InnerHandler = new HttpClientHandler() }) { BaseAddress = new Uri(address + "/") };
         Context.JSInterop.Mode = JSRuntimeMode.Loose;
+        Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
+        Context.JSInterop.Setup<string>("getUserTimeZone").SetResult("UTC");
+        Context.JSInterop.Setup<IEnumerable<string>>("eval", "Object.keys(localStorage)").SetResult([]);
         Context.Services.AddSingleton(http);
+        // bunit's stand-ins for authorization give way to the app's own (AddAuthorizationCore, AuthStateProvider).
+        Context.Services.RemoveAll<IAuthorizationService>();
+        Context.Services.RemoveAll<AuthenticationStateProvider>();
         Context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
         Context.Services.RegisterServices(new ApplicationSettings());
+        Context.Services.AddDbContextFactory<POSDbContext>(o => o.UseSqlite($"Data Source={store};Pooling=false"));
         configure?.Invoke(Context.Services);
     }
 
     /// <summary>Signs in on the stand-in server and keeps the tokens where the login page keeps them.</summary>
-    public async Task<string> SignIn()
+    public async Task<string> SignIn(string user = "admin", string password = "Admin@123")
     {
-        var response = await Get<HttpClient>().PostAsJsonAsync("api/Auth/Login", new { Email = "admin", Password = "Admin@123" });
+        var response = await Get<HttpClient>().PostAsJsonAsync("api/Auth/Login", new { Email = user, Password = password });
         var token = response.Headers.GetValues("token").Single();
         Store("token", token);
         Store("refreshToken", response.Headers.GetValues("refreshToken").Single());
@@ -47,10 +68,18 @@ public sealed class TestHost : IAsyncDisposable
 
     public T Get<T>() => Context.Services.GetRequiredService<T>();
 
+    /// <summary>Opens the whole app at an address, as the browser does.</summary>
+    public IRenderedComponent<App> Open(string uri)
+    {
+        Get<NavigationManager>().NavigateTo(uri);
+        return Context.Render<App>();
+    }
+
     public async ValueTask DisposeAsync()
     {
         await Context.DisposeAsync();
         await api.DisposeAsync();
+        File.Delete(store);
     }
 
     private sealed class Recorder(List<HttpRequestMessage> sent) : DelegatingHandler

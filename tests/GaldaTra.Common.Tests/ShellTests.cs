@@ -1,0 +1,166 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+
+namespace GaldaTra.Common.Tests;
+
+/// <summary>The start: sign-in, home, forgot password, dashboard, profile and the main layout, through the app's router.</summary>
+public class ShellTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    private static bool Asked(TestHost host, string path) => host.Sent.Any(r => r.RequestUri!.AbsolutePath == path);
+
+    private static async Task<IRenderedComponent<App>> OpenSignedIn(TestHost host, string uri, string user = "admin", string password = "Admin@123")
+    {
+        await host.SignIn(user, password);
+        return host.Open(uri);
+    }
+
+    private static void SignInOnPage(IRenderedComponent<App> app, string user, string password)
+    {
+        app.WaitForElement("form", Wait);
+        app.Find("input[type=text]").Change(user);
+        app.Find("input[type=password]").Change(password);
+        app.Find("form").Submit();
+    }
+
+    [Fact]
+    public async Task Login_shows_the_servers_message_for_a_wrong_password_and_goes_home_with_the_right_one()
+    {
+        await using var host = new TestHost();
+        var app = host.Open("/Login");
+
+        SignInOnPage(app, "admin", "wrong");
+        app.WaitForAssertion(() => Assert.Contains("Invalid user name or password.", app.Find("h6").TextContent), Wait);
+
+        SignInOnPage(app, "admin", "Admin@123");
+        app.WaitForAssertion(() => Assert.Equal("http://localhost/", host.Get<NavigationManager>().Uri), Wait);
+        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.setItem"], i => (string)i.Arguments[0]! == "token");
+    }
+
+    [Fact]
+    public async Task Login_refuses_empty_fields_without_asking_the_server()
+    {
+        await using var host = new TestHost();
+        var app = host.Open("/Login");
+
+        app.WaitForElement("form", Wait).Submit();
+        app.WaitForAssertion(() => Assert.Equal("Please provide a password", app.Find(".validation-message").TextContent), Wait);
+
+        SignInOnPage(app, " ", "Admin@123");
+        await Task.Delay(500);
+        Assert.False(Asked(host, "/api/Auth/Login"));
+        Assert.EndsWith("/Login", host.Get<NavigationManager>().Uri);
+    }
+
+    [Fact]
+    public async Task Home_shows_the_company_and_location_switches_language_and_opens_the_back_office()
+    {
+        await using var host = new TestHost();
+        await host.SignIn();
+        var app = host.Open("/");
+
+        app.WaitForAssertion(() => Assert.Contains("GaldaTra Trading", app.Find(".home-navbar").TextContent), Wait);
+        Assert.Contains("Main Store", app.Find(".form-container").TextContent);
+
+        app.FindAll(".home-navbar-button button").Single(b => b.TextContent.Contains("عربي")).Click();
+        app.WaitForAssertion(() => Assert.Contains(app.FindAll(".home-navbar-button button"), b => b.TextContent.Contains("English")), Wait);
+        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.setItem"], i => (string)i.Arguments[0]! == "BlazorCulture" && (string)i.Arguments[1]! == "ar");
+
+        app.FindAll(".home-module .block").Last().Click();
+        app.WaitForAssertion(() => Assert.EndsWith("/BO/Dashboard", host.Get<NavigationManager>().Uri), Wait);
+    }
+
+    [Fact]
+    public async Task Dashboard_shows_the_shift_cards_the_top_categories_and_the_menus_in_the_sidebar()
+    {
+        await using var host = new TestHost();
+        var app = await OpenSignedIn(host, "/BO/Dashboard");
+
+        app.WaitForAssertion(() => Assert.Contains("SH-0001", app.Find(".body-wrapper").TextContent), Wait);
+        var body = app.Find(".body-wrapper").TextContent;
+        Assert.Contains("Current Active Shift Users", body);
+        Assert.Contains("Beverages", body);
+        app.WaitForAssertion(() => Assert.Contains(app.FindAll(".sidebar a"), a => a.GetAttribute("href") == "/BO/Users"), Wait);
+    }
+
+    [Fact]
+    public async Task The_sidebar_and_the_dashboard_follow_the_users_permissions()
+    {
+        await using var host = new TestHost();
+        var app = await OpenSignedIn(host, "/BO/Dashboard", "cashier", "Cashier@123");
+
+        app.WaitForAssertion(() => Assert.Contains("Point of Sale", app.Find(".sidebar").TextContent), Wait);
+        var sidebar = app.Find(".sidebar").TextContent;
+        Assert.DoesNotContain("Administration", sidebar);
+        Assert.DoesNotContain(app.FindAll(".sidebar a"), a => a.GetAttribute("href") == "/BO/Users");
+        app.WaitForAssertion(() => Assert.Contains("Current Active Shift Users", app.Find(".body-wrapper").TextContent), Wait);
+        Assert.DoesNotContain("Critical Inventory Level", app.Find(".body-wrapper").TextContent);
+    }
+
+    [Fact]
+    public async Task Forgot_password_sends_the_address_to_the_server_and_says_a_mail_is_on_its_way()
+    {
+        await using var host = new TestHost();
+        var app = host.Open("/ForgotPassword");
+
+        app.WaitForElement("input", Wait).Change("admin@galdatra.test");
+        app.Find("form").Submit();
+
+        app.WaitForAssertion(() => Assert.Contains("An email has been sent to you", app.Markup), Wait);
+        Assert.True(Asked(host, "/api/Auth/ForgotPassword"));
+    }
+
+    [Fact]
+    public async Task Profile_shows_the_user_and_changes_the_password_on_the_server()
+    {
+        await using var host = new TestHost();
+        var app = await OpenSignedIn(host, "/BO/profile");
+
+        app.WaitForAssertion(() => Assert.Equal("admin@galdatra.test", app.Find(".email").TextContent), Wait);
+        app.WaitForAssertion(() => Assert.Contains("Main Store", app.Find(".locations").TextContent), Wait);
+        app.FindAll(".actions button").First(b => b.TextContent.Contains("Change Password")).Click();
+        app.WaitForElement("input[placeholder='Current Password']", Wait).Change("Admin@123");
+        app.Find("input[placeholder='New Password']").Change("Admin@456");
+        app.Find("input[placeholder='Confirm Password']").Input("Admin@456");
+        app.FindAll(".e-footer-content button").First(b => b.TextContent == "OK").Click();
+
+        app.WaitForAssertion(() => Assert.True(Asked(host, "/api/Auth/ChangePassword")), Wait);
+        await host.SignIn("admin", "Admin@456");
+    }
+
+    [Fact]
+    public async Task The_layout_logs_out_to_the_login_page()
+    {
+        await using var host = new TestHost();
+        var app = await OpenSignedIn(host, "/BO/Dashboard");
+
+        app.WaitForElement(".page-header", Wait).QuerySelectorAll("button").Single(b => b.TextContent.Contains("Log Out")).Click();
+        app.WaitForElement(".page-header .e-dialog button.default-button", Wait).Click();
+
+        app.WaitForAssertion(() => Assert.EndsWith("/Login", host.Get<NavigationManager>().Uri), Wait);
+        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.removeItem"], i => (string)i.Arguments[0]! == "token");
+    }
+
+    [Fact]
+    public async Task The_layout_shows_when_the_browser_is_offline_and_goes_to_the_offline_page()
+    {
+        await using var host = new TestHost();
+        host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(false);
+        var app = await OpenSignedIn(host, "/BO/Dashboard");
+
+        app.WaitForAssertion(() => Assert.Contains("Disconnected", app.Find(".page-header").TextContent), Wait);
+        // What the browser's offline event calls (monitorNetworkStatus).
+        await app.InvokeAsync(() => host.Get<Helper.NetworkStatusHelper>().UpdateNetworkStatus(false));
+        Assert.EndsWith("/Offline", host.Get<NavigationManager>().Uri);
+    }
+
+    [Fact]
+    public async Task An_unknown_address_shows_the_not_found_page()
+    {
+        await using var host = new TestHost();
+        var app = host.Open("/no/such/page");
+
+        Assert.Contains("Page Not Found", app.Find(".error-message").TextContent);
+    }
+}
