@@ -112,7 +112,7 @@ public class ShellTests
     }
 
     [Fact]
-    public async Task Profile_shows_the_user_and_changes_the_password_on_the_server()
+    public async Task Profile_shows_the_user_changes_the_password_on_the_server_and_opens_the_dialog_again()
     {
         await using var host = new TestHost();
         var app = await OpenSignedIn(host, "/BO/profile");
@@ -127,6 +127,8 @@ public class ShellTests
 
         app.WaitForAssertion(() => Assert.True(Asked(host, "/api/Auth/ChangePassword")), Wait);
         await host.SignIn("admin", "Admin@456");
+        app.FindAll(".actions button").First(b => b.TextContent.Contains("Change Password")).Click();
+        app.WaitForElement("input[placeholder='Current Password']", Wait);
     }
 
     [Fact]

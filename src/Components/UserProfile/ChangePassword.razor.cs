@@ -56,6 +56,7 @@ namespace GaldaTra.Common.Components.UserProfile
         public void CancelClick()
         {
             Visibility = false;
+            VisibilityChanged.InvokeAsync(Visibility);
             ClearFormData();
             StateHasChanged();
         }
@@ -74,6 +75,7 @@ namespace GaldaTra.Common.Components.UserProfile
                     {
                         toastService.ShowSuccess(Translate("Password was changed successfully"));
                             Visibility = false;
+                        await VisibilityChanged.InvokeAsync(Visibility);
                         ClearFormData();
                     }
                     else
