@@ -9,16 +9,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using SoldaRa.Shared.Models;
 using Syncfusion.Blazor.Data;
 using System.Linq;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Dictionary;
-using SoldaRa.Shared.RequestDto;
 using SoldaRa.Shared.ResponseDto;
 using GaldaTra.Common.ViewModels.DictionaryViewModels;
 using GaldaTra.Common.Extensions;
-using SoldaRa.PointOfSale.Shared.ResponseDto.WarehouseAgentServiceResponseDto;
 
 namespace GaldaTra.Common.Components.Dictionary
 {

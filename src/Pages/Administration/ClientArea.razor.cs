@@ -7,8 +7,6 @@ using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Administration;
 using GaldaTra.Common.ViewModels.Dashboard;
-using GaldaTra.Common.ViewModels.DropDown;
-using GaldaTra.Common.ViewModels.UI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

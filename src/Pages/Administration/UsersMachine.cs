@@ -17,7 +17,6 @@ using GaldaTra.Common.Components.SearchBoxes;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.Pages.Administration.Templates;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.ViewModels.ResponseDto;
@@ -192,7 +191,7 @@ namespace GaldaTra.Common.Pages.Administration
                             // Double-click editing is off so rows only enter edit mode through the
                             // Edit command button, which itself depends on canEdit.
                             grid.AddAttribute(56, "AllowEditOnDblClick", false);
-                            grid.AddAttribute(57, "Mode", EditMode.Normal);
+                            grid.AddAttribute(57, "Mode", Syncfusion.Blazor.Grids.EditMode.Normal);
                             grid.CloseComponent();
 
                             grid.OpenComponent<GridColumns>(59);

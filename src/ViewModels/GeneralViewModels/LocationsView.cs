@@ -2,5 +2,6 @@ namespace GaldaTra.Common.ViewModels.GeneralViewModels;
 
 public class LocationsView
 {
-    public int Id { get; set; }
+    public short Id { get; set; }
+    public string LocationName { get; set; } = string.Empty;
 }

@@ -3,6 +3,8 @@ namespace GaldaTra.Common.ViewModels.GeneralViewModels;
 public class UserLocationAccessView
 {
     public int Id { get; set; }
+    public int UserId { get; set; }
+    public byte CompanyId { get; set; }
     public bool IsInventory { get; set; }
     public short LocationId { get; set; }
     public string LocationName { get; set; } = string.Empty;

@@ -106,6 +106,7 @@ namespace Syncfusion.Blazor.Grids
     public class CellSavedArgs<T>
     {
         public T RowData { get; set; }
+        public T Data { get => RowData; set => RowData = value; }
         public string ColumnName { get; set; }
         public object Value { get; set; }
         public object PreviousValue { get; set; }
@@ -210,6 +211,7 @@ namespace Syncfusion.Blazor.Grids
         public double? Max { get; set; }
         public bool Email { get; set; }
         public bool Number { get; set; }
+        public Dictionary<string, object> Messages { get; set; }
     }
 
     /// <summary>What a footer aggregate template gets: each aggregate of its column, as text.</summary>

@@ -5,7 +5,6 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.UIComponents.Models;
 using GaldaTra.Common.UIComponents.Tables;
-using GaldaTra.Common.Utilities.Services;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;
 using SoldaRa.PointOfSale.ViewModels;

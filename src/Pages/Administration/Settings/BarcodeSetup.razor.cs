@@ -672,7 +672,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
             builder.AddAttribute(2, "AllowEditing", true);
             builder.AddAttribute(3, "AllowDeleting", true);
             builder.AddAttribute(4, "AllowEditOnDblClick", false);
-            builder.AddAttribute(5, "Mode", EditMode.Dialog);
+            builder.AddAttribute(5, "Mode", Syncfusion.Blazor.Grids.EditMode.Dialog);
             builder.AddAttribute(6, "ShowDeleteConfirmDialog", true);
             builder.AddAttribute(7, "HeaderTemplate", (RenderFragment<object>)(header => headerBuilder =>
             {

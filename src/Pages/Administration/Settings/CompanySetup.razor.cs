@@ -25,9 +25,6 @@ using GaldaTra.Common.Services.Settings;
 using GaldaTra.Common.Shared;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
-using GaldaTra.Common.ViewModels.Inventory;
-using GaldaTra.Common.ViewModels.Selling;
-using static GaldaTra.Common.Helper.Constants.Constants;
 
 namespace GaldaTra.Common.Pages.Administration.Settings;
 

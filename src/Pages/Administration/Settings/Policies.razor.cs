@@ -475,7 +475,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
             builder.AddComponentParameter(48, "AllowEditing", edit);
             builder.AddComponentParameter(49, "ShowConfirmDialog", false);
             builder.AddComponentParameter(50, "AllowEditOnDblClick", true);
-            builder.AddComponentParameter(51, "Mode", EditMode.Batch);
+            builder.AddComponentParameter(51, "Mode", Syncfusion.Blazor.Grids.EditMode.Batch);
             builder.CloseComponent();
             builder.AddMarkupContent(52, "\n\n\n                                    ");
 

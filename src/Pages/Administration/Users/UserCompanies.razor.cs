@@ -23,6 +23,7 @@ using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;
 
 using SoldaRa.Shared.ViewModels;
+using Action = System.Action;
 
 namespace GaldaTra.Common.Pages.Administration.Users
 {

@@ -18,10 +18,7 @@ using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Popups;
 
 using GaldaTra.Common.Components.Utilities;
-using GaldaTra.Common.Constants;
-using GaldaTra.Common.ErpReports;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.MultiLanguage;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels;

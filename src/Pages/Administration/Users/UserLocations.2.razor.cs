@@ -15,7 +15,6 @@ using GaldaTra.Common.Layouts;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.UIComponents.Tables;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
-using GaldaTra.Shared.Models.GeneralModels;
 
 namespace GaldaTra.Common.Pages.Administration.Users
 {

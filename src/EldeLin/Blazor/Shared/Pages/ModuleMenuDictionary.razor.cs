@@ -6,7 +6,6 @@ using Syncfusion.Blazor.TreeGrid;
 using GaldaTra.Common.Components.Dictionary;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Dictionary;
-using GaldaTra.Common.ViewModels.Auth;
 using GaldaTra.Common.ViewModels.DictionaryViewModels;
 
 namespace EldeLin.Blazor.Shared.Pages

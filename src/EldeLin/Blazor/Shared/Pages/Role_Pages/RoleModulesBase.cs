@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.Grids;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Layout;
 using GaldaTra.Common.Services.Administration;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;

@@ -1,5 +1,0 @@
-namespace SoldaRa.PointOfSale.ViewModels;
-
-public class UserExtraDetailsDto
-{
-}
