@@ -6,7 +6,8 @@
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
 // action: list | paged | first | get | add | update | delete.
 // where: item property -> value source; a source is a route or query value name, "header:Name",
-//   "claim:name" (from the signed-in user's token), or "=literal". An empty source value skips
+//   "claim:name" (from the signed-in user's token), or "=literal"; a leading "!" keeps the items whose
+//   property differs from that value instead. An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
@@ -116,8 +117,10 @@ public class Store
 			else if (r.Action == "update" && body is JsonObject b) where = new() { ["Id"] = "=" + Text(b, "Id") };
 		}
 		var filters = new List<(string Property, string Value)>();
-		foreach (var (property, source) in where)
+		var unlike = new List<(string Property, string Value)>();
+		foreach (var (property, from) in where)
 		{
+			var source = from.TrimStart('!');
 			string value = source switch
 			{
 				_ when source.StartsWith('=') => source[1..],
@@ -125,10 +128,11 @@ public class Store
 				_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
 				_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault(),
 			};
-			if (!string.IsNullOrEmpty(value)) filters.Add((property, value));
+			if (!string.IsNullOrEmpty(value)) (from.StartsWith('!') ? unlike : filters).Add((property, value));
 			else if (r.Action is "get" or "update" or "delete") return Results.NotFound();
 		}
-		bool Match(JsonObject item) => filters.All(f => string.Equals(Text(item, f.Property), f.Value, StringComparison.OrdinalIgnoreCase));
+		bool Match(JsonObject item) => filters.All(f => string.Equals(Text(item, f.Property), f.Value, StringComparison.OrdinalIgnoreCase))
+			&& !unlike.Any(f => string.Equals(Text(item, f.Property), f.Value, StringComparison.OrdinalIgnoreCase));
 
 		switch (r.Action)
 		{

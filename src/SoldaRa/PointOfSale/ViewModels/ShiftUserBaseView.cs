@@ -3,5 +3,5 @@ namespace SoldaRa.PointOfSale.ViewModels;
 public class ShiftUserBaseView
 {
     public string MachineName { get; set; } = string.Empty;
-    public byte StatusId { get; set; }
+    public int StatusId { get; set; }
 }

@@ -2,5 +2,5 @@ namespace SoldaRa.Shared.Enums;
 
 public enum PaymentTypes : byte
 {
-    CreditNote = 1,
+    CreditNote = 21,
 }

@@ -2,8 +2,8 @@ namespace SoldaRa.Shared.Enums;
 
 public enum PosProfilePoliciesEnum
 {
-    VoidInvoice = 1,
-    HoldingSale = 2,
+    VoidInvoice = 2,
     CancelationOfInvoice = 3,
-    Replacement = 4,
+    HoldingSale = 7,
+    Replacement = 8,
 }
