@@ -10,9 +10,24 @@
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
+// orderBy: "Prop" or "Prop desc", the order of a list (and of a page when the query gives none).
 // first answers 204 and get, update and delete answer 404 when nothing matches.
-// select answers one property of the item; dictKey/dictValue turn a list into a dictionary;
-// returns "true" answers true, "none" answers 204. A user's Password is never answered.
+// select answers one property of the item (of each item of a list); dictKey/dictValue turn a list
+// into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer }.
+// A user's Password is never answered.
+// Sources may also be "body:Prop" (the request body's property; an array matches any of its
+// elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
+// set: property -> source, written on add, and on update instead of the body.
+// each: on add, a body array source; one item is added per element.
+// unique: properties that an add may not repeat (400 "<value> already exists.").
+// join: name -> { collection, on: { their property: source }, select, one, count }, the related
+//   items (or their select property, the first one, or their count) put on each answered item.
+// with / without: { collection, on } keeps only items that have / lack a related item. A join may
+//   hold a with of its own, whose on reads the joined item as "item:" and the answered one as "outer:".
+// then: further entries run after this one on the same request (until one answers an error);
+//   the last one answers, and
+//   "last:Prop" reads the item that the step before wrote or read. An add whose where source is
+//   empty adds nothing (204).
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -27,6 +42,26 @@ public class RouteEntry
 	public string DictKey { get; set; }
 	public string DictValue { get; set; }
 	public string Returns { get; set; }
+	public Dictionary<string, string> Set { get; set; }
+	public Dictionary<string, JoinEntry> Join { get; set; }
+	public JoinEntry With { get; set; }
+	public JoinEntry Without { get; set; }
+	public List<string> Unique { get; set; }
+	public string Each { get; set; }
+	public string OrderBy { get; set; }
+	public string Wrap { get; set; }
+	public List<RouteEntry> Then { get; set; }
+}
+
+/// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
+public class JoinEntry
+{
+	public string Collection { get; set; }
+	public Dictionary<string, string> On { get; set; } = new();
+	public string Select { get; set; }
+	public bool One { get; set; }
+	public bool Count { get; set; }
+	public JoinEntry With { get; set; }
 }
 
 public class Store
@@ -72,11 +107,11 @@ public class Store
 	{
 		lock (gate)
 		{
-			var item = Items(collection).FirstOrDefault(match);
-			if (item is null) return null;
-			foreach (var (key, value) in changes.ToList())
-				item[key] = value?.DeepClone();
-			return (JsonObject)item.DeepClone();
+			var items = Items(collection).Where(match).ToList();
+			foreach (var item in items)
+				foreach (var (key, value) in changes.ToList())
+					item[key] = value?.DeepClone();
+			return (JsonObject)items.FirstOrDefault()?.DeepClone();
 		}
 	}
 
@@ -98,11 +133,9 @@ public class Store
 		return items;
 	}
 
-	/// <summary>Serves one routes.json entry.</summary>
+	/// <summary>Serves one routes.json entry: its action, then the steps in then; the last one answers.</summary>
 	public async Task<IResult> Handle(RouteEntry r, HttpContext ctx, Func<HttpContext, string, string> claim)
 	{
-		var where = r.Where ?? new();
-		var routeKeys = ctx.Request.RouteValues.Keys.ToList();
 		var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
 		JsonNode body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, Options) switch
 		{
@@ -110,83 +143,148 @@ public class Store
 			JsonArray a => new JsonArray(a.Select(n => n is JsonObject o ? Pascal(o) : n?.DeepClone()).ToArray()),
 			var n => n,
 		};
+		var (answer, last) = Run(r, ctx, claim, body, null);
+		foreach (var step in r.Then ?? [])
+		{
+			if (answer is IStatusCodeHttpResult { StatusCode: >= 400 }) break;
+			(answer, last) = Run(step, ctx, claim, body, last);
+		}
+		return answer;
+	}
+
+	/// <summary>What a source gives: a route, query, header, claim or literal value as text, or the body's or an item's own JSON.</summary>
+	private static JsonNode Node(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null) => source switch
+	{
+		_ when source.StartsWith("last:") => last?[source[5..]],
+		_ when source.StartsWith("outer:") => outer?[source[6..]],
+		_ when source.StartsWith('=') => JsonValue.Create(source[1..]),
+		_ when source.StartsWith("header:") => JsonValue.Create(ctx.Request.Headers[source[7..]].FirstOrDefault()),
+		_ when source.StartsWith("claim:") => JsonValue.Create(claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException()),
+		_ when source.StartsWith("body:") => body is JsonObject b ? b[char.ToUpperInvariant(source[5]) + source[6..]] : null,
+		_ when source.StartsWith("item:") => item?[source[5..]],
+		"each" => each,
+		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault()),
+	};
+
+	/// <summary>The values a source gives as text: each element of an array, none when it is missing or empty.</summary>
+	private static List<string> Values(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null)
+	{
+		var node = Node(source, ctx, claim, body, item, each, last, outer);
+		return (node is JsonArray many ? many.Select(Plain) : [Plain(node)]).Where(v => !string.IsNullOrEmpty(v)).ToList();
+	}
+
+	private static string Plain(JsonNode node) => node is JsonValue v && v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : node?.ToJsonString() ?? "";
+
+	private static JsonNode Typed(string value) => int.TryParse(value, out var n) ? n : bool.TryParse(value, out var b) ? b : value;
+
+	/// <summary>Whether another collection holds an item that matches this one on every pair of on.</summary>
+	private List<JsonObject> Related(JoinEntry j, JsonObject item, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject outer = null)
+	{
+		var on = j.On.Select(p => (p.Key, Values: Values(p.Value, ctx, claim, body, item, outer: outer))).ToList();
+		return Query(j.Collection, other => on.All(p => p.Values.Contains(Text(other, p.Key), StringComparer.OrdinalIgnoreCase))
+			&& (j.With is null || Related(j.With, other, ctx, claim, body, item).Count > 0));
+	}
+
+	/// <summary>Runs one entry; answers its result and the item it wrote or read, for a next step's "last:" sources.</summary>
+	private (IResult, JsonObject) Run(RouteEntry r, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject last)
+	{
+		var where = r.Where ?? new();
+		var routeKeys = ctx.Request.RouteValues.Keys.ToList();
 		if (r.Where is null && r.Action is "get" or "update" or "delete")
 		{
 			if (routeKeys.Count == 1) where = new() { ["Id"] = routeKeys[0] };
 			else if (r.Action == "update" && body is JsonObject b) where = new() { ["Id"] = "=" + Text(b, "Id") };
 		}
-		var filters = new List<(string Property, string Value)>();
+		var filters = new List<(string Property, List<string> Values)>();
 		foreach (var (property, source) in where)
 		{
-			string value = source switch
-			{
-				_ when source.StartsWith('=') => source[1..],
-				_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
-				_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
-				_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault(),
-			};
-			if (!string.IsNullOrEmpty(value)) filters.Add((property, value));
-			else if (r.Action is "get" or "update" or "delete") return Results.NotFound();
+			var values = Values(source, ctx, claim, body, last: last);
+			if (values.Count > 0) filters.Add((property, values));
+			else if (r.Action is "get" or "update" or "delete") return (Results.NotFound(), null);
+			else if (r.Action == "add") return (Results.NoContent(), null);
 		}
-		bool Match(JsonObject item) => filters.All(f => string.Equals(Text(item, f.Property), f.Value, StringComparison.OrdinalIgnoreCase));
+		bool Match(JsonObject item) => filters.All(f => f.Values.Contains(Text(item, f.Property), StringComparer.OrdinalIgnoreCase))
+			&& (r.With is null || Related(r.With, item, ctx, claim, body).Count > 0)
+			&& (r.Without is null || Related(r.Without, item, ctx, claim, body).Count == 0);
+		JsonObject Shape(JsonObject item)
+		{
+			foreach (var (name, j) in r.Join ?? [])
+			{
+				var related = Related(j, item, ctx, claim, body);
+				item[name] = j.Count ? related.Count
+					: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
+					: new JsonArray(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone()).ToArray());
+			}
+			return item;
+		}
+		JsonObject Fill(JsonObject item, JsonNode each = null)
+		{
+			foreach (var (property, values) in filters)
+				item[property] = Typed(values[0]);
+			foreach (var (property, source) in r.Set ?? [])
+				item[property] = Node(source, ctx, claim, body, item, each, last) switch
+				{
+					JsonValue v when v.GetValueKind() == JsonValueKind.String => Typed(v.GetValue<string>()),
+					var n => n?.DeepClone(),
+				};
+			return item;
+		}
+		IResult Added(JsonObject item)
+		{
+			var taken = r.Unique?.FirstOrDefault(p => Query(r.Collection, o => string.Equals(Text(o, p), Text(item, p), StringComparison.OrdinalIgnoreCase)).Count > 0);
+			return taken is null ? null : Results.Text($"{Text(item, taken)} already exists.", "text/plain", statusCode: 400);
+		}
 
 		switch (r.Action)
 		{
 			case "list":
-				return Answer(r, Query(r.Collection, Match));
+				return (Answer(r, Sorted(Query(r.Collection, Match), r.OrderBy).Select(Shape).ToList()), null);
 			case "paged":
-				return Paged(r, ctx.Request.Query, Query(r.Collection, Match));
+				return (Paged(r, ctx.Request.Query, Query(r.Collection, Match), Shape), null);
 			case "first":
 			case "get":
 				var found = Query(r.Collection, Match).FirstOrDefault();
-				if (found is null) return r.Action == "first" ? Results.NoContent() : Results.NotFound();
-				return Answer(r, found);
+				if (found is null) return (r.Action == "first" ? Results.NoContent() : Results.NotFound(), null);
+				return (Answer(r, Shape(found)), found);
 			case "add":
+				if (r.Each is not null)
+					return (Answer(r, (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Add(r.Collection, Shape(Fill(new JsonObject(), e))))).ToList()), null);
 				if (body is JsonArray many)
-					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
-				if (body is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
-				return Answer(r, Add(r.Collection, WithFilters(one, filters)));
+					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
+				if (body is not (JsonObject or null) && r.Set is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
+				var one = Shape(Fill(body is JsonObject o ? (JsonObject)o.DeepClone() : new JsonObject()));
+				if (Added(one) is { } refused) return (refused, null);
+				var added = Add(r.Collection, one);
+				return (Answer(r, Shape(added)), added);
 			case "update":
-				if (body is not JsonObject changes) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				var changes = r.Set is null ? body as JsonObject : Fill(new JsonObject());
+				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var updated = Update(r.Collection, Match, changes);
-				return updated is null ? Results.NotFound() : Answer(r, updated);
+				return updated is null ? (Results.NotFound(), null) : (Answer(r, Shape(updated)), updated);
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
-				if (deleted.Count == 0) return Results.NotFound();
-				return deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted);
+				if (deleted.Count == 0) return (Results.NotFound(), null);
+				return (deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted), deleted[0]);
 		}
-		return Results.Problem($"Unknown action {r.Action} in routes.json.");
+		return (Results.Problem($"Unknown action {r.Action} in routes.json."), null);
 	}
 
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
 	private static JsonObject Pascal(JsonObject item) =>
 		new(item.Select(p => KeyValuePair.Create(char.ToUpperInvariant(p.Key[0]) + p.Key[1..], p.Value?.DeepClone())), Options);
 
-	private static JsonObject WithFilters(JsonObject item, List<(string Property, string Value)> filters)
-	{
-		foreach (var (property, value) in filters)
-			item[property] = int.TryParse(value, out var n) ? n : bool.TryParse(value, out var b) ? b : value;
-		return item;
-	}
-
-	private static IResult Paged(RouteEntry r, IQueryCollection query, List<JsonObject> items)
+	private static IResult Paged(RouteEntry r, IQueryCollection query, List<JsonObject> items, Func<JsonObject, JsonObject> shape)
 	{
 		var search = query["SearchString"].FirstOrDefault() ?? query["Filter"].FirstOrDefault();
 		if (!string.IsNullOrWhiteSpace(search))
 			items = items.Where(i => i.Any(p => p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String
 				&& v.GetValue<string>().Contains(search, StringComparison.OrdinalIgnoreCase))).ToList();
-		var order = (query["OrderBy"].FirstOrDefault() ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		if (order.Length > 0)
-		{
-			var sorted = items.OrderBy(i => double.TryParse(Text(i, order[0]), out var n) ? n : double.MaxValue)
-				.ThenBy(i => Text(i, order[0]), StringComparer.OrdinalIgnoreCase);
-			items = (order.Length > 1 && order[1].StartsWith("desc", StringComparison.OrdinalIgnoreCase) ? sorted.Reverse() : sorted).ToList();
-		}
+		items = Sorted(items, query["OrderBy"].FirstOrDefault() ?? r.OrderBy);
 		int.TryParse(query["PageSize"].FirstOrDefault(), out var size);
 		int.TryParse(query["PageNumber"].FirstOrDefault(), out var page);
 		if (size <= 0) size = Math.Max(items.Count, 1);
 		page = Math.Max(page, 1);
-		var list = new JsonArray(items.Skip((page - 1) * size).Take(size).Select(i => (JsonNode)Hide(r, i)).ToArray());
+		var list = new JsonArray(items.Skip((page - 1) * size).Take(size).Select(i => (JsonNode)Hide(r, shape(i))).ToArray());
 		return Json(new JsonObject
 		{
 			["MetaData"] = new JsonObject { ["PageSize"] = size, ["TotalCount"] = items.Count, ["CurrentPage"] = page, ["TotalPages"] = (items.Count + size - 1) / size },
@@ -194,11 +292,22 @@ public class Store
 		});
 	}
 
+	/// <summary>Items in the order "Prop" or "Prop desc" gives: numbers by value, then text.</summary>
+	private static List<JsonObject> Sorted(List<JsonObject> items, string orderBy)
+	{
+		var order = (orderBy ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (order.Length == 0) return items;
+		var sorted = items.OrderBy(i => double.TryParse(Text(i, order[0]), out var n) ? n : double.MaxValue)
+			.ThenBy(i => Text(i, order[0]), StringComparer.OrdinalIgnoreCase);
+		return (order.Length > 1 && order[1].StartsWith("desc", StringComparison.OrdinalIgnoreCase) ? sorted.Reverse() : sorted).ToList();
+	}
+
 	private static IResult Answer(RouteEntry r, JsonObject item)
 	{
 		if (r.Returns == "true") return Json(true);
 		if (r.Returns == "none") return Results.NoContent();
-		return Json(r.Select is null ? Hide(r, item) : item[r.Select]?.DeepClone());
+		JsonNode answer = r.Select is null ? Hide(r, item) : item[r.Select]?.DeepClone();
+		return Json(r.Wrap is null ? answer : new JsonObject { [r.Wrap] = answer });
 	}
 
 	private static IResult Answer(RouteEntry r, List<JsonObject> items)
@@ -212,7 +321,7 @@ public class Store
 				dict[Text(i, r.DictKey)] = r.DictValue is null ? Hide(r, i) : i[r.DictValue]?.DeepClone();
 			return Json(dict);
 		}
-		return Json(new JsonArray(items.Select(i => (JsonNode)Hide(r, i)).ToArray()));
+		return Json(new JsonArray(items.Select(i => r.Select is null ? Hide(r, i) : i[r.Select]?.DeepClone()).ToArray()));
 	}
 
 	/// <summary>The users collection holds the stand-in's passwords; they never leave it.</summary>

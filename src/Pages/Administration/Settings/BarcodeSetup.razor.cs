@@ -39,6 +39,8 @@ namespace GaldaTra.Common.Pages.Administration.Settings
         public BarcodeStickerSettings StickerSettingsService { get; set; }
         [Inject]
         public LocationPrinterViewModel PrinterService { get; set; }
+        [Inject]
+        public IOptions<SoldaRa.Shared.ViewModels.ApplicationSettings> AppSettings { get; set; }
         public int ScreenCode { get; set; } = 206;
         public string Translate(string key)
         {
@@ -109,7 +111,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
 
             var zplCode = await StickerSettingsService.GetFullZpl(field, stickerSetting);
 #if WINDOWS != true
-            zpl = @$"http://api.labelary.com/v1/printers/{stickerSetting.PrinterDensity}dpmm/labels" +
+            zpl = @$"{AppSettings.Value.LabelServiceAddress}v1/printers/{stickerSetting.PrinterDensity}dpmm/labels" +
             @$"/{(stickerSetting.WidthOfSticker != null ? (stickerSetting.WidthOfSticker / 2.54M) : null)}" +
             @$"x{(stickerSetting.HeightOfSticker != null ? (stickerSetting.HeightOfSticker / 2.54M) : null)}/0/";
 #endif

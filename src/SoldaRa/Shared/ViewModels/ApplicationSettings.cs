@@ -10,5 +10,10 @@ namespace SoldaRa.Shared.ViewModels
         public string WhatsappApiAddress { get; set; } = string.Empty;
         public string Subdomain { get; set; } = string.Empty;
         public string UIFramework { get; set; } = string.Empty;
+        /// <summary>
+        /// Base address (ending in "/") of the label service that draws the barcode sticker
+        /// preview from its ZPL.
+        /// </summary>
+        public string LabelServiceAddress { get; set; } = string.Empty;
     }
 }
