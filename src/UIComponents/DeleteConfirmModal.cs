@@ -2,18 +2,18 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Popups;
-using GaldaTra.Common.Helper;
+using GaldaTra.Common.Services;
 
 namespace GaldaTra.Common.UIComponents;
 
 /// <summary>
-/// Yes/No dialog that the page opens with Show before a delete; the choice reaches the page
-/// through ConfirmationChanged, and the dialog hides on either answer.
+/// Yes/no prompt before a delete (or, with Confirmation, before another action). Show opens it;
+/// either button closes it and reports the answer through ConfirmationChanged (true for yes).
 /// </summary>
 public class DeleteConfirmModal : ComponentBase
 {
-    [Parameter]
-    public bool Confirmation { get; set; }
+    [Inject]
+    public DictionaryService DictionarySrv { get; set; }
 
     [Parameter]
     public EventCallback<bool> ConfirmationChanged { get; set; }
@@ -24,57 +24,55 @@ public class DeleteConfirmModal : ComponentBase
     [Parameter]
     public EventCallback<string> ConfirmationMessageChanged { get; set; }
 
-    [Inject]
-    public LanguageHelper languageHelper { get; set; }
+    /// <summary>True for a prompt that confirms an action other than a delete.</summary>
+    [Parameter]
+    public bool Confirmation { get; set; }
 
-    protected bool ShowConfirmation { get; set; }
+    private bool Visible { get; set; }
 
     public void Show()
     {
-        ShowConfirmation = true;
+        Visible = true;
         StateHasChanged();
     }
 
     public void close()
     {
-        ShowConfirmation = false;
+        Visible = false;
         StateHasChanged();
     }
 
-    protected async Task OnConfirmationChange(bool value)
+    private async Task Answer(bool confirmed)
     {
-        ShowConfirmation = false;
-        Confirmation = value;
-        await ConfirmationChanged.InvokeAsync(value);
+        Visible = false;
+        await ConfirmationChanged.InvokeAsync(confirmed);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<SfDialog>(0);
-        builder.AddAttribute(1, "Width", "350px");
+        builder.AddAttribute(1, "Width", "400px");
         builder.AddAttribute(2, "IsModal", true);
         builder.AddAttribute(3, "ShowCloseIcon", true);
-        builder.AddAttribute(4, "Visible", ShowConfirmation);
-        builder.AddAttribute(5, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => ShowConfirmation = value));
+        builder.AddAttribute(4, "Visible", Visible);
+        builder.AddAttribute(5, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => Visible = value));
         builder.AddAttribute(6, "ChildContent", (RenderFragment)(dialog =>
         {
             dialog.OpenComponent<DialogTemplates>(7);
-            dialog.AddAttribute(8, "Header", (RenderFragment)(header => header.AddContent(9, languageHelper.IsRTL ? "تأكيد" : "Confirmation")));
+            dialog.AddAttribute(8, "Header", (RenderFragment)(header => header.AddContent(9, DictionarySrv.GetDictionaryValue(Confirmation ? "Confirm" : "Delete"))));
             dialog.AddAttribute(10, "Content", (RenderFragment)(body => body.AddContent(11, ConfirmationMessage)));
             dialog.CloseComponent();
-
             dialog.OpenComponent<DialogButtons>(12);
             dialog.AddAttribute(13, "ChildContent", (RenderFragment)(buttons =>
             {
                 buttons.OpenComponent<DialogButton>(14);
                 buttons.AddAttribute(15, "IsPrimary", true);
-                buttons.AddAttribute(16, "Content", languageHelper.IsRTL ? "نعم" : "Yes");
-                buttons.AddAttribute(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnConfirmationChange(true)));
+                buttons.AddAttribute(16, "Content", DictionarySrv.GetDictionaryValue("Yes"));
+                buttons.AddAttribute(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Answer(true)));
                 buttons.CloseComponent();
-
                 buttons.OpenComponent<DialogButton>(18);
-                buttons.AddAttribute(19, "Content", languageHelper.IsRTL ? "لا" : "No");
-                buttons.AddAttribute(20, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnConfirmationChange(false)));
+                buttons.AddAttribute(19, "Content", DictionarySrv.GetDictionaryValue("No"));
+                buttons.AddAttribute(20, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Answer(false)));
                 buttons.CloseComponent();
             }));
             dialog.CloseComponent();

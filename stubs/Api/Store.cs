@@ -4,9 +4,11 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | get | add | update | delete.
+// action: list | paged | first | last | get | add | update | delete.
 // where: item property -> value source; a source is a route or query value name, "header:Name",
-//   "claim:name" (from the signed-in user's token), or "=literal". An empty source value skips
+//   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
+//   (that property of the collection's item whose Id is the source's value). A property ending in
+//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's. An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
@@ -15,21 +17,27 @@
 // select answers one property of the item (of each item of a list); dictKey/dictValue turn a list
 // into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer }.
 // A user's Password is never answered.
+// A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
+// IsExcel=true as a base64 workbook (ReportDocuments.cs).
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
 // elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
-// set: property -> source, written on add, and on update instead of the body.
+// set: property -> value source, written into the item an add or update (which then needs no body,
+//   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
+//   "=TXD-{Id}".
 // each: on add, a body array source; one item is added per element.
 // unique: properties that an add may not repeat (400 "<value> already exists.").
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
-//   items (or their select property, the first one, or their count) put on each answered item.
+//   items (or their select property, the first one, or their count) put on each answered item, and
+//   stored with an added one.
 // with / without: { collection, on } keeps only items that have / lack a related item. A join may
 //   hold a with of its own, whose on reads the joined item as "item:" and the answered one as "outer:".
 // then: further entries run after this one on the same request (until one answers an error);
-//   the last one answers, and
-//   "last:Prop" reads the item that the step before wrote or read. An add whose where source is
-//   empty adds nothing (204).
+//   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
+//   add whose where source is empty adds nothing (204).
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 public class RouteEntry
 {
@@ -38,11 +46,11 @@ public class RouteEntry
 	public string Collection { get; set; } = "";
 	public string Action { get; set; } = "list";
 	public Dictionary<string, string> Where { get; set; }
+	public Dictionary<string, string> Set { get; set; }
 	public string Select { get; set; }
 	public string DictKey { get; set; }
 	public string DictValue { get; set; }
 	public string Returns { get; set; }
-	public Dictionary<string, string> Set { get; set; }
 	public Dictionary<string, JoinEntry> Join { get; set; }
 	public JoinEntry With { get; set; }
 	public JoinEntry Without { get; set; }
@@ -153,8 +161,9 @@ public class Store
 	}
 
 	/// <summary>What a source gives: a route, query, header, claim or literal value as text, or the body's or an item's own JSON.</summary>
-	private static JsonNode Node(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null) => source switch
+	private JsonNode Node(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null) => source switch
 	{
+		_ when source.StartsWith("lookup:") => JsonValue.Create(Lookup(source[7..], ctx, claim, body, item, each, last, outer)),
 		_ when source.StartsWith("last:") => last?[source[5..]],
 		_ when source.StartsWith("outer:") => outer?[source[6..]],
 		_ when source.StartsWith('=') => JsonValue.Create(source[1..]),
@@ -167,10 +176,17 @@ public class Store
 	};
 
 	/// <summary>The values a source gives as text: each element of an array, none when it is missing or empty.</summary>
-	private static List<string> Values(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null)
+	private List<string> Values(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null)
 	{
 		var node = Node(source, ctx, claim, body, item, each, last, outer);
 		return (node is JsonArray many ? many.Select(Plain) : [Plain(node)]).Where(v => !string.IsNullOrEmpty(v)).ToList();
+	}
+
+	/// <summary>"collection.Property:source": that property of the collection's item whose Id is the source's value.</summary>
+	private string Lookup(string spec, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item, JsonNode each, JsonObject last, JsonObject outer)
+	{
+		var (path, key) = (spec[..spec.IndexOf(':')], Values(spec[(spec.IndexOf(':') + 1)..], ctx, claim, body, item, each, last, outer).FirstOrDefault());
+		return Query(path[..path.IndexOf('.')], i => Text(i, "Id") == key).Select(i => Text(i, path[(path.IndexOf('.') + 1)..])).FirstOrDefault();
 	}
 
 	private static string Plain(JsonNode node) => node is JsonValue v && v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : node?.ToJsonString() ?? "";
@@ -203,7 +219,7 @@ public class Store
 			else if (r.Action is "get" or "update" or "delete") return (Results.NotFound(), null);
 			else if (r.Action == "add") return (Results.NoContent(), null);
 		}
-		bool Match(JsonObject item) => filters.All(f => f.Values.Contains(Text(item, f.Property), StringComparer.OrdinalIgnoreCase))
+		bool Match(JsonObject item) => filters.All(f => f.Values.Any(v => Meets(item, f.Property, v)))
 			&& (r.With is null || Related(r.With, item, ctx, claim, body).Count > 0)
 			&& (r.Without is null || Related(r.Without, item, ctx, claim, body).Count == 0);
 		JsonObject Shape(JsonObject item)
@@ -217,16 +233,23 @@ public class Store
 			}
 			return item;
 		}
-		JsonObject Fill(JsonObject item, JsonNode each = null)
+		JsonObject Settings(JsonObject item, JsonNode each = null)
 		{
-			foreach (var (property, values) in filters)
-				item[property] = Typed(values[0]);
+			var settings = new JsonObject();
 			foreach (var (property, source) in r.Set ?? [])
-				item[property] = Node(source, ctx, claim, body, item, each, last) switch
+				settings[property] = Node(Regex.Replace(source, @"\{(\w+)\}", m => Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) switch
 				{
 					JsonValue v when v.GetValueKind() == JsonValueKind.String => Typed(v.GetValue<string>()),
 					var n => n?.DeepClone(),
 				};
+			return settings;
+		}
+		JsonObject Fill(JsonObject item, JsonNode each = null)
+		{
+			foreach (var (property, values) in filters)
+				item[property] = Typed(values[0]);
+			foreach (var (property, value) in Settings(item, each).ToList())
+				item[property] = value?.DeepClone();
 			return item;
 		}
 		IResult Added(JsonObject item)
@@ -234,6 +257,11 @@ public class Store
 			var taken = r.Unique?.FirstOrDefault(p => Query(r.Collection, o => string.Equals(Text(o, p), Text(item, p), StringComparison.OrdinalIgnoreCase)).Count > 0);
 			return taken is null ? null : Results.Text($"{Text(item, taken)} already exists.", "text/plain", statusCode: 400);
 		}
+		var query = ctx.Request.Query;
+		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
+			return (Json(Convert.ToBase64String(query["IsPrint"] == "true"
+				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Query(r.Collection, Match))
+				: ReportDocuments.Xlsx(query["ColumnsName"], Query(r.Collection, Match)))), null);
 
 		switch (r.Action)
 		{
@@ -242,9 +270,11 @@ public class Store
 			case "paged":
 				return (Paged(r, ctx.Request.Query, Query(r.Collection, Match), Shape), null);
 			case "first":
+			case "last":
 			case "get":
-				var found = Query(r.Collection, Match).FirstOrDefault();
-				if (found is null) return (r.Action == "first" ? Results.NoContent() : Results.NotFound(), null);
+				var matches = Query(r.Collection, Match);
+				var found = r.Action == "last" ? matches.LastOrDefault() : matches.FirstOrDefault();
+				if (found is null) return (r.Action == "get" ? Results.NotFound() : Results.NoContent(), null);
 				return (Answer(r, Shape(found)), found);
 			case "add":
 				if (r.Each is not null)
@@ -255,9 +285,12 @@ public class Store
 				var one = Shape(Fill(body is JsonObject o ? (JsonObject)o.DeepClone() : new JsonObject()));
 				if (Added(one) is { } refused) return (refused, null);
 				var added = Add(r.Collection, one);
+				// A setting that names the new item's Id ("{Id}") is worked out again once it has one.
+				if (r.Set?.Values.Any(v => v.Contains('{')) == true)
+					added = Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added));
 				return (Answer(r, Shape(added)), added);
 			case "update":
-				var changes = r.Set is null ? body as JsonObject : Fill(new JsonObject());
+				var changes = r.Set is null ? body as JsonObject : Settings(body as JsonObject ?? new JsonObject());
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? (Results.NotFound(), null) : (Answer(r, Shape(updated)), updated);
@@ -267,6 +300,17 @@ public class Store
 				return (deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted), deleted[0]);
 		}
 		return (Results.Problem($"Unknown action {r.Action} in routes.json."), null);
+	}
+
+	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
+	private static bool Meets(JsonObject item, string property, string value)
+	{
+		if (!property.EndsWith(">=") && !property.EndsWith("<="))
+			return string.Equals(Text(item, property), value, StringComparison.OrdinalIgnoreCase);
+		var have = Text(item, property[..^2]);
+		int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
+			: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
+		return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
 	}
 
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
