@@ -486,7 +486,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         // grid shows every row of GridData.
                         __builder4.AddComponentParameter(238, "Value", GridData.Sum(v => v.PriceTaxinclusive));
                         __builder4.AddComponentParameter(239, "Format", decimalPlacesString);
-                        __builder4.AddComponentParameter(240, "Decimals", decimalPlaces);
+                        __builder4.AddComponentParameter(240, "Decimals", (int?)decimalPlaces);
                         // The totals are display-only. Disabling the boxes and hiding the spin
                         // buttons keeps them from being edited.
                         __builder4.AddAttribute(241, "Enabled", false);
@@ -512,7 +512,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         __builder4.OpenComponent<Syncfusion.Blazor.Inputs.SfNumericTextBox<double?>>(250);
                         __builder4.AddComponentParameter(251, "Value", GridData.Sum(v => v.DiscountAmount));
                         __builder4.AddComponentParameter(252, "Format", decimalPlacesString);
-                        __builder4.AddComponentParameter(253, "Decimals", decimalPlaces);
+                        __builder4.AddComponentParameter(253, "Decimals", (int?)decimalPlaces);
                         __builder4.AddAttribute(254, "Enabled", false);
                         __builder4.AddAttribute(255, "ShowSpinButton", false);
                         __builder4.CloseComponent();
@@ -542,7 +542,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                             return discountAmount.HasValue ? grossAmount - discountAmount.Value : (double?)null;
                         }));
                         __builder4.AddComponentParameter(265, "Format", decimalPlacesString);
-                        __builder4.AddComponentParameter(266, "Decimals", decimalPlaces);
+                        __builder4.AddComponentParameter(266, "Decimals", (int?)decimalPlaces);
                         __builder4.AddAttribute(267, "Enabled", false);
                         __builder4.AddAttribute(268, "ShowSpinButton", false);
                         __builder4.CloseComponent();
@@ -563,7 +563,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         __builder4.OpenComponent<Syncfusion.Blazor.Inputs.SfNumericTextBox<double?>>(276);
                         __builder4.AddComponentParameter(277, "Value", GridData.Sum(v => v.TaxAmount));
                         __builder4.AddComponentParameter(278, "Format", decimalPlacesString);
-                        __builder4.AddComponentParameter(279, "Decimals", decimalPlaces);
+                        __builder4.AddComponentParameter(279, "Decimals", (int?)decimalPlaces);
                         __builder4.AddAttribute(280, "Enabled", false);
                         __builder4.AddAttribute(281, "ShowSpinButton", false);
                         __builder4.CloseComponent();
@@ -584,7 +584,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         __builder4.OpenComponent<Syncfusion.Blazor.Inputs.SfNumericTextBox<double?>>(289);
                         __builder4.AddComponentParameter(290, "Value", GridData.Sum(v => v.NetAmount));
                         __builder4.AddComponentParameter(291, "Format", decimalPlacesString);
-                        __builder4.AddComponentParameter(292, "Decimals", decimalPlaces);
+                        __builder4.AddComponentParameter(292, "Decimals", (int?)decimalPlaces);
                         __builder4.AddAttribute(293, "Enabled", false);
                         __builder4.AddAttribute(294, "ShowSpinButton", false);
                         __builder4.CloseComponent();

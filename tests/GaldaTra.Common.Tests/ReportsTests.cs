@@ -1,0 +1,153 @@
+using AngleSharp.Dom;
+using Blazored.Toast.Services;
+using Bunit;
+using GaldaTra.Common.Pages.Reports;
+using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.Services.General;
+using Microsoft.AspNetCore.Components;
+
+namespace GaldaTra.Common.Tests;
+
+public class ReportsTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
+    private static async Task<TestHost> SignedIn()
+    {
+        var host = new TestHost();
+        await host.SignIn();
+        host.Store("CompanyId", "1");
+        host.Store("LocationId", "1");
+        await host.Get<SharedAuthService>().GetActiveUserCompany();
+        return host;
+    }
+
+    private static string Query(TestHost host, string path) =>
+        Uri.UnescapeDataString(host.Sent.Last(r => r.RequestUri!.AbsolutePath == path).RequestUri!.Query);
+
+    private static IElement Button<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
+        page.FindAll("button").First(b => b.TextContent.Trim() == text);
+
+    private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
+        page.FindAll("td.e-rowcell").First(c => c.TextContent == text);
+
+    [Fact]
+    public async Task Sales_summary_lists_the_sales_of_the_company_year_by_category_with_their_totals()
+    {
+        await using var host = await SignedIn();
+
+        var page = host.Context.Render<SalesSummaryReport>();
+
+        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
+        Assert.StartsWith("?IsSales=True&DateFrom=2025-01-01&DateTo=2025-12-31&",
+            Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
+        Assert.Equal(["1180.00", "30.00", "1150.00", "172.50", "1322.50"],
+            page.FindAll(".e-card input").Select(i => i.GetAttribute("value")));
+    }
+
+    [Fact]
+    public async Task Sales_summary_filter_sends_the_category_code_and_period()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<SalesSummaryReport>();
+        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
+
+        page.Find(".side-bar input[type=text].e-control").Change("DRY");
+        page.Find("input.e-start-date").Change("2025-05-01");
+        page.Find("input.e-end-date").Change("2025-05-31");
+        Button(page, "Filter").Click();
+
+        page.WaitForAssertion(() => Assert.DoesNotContain("Snacks", page.Markup), Wait);
+        Assert.StartsWith("?IsSales=True&DateFrom=2025-05-01&DateTo=2025-05-31&Code=DRY&",
+            Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
+        Assert.Contains("Dairy", page.Markup);
+        Assert.Equal("287.50", page.FindAll(".e-card input").Last().GetAttribute("value"));
+    }
+
+    [Fact]
+    public async Task Purchase_summary_lists_the_purchases_and_a_double_click_opens_the_products_of_the_category()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<PurchaseReport>();
+        page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup), Wait);
+        Assert.DoesNotContain("Snacks", page.Markup);
+
+        await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
+
+        page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Markup), Wait);
+        Assert.Contains("Category Summary - Beverages", page.Markup);
+        Assert.Contains("IsSales=False&DateFrom=", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
+        Assert.Contains("&Code=BEV&", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
+    }
+
+    [Fact]
+    public async Task Live_sales_lists_the_location_sales_with_totals_and_a_double_click_opens_the_products_of_the_category()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<PosLiveSalesReport>();
+        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
+        Assert.Equal(["198.00", "10.00", "188.00", "28.20", "216.20"], page.FindAll(".e-card input").Select(i => i.GetAttribute("value")));
+
+        await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
+
+        page.WaitForAssertion(() => Assert.Contains("Mineral Water 500ml", page.Markup), Wait);
+        Assert.Contains("&Barcode=BEV", Query(host, "/api/PosReports/SalesPerformance"));
+        Assert.DoesNotContain("Potato Chips", page.Markup);
+    }
+
+    [Fact]
+    public async Task Tax_declarations_list_the_declarations_and_a_new_one_is_generated_saved_and_approved()
+    {
+        await using var host = await SignedIn();
+        var list = host.Context.Render<TaxDeclarationsList>();
+        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup), Wait);
+        Button(list, "Add New").Click();
+        list.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/New", host.Get<NavigationManager>().Uri), Wait);
+
+        var page = host.Context.Render<TaxDeclarationReport>();
+        page.WaitForAssertion(() => Assert.Contains("Update Data", page.Markup), Wait);
+        Button(page, "Update Data").Click();
+        page.WaitForAssertion(() => Assert.Contains("68.25", page.Markup), Wait);
+        Button(page, "Save").Click();
+
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/3", host.Get<NavigationManager>().Uri), Wait);
+        var saved = await host.Get<TaxDeclarationService>().GetTaxDeclaration(3);
+        Assert.Equal(("TXD-3", "Draft", 68.25, 2), (saved.Code, saved.StatusName, saved.NetTax, saved.Details.Count));
+
+        Button(page, "Approve").Click();
+        page.WaitForAssertion(() => Assert.Contains("Approved", page.Markup), Wait);
+        Assert.Equal(2, (await host.Get<TaxDeclarationService>().GetTaxDeclaration(3)).StatusId);
+    }
+
+    [Theory]
+    [InlineData(9, 48.75)]
+    [InlineData(4, 0)]
+    public async Task A_new_declaration_runs_a_month_from_the_day_after_the_last_one_and_carries_its_net_tax_only_when_unpaid(byte lastStatus, double broughtForward)
+    {
+        await using var host = await SignedIn();
+        await host.Get<TaxDeclarationService>().UpdateTaxDeclarationStatus(2, lastStatus);
+
+        var page = host.Context.Render<TaxDeclarationReport>();
+
+        page.WaitForAssertion(() => Assert.Contains("Update Data", page.Markup), Wait);
+        Assert.Equal(["2025-05-01", "2025-05-31"], page.FindAll("input[type=date]").Take(2).Select(i => i.GetAttribute("value")));
+        Assert.Equal(broughtForward, page.Instance.Header.PrevTaxPaid);
+    }
+
+    [Fact]
+    public async Task A_new_declaration_is_refused_while_the_last_one_is_not_resolved()
+    {
+        await using var host = await SignedIn();
+        await host.Get<TaxDeclarationService>().UpdateTaxDeclarationStatus(2, 2);
+        var shown = new List<string>();
+        host.Get<IToastService>().OnShow += (level, _, _) => shown.Add(level.ToString());
+        var list = host.Context.Render<TaxDeclarationsList>();
+        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup), Wait);
+
+        Button(list, "Add New").Click();
+
+        list.WaitForAssertion(() => Assert.Equal(["Info"], shown), Wait);
+        Assert.DoesNotContain("/New", host.Get<NavigationManager>().Uri);
+    }
+}
