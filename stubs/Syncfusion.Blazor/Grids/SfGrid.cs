@@ -241,6 +241,8 @@ namespace Syncfusion.Blazor.Grids
 
         public async Task Refresh()
         {
+            // A grid not rendered yet has nothing to refresh: it reads its rows when first rendered.
+            if (!_rendered) return;
             await LoadAsync();
             StateHasChanged();
         }
