@@ -8,7 +8,8 @@
 // where: item property -> value source; a source is a route or query value name, "header:Name",
 //   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
 //   (that property of the collection's item whose Id is the source's value). A property ending in
-//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's. An empty source value skips
+//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
+//   one ending in "!=" the items whose value differs from it. An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
@@ -189,6 +190,8 @@ public class Store
 	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
 	private static bool Meets(JsonObject item, string property, string value)
 	{
+		if (property.EndsWith("!="))
+			return !string.Equals(Text(item, property[..^2]), value, StringComparison.OrdinalIgnoreCase);
 		if (!property.EndsWith(">=") && !property.EndsWith("<="))
 			return string.Equals(Text(item, property), value, StringComparison.OrdinalIgnoreCase);
 		var have = Text(item, property[..^2]);
