@@ -18,6 +18,8 @@ using SoldaRa.Shared.Extensions;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.ViewModels.POS;
+using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
+using PosCustomerPtsView = SoldaRa.PointOfSale.ViewModels.PosCustomerPtsView;
 
 namespace GaldaTra.Common.Helper.BillingHelpers
 {

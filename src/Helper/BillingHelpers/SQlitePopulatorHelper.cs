@@ -7,6 +7,8 @@ using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared.Extensions;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.ViewModels.POS;
+using LoyaltyPgrmSettingsView = SoldaRa.PointOfSale.ViewModels.LoyaltyPgrmSettingsView;
+using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 using GaldaTra.Common.ViewModels.Masters;
 
 namespace GaldaTra.Common.Helper.BillingHelpers

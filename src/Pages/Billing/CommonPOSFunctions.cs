@@ -37,6 +37,8 @@ using System.Text.Json;
 using POSBase = GaldaTra.Common.Components.BillingComponents.POSBase;
 using System.Text.RegularExpressions;
 using GaldaTra.Common.ViewModels.POS;
+using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
+using PosCustomerPtsView = SoldaRa.PointOfSale.ViewModels.PosCustomerPtsView;
 
 namespace GaldaTra.Common.Pages.Billing
 {

@@ -12,6 +12,7 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
+using ReportHeader = GaldaTra.Common.ViewModels.POS.ReportHeader;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 
 namespace GaldaTra.Common.Pages.PointofSales
@@ -306,7 +307,7 @@ namespace GaldaTra.Common.Pages.PointofSales
                 settings.OpenComponent<GridFilterSettings>(80);
                 // Excel-style filtering is enabled while editing and deleting are turned off, so
                 // the grid stays read-only.
-                settings.AddComponentParameter(81, "Type", FilterType.Excel);
+                settings.AddComponentParameter(81, "Type", Syncfusion.Blazor.Grids.FilterType.Excel);
                 settings.CloseComponent();
             }));
             builder.CloseComponent();

@@ -13,21 +13,15 @@ using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.TreeGrid;
 using System.Net.Http.Headers;
-using SoldaRa.PointOfSale.BO.Models;
 using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
-using GaldaTra.Common.Services.Common;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.Shared;
 using GaldaTra.Common.UIComponents;
-using GaldaTra.Common.ViewModels.Common;
-using GaldaTra.Common.ViewModels.FrontOffice;
 using GaldaTra.Common.ViewModels.POS;
-using GaldaTra.Common.ViewModels.RowSalespersons;
-using GaldaTra.Shared.Common;
-using GaldaTra.Shared.Common.ViewModels;
+using SoldaRa.PointOfSale.ViewModels;
 namespace GaldaTra.Common.Pages.PointofSales
 {
     [Authorize]

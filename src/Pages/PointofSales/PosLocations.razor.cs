@@ -8,7 +8,6 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Settings;
-using GaldaTra.Common.Services.Settings.SecuritySetting.RolesSetting;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 
 namespace GaldaTra.Common.Pages.PointofSales

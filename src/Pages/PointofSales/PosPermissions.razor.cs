@@ -14,7 +14,6 @@ using Syncfusion.Blazor.Navigations;
 using System.Linq;
 using System.Security.Claims;
 using SoldaRa.PointOfSale;
-using GaldaTra.Common.Auth;
 using GaldaTra.Common.Components.Input;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Components.Utilities;

@@ -7,11 +7,8 @@ using Syncfusion.Blazor.Calendars;
 using Syncfusion.Blazor.Data;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
-using GaldaTra.Common.Services.Shared.interfaces;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
-using GaldaTra.PointOfSale.Models;
-using GaldaTra.Shared.Models;
 
 namespace GaldaTra.Common.Pages.PointofSales;
 

@@ -13,6 +13,7 @@ using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 using GaldaTra.Common.ViewModels.POS;
+using SoldaRa.PointOfSale.ViewModels;
 namespace GaldaTra.Common.Pages.PointofSales
 {
     public class PosProfileBase : ComponentBase

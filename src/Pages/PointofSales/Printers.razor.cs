@@ -12,14 +12,9 @@ using SoldaRa.Shared.Extensions;
 using SoldaRa.Shared.ResponseDto;
 using GaldaTra.Common.Components.Input;
 using GaldaTra.Common.Components.Utilities;
-using GaldaTra.Common.Enums.Common;
-using GaldaTra.Common.Enums.POS;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Interfaces.POS;
-using GaldaTra.Common.Interfaces.POSInvoice;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.Pages.BackOffice.Components;
 using GaldaTra.Common.Pages.PointofSales.Components;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
@@ -28,7 +23,6 @@ using GaldaTra.Common.UIComponents.Models;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;
-using ConfirmAction = GaldaTra.Common.UIComponents.Models.ConfirmAction;
 
 namespace GaldaTra.Common.Pages.PointofSales;
 

@@ -15,9 +15,7 @@ using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
-using GaldaTra.Common.ViewModels.SMAModels;
 using GaldaTra.Common.Helper;
-using static GaldaTra.Common.UIComponents.MdTable;
 using Blazored.Toast.Services;
 
 namespace GaldaTra.Common.Pages.PointofSales;

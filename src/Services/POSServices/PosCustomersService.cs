@@ -1,7 +1,6 @@
 using SoldaRa.Shared.ResponseDto;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.ViewModels.POS;
-using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Services.POSServices
 {

@@ -4,4 +4,5 @@ public class Policy
 {
     public int Id { get; set; }
     public bool PolicyValue { get; set; }
+    public double? BatchSize { get; set; }
 }

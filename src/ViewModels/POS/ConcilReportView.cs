@@ -9,4 +9,7 @@ public class ConcilReportView
     public List<UserReconciliation> SalesStatements { get; set; } = new();
     public int UserId { get; set; }
     public string UserName { get; set; } = string.Empty;
+    public double FX { get; set; }
+    public int Id { get; set; }
+    public int UserShiftId { get; set; }
 }

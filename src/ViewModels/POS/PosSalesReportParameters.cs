@@ -5,7 +5,7 @@ public class PosSalesReportParameters
     public DateTime Date { get; set; }
     public DateTime DateFrom { get; set; }
     public DateTime DateTo { get; set; }
-    public string InvoiceDetailsReportType { get; set; } = string.Empty;
-    public string SelectedFilterValue { get; set; } = string.Empty;
+    public int InvoiceDetailsReportType { get; set; }
+    public int SelectedFilterValue { get; set; }
     public string ShiftIdValue { get; set; } = string.Empty;
 }

@@ -2,4 +2,5 @@ namespace GaldaTra.Common.ViewModels.POS;
 
 public class ShiftUsersInSalesResportRangeView
 {
+    public int UserId { get; set; }
 }

@@ -1,6 +1,6 @@
 namespace GaldaTra.Common.Pages.PointofSales.Components
 {
-public partial class AddNewCustomer {
+public partial class AddNewCustomer : ComponentBase {
   /// <summary>
   /// Builds the customer dialog, the bonus note, the error line, the input rows and a separate save
   /// confirmation box. Each sequence number has to stay fixed and unique at its call site, because

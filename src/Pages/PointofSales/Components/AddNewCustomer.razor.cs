@@ -5,7 +5,6 @@ using Syncfusion.Blazor.DropDowns;
 using SoldaRa.Shared.ResponseDto;
 using GaldaTra.Blazor.Shared.Services;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Pages.PointofSales.Customer;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.General;

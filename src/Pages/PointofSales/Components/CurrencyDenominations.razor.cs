@@ -1,7 +1,6 @@
 using GaldaTra.Common.Services;
-using GaldaTra.Common.ViewModels.ERP;
-using GaldaTra.Common.Services.ERPServices;
 using GaldaTra.Common.ViewModels.POS;
+using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Services.POSServices;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.Grids;
@@ -9,7 +8,6 @@ using GaldaTra.Common.Components.Utilities;
 using Syncfusion.Blazor.Popups;
 using Blazored.Toast.Services;
 using GaldaTra.Common.UIComponents;
-using GaldaTra.Common.Services.ScreenManagementServices;
 using GaldaTra.Common.Helper;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Authorization;

@@ -583,7 +583,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
 				grid.AddAttribute(204, "ChildContent", (RenderFragment)(editSettings =>
 				{
 					editSettings.OpenComponent<GridFilterSettings>(205);
-					editSettings.AddComponentParameter(206, "Type", FilterType.Menu);
+					editSettings.AddComponentParameter(206, "Type", Syncfusion.Blazor.Grids.FilterType.Menu);
 					editSettings.CloseComponent();
 				}));
 				grid.CloseComponent();

@@ -7,7 +7,6 @@ using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Models;
-using GaldaTra.Common.Models.PointofSales;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.Shared;

@@ -4,7 +4,6 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Helper;
 using Syncfusion.Blazor.SplitButtons;
 using GaldaTra.Common.UIComponents;
-using GaldaTra.Common.GlobalSettings;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels.POS;
 using Syncfusion.Blazor.Buttons;

@@ -20,6 +20,7 @@ using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.UIComponents.Models;
 using GaldaTra.Common.ViewModels.POS;
+using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Pages.PointofSales.Components
 {
@@ -243,7 +244,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             else
             {
 
-                ReportHeader rh = await concilReportService.SaveUserData(CashHandoverRecord, ShiftId);
+                var rh = await concilReportService.SaveUserData(CashHandoverRecord, ShiftId);
                 // After a first save, the rows are replaced by the server's copies for this shift
                 // user, which carry real ids. Later saves then take the edit path. A failed save
                 // returns an empty header, and this filter then leaves the list empty.

@@ -13,7 +13,6 @@ using System.Linq.Expressions;
 using System.Net.Http.Json;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
 using GaldaTra.Common.Components.Utilities;
-using GaldaTra.Common.Auth;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Models;

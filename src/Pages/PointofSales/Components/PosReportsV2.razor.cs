@@ -3,10 +3,8 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Syncfusion.Blazor.Grids;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
-using GaldaTra.Common.Components.GalneZa.InputComponents;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
-using GaldaTra.Common.Services.PointOfSale;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
 
@@ -217,6 +215,24 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             public int Id { get; set; }
             public string Description { get; set; } = string.Empty;
             public string IconClass { get; set; } = string.Empty;
+        }
+
+        public enum PosReports
+        {
+            ZReport = 1,
+            InvoiceDetails = 2,
+        }
+
+        /// <summary>
+        /// Report numbers PosPrintReport records in the retrieval history (1 is the X report).
+        /// </summary>
+        public enum PosReportType
+        {
+            XReport = 1,
+            ZReport = 2,
+            InvoicesDetailsReport = 3,
+            InvoicesCancelledReport = 4,
+            InvoicesVoidedReport = 5,
         }
 
         public enum InvoiceDetailsType

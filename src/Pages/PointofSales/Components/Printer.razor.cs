@@ -8,7 +8,6 @@ using Syncfusion.Blazor.Lists;
 using Syncfusion.Blazor.Popups;
 using SoldaRa.PointOfSale;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Interfaces.POS;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.UIComponents;

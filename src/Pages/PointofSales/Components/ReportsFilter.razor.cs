@@ -5,6 +5,7 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
+using PosReportFilter = GaldaTra.Common.Pages.PointofSales.Components.PosReportsV2.PosReportFilter;
 
 namespace GaldaTra.Common.Pages.PointofSales.Components
 {

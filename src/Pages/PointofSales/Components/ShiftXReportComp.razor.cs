@@ -9,17 +9,12 @@ using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.QueryBuilder;
 using System.Drawing;
-using GaldaTra.Common.Adapters;
 using GaldaTra.Common.Components.Utilities;
-using GaldaTra.Common.Data;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
-using GaldaTra.Common.Services.Security;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
-using GaldaTra.POS.Model;
-using static Utility.Enumeration.Enums;
 
 namespace GaldaTra.Common.Pages.PointofSales.Components
 {

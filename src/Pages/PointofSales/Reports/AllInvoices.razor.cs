@@ -5,7 +5,6 @@ using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using SoldaRa.Shared.Enums;
 using GaldaTra.Common.Helper;
-using GaldaTra.Common.Models.Utilities;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels.POS;

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Authorization;
 
 using GaldaTra.Common.ViewModels.POS;
+using PosReportFilter = GaldaTra.Common.Pages.PointofSales.Components.PosReportsV2.PosReportFilter;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Extensions;

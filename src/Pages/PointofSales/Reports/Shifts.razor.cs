@@ -7,7 +7,6 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.POSServices;
-using GaldaTra.Common.Utilities;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 

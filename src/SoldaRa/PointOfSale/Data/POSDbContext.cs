@@ -2,6 +2,8 @@ using Microsoft.EntityFrameworkCore;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.ViewModels.Masters;
 using GaldaTra.Common.ViewModels.POS;
+using LoyaltyPgrmSettingsView = SoldaRa.PointOfSale.ViewModels.LoyaltyPgrmSettingsView;
+using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 
 namespace SoldaRa.PointOfSale.Data;
 

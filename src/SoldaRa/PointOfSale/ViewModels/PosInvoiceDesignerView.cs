@@ -11,4 +11,6 @@ public class PosInvoiceDesignerView
     public string Reference { get; set; } = string.Empty;
     public string ReferenceNumber { get; set; } = string.Empty;
     public string Comment { get; set; } = string.Empty;
+
+    public PosInvoiceDesignerView Clone() => (PosInvoiceDesignerView)MemberwiseClone();
 }

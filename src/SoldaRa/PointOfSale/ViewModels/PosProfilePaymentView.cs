@@ -8,4 +8,7 @@ public class PosProfilePaymentView
     public byte? PaymentTypeId { get; set; }
     public string PaymentTypeName { get; set; } = string.Empty;
     public bool ShowInPos { get; set; }
+
+    public PosProfilePaymentView Clone() => (PosProfilePaymentView)MemberwiseClone();
+    public short PosProfileId { get; set; }
 }

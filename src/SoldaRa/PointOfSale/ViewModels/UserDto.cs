@@ -14,4 +14,13 @@ public class UserDto
     public bool POSAccess { get; set; }
     public bool BackOfficeAccess { get; set; }
     public DateTime? ShiftStartDate { get; set; }
+    public string EmployeeName { get; set; }
+    public string DisplayName { get; set; }
+    public string Phone { get; set; }
+    public string PhoneNumber { get; set; }
+    public bool Active { get; set; }
+    public bool IsPosUser { get; set; }
+    public bool HasTransaction { get; set; }
+    public bool Selected { get; set; }
+    public int? MachineId { get; set; }
 }

@@ -1,0 +1,5 @@
+namespace GaldaTra.Common.ViewModels.POS;
+
+public class ReportSelectionFilterView
+{
+}
