@@ -14,4 +14,5 @@ public class LocationViewModel
     public string Address { get; set; } = string.Empty;
     public string Notes { get; set; } = string.Empty;
     public bool IsActive { get; set; }
+    public string EmployeeName { get; set; } = string.Empty;
 }
