@@ -2,7 +2,7 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosProfileView
 {
-    public decimal DefaultOpeningBalance { get; set; }
+    public double DefaultOpeningBalance { get; set; }
     public bool EnableDelivery { get; set; }
     public short Id { get; set; }
     public short LocationId { get; set; }
@@ -12,4 +12,14 @@ public class PosProfileView
     public List<PosProfilePaymentView> PosProfilePayments { get; set; } = new();
     public List<CustomerServiceDeviceView> CustomerServiceDevices { get; set; } = new();
     public int? RefundExpiryPeriod { get; set; }
+    public string Footer { get; set; } = string.Empty;
+    public string Header { get; set; } = string.Empty;
+    public short MaxDiscountPermissible { get; set; }
+    public short MaximumQtyPermissible { get; set; }
+    public short ReplacementExpiryPeriod { get; set; }
+    public int? NumberOfPrints { get; set; }
+    public int PosConnectionChecksIntervarl { get; set; }
+    public List<PosProfileProductView> PosProfileProducts { get; set; } = new();
+
+    public PosProfileView Clone() => (PosProfileView)MemberwiseClone();
 }
