@@ -18,6 +18,7 @@ using SoldaRa.Shared.Extensions;
 using SoldaRa.Shared.ViewModels;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 using PosCustomerPtsView = SoldaRa.PointOfSale.ViewModels.PosCustomerPtsView;
 

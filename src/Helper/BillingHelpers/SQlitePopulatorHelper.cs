@@ -7,6 +7,7 @@ using SoldaRa.PointOfSale.ViewModels;
 using SoldaRa.Shared.Extensions;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 using LoyaltyPgrmSettingsView = SoldaRa.PointOfSale.ViewModels.LoyaltyPgrmSettingsView;
 using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 using GaldaTra.Common.ViewModels.Masters;

@@ -18,6 +18,7 @@ using GaldaTra.Common.Services.BillingServices;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 
 namespace GaldaTra.Common.Pages.Billing;
 

@@ -37,6 +37,7 @@ using System.Text.Json;
 using POSBase = GaldaTra.Common.Components.BillingComponents.POSBase;
 using System.Text.RegularExpressions;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 using PosCustomerPtsView = SoldaRa.PointOfSale.ViewModels.PosCustomerPtsView;
 

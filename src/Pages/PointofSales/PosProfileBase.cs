@@ -14,6 +14,7 @@ using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 using GaldaTra.Common.ViewModels.POS;
 using SoldaRa.PointOfSale.ViewModels;
+using PosProfileView = GaldaTra.Common.ViewModels.POS.PosProfileView;
 namespace GaldaTra.Common.Pages.PointofSales
 {
     public class PosProfileBase : ComponentBase

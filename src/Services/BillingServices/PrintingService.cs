@@ -7,6 +7,7 @@ using SoldaRa.PointOfSale.Data;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 
 namespace GaldaTra.Common.Services.BillingServices
 {

@@ -1,6 +1,5 @@
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.ViewModels.POS;
-using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Services.POSServices
 {

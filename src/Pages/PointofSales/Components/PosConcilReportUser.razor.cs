@@ -20,7 +20,6 @@ using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.UIComponents.Models;
 using GaldaTra.Common.ViewModels.POS;
-using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Pages.PointofSales.Components
 {

@@ -12,7 +12,6 @@ using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels.POS;
-using SoldaRa.PointOfSale.ViewModels;
 using Action = Syncfusion.Blazor.Grids.Action;
 
 namespace GaldaTra.Common.Pages.PointofSales.Components

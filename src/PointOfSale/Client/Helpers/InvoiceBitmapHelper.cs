@@ -7,6 +7,7 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Interfaces;
 using GaldaTra.Common.Services.BillingServices;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 
 namespace PointOfSale.Client.Helpers;
 public class InvoiceBitmapHelper

@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.ViewModels.Masters;
 using GaldaTra.Common.ViewModels.POS;
+using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
 using LoyaltyPgrmSettingsView = SoldaRa.PointOfSale.ViewModels.LoyaltyPgrmSettingsView;
 using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 

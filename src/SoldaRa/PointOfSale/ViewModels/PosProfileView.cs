@@ -2,7 +2,7 @@ namespace SoldaRa.PointOfSale.ViewModels;
 
 public class PosProfileView
 {
-    public double DefaultOpeningBalance { get; set; }
+    public decimal DefaultOpeningBalance { get; set; }
     public bool EnableDelivery { get; set; }
     public short Id { get; set; }
     public short LocationId { get; set; }
@@ -18,8 +18,4 @@ public class PosProfileView
     public short MaximumQtyPermissible { get; set; }
     public short ReplacementExpiryPeriod { get; set; }
     public int? NumberOfPrints { get; set; }
-    public int PosConnectionChecksIntervarl { get; set; }
-    public List<PosProfileProductView> PosProfileProducts { get; set; } = new();
-
-    public PosProfileView Clone() => (PosProfileView)MemberwiseClone();
 }
