@@ -170,7 +170,8 @@ public class Store
 			case "add":
 				if (body is JsonArray many)
 					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
-				if (body is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				var one = body as JsonObject ?? (r.Set is null ? null : new JsonObject());
+				if (one is null) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
 				var added = Add(r.Collection, WithFilters(one, filters));
 				return Answer(r, r.Set is null ? added : Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added)));
 			case "update":

@@ -2,6 +2,8 @@ using System.Net.Http.Json;
 using Bunit;
 using GaldaTra.Common;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -20,11 +22,18 @@ public sealed class TestHost : IAsyncDisposable
     public List<HttpRequestMessage> Sent { get; } = new();
     private readonly WebApplicationFactory<global::Program> api;
 
-    public TestHost(int tokenMinutes = 30, Action<IServiceCollection> configure = null)
+    public TestHost(int tokenMinutes = 30, Action<IServiceCollection> configure = null, bool network = false)
     {
         api = new WebApplicationFactory<global::Program>()
-            .WithWebHostBuilder(b => b.UseSetting("TokenMinutes", tokenMinutes.ToString()));
-        var http = api.CreateDefaultClient(new Recorder(Sent));
+            .WithWebHostBuilder(b => b.UseSetting("TokenMinutes", tokenMinutes.ToString()).UseSetting("Urls", "http://127.0.0.1:0"));
+        if (network)
+        {
+            api.UseKestrel();
+            api.StartServer();
+        }
+        var http = network
+            ? api.CreateDefaultClient(new Uri(api.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/"), new Recorder(Sent))
+            : api.CreateDefaultClient(new Recorder(Sent));
         Context.JSInterop.Mode = JSRuntimeMode.Loose;
         Context.Services.AddSingleton(http);
         Context.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().Build());
@@ -46,6 +55,44 @@ public sealed class TestHost : IAsyncDisposable
     public void Store(string key, string value) => Context.JSInterop.Setup<string>("localStorage.getItem", key).SetResult(value);
 
     public T Get<T>() => Context.Services.GetRequiredService<T>();
+
+    /// <summary>
+    /// Keeps window.localStorage and window.sessionStorage in memory for the code that reads back
+    /// what it stored (getItem, setItem, removeItem, hasOwnProperty, as the storage services call
+    /// them); the returned dictionaries are those stores.
+    /// </summary>
+    public (Dictionary<string, string> Local, Dictionary<string, string> Session) UseBrowserStorage()
+    {
+        var stores = (Local: new Dictionary<string, string>(), Session: new Dictionary<string, string>());
+        foreach (var (area, items) in new[] { ("localStorage", stores.Local), ("sessionStorage", stores.Session) })
+        {
+            Context.JSInterop.AddInvocationHandler(new Answer<string>(area + ".getItem", a => items.GetValueOrDefault((string)a[0])));
+            Context.JSInterop.AddInvocationHandler(new Answer<bool>(area + ".hasOwnProperty", a => items.ContainsKey((string)a[0])));
+            Context.JSInterop.AddInvocationHandler(new Act(area + ".setItem", a => items[(string)a[0]] = (string)a[1]));
+            Context.JSInterop.AddInvocationHandler(new Act(area + ".removeItem", a => items.Remove((string)a[0])));
+        }
+        return stores;
+    }
+
+    private sealed class Answer<T>(string identifier, Func<IReadOnlyList<object>, T> answer)
+        : JSRuntimeInvocationHandlerBase<T>(i => i.Identifier == identifier, false)
+    {
+        protected override Task<T> HandleAsync(JSRuntimeInvocation invocation)
+        {
+            SetResultBase(answer(invocation.Arguments));
+            return base.HandleAsync(invocation);
+        }
+    }
+
+    private sealed class Act(string identifier, Action<IReadOnlyList<object>> act) : JSRuntimeInvocationHandler(i => i.Identifier == identifier, false)
+    {
+        protected override Task<Microsoft.JSInterop.Infrastructure.IJSVoidResult> HandleAsync(JSRuntimeInvocation invocation)
+        {
+            act(invocation.Arguments);
+            SetVoidResult();
+            return base.HandleAsync(invocation);
+        }
+    }
 
     public async ValueTask DisposeAsync()
     {

@@ -152,7 +152,6 @@ namespace GaldaTra.Common.Pages.Billing
             // Index starts at the count of held invoices, which points one past the last one, the
             // slot of the new working invoice.
             Index = Math.Max(0, _HelperMethods.Invoices.Count); // Set index to count of invoices pragmatically
-            PosPageHeader ??= new GaldaTra.Common.Components.BillingComponents.PosPageHeader();
             PosPageHeader?.ReRender();
 
             // The first visit stores the current default; later visits restore the saved choice

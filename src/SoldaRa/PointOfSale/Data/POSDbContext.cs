@@ -51,7 +51,8 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
 
     /// <summary>
     /// Keys of the rows whose id is not named Id: one offline password per user, one permission
-    /// row per user and name, templates and fonts by their own ids.
+    /// row per user and name, templates and fonts by their own ids; an invoice's lines, payments
+    /// and deliveries point at it through their InvoiceHeaderId.
     /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
@@ -60,5 +61,8 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
         modelBuilder.Entity<UserPermissions>().HasKey(v => new { v.UserId, v.PermName });
         modelBuilder.Entity<PosInvoiceTemplate>().HasKey(v => v.ReportId);
         modelBuilder.Entity<PosInvoiceFont>().HasKey(v => v.FontId);
+        modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoiceDetails).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
+        modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoicePayments).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
+        modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoiceDeliveryDetail).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
     }
 }

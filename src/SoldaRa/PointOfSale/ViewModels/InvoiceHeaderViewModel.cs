@@ -23,7 +23,7 @@ public class InvoiceHeaderViewModel
     public string Reference { get; set; } = string.Empty;
     public int ShiftId { get; set; }
     public int ShiftUserId { get; set; }
-    public byte StatusId { get; set; }
+    public byte StatusId { get; set; } = 1;
     public decimal TaxAmount { get; set; }
     public decimal TaxInclusiveDiscountAmt { get; set; }
     public int? UserId { get; set; }
