@@ -17,8 +17,7 @@ public class BillingTests
 {
     private static async Task<(TestHost Host, Dictionary<string, string> Session)> Till()
     {
-        var file = Path.Combine(Path.GetTempPath(), $"pos-{Guid.NewGuid():N}.db");
-        var host = new TestHost(configure: s => s.AddDbContextFactory<POSDbContext>(o => o.UseSqlite($"Data Source={file};Pooling=false")), network: true);
+        var host = new TestHost();
         var (local, session) = host.UseBrowserStorage();
         var response = await host.Get<HttpClient>().PostAsJsonAsync("api/Auth/Login", new { Email = "admin", Password = "Admin@123" });
         local["token"] = response.Headers.GetValues("token").Single();
@@ -36,7 +35,6 @@ public class BillingTests
     private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page, BunitJSInterop Js)> OpenBilling()
     {
         var (host, _) = await Till();
-        host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
         await host.Get<BillingAuthService>().CreateUserShift(new NewUserShiftView { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, CompanyId = 1, OpeningBalance = 500 });
         var cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
         cut.WaitForElement("#Barcode-line", TimeSpan.FromSeconds(30));
