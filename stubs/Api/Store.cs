@@ -281,13 +281,6 @@ public class Store
 				if (r.Each is not null)
 					return (Answer(r, (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Add(r.Collection, Shape(Fill(new JsonObject(), e))))).ToList()), null);
 				if (body is JsonArray many)
-<<<<<<< HEAD
-					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
-				var one = body as JsonObject ?? (r.Set is null ? null : new JsonObject());
-				if (one is null) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
-				var added = Add(r.Collection, WithFilters(one, filters));
-				return Answer(r, r.Set is null ? added : Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added)));
-=======
 					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
 				if (body is not (JsonObject or null) && r.Set is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var one = Shape(Fill(body is JsonObject o ? (JsonObject)o.DeepClone() : new JsonObject()));
@@ -297,7 +290,6 @@ public class Store
 				if (r.Set?.Values.Any(v => v.Contains('{')) == true)
 					added = Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added));
 				return (Answer(r, Shape(added)), added);
->>>>>>> main
 			case "update":
 				var changes = r.Set is null ? body as JsonObject : Settings(body as JsonObject ?? new JsonObject());
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
