@@ -75,6 +75,44 @@ public sealed class TestHost : IAsyncDisposable
         return Context.Render<App>();
     }
 
+    /// <summary>
+    /// Keeps window.localStorage and window.sessionStorage in memory for the code that reads back
+    /// what it stored (getItem, setItem, removeItem, hasOwnProperty, as the storage services call
+    /// them); the returned dictionaries are those stores.
+    /// </summary>
+    public (Dictionary<string, string> Local, Dictionary<string, string> Session) UseBrowserStorage()
+    {
+        var stores = (Local: new Dictionary<string, string>(), Session: new Dictionary<string, string>());
+        foreach (var (area, items) in new[] { ("localStorage", stores.Local), ("sessionStorage", stores.Session) })
+        {
+            Context.JSInterop.AddInvocationHandler(new Answer<string>(area + ".getItem", a => items.GetValueOrDefault((string)a[0])));
+            Context.JSInterop.AddInvocationHandler(new Answer<bool>(area + ".hasOwnProperty", a => items.ContainsKey((string)a[0])));
+            Context.JSInterop.AddInvocationHandler(new Act(area + ".setItem", a => items[(string)a[0]] = (string)a[1]));
+            Context.JSInterop.AddInvocationHandler(new Act(area + ".removeItem", a => items.Remove((string)a[0])));
+        }
+        return stores;
+    }
+
+    private sealed class Answer<T>(string identifier, Func<IReadOnlyList<object>, T> answer)
+        : JSRuntimeInvocationHandlerBase<T>(i => i.Identifier == identifier, false)
+    {
+        protected override Task<T> HandleAsync(JSRuntimeInvocation invocation)
+        {
+            SetResultBase(answer(invocation.Arguments));
+            return base.HandleAsync(invocation);
+        }
+    }
+
+    private sealed class Act(string identifier, Action<IReadOnlyList<object>> act) : JSRuntimeInvocationHandler(i => i.Identifier == identifier, false)
+    {
+        protected override Task<Microsoft.JSInterop.Infrastructure.IJSVoidResult> HandleAsync(JSRuntimeInvocation invocation)
+        {
+            act(invocation.Arguments);
+            SetVoidResult();
+            return base.HandleAsync(invocation);
+        }
+    }
+
     public async ValueTask DisposeAsync()
     {
         await Context.DisposeAsync();
