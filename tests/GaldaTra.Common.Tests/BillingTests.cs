@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using SoldaRa.PointOfSale.Data;
+using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Helper.BillingHelpers;
@@ -37,7 +38,7 @@ public class BillingTests
         var (host, _) = await Till();
         await host.Get<BillingAuthService>().CreateUserShift(new NewUserShiftView { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, CompanyId = 1, OpeningBalance = 500 });
         var cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
-        cut.WaitForElement("#Barcode-line", TimeSpan.FromSeconds(30));
+        cut.WaitForElement("#Barcode-line", Wait);
         return (host, cut, cut.FindComponent<PosPageMin>().Instance, host.Context.JSInterop);
     }
 
@@ -64,29 +65,32 @@ public class BillingTests
     private static void Press(IRenderedComponent<BillingLoading> cut, string text) =>
         Fire(() => cut.FindAll(".button, .payment-type, .final-button, button").First(b => b.TextContent.Trim() == text).Click());
 
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+
     [Fact]
-    public async Task Two_items_scanned_and_paid_by_card_and_cash_make_a_paid_invoice_with_change()
+    public async Task Two_items_scanned_and_paid_by_card_and_cash_make_a_paid_invoice_its_change_and_its_receipt()
     {
-        var (host, cut, page, _) = await OpenBilling();
+        var (host, cut, page, js) = await OpenBilling();
         await using var _ = host;
         Offline(host);
         Scan(cut, "6281000000011");
-        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), TimeSpan.FromSeconds(10));
-        Thread.Sleep(3000); Console.WriteLine("ERR1 " + page.ErrorMessage + " ID " + page.PosInvoice.Id + " LINES " + string.Join(",", page.PosInvoice.InvoiceDetails.Select(d => d.ProductCode + "x" + d.Quantity)));
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
         Scan(cut, "2*6281000000028");
-        Thread.Sleep(3000); using (var db = await host.Get<SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface.ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync()) Console.WriteLine("DB " + string.Join(";", db.Invoices.Select(i => i.Id + ":" + i.StatusId)) + " DET " + string.Join(";", db.InvoiceDetails.Select(d => d.InvoiceHeaderId + ":" + d.ProductCode)));
-        Console.WriteLine("ERR " + page.ErrorMessage + " ID " + page.PosInvoice.Id + " LINES " + string.Join(",", page.PosInvoice.InvoiceDetails.Select(d => d.ProductCode + "x" + d.Quantity)));
-        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), TimeSpan.FromSeconds(10));
-        Console.WriteLine("TOTAL " + page.Total + " TAX " + page.PosInvoice.TaxAmount);
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
+        Assert.Equal(20.70m, page.Total);
         Press(cut, "PAY");
-        cut.WaitForElement("#Amount-line");
+        cut.WaitForElement("#Amount-line", Wait);
         Type(cut, "#Amount-line", "10");
         Press(cut, "Card");
-        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoicePayments), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoicePayments), Wait);
         Type(cut, "#Amount-line", "20");
         Press(cut, "Cash");
-        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), TimeSpan.FromSeconds(10));
-        Console.WriteLine("BAL " + page.Balance);
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
+        Assert.Equal(-9.30m, page.Balance);
+        cut.WaitForAssertion(() => Assert.Contains(js.Invocations, i => i.Identifier == "saveAsFile" && ((string)i.Arguments[0]).StartsWith("INV-")), Wait);
+        await using var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync();
+        Assert.Equal(2, db.Invoices.Single().StatusId);
+        Assert.Equal(30m, db.InvoicePayments.Sum(p => p.Amount));
     }
 
     private static void Click(IRenderedComponent<IComponent> cut, string text) =>
@@ -98,16 +102,15 @@ public class BillingTests
         var (host, session) = await Till();
         await using var _ = host;
         var cut = host.Context.Render<BillingLoginComp>(p => p.Add(c => c.Visibility, true));
-        cut.WaitForState(() => cut.Instance.IsRender, TimeSpan.FromSeconds(10));
+        cut.WaitForState(() => cut.Instance.IsRender, Wait);
         cut.Find("input[type=password]").Change("Admin@123");
         cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Contains("User Has No Active Shift!", cut.Markup), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Contains("User Has No Active Shift!", cut.Markup), Wait);
         Click(cut, "Yes");
-        cut.WaitForAssertion(() => Assert.Equal("500.00", cut.Find("#PasswordDialogeBox .e-numeric input").GetAttribute("value")), TimeSpan.FromSeconds(10));
-        Console.WriteLine(cut.Find("#PasswordDialogeBox").OuterHtml);
+        cut.WaitForAssertion(() => Assert.Equal("500.00", cut.Find("#PasswordDialogeBox .e-numeric input").GetAttribute("value")), Wait);
         Click(cut, "Ok");
         var nav = host.Get<NavigationManager>();
-        cut.WaitForAssertion(() => Assert.EndsWith("/POS/Billing", nav.Uri), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.EndsWith("/POS/Billing", nav.Uri), Wait);
         Assert.True((await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync()).shiftUserId > 0);
     }
 }
