@@ -15,4 +15,13 @@ builder.Services.Configure<ApplicationSettings>(settingsSection);
 builder.Services.AddScoped(sp => new HttpClient { BaseAddress = new Uri(applicationSettings.BaseAddress) });
 builder.Services.RegisterServices(applicationSettings);
 
+// The POS store's SQLite is sql.js here (stubs/SQLitePCLRaw.provider.sqljs). Frozen, so that the
+// e_sqlite3 bundle, which SqliteConnection initializes when first used, does not replace it with
+// its native library, which this build lacks.
+if (OperatingSystem.IsBrowser())
+{
+    SQLitePCL.raw.SetProvider(await SQLitePCL.SQLite3Provider_sqljs.LoadAsync());
+    SQLitePCL.raw.FreezeProvider();
+}
+
 await builder.Build().RunAsync();
