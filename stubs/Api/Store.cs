@@ -4,17 +4,30 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | get | add | update | delete.
+// action: list | paged | first | get | add | update | delete | counts | upload.
 // where: item property -> value source; a source is a route or query value name, "header:Name",
-//   "claim:name" (from the signed-in user's token), or "=literal". An empty source value skips
+//   "claim:name" (from the signed-in user's token), or "=literal"; after a leading "!" it
+//   matches when the property does not hold the value, "~" a date on the same day, ">" on or after it.
+//   A dotted property ("TimeLine.TimelineStatusId") goes into nested objects and matches when any
+//   element of an array on the way does. An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // first answers 204 and get, update and delete answer 404 when nothing matches.
 // select answers one property of the item; dictKey/dictValue turn a list into a dictionary;
 // returns "true" answers true, "none" answers 204. A user's Password is never answered.
+// join (read actions): { "Path.Prop": "collection.Key" } puts into Prop of the item (or of each object
+//   at Path) what it holds plus the items of collection whose Key is that object's Id; a spec ending
+//   in "[0]" puts the first such item or null. Where filters see the joined items.
+// set (add, upload): { "Path.Prop": "text {Path.Prop} text" } fills properties of the added item
+//   from its own values once it has its Id.
+// counts: { "Name": { where } } answers { "Name": how many items match where and that where }.
+// upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
+//   record holding the where values and, in the property named by "file", the file's path.
+using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 public class RouteEntry
 {
@@ -27,6 +40,10 @@ public class RouteEntry
 	public string DictKey { get; set; }
 	public string DictValue { get; set; }
 	public string Returns { get; set; }
+	public Dictionary<string, string> Join { get; set; }
+	public Dictionary<string, string> Set { get; set; }
+	public Dictionary<string, Dictionary<string, string>> Counts { get; set; }
+	public string File { get; set; }
 }
 
 public class Store
@@ -34,6 +51,7 @@ public class Store
 	public static readonly JsonNodeOptions Options = new() { PropertyNameCaseInsensitive = true };
 	private readonly Dictionary<string, List<JsonObject>> collections = new(StringComparer.OrdinalIgnoreCase);
 	private readonly object gate = new();
+	private readonly List<(string Name, byte[] Data)> files = new();
 
 	public Store(string dataDir)
 	{
@@ -56,13 +74,19 @@ public class Store
 			return Items(collection).Where(match).Select(i => (JsonObject)i.DeepClone()).ToList();
 	}
 
-	public JsonObject Add(string collection, JsonObject item)
+	public JsonObject Add(string collection, JsonObject item, Dictionary<string, string> set = null)
 	{
 		lock (gate)
 		{
 			var items = Items(collection);
 			if (!int.TryParse(Text(item, "Id"), out var id) || id == 0)
 				item["Id"] = items.Select(i => int.TryParse(Text(i, "Id"), out var n) ? n : 0).DefaultIfEmpty().Max() + 1;
+			foreach (var (path, template) in set ?? new())
+			{
+				var value = Regex.Replace(template, @"\{([^}]+)\}", m => At(item, m.Groups[1].Value).Select(Text).FirstOrDefault() ?? "");
+				foreach (var owner in Owners(item, path))
+					owner[path[(path.LastIndexOf('.') + 1)..]] = int.TryParse(value, out var n) ? n : value;
+			}
 			items.Add(item);
 			return (JsonObject)item.DeepClone();
 		}
@@ -91,6 +115,61 @@ public class Store
 		}
 	}
 
+	/// <summary>An uploaded file by its number, from 1.</summary>
+	public (string Name, byte[] Data)? Upload(int n)
+	{
+		lock (gate)
+			return n >= 1 && n <= files.Count ? files[n - 1] : null;
+	}
+
+	/// <summary>The nodes at a dotted path; an array on the way stands for each of its elements.</summary>
+	private static List<JsonNode> At(JsonNode node, string path)
+	{
+		var nodes = new List<JsonNode> { node };
+		foreach (var part in path.Split('.'))
+			nodes = nodes.SelectMany(n => n is JsonArray a ? a.AsEnumerable() : new[] { n }).OfType<JsonObject>().Select(o => o[part]).Where(n => n is not null).ToList();
+		return nodes.SelectMany(n => n is JsonArray a ? a.Where(e => e is not null) : new[] { n }).ToList();
+	}
+
+	/// <summary>The objects holding the last property of a dotted path.</summary>
+	private static IEnumerable<JsonObject> Owners(JsonObject item, string path) =>
+		path.Contains('.') ? At(item, path[..path.LastIndexOf('.')]).OfType<JsonObject>() : [item];
+
+	private static string Text(JsonNode node) => node is JsonValue v && v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : node?.ToJsonString() ?? "";
+
+	private static DateTime? Date(string text) => DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.Date : null;
+
+	private static bool Test(JsonObject item, (string Property, char Op, string Value) f)
+	{
+		var values = At(item, f.Property).Select(Text);
+		return f.Op switch
+		{
+			'!' => !values.Any(v => string.Equals(v, f.Value, StringComparison.OrdinalIgnoreCase)),
+			'~' => Date(f.Value) is { } day && values.Any(v => Date(v) == day),
+			'>' => Date(f.Value) is { } from && values.Any(v => Date(v) >= from),
+			_ => values.Any(v => string.Equals(v, f.Value, StringComparison.OrdinalIgnoreCase)),
+		};
+	}
+
+	/// <summary>The items of a read action, joined as its entry says.</summary>
+	private List<JsonObject> Read(RouteEntry r, Func<JsonObject, bool> match)
+	{
+		var items = Query(r.Collection, _ => true);
+		foreach (var item in items)
+			foreach (var (path, spec) in r.Join ?? new())
+			{
+				var (collection, key) = (spec[..spec.IndexOf('.')], spec[(spec.IndexOf('.') + 1)..].Replace("[0]", ""));
+				foreach (var owner in Owners(item, path).Where(o => Text(o, "Id") != ""))
+				{
+					var rows = Query(collection, i => Text(i, key) == Text(owner, "Id"));
+					var name = path[(path.LastIndexOf('.') + 1)..];
+					owner[name] = spec.EndsWith("[0]") ? rows.FirstOrDefault()
+						: new JsonArray(((owner[name] as JsonArray)?.Select(n => n?.DeepClone()) ?? []).Concat(rows).ToArray());
+				}
+			}
+		return items.Where(match).ToList();
+	}
+
 	private List<JsonObject> Items(string collection)
 	{
 		if (!collections.TryGetValue(collection, out var items))
@@ -103,7 +182,7 @@ public class Store
 	{
 		var where = r.Where ?? new();
 		var routeKeys = ctx.Request.RouteValues.Keys.ToList();
-		var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+		var text = ctx.Request.HasFormContentType ? "" : await new StreamReader(ctx.Request.Body).ReadToEndAsync();
 		JsonNode body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, Options) switch
 		{
 			JsonObject o => Pascal(o),
@@ -115,37 +194,64 @@ public class Store
 			if (routeKeys.Count == 1) where = new() { ["Id"] = routeKeys[0] };
 			else if (r.Action == "update" && body is JsonObject b) where = new() { ["Id"] = "=" + Text(b, "Id") };
 		}
-		var filters = new List<(string Property, string Value)>();
-		foreach (var (property, source) in where)
+		List<(string Property, char Op, string Value)> Filters(Dictionary<string, string> conditions)
 		{
-			string value = source switch
+			var filters = new List<(string Property, char Op, string Value)>();
+			foreach (var (property, given) in conditions)
 			{
-				_ when source.StartsWith('=') => source[1..],
-				_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
-				_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
-				_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault(),
-			};
-			if (!string.IsNullOrEmpty(value)) filters.Add((property, value));
-			else if (r.Action is "get" or "update" or "delete") return Results.NotFound();
+				var op = given.Length > 1 && given[0] is '!' or '~' or '>' ? given[0] : '=';
+				var source = op == '=' ? given : given[1..];
+				string value = source switch
+				{
+					_ when source.StartsWith('=') => source[1..],
+					_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
+					_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
+					_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault(),
+				};
+				if (!string.IsNullOrEmpty(value)) filters.Add((property, op, value));
+				else if (r.Action is "get" or "update" or "delete") return null;
+			}
+			return filters;
 		}
-		bool Match(JsonObject item) => filters.All(f => string.Equals(Text(item, f.Property), f.Value, StringComparison.OrdinalIgnoreCase));
+		var filters = Filters(where);
+		if (filters is null) return Results.NotFound();
+		bool Match(JsonObject item) => filters.All(f => Test(item, f));
 
 		switch (r.Action)
 		{
 			case "list":
-				return Answer(r, Query(r.Collection, Match));
+				return Answer(r, Read(r, Match));
 			case "paged":
-				return Paged(r, ctx.Request.Query, Query(r.Collection, Match));
+				return Paged(r, ctx.Request.Query, Read(r, Match));
+			case "counts":
+				var counted = Read(r, Match);
+				var counts = new JsonObject();
+				foreach (var (name, more) in r.Counts)
+					counts[name] = counted.Count(i => Filters(more).All(f => Test(i, f)));
+				return Json(counts);
 			case "first":
 			case "get":
-				var found = Query(r.Collection, Match).FirstOrDefault();
+				var found = Read(r, Match).FirstOrDefault();
 				if (found is null) return r.Action == "first" ? Results.NoContent() : Results.NotFound();
 				return Answer(r, found);
 			case "add":
 				if (body is JsonArray many)
-					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
+					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters), r.Set)).ToList());
 				if (body is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
-				return Answer(r, Add(r.Collection, WithFilters(one, filters)));
+				return Answer(r, Add(r.Collection, WithFilters(one, filters), r.Set));
+			case "upload":
+				var stored = new List<JsonObject>();
+				foreach (var file in (await ctx.Request.ReadFormAsync()).Files)
+				{
+					using var data = new MemoryStream();
+					await file.CopyToAsync(data);
+					int n;
+					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
+					var record = WithFilters(new JsonObject(Options), filters);
+					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
+					stored.Add(Add(r.Collection, record, r.Set));
+				}
+				return Answer(r, stored);
 			case "update":
 				if (body is not JsonObject changes) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
 				var updated = Update(r.Collection, Match, changes);
@@ -162,9 +268,9 @@ public class Store
 	private static JsonObject Pascal(JsonObject item) =>
 		new(item.Select(p => KeyValuePair.Create(char.ToUpperInvariant(p.Key[0]) + p.Key[1..], p.Value?.DeepClone())), Options);
 
-	private static JsonObject WithFilters(JsonObject item, List<(string Property, string Value)> filters)
+	private static JsonObject WithFilters(JsonObject item, List<(string Property, char Op, string Value)> filters)
 	{
-		foreach (var (property, value) in filters)
+		foreach (var (property, _, value) in filters)
 			item[property] = int.TryParse(value, out var n) ? n : bool.TryParse(value, out var b) ? b : value;
 		return item;
 	}

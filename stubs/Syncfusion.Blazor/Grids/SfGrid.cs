@@ -241,6 +241,8 @@ namespace Syncfusion.Blazor.Grids
 
         public async Task Refresh()
         {
+            // A render the caller has pending (a new adaptor URL or query) reaches the data manager first.
+            await Task.Yield();
             await LoadAsync();
             StateHasChanged();
         }

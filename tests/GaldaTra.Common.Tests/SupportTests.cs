@@ -1,0 +1,200 @@
+using System.Net.Http.Json;
+using System.Security.Claims;
+using Bunit;
+using EldeLin.Blazor.Shared.Services.CRMServices;
+using GaldaTra.Common.Helper;
+using GaldaTra.Common.Pages.HelpandSupport;
+using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.ViewModels.SeenCRM;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace GaldaTra.Common.Tests;
+
+/// <summary>
+/// Help and support: the ticket list with a new ticket and its attachment (job 62) and a ticket's
+/// conversation (job 63), as admin, whose seed tickets are TKT-1/1 (assigned, with an agent's
+/// comment) and TKT-1/2 (new).
+/// </summary>
+public class SupportTests
+{
+    private static readonly byte[] Png = [0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A];
+
+    private static async Task<TestHost> SignedIn()
+    {
+        Task<AuthenticationState> state = null;
+        var host = new TestHost(configure: s => s.AddCascadingValue(_ => state));
+        var token = await host.SignIn();
+        state = Task.FromResult(new AuthenticationState(new ClaimsPrincipal(new ClaimsIdentity(JwtParser.ParseClaimsFromJwt(token), "test"))));
+        // The company that a real start picks: sent in the CompanyId header, and in the upload URLs.
+        host.Store("CompanyId", "1");
+        await host.Get<SharedAuthService>().GetActiveUserCompany(false);
+        return host;
+    }
+
+    private static IRenderedComponent<SuptSupportTicket> Ticket(TestHost host, int id)
+    {
+        var page = host.Context.Render<SuptSupportTicket>(p => p.Add(c => c.RefernceNumberString, "TKT-1").Add(c => c.RefernceNumberId, id));
+        page.WaitForState(() => page.FindAll("h2.title").Count > 0, TimeSpan.FromSeconds(10));
+        return page;
+    }
+
+    private static AngleSharp.Dom.IElement Button<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
+        page.FindAll($"{within} button").First(b => b.TextContent.Trim() == text);
+
+    private static Task Press<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
+        Button(page, text, within).ClickAsync(new MouseEventArgs());
+
+    private static Task<SupportTicketView> Stored(TestHost host, int id) =>
+        host.Get<SupportTicketService>().GetSupportTicket(id);
+
+    [Fact]
+    public async Task A_new_ticket_gets_a_reference_and_its_attachment()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<SuptTickets>();
+        page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup), TimeSpan.FromSeconds(10));
+
+        await Press(page, "Create New Ticket");
+        page.FindAll("#CreateTicker select")[1].Change("1");
+        page.Find("#CreateTicker input[placeholder='Please Write Support Subject']").Change("Cash drawer does not open");
+        await Press(page, "Submit", "#CreateTicker");
+        page.WaitForAssertion(() => page.FindComponent<InputFile>());
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "drawer.png"));
+
+        page.WaitForAssertion(() => Assert.Contains("TKT-1/3", page.Find("#ReferenceNumber").TextContent));
+        var ticket = await Stored(host, 3);
+        Assert.Equal("Cash drawer does not open", ticket.Subject);
+        Assert.Equal((byte?)0, ticket.Attachments.Single().CommentId);
+        page.WaitForAssertion(() => Assert.Contains("Cash drawer does not open", page.Find(".e-grid").TextContent));
+    }
+
+    [Fact]
+    public async Task A_ticket_without_type_or_subject_is_refused()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<SuptTickets>();
+        page.WaitForAssertion(() => Button(page, "Create New Ticket"), TimeSpan.FromSeconds(10));
+
+        await Press(page, "Create New Ticket");
+        page.Find("#CreateTicker input[placeholder='Please Write Support Subject']").Change("No type chosen");
+        await Press(page, "Submit", "#CreateTicker");
+
+        Assert.Equal("All Fields Are Required (*)", page.Find("#CreateTicker h4").TextContent);
+        Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath.EndsWith("AddSupportTicket"));
+    }
+
+    [Fact]
+    public async Task A_reference_search_waits_for_a_whole_reference()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<SuptTickets>();
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".e-grid tr.e-row").Count), TimeSpan.FromSeconds(10));
+
+        page.Find(".e-card select").Change("6");
+        page.Find("input[placeholder='Reference Number']").Input("TKT-1");
+        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() == "Retrieve");
+        page.Find("input[placeholder='Reference Number']").Input("TKT-1/2");
+        await Press(page, "Retrieve");
+
+        page.WaitForAssertion(() => Assert.Equal("TKT-1/2", page.Find(".e-grid tr.e-row").TextContent.Trim()[..7]));
+        Assert.Single(page.FindAll(".e-grid tr.e-row"));
+    }
+
+    [Fact]
+    public async Task A_reply_with_an_attachment_joins_the_conversation()
+    {
+        await using var host = await SignedIn();
+        var page = Ticket(host, 1);
+
+        await Press(page, "Reply");
+        page.Find("#CreateComment textarea").Change("Here is a photo of a cut receipt.");
+        await Press(page, "Submit", "#CreateComment");
+        page.WaitForAssertion(() => page.FindComponent<InputFile>());
+        page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "receipt.png"));
+
+        page.WaitForAssertion(() => Assert.Contains("Here is a photo of a cut receipt.", page.Markup));
+        var comment = (await Stored(host, 1)).CommentsTimeLine.Last();
+        Assert.Equal("Here is a photo of a cut receipt.", comment.CommentRecord.Description);
+        Assert.EndsWith("receipt.png", comment.Attachments.Single().AttachmentPath);
+        Assert.EndsWith(comment.Attachments.Single().AttachmentPath, page.Find("img[alt=Attachment]").GetAttribute("src"));
+    }
+
+    [Fact]
+    public async Task An_empty_reply_is_refused()
+    {
+        await using var host = await SignedIn();
+        var page = Ticket(host, 1);
+
+        await Press(page, "Reply");
+        await Press(page, "Submit", "#CreateComment");
+
+        Assert.Equal("All Fields With (*) Are Required", page.Find("#CreateComment h4").TextContent);
+        Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath.EndsWith("AddSupportTicketTimeline"));
+    }
+
+    [Fact]
+    public async Task Attachments_of_comments_do_not_count_as_the_tickets_own()
+    {
+        await using var host = await SignedIn();
+        var reply = await host.Get<SupportTicketService>().AddSupportTicketTimelineV2(new SupportTicketTimelineView
+        {
+            SupportTicketid = 2, TimelineStatusId = 4, CommentRecord = new SupportTicketCommentView { Description = "A screenshot." },
+        });
+        using var form = new MultipartFormDataContent { { new ByteArrayContent(Png), "UploadFiles", "shot.png" } };
+        await host.Get<HttpClient>().PostAsync($"api/SupportTickets/AddSupportAttachment/2/1/{reply.CommentRecord.Id}", form);
+
+        var page = host.Context.Render<SuptTickets>();
+        page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup), TimeSpan.FromSeconds(10));
+
+        var row = page.FindAll(".e-grid tr.e-row").Single(r => r.TextContent.Contains("Invoice total question"));
+        Assert.Matches(@"Has Attachments\?\s*NO", row.TextContent);
+    }
+
+    [Fact]
+    public void Ticket_status_follows_its_timeline()
+    {
+        var service = new SupportTicketService(null);
+        SupportTicketView Ticket(int agentId, params byte[] statuses) => new()
+        {
+            AgentId = agentId,
+            TimeLine = statuses.Select(s => new SupportTicketTimelineView { TimelineStatusId = s }).ToList(),
+        };
+
+        Assert.Equal("NEW", service.CheckTicketStatus(Ticket(0, 1)).Status);
+        Assert.Equal("IN PROCESS", service.CheckTicketStatus(Ticket(3, 1, 3, 4)).Status);
+        Assert.Equal("TRANSFERRED", service.CheckTicketStatus(Ticket(3, 1, 3, 5)).Status);
+        Assert.Equal("CLOSED", service.CheckTicketStatus(Ticket(3, 1, 3, 4, 7)).Status);
+    }
+
+    [Fact]
+    public async Task Closing_a_ticket_ends_replies_and_locks_its_priority()
+    {
+        await using var host = await SignedIn();
+        var page = Ticket(host, 1);
+        Assert.Null(page.FindAll("#TicketDetails select")[2].GetAttribute("disabled"));
+
+        await Press(page, "Close");
+        page.Find("#CreateActionComment textarea").Change("Fixed by the driver update.");
+        await Press(page, "Submit", "#CreateActionComment");
+
+        page.WaitForAssertion(() => Assert.Contains("Status- CLOSED", page.Find(".statusbar").TextContent));
+        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "Reply" or "Close");
+        Assert.NotNull(page.FindAll("#TicketDetails select")[2].GetAttribute("disabled"));
+        Assert.Equal(7, (await Stored(host, 1)).TimeLine.Last().TimelineStatusId);
+    }
+
+    [Fact]
+    public async Task A_new_ticket_has_no_replies_and_a_fixed_priority()
+    {
+        await using var host = await SignedIn();
+        var page = Ticket(host, 2);
+
+        Assert.Contains("Status- NEW", page.Find(".statusbar").TextContent);
+        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "Reply" or "Close");
+        Assert.NotNull(page.FindAll("#TicketDetails select")[2].GetAttribute("disabled"));
+    }
+}
