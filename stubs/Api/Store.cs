@@ -4,23 +4,28 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | get | add | update | delete | counts | upload.
+// action: list | paged | first | last | get | add | update | delete | counts | upload.
 // where: item property -> value source; a source is a route or query value name, "header:Name",
-//   "claim:name" (from the signed-in user's token), or "=literal"; after a leading "!" it
-//   matches when the property does not hold the value, "~" a date on the same day, ">" on or after it.
-//   A dotted property ("TimeLine.TimelineStatusId") goes into nested objects and matches when any
-//   element of an array on the way does. An empty source value skips
+//   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
+//   (that property of the collection's item whose Id is the source's value). A property ending in
+//   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
+//   one ending in "!=" the items whose value differs from it, one ending in "~=" the items whose date
+//   is on the source's day. A dotted property ("TimeLine.TimelineStatusId") reads nested objects and,
+//   through arrays, each element: the item matches when any value does ("!=": when none equals).
+//   Route values are read unescaped ("%2F" as "/"). An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // first answers 204 and get, update and delete answer 404 when nothing matches.
+// set: property -> value source, written into the item an add or update (which then needs no body)
+//   answers; "{Prop}" in it stands for that property of the item, e.g. "=TXD-{Id}"; both may be dotted.
+// A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
+// IsExcel=true as a base64 workbook (ReportDocuments.cs).
 // select answers one property of the item; dictKey/dictValue turn a list into a dictionary;
 // returns "true" answers true, "none" answers 204. A user's Password is never answered.
 // join (read actions): { "Path.Prop": "collection.Key" } puts into Prop of the item (or of each object
 //   at Path) what it holds plus the items of collection whose Key is that object's Id; a spec ending
 //   in "[0]" puts the first such item or null. Where filters see the joined items.
-// set (add, upload): { "Path.Prop": "text {Path.Prop} text" } fills properties of the added item
-//   from its own values once it has its Id.
 // counts: { "Name": { where } } answers { "Name": how many items match where and that where }.
 // upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
 //   record holding the where values and, in the property named by "file", the file's path.
@@ -36,12 +41,12 @@ public class RouteEntry
 	public string Collection { get; set; } = "";
 	public string Action { get; set; } = "list";
 	public Dictionary<string, string> Where { get; set; }
+	public Dictionary<string, string> Set { get; set; }
 	public string Select { get; set; }
 	public string DictKey { get; set; }
 	public string DictValue { get; set; }
 	public string Returns { get; set; }
 	public Dictionary<string, string> Join { get; set; }
-	public Dictionary<string, string> Set { get; set; }
 	public Dictionary<string, Dictionary<string, string>> Counts { get; set; }
 	public string File { get; set; }
 }
@@ -74,19 +79,13 @@ public class Store
 			return Items(collection).Where(match).Select(i => (JsonObject)i.DeepClone()).ToList();
 	}
 
-	public JsonObject Add(string collection, JsonObject item, Dictionary<string, string> set = null)
+	public JsonObject Add(string collection, JsonObject item)
 	{
 		lock (gate)
 		{
 			var items = Items(collection);
 			if (!int.TryParse(Text(item, "Id"), out var id) || id == 0)
 				item["Id"] = items.Select(i => int.TryParse(Text(i, "Id"), out var n) ? n : 0).DefaultIfEmpty().Max() + 1;
-			foreach (var (path, template) in set ?? new())
-			{
-				var value = Regex.Replace(template, @"\{([^}]+)\}", m => At(item, m.Groups[1].Value).Select(Text).FirstOrDefault() ?? "");
-				foreach (var owner in Owners(item, path))
-					owner[path[(path.LastIndexOf('.') + 1)..]] = int.TryParse(value, out var n) ? n : value;
-			}
 			items.Add(item);
 			return (JsonObject)item.DeepClone();
 		}
@@ -99,7 +98,8 @@ public class Store
 			var item = Items(collection).FirstOrDefault(match);
 			if (item is null) return null;
 			foreach (var (key, value) in changes.ToList())
-				item[key] = value?.DeepClone();
+				foreach (var owner in Owners(item, key))
+					owner[key[(key.LastIndexOf('.') + 1)..]] = value?.DeepClone();
 			return (JsonObject)item.DeepClone();
 		}
 	}
@@ -136,20 +136,6 @@ public class Store
 		path.Contains('.') ? At(item, path[..path.LastIndexOf('.')]).OfType<JsonObject>() : [item];
 
 	private static string Text(JsonNode node) => node is JsonValue v && v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : node?.ToJsonString() ?? "";
-
-	private static DateTime? Date(string text) => DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d.Date : null;
-
-	private static bool Test(JsonObject item, (string Property, char Op, string Value) f)
-	{
-		var values = At(item, f.Property).Select(Text);
-		return f.Op switch
-		{
-			'!' => !values.Any(v => string.Equals(v, f.Value, StringComparison.OrdinalIgnoreCase)),
-			'~' => Date(f.Value) is { } day && values.Any(v => Date(v) == day),
-			'>' => Date(f.Value) is { } from && values.Any(v => Date(v) >= from),
-			_ => values.Any(v => string.Equals(v, f.Value, StringComparison.OrdinalIgnoreCase)),
-		};
-	}
 
 	/// <summary>The items of a read action, joined as its entry says.</summary>
 	private List<JsonObject> Read(RouteEntry r, Func<JsonObject, bool> match)
@@ -194,28 +180,31 @@ public class Store
 			if (routeKeys.Count == 1) where = new() { ["Id"] = routeKeys[0] };
 			else if (r.Action == "update" && body is JsonObject b) where = new() { ["Id"] = "=" + Text(b, "Id") };
 		}
-		List<(string Property, char Op, string Value)> Filters(Dictionary<string, string> conditions)
+		string Source(string source) => source switch
 		{
-			var filters = new List<(string Property, char Op, string Value)>();
-			foreach (var (property, given) in conditions)
-			{
-				var op = given.Length > 1 && given[0] is '!' or '~' or '>' ? given[0] : '=';
-				var source = op == '=' ? given : given[1..];
-				string value = source switch
-				{
-					_ when source.StartsWith('=') => source[1..],
-					_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
-					_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
-					_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault(),
-				};
-				if (!string.IsNullOrEmpty(value)) filters.Add((property, op, value));
-				else if (r.Action is "get" or "update" or "delete") return null;
-			}
-			return filters;
+			_ when source.StartsWith('=') => source[1..],
+			_ when source.StartsWith("header:") => ctx.Request.Headers[source[7..]].FirstOrDefault(),
+			_ when source.StartsWith("claim:") => claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException(),
+			_ when source.StartsWith("lookup:") => Lookup(source[7..]),
+			_ => ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault(),
+		};
+		string Lookup(string spec)
+		{
+			var (path, key) = (spec[..spec.IndexOf(':')], Source(spec[(spec.IndexOf(':') + 1)..]));
+			return Query(path[..path.IndexOf('.')], i => Text(i, "Id") == key).Select(i => Text(i, path[(path.IndexOf('.') + 1)..])).FirstOrDefault();
 		}
+		JsonObject Settings(JsonObject item) => WithFilters(new JsonObject(), (r.Set ?? new()).Select(p =>
+			(p.Key, Source(Regex.Replace(p.Value, @"\{([\w.]+)\}", m => At(item, m.Groups[1].Value).Select(Text).FirstOrDefault() ?? "")))).ToList());
+		List<(string Property, string Value)> Filters(Dictionary<string, string> conditions) =>
+			conditions.Select(c => (c.Key, Source(c.Value))).Where(f => !string.IsNullOrEmpty(f.Item2)).ToList();
 		var filters = Filters(where);
-		if (filters is null) return Results.NotFound();
-		bool Match(JsonObject item) => filters.All(f => Test(item, f));
+		if (filters.Count < where.Count && r.Action is "get" or "update" or "delete") return Results.NotFound();
+		bool Match(JsonObject item) => filters.All(f => Meets(item, f.Property, f.Value));
+		var query = ctx.Request.Query;
+		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
+			return Json(Convert.ToBase64String(query["IsPrint"] == "true"
+				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Query(r.Collection, Match))
+				: ReportDocuments.Xlsx(query["ColumnsName"], Query(r.Collection, Match))));
 
 		switch (r.Action)
 		{
@@ -227,18 +216,21 @@ public class Store
 				var counted = Read(r, Match);
 				var counts = new JsonObject();
 				foreach (var (name, more) in r.Counts)
-					counts[name] = counted.Count(i => Filters(more).All(f => Test(i, f)));
+					counts[name] = counted.Count(i => Filters(more).All(f => Meets(i, f.Property, f.Value)));
 				return Json(counts);
 			case "first":
+			case "last":
 			case "get":
-				var found = Read(r, Match).FirstOrDefault();
-				if (found is null) return r.Action == "first" ? Results.NoContent() : Results.NotFound();
+				var matches = Read(r, Match);
+				var found = r.Action == "last" ? matches.LastOrDefault() : matches.FirstOrDefault();
+				if (found is null) return r.Action == "get" ? Results.NotFound() : Results.NoContent();
 				return Answer(r, found);
 			case "add":
 				if (body is JsonArray many)
-					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters), r.Set)).ToList());
+					return Answer(r, many.Select(n => Add(r.Collection, WithFilters((JsonObject)n!.DeepClone(), filters))).ToList());
 				if (body is not JsonObject one) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
-				return Answer(r, Add(r.Collection, WithFilters(one, filters), r.Set));
+				var added = Add(r.Collection, WithFilters(one, filters));
+				return Answer(r, r.Set is null ? added : Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added)));
 			case "upload":
 				var stored = new List<JsonObject>();
 				foreach (var file in (await ctx.Request.ReadFormAsync()).Files)
@@ -249,11 +241,13 @@ public class Store
 					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
 					var record = WithFilters(new JsonObject(Options), filters);
 					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
-					stored.Add(Add(r.Collection, record, r.Set));
+					stored.Add(Add(r.Collection, record));
 				}
 				return Answer(r, stored);
 			case "update":
-				if (body is not JsonObject changes) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				var changes = body as JsonObject ?? (r.Set is null ? null : new JsonObject());
+				if (changes is null) return Results.Text("A JSON object is expected.", "text/plain", statusCode: 400);
+				foreach (var (key, value) in Settings(changes)) changes[key] = value?.DeepClone();
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? Results.NotFound() : Answer(r, updated);
 			case "delete":
@@ -264,13 +258,30 @@ public class Store
 		return Results.Problem($"Unknown action {r.Action} in routes.json.");
 	}
 
+	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
+	private static bool Meets(JsonObject item, string property, string value)
+	{
+		if (property.EndsWith("!="))
+			return !Meets(item, property[..^2], value);
+		if (!property.EndsWith(">=") && !property.EndsWith("<=") && !property.EndsWith("~="))
+			return At(item, property).Any(n => string.Equals(Text(n), value, StringComparison.OrdinalIgnoreCase));
+		return At(item, property[..^2]).Select(Text).Any(have =>
+		{
+			if (property.EndsWith("~="))
+				return DateTime.TryParse(have, CultureInfo.InvariantCulture, out var day) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var on) && day.Date == on.Date;
+			int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
+				: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
+			return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
+		});
+	}
+
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
 	private static JsonObject Pascal(JsonObject item) =>
 		new(item.Select(p => KeyValuePair.Create(char.ToUpperInvariant(p.Key[0]) + p.Key[1..], p.Value?.DeepClone())), Options);
 
-	private static JsonObject WithFilters(JsonObject item, List<(string Property, char Op, string Value)> filters)
+	private static JsonObject WithFilters(JsonObject item, List<(string Property, string Value)> filters)
 	{
-		foreach (var (property, _, value) in filters)
+		foreach (var (property, value) in filters)
 			item[property] = int.TryParse(value, out var n) ? n : bool.TryParse(value, out var b) ? b : value;
 		return item;
 	}
