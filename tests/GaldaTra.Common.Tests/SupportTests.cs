@@ -35,10 +35,12 @@ public class SupportTests
         return host;
     }
 
-    private static IRenderedComponent<SuptSupportTicket> Ticket(TestHost host, int id)
+    private static async Task<IRenderedComponent<SuptSupportTicket>> Ticket(TestHost host, int id)
     {
         var page = host.Context.Render<SuptSupportTicket>(p => p.Add(c => c.RefernceNumberString, "TKT-1").Add(c => c.RefernceNumberId, id));
-        page.WaitForState(() => page.FindAll("h2.title").Count > 0, TimeSpan.FromSeconds(10));
+        page.WaitForState(() => page.FindComponent<SupportTicketConversation>().Instance.IsRender, TimeSpan.FromSeconds(10));
+        // The render that follows the loading runs before this.
+        await page.InvokeAsync(() => { });
         return page;
     }
 
@@ -108,7 +110,7 @@ public class SupportTests
     public async Task A_reply_with_an_attachment_joins_the_conversation()
     {
         await using var host = await SignedIn();
-        var page = Ticket(host, 1);
+        var page = await Ticket(host, 1);
 
         await Press(page, "Reply");
         page.Find("#CreateComment textarea").Change("Here is a photo of a cut receipt.");
@@ -127,7 +129,7 @@ public class SupportTests
     public async Task An_empty_reply_is_refused()
     {
         await using var host = await SignedIn();
-        var page = Ticket(host, 1);
+        var page = await Ticket(host, 1);
 
         await Press(page, "Reply");
         await Press(page, "Submit", "#CreateComment");
@@ -174,7 +176,7 @@ public class SupportTests
     public async Task Closing_a_ticket_ends_replies_and_locks_its_priority()
     {
         await using var host = await SignedIn();
-        var page = Ticket(host, 1);
+        var page = await Ticket(host, 1);
         Assert.Null(page.FindAll("#TicketDetails select")[2].GetAttribute("disabled"));
 
         await Press(page, "Close");
@@ -191,7 +193,7 @@ public class SupportTests
     public async Task A_new_ticket_has_no_replies_and_a_fixed_priority()
     {
         await using var host = await SignedIn();
-        var page = Ticket(host, 2);
+        var page = await Ticket(host, 2);
 
         Assert.Contains("Status- NEW", page.Find(".statusbar").TextContent);
         Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "Reply" or "Close");

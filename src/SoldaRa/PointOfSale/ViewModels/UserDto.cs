@@ -22,4 +22,5 @@ public class UserDto
     public bool IsPosUser { get; set; }
     public bool HasTransaction { get; set; }
     public bool Selected { get; set; }
+    public int? MachineId { get; set; }
 }
