@@ -4,22 +4,25 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | last | get | add | update | delete | upload.
+// action: list | paged | first | last | get | add | update | delete | upload | chain (the matched item and
+//   its ancestors through the "parent" property, root first).
 // where: item property -> value source; a source is a route or query value name, "header:Name",
 //   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
 //   (that property of the collection's item whose Id is the source's value). A property ending in
 //   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
-//   one ending in "!=" the items whose value differs from it, one ending in "~=" the items whose date
-//   is on the source's day. A dotted property ("TimeLine.TimelineStatusId") reads nested objects and,
-//   through an array, each element: an item matches when any value does ("!=": when none equals).
-//   Route values are read unescaped ("%2F" as "/"). An empty source value skips
+//   one ending in "!=" the items whose value differs from it, one ending in "~" those whose text contains it,
+//   one ending in "~=" those whose date is on the source's day. A dotted property
+//   ("TimeLine.TimelineStatusId") reads nested objects and, through an array, each element: an item
+//   matches when any value does ("!=": when none equals). Route values are read unescaped ("%2F" as
+//   "/"). An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // orderBy: "Prop" or "Prop desc", the order of a list (and of a page when the query gives none).
 // first answers 204 and get, update and delete answer 404 when nothing matches.
 // select answers one property of the item (of each item of a list); dictKey/dictValue turn a list
-// into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer }.
+// into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer };
+// nest answers the item with a copy of itself under that property (a reply that carries the request back).
 // A user's Password is never answered.
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
 // IsExcel=true as a base64 workbook (ReportDocuments.cs).
@@ -66,6 +69,8 @@ public class RouteEntry
 	public string Each { get; set; }
 	public string OrderBy { get; set; }
 	public string Wrap { get; set; }
+	public string Parent { get; set; }
+	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
 	public string File { get; set; }
 }
@@ -345,6 +350,12 @@ public class Store
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? (Results.NotFound(), null) : (Answer(r, Shape(updated)), updated);
+			case "chain":
+				var chain = Query(r.Collection, Match).Take(1).ToList();
+				while (chain.Count is > 0 and < 100 && Text(chain[0], r.Parent) is { Length: > 0 } parent
+					&& Query(r.Collection, i => Text(i, "Id") == parent).FirstOrDefault() is { } up)
+					chain.Insert(0, up);
+				return (Answer(r, chain), null);
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
 				if (deleted.Count == 0) return (Results.NotFound(), null);
@@ -356,6 +367,8 @@ public class Store
 	/// <summary>Equal (ignoring case), or for a property ending in ">=", "<=" or "~=", at least, at most or on the day of the value.</summary>
 	private static bool Meets(JsonObject item, string property, string value)
 	{
+		if (property.EndsWith('~'))
+			return Text(item, property[..^1]).Contains(value, StringComparison.OrdinalIgnoreCase);
 		if (property.EndsWith("!="))
 			return !Meets(item, property[..^2], value);
 		if (!property.EndsWith(">=") && !property.EndsWith("<=") && !property.EndsWith("~="))
@@ -407,6 +420,7 @@ public class Store
 	{
 		if (r.Returns == "true") return Json(true);
 		if (r.Returns == "none") return Results.NoContent();
+		if (r.Nest is not null) item[r.Nest] = item.DeepClone();
 		JsonNode answer = r.Select is null ? Hide(r, item) : item[r.Select]?.DeepClone();
 		return Json(r.Wrap is null ? answer : new JsonObject { [r.Wrap] = answer });
 	}
