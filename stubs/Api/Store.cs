@@ -4,13 +4,17 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | last | get | add | update | delete | chain (the matched item and
+// action: list | paged | first | last | get | add | update | delete | upload | chain (the matched item and
 //   its ancestors through the "parent" property, root first).
 // where: item property -> value source; a source is a route or query value name, "header:Name",
 //   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
 //   (that property of the collection's item whose Id is the source's value). A property ending in
 //   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
-//   one ending in "!=" the items whose value differs from it, one ending in "~" those whose text contains it. An empty source value skips
+//   one ending in "!=" the items whose value differs from it, one ending in "~" those whose text contains it,
+//   one ending in "~=" those whose date is on the source's day. A dotted property
+//   ("TimeLine.TimelineStatusId") reads nested objects and, through an array, each element: an item
+//   matches when any value does ("!=": when none equals). Route values are read unescaped ("%2F" as
+//   "/"). An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
@@ -26,17 +30,21 @@
 // elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
 // set: property -> value source, written into the item an add or update (which then needs no body,
 //   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
-//   "=TXD-{Id}".
+//   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
 // each: on add, a body array source; one item is added per element.
 // unique: properties that an add may not repeat (400 "<value> already exists.").
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
 //   items (or their select property, the first one, or their count) put on each answered item, and
-//   stored with an added one.
+//   stored with an added one. A dotted name ("TimeLine.CommentRecord.Attachments") puts them on each
+//   object at that path, which its on reads as "item:"; keep adds them to what the name holds; on
+//   pairs take the where operators, and a join may hold a without.
 // with / without: { collection, on } keeps only items that have / lack a related item. A join may
 //   hold a with of its own, whose on reads the joined item as "item:" and the answered one as "outer:".
 // then: further entries run after this one on the same request (until one answers an error);
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
+// upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
+//   record holding the where values and, in the property named by "file", the file's path.
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -64,6 +72,7 @@ public class RouteEntry
 	public string Parent { get; set; }
 	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
+	public string File { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -75,6 +84,8 @@ public class JoinEntry
 	public bool One { get; set; }
 	public bool Count { get; set; }
 	public JoinEntry With { get; set; }
+	public JoinEntry Without { get; set; }
+	public bool Keep { get; set; }
 }
 
 public class Store
@@ -82,6 +93,7 @@ public class Store
 	public static readonly JsonNodeOptions Options = new() { PropertyNameCaseInsensitive = true };
 	private readonly Dictionary<string, List<JsonObject>> collections = new(StringComparer.OrdinalIgnoreCase);
 	private readonly object gate = new();
+	private readonly List<(string Name, byte[] Data)> files = new();
 
 	public Store(string dataDir)
 	{
@@ -123,7 +135,8 @@ public class Store
 			var items = Items(collection).Where(match).ToList();
 			foreach (var item in items)
 				foreach (var (key, value) in changes.ToList())
-					item[key] = value?.DeepClone();
+					foreach (var owner in Owners(item, key))
+						owner[key[(key.LastIndexOf('.') + 1)..]] = value?.DeepClone();
 			return (JsonObject)items.FirstOrDefault()?.DeepClone();
 		}
 	}
@@ -139,6 +152,26 @@ public class Store
 		}
 	}
 
+	/// <summary>An uploaded file by its number, from 1.</summary>
+	public (string Name, byte[] Data)? Upload(int n)
+	{
+		lock (gate)
+			return n >= 1 && n <= files.Count ? files[n - 1] : null;
+	}
+
+	/// <summary>The nodes at a dotted path; an array on the way stands for each of its elements.</summary>
+	private static List<JsonNode> At(JsonNode node, string path)
+	{
+		var nodes = new List<JsonNode> { node };
+		foreach (var part in path.Split('.'))
+			nodes = nodes.SelectMany(n => n is JsonArray a ? a.AsEnumerable() : [n]).OfType<JsonObject>().Select(o => o[part]).Where(n => n is not null).ToList();
+		return nodes.SelectMany(n => n is JsonArray a ? a.Where(e => e is not null) : [n]).ToList();
+	}
+
+	/// <summary>The objects that hold the last property of a dotted path.</summary>
+	private static IEnumerable<JsonObject> Owners(JsonObject item, string path) =>
+		path.Contains('.') ? At(item, path[..path.LastIndexOf('.')]).OfType<JsonObject>() : [item];
+
 	private List<JsonObject> Items(string collection)
 	{
 		if (!collections.TryGetValue(collection, out var items))
@@ -149,7 +182,8 @@ public class Store
 	/// <summary>Serves one routes.json entry: its action, then the steps in then; the last one answers.</summary>
 	public async Task<IResult> Handle(RouteEntry r, HttpContext ctx, Func<HttpContext, string, string> claim)
 	{
-		var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+		if (ctx.Request.HasFormContentType) await ctx.Request.ReadFormAsync();
+		var text = ctx.Request.HasFormContentType ? "" : await new StreamReader(ctx.Request.Body).ReadToEndAsync();
 		JsonNode body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, Options) switch
 		{
 			JsonObject o => Pascal(o),
@@ -177,7 +211,7 @@ public class Store
 		_ when source.StartsWith("body:") => body is JsonObject b ? b[char.ToUpperInvariant(source[5]) + source[6..]] : null,
 		_ when source.StartsWith("item:") => item?[source[5..]],
 		"each" => each,
-		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault()),
+		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault()),
 	};
 
 	/// <summary>The values a source gives as text: each element of an array, none when it is missing or empty.</summary>
@@ -202,8 +236,9 @@ public class Store
 	private List<JsonObject> Related(JoinEntry j, JsonObject item, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject outer = null)
 	{
 		var on = j.On.Select(p => (p.Key, Values: Values(p.Value, ctx, claim, body, item, outer: outer))).ToList();
-		return Query(j.Collection, other => on.All(p => p.Values.Contains(Text(other, p.Key), StringComparer.OrdinalIgnoreCase))
-			&& (j.With is null || Related(j.With, other, ctx, claim, body, item).Count > 0));
+		return Query(j.Collection, other => on.All(p => p.Values.Any(v => Meets(other, p.Key, v)))
+			&& (j.With is null || Related(j.With, other, ctx, claim, body, item).Count > 0)
+			&& (j.Without is null || Related(j.Without, other, ctx, claim, body, item).Count == 0));
 	}
 
 	/// <summary>Runs one entry; answers its result and the item it wrote or read, for a next step's "last:" sources.</summary>
@@ -229,13 +264,15 @@ public class Store
 			&& (r.Without is null || Related(r.Without, item, ctx, claim, body).Count == 0);
 		JsonObject Shape(JsonObject item)
 		{
-			foreach (var (name, j) in r.Join ?? [])
-			{
-				var related = Related(j, item, ctx, claim, body);
-				item[name] = j.Count ? related.Count
-					: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
-					: new JsonArray(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone()).ToArray());
-			}
+			foreach (var (path, j) in r.Join ?? [])
+				foreach (var owner in Owners(item, path))
+				{
+					var (name, related) = (path[(path.LastIndexOf('.') + 1)..], Related(j, owner, ctx, claim, body));
+					var held = j.Keep && owner[name] is JsonArray a ? a.Select(n => n?.DeepClone()) : [];
+					owner[name] = j.Count ? related.Count
+						: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
+						: new JsonArray(held.Concat(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone())).ToArray());
+				}
 			return item;
 		}
 		JsonObject Settings(JsonObject item, JsonNode each = null)
@@ -254,7 +291,8 @@ public class Store
 			foreach (var (property, values) in filters)
 				item[property] = Typed(values[0]);
 			foreach (var (property, value) in Settings(item, each).ToList())
-				item[property] = value?.DeepClone();
+				foreach (var owner in Owners(item, property))
+					owner[property[(property.LastIndexOf('.') + 1)..]] = value?.DeepClone();
 			return item;
 		}
 		IResult Added(JsonObject item)
@@ -294,6 +332,19 @@ public class Store
 				if (r.Set?.Values.Any(v => v.Contains('{')) == true)
 					added = Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added));
 				return (Answer(r, Shape(added)), added);
+			case "upload":
+				var stored = new List<JsonObject>();
+				foreach (var file in ctx.Request.Form.Files)
+				{
+					using var data = new MemoryStream();
+					file.CopyTo(data);
+					int n;
+					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
+					var record = Fill(new JsonObject(Options));
+					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
+					stored.Add(Add(r.Collection, record));
+				}
+				return (Answer(r, stored), stored.LastOrDefault());
 			case "update":
 				var changes = r.Set is null ? body as JsonObject : Settings(body as JsonObject ?? new JsonObject());
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
@@ -313,19 +364,23 @@ public class Store
 		return (Results.Problem($"Unknown action {r.Action} in routes.json."), null);
 	}
 
-	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
+	/// <summary>Equal (ignoring case), or for a property ending in ">=", "<=" or "~=", at least, at most or on the day of the value.</summary>
 	private static bool Meets(JsonObject item, string property, string value)
 	{
 		if (property.EndsWith('~'))
 			return Text(item, property[..^1]).Contains(value, StringComparison.OrdinalIgnoreCase);
 		if (property.EndsWith("!="))
-			return !string.Equals(Text(item, property[..^2]), value, StringComparison.OrdinalIgnoreCase);
-		if (!property.EndsWith(">=") && !property.EndsWith("<="))
-			return string.Equals(Text(item, property), value, StringComparison.OrdinalIgnoreCase);
-		var have = Text(item, property[..^2]);
-		int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
-			: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
-		return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
+			return !Meets(item, property[..^2], value);
+		if (!property.EndsWith(">=") && !property.EndsWith("<=") && !property.EndsWith("~="))
+			return At(item, property).Any(n => string.Equals(Plain(n), value, StringComparison.OrdinalIgnoreCase));
+		return At(item, property[..^2]).Select(Plain).Any(have =>
+		{
+			if (property.EndsWith("~="))
+				return DateTime.TryParse(have, CultureInfo.InvariantCulture, out var day) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var on) && day.Date == on.Date;
+			int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
+				: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
+			return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
+		});
 	}
 
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
