@@ -25,7 +25,8 @@
 //   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}".
 // each: on add, a body array source; one item is added per element.
-// unique: properties that an add may not repeat (400 "<value> already exists.").
+// unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
+//   exists.", the value of the last one).
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
 //   items (or their select property, the first one, or their count) put on each answered item, and
 //   stored with an added one.
@@ -239,7 +240,8 @@ public class Store
 			foreach (var (property, source) in r.Set ?? [])
 				settings[property] = Node(Regex.Replace(source, @"\{(\w+)\}", m => Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) switch
 				{
-					JsonValue v when v.GetValueKind() == JsonValueKind.String => Typed(v.GetValue<string>()),
+					// Text from the route, query, headers or a literal is typed; JSON keeps its own type.
+					JsonValue v when v.GetValueKind() == JsonValueKind.String && !Regex.IsMatch(source, "^(body|item|last|outer):|^each$") => Typed(v.GetValue<string>()),
 					var n => n?.DeepClone(),
 				};
 			return settings;
@@ -254,8 +256,8 @@ public class Store
 		}
 		IResult Added(JsonObject item)
 		{
-			var taken = r.Unique?.FirstOrDefault(p => Query(r.Collection, o => string.Equals(Text(o, p), Text(item, p), StringComparison.OrdinalIgnoreCase)).Count > 0);
-			return taken is null ? null : Results.Text($"{Text(item, taken)} already exists.", "text/plain", statusCode: 400);
+			var taken = r.Unique?.Select(u => u.Split('+')).FirstOrDefault(ps => Query(r.Collection, o => ps.All(p => string.Equals(Text(o, p), Text(item, p), StringComparison.OrdinalIgnoreCase))).Count > 0);
+			return taken is null ? null : Results.Text($"{Text(item, taken[^1])} already exists.", "text/plain", statusCode: 400);
 		}
 		var query = ctx.Request.Query;
 		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
@@ -278,7 +280,11 @@ public class Store
 				return (Answer(r, Shape(found)), found);
 			case "add":
 				if (r.Each is not null)
-					return (Answer(r, (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Add(r.Collection, Shape(Fill(new JsonObject(), e))))).ToList()), null);
+				{
+					var items = (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Fill(new JsonObject(), e))).ToList();
+					if (items.Select(Added).FirstOrDefault(a => a is not null) is { } refusedOne) return (refusedOne, null);
+					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), null);
+				}
 				if (body is JsonArray many)
 					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
 				if (body is not (JsonObject or null) && r.Set is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);

@@ -535,6 +535,11 @@ namespace Syncfusion.Blazor.DropDowns
 
         private List<object> SelectedValues => (Value as IEnumerable)?.Cast<object>().ToList() ?? new();
 
+        /// <summary>A value list of the items themselves (TValue a list of TItem) holds whole items, not their value field.</summary>
+        private static readonly bool Whole = (typeof(TValue).IsArray ? typeof(TValue).GetElementType() : typeof(TValue).GetGenericArguments().FirstOrDefault()) == typeof(TItem);
+        private object Key(object v) => Whole && v is TItem item ? ItemValue(item) : v;
+        private object Chosen(TItem item) => Whole ? item : ItemValue(item);
+
         private TValue Build(List<object> values)
         {
             var type = typeof(TValue);
@@ -566,19 +571,19 @@ namespace Syncfusion.Blazor.DropDowns
             if (Events != null) await Events.OnValueSelect.InvokeAsync(select);
             if (select.Cancel) return;
             var values = SelectedValues;
-            if (!values.Any(v => Same(v, ItemValue(item)))) values.Add(ItemValue(item));
+            if (!values.Any(v => Same(Key(v), ItemValue(item)))) values.Add(Chosen(item));
             FilterText = null;
             await Change(values);
         }
 
         private async Task Remove(object value)
         {
-            var item = Items.FirstOrDefault(i => Same(ItemValue(i), value));
+            var item = Items.FirstOrDefault(i => Same(ItemValue(i), Key(value)));
             var args = new RemoveEventArgs<TItem> { ItemData = item };
             var events = Events as MultiSelectEvents<TValue, TItem>;
             if (events != null) await events.OnValueRemove.InvokeAsync(args);
             if (args.Cancel) return;
-            await Change(SelectedValues.Where(v => !Same(v, value)).ToList());
+            await Change(SelectedValues.Where(v => !Same(Key(v), Key(value))).ToList());
             if (events != null) await events.ValueRemoved.InvokeAsync(args);
         }
 
@@ -597,11 +602,11 @@ namespace Syncfusion.Blazor.DropDowns
             b.AddAttribute(401, "class", "e-chips-collection");
             foreach (var v in values)
             {
-                var item = Items.FirstOrDefault(i => Same(ItemValue(i), v));
+                var item = Items.FirstOrDefault(i => Same(ItemValue(i), Key(v)));
                 b.OpenElement(402, "span");
                 b.AddAttribute(403, "class", "e-chips");
                 if (item != null && Templates?.ValueTemplate != null) b.AddContent(404, Templates.ValueTemplate(item));
-                else b.AddContent(405, item != null ? ItemText(item) : DataOperations.Text(v));
+                else b.AddContent(405, item != null ? ItemText(item) : v is TItem whole ? ItemText(whole) : DataOperations.Text(v));
                 if (Enabled)
                 {
                     b.OpenElement(406, "span");
@@ -626,7 +631,7 @@ namespace Syncfusion.Blazor.DropDowns
             b.CloseElement();
             for (int i = 0; i < Items.Count; i++)
             {
-                if (values.Any(v => Same(v, ItemValue(Items[i])))) continue;
+                if (values.Any(v => Same(Key(v), ItemValue(Items[i])))) continue;
                 b.OpenElement(427, "option");
                 b.AddAttribute(428, "value", i.ToString());
                 b.AddContent(429, ItemText(Items[i]));
@@ -641,7 +646,7 @@ namespace Syncfusion.Blazor.DropDowns
                 b.AddAttribute(433, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Clear));
                 b.CloseElement();
             }
-            if (AllowFiltering) RenderPopup(b, Add, i => values.Any(v => Same(v, ItemValue(i))));
+            if (AllowFiltering) RenderPopup(b, Add, i => values.Any(v => Same(Key(v), ItemValue(i))));
             b.CloseElement();
         }
     }

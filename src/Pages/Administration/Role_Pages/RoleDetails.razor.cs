@@ -47,8 +47,9 @@ namespace GaldaTra.Common.Pages.Administration.Role_Pages
         private void BuildPage(RenderTreeBuilder builder, Dictionary<string, string> perms)
         {
             // Nothing is rendered until both the role and the language dictionary are present.
-            // This keeps the indexer lookups on langDict further down from running against null.
-            if (Role == null || langDict == null)
+            // This keeps the indexer lookups on langDict further down from running against an
+            // empty dictionary.
+            if (Role == null || !(langDict?.Count > 0))
             {
                 return;
             }
