@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using Bunit;
+using GaldaTra.Common.Components.BillingComponents;
 using GaldaTra.Common.Pages.Billing;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -91,6 +92,83 @@ public class BillingTests
         await using var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync();
         Assert.Equal(2, db.Invoices.Single().StatusId);
         Assert.Equal(30m, db.InvoicePayments.Sum(p => p.Amount));
+    }
+
+    private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page)> OfflineSale(params string[] codes)
+    {
+        var (host, cut, page, _) = await OpenBilling();
+        Offline(host);
+        foreach (var (code, i) in codes.Select((c, i) => (c, i)))
+        {
+            Scan(cut, code);
+            cut.WaitForAssertion(() => Assert.Equal(i + 1, page.PosInvoice.InvoiceDetails.Count), Wait);
+        }
+        return (host, cut, page);
+    }
+
+    [Fact]
+    public async Task Item_lines_add_up_a_repeated_code_and_refuse_unknown_disabled_and_absurd_quantities()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011");
+        await using var _ = host;
+        Scan(cut, "3*6281000000011");
+        cut.WaitForAssertion(() => Assert.Equal("4", page.PosInvoice.InvoiceDetails.Single().Quantity), Wait);
+        foreach (var (code, error) in new[] { ("6281000000042", "Deactivated"), ("123", "could not be found"), ("200000*6281000000011", "quantity entered is invalid") })
+        {
+            Scan(cut, code);
+            cut.WaitForAssertion(() => Assert.Contains(error, page.ErrorMessage), Wait);
+            Scan(cut, "");
+        }
+        Assert.Single(page.PosInvoice.InvoiceDetails);
+        Assert.Equal(9.20m, page.Total);
+    }
+
+    [Fact]
+    public async Task Tax_comes_out_of_inclusive_prices_and_discounts_by_percent_and_by_amount_lower_the_lines()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000035", "6281000000011");
+        await using var _ = host;
+        var rice = page.PosInvoice.InvoiceDetails[0];
+        Assert.Equal((40m, 6m), (rice.Amount, rice.Tax));
+        Assert.Equal(48.30m, page.Total);
+        var modal = cut.FindComponent<DiscountModal>().Instance;
+        async Task Discount(byte input, params string[] keys)
+        {
+            await cut.InvokeAsync(() =>
+            {
+                modal.InputHighligted = input;
+                foreach (var key in keys) modal.HandleNumKeyClicked(key);
+                modal.DiscountConfirmed();
+            });
+        }
+        await Discount(2, "2", "5");
+        cut.WaitForAssertion(() => Assert.Contains("Discount Percentage Exceeded", page.ErrorMessage), Wait);
+        await cut.InvokeAsync(modal.HandleClearClicked);
+        await Discount(2, "1", "0");
+        cut.WaitForAssertion(() => Assert.Equal(43.47m, page.Total), Wait);
+        Assert.Equal((36m, 5.4m), (rice.Amount, rice.Tax));
+        await cut.InvokeAsync(() => { modal.ChangeDiscountType(3); modal.InputHighligted = 3; modal.HandleNumKeyClicked("2"); });
+        await Discount(1, "0", ".", "3", "4", "5");
+        cut.WaitForAssertion(() => Assert.Equal(1.7m, page.PosInvoice.InvoiceDetails[1].Amount), Wait);
+    }
+
+    [Fact]
+    public async Task A_held_invoice_leaves_the_screen_and_comes_back_by_its_barcode_with_its_lines()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011", "6281000000028");
+        await using var _ = host;
+        var held = page.PosInvoice;
+        Press(cut, "HOLD");
+        cut.WaitForAssertion(() => Assert.Empty(page.PosInvoice.InvoiceDetails), Wait);
+        Assert.Equal(3, held.StatusId);
+        await cut.InvokeAsync(() => page.HandleRetrieveClicked(null));
+        var modal = cut.FindComponent<HoldRetrivalModal>();
+        await cut.InvokeAsync(() => { modal.Instance.Barcode = "123"; modal.Instance.CallHoldedInvoice(); });
+        cut.WaitForAssertion(() => Assert.Contains("Valid Barcode", page.ErrorMessage), Wait);
+        await cut.InvokeAsync(() => { modal.Instance.Barcode = held.Barcode; modal.Instance.CallHoldedInvoice(); });
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
+        Assert.Equal(1, page.PosInvoice.StatusId);
+        Assert.Equal(11.50m, page.Total);
     }
 
     private static void Click(IRenderedComponent<IComponent> cut, string text) =>
