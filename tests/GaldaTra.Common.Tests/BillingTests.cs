@@ -171,6 +171,45 @@ public class BillingTests
         Assert.Equal(11.50m, page.Total);
     }
 
+    private static void PayCash(IRenderedComponent<BillingLoading> cut, PosPageMin page, string amount)
+    {
+        Press(cut, "PAY");
+        cut.WaitForElement("#Amount-line", Wait);
+        Type(cut, "#Amount-line", amount);
+        Press(cut, "Cash");
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
+    }
+
+    [Fact]
+    public async Task A_paid_line_returned_makes_a_credit_note_that_pays_a_new_sale_once()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011");
+        await using var _ = host;
+        PayCash(cut, page, "5");
+        var paid = page.PosInvoice.Barcode;
+        await cut.InvokeAsync(page.CreateCreditNote);
+        var replacement = cut.FindComponent<ReplacementPage>();
+        await cut.InvokeAsync(async () =>
+        {
+            replacement.Instance.SelectedInputType = 2;
+            replacement.Instance.BillCode = paid;
+            await replacement.Instance.EnterClicked();
+        });
+        cut.WaitForAssertion(() => Assert.Single(replacement.Instance.OriginalBill.InvoiceDetails), Wait);
+        await cut.InvokeAsync(async () => { replacement.Instance.MoveAllRight(); await replacement.Instance.ReplaceClicked(); });
+        cut.WaitForAssertion(() => Assert.Equal("Replacement Completed", replacement.Instance.Message), Wait);
+        string creditNote;
+        await using (var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync())
+            creditNote = db.Invoices.Single(i => i.CalledInvoiceGuid != "").Barcode;
+
+        Scan(cut, "6281000000028");
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
+        await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
+        cut.WaitForAssertion(() => Assert.Equal(9.20m - 2.30m, page.Balance), Wait);
+        await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
+        cut.WaitForAssertion(() => Assert.Contains("already used", page.ErrorMessage), Wait);
+    }
+
     private static void Click(IRenderedComponent<IComponent> cut, string text) =>
         cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
 
