@@ -241,6 +241,8 @@ namespace Syncfusion.Blazor.Grids
 
         public async Task Refresh()
         {
+            // Refreshing draws the rows again and drops an edit in progress.
+            if (Mode != EditMode.Batch && _editIndex != NoEdit) StopEditing();
             await LoadAsync();
             StateHasChanged();
         }
@@ -358,6 +360,7 @@ namespace Syncfusion.Blazor.Grids
                 RowData = _editOriginal, RowIndex = isAdd ? 0 : _editIndex
             };
             if (!await ActionBegin(args)) return;
+            if (_editIndex == NoEdit) return; // the action's handler refreshed the grid, which ended the edit
             if (isAdd) Insert(_editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
             else Copy(_editRow, _editOriginal);
             StopEditing();

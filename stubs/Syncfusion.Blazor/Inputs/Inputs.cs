@@ -189,10 +189,13 @@ namespace Syncfusion.Blazor.Inputs
             if (value == null) return value;
             var d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
             if (Decimals.HasValue) d = Math.Round(d, Decimals.Value);
-            if (Min != null && d < Convert.ToDouble(Min, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Min, CultureInfo.InvariantCulture);
-            if (Max != null && d > Convert.ToDouble(Max, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Max, CultureInfo.InvariantCulture);
+            // A bound left at its default (null, or 0 for a plain number) is no bound.
+            if (IsSet(Min) && d < Convert.ToDouble(Min, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Min, CultureInfo.InvariantCulture);
+            if (IsSet(Max) && d > Convert.ToDouble(Max, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Max, CultureInfo.InvariantCulture);
             return (TValue)DataOperations.Convert(d, typeof(TValue));
         }
+
+        private static bool IsSet(TValue bound) => bound != null && !EqualityComparer<TValue>.Default.Equals(bound, default);
 
         private async Task Changed(ChangeEventArgs e)
         {

@@ -166,13 +166,16 @@ namespace Syncfusion.Blazor.Inputs
             if (selected.Cancel) return;
             if (!AllowMultiple) Files.Clear();
             Files.AddRange(selected.FilesData);
+            _pending = files;
+            // With a SaveUrl the files are uploaded first, so the change reports stored files.
+            var uploadFirst = AutoUpload && !string.IsNullOrEmpty(AsyncSettings?.SaveUrl);
+            if (uploadFirst) await UploadAsync(selected.CustomFormData);
             if (Events != null)
                 await Events.ValueChange.InvokeAsync(new UploadChangeEventArgs
                 {
                     Files = files.Select((f, i) => new UploadFiles { FileInfo = selected.FilesData[i], File = f }).ToList()
                 });
-            _pending = files;
-            if (AutoUpload) await UploadAsync(selected.CustomFormData);
+            if (AutoUpload && !uploadFirst) await UploadAsync(selected.CustomFormData);
         }
 
         /// <summary>Posts the picked files to SaveUrl, one request each.</summary>
