@@ -24,7 +24,8 @@
 // IsExcel=true as a base64 workbook (ReportDocuments.cs).
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
 // elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
-// set: property -> value source, written into the item an add or update (which then needs no body,
+// set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
+//   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}".
 // each: on add, a body array source; one item is added per element.
@@ -123,9 +124,19 @@ public class Store
 			var items = Items(collection).Where(match).ToList();
 			foreach (var item in items)
 				foreach (var (key, value) in changes.ToList())
-					item[key] = value?.DeepClone();
+					Put(item, key, value?.DeepClone());
 			return (JsonObject)items.FirstOrDefault()?.DeepClone();
 		}
+	}
+
+	/// <summary>Writes a property; a dotted path ("Products.0.Id") reaches into the item's objects and arrays.</summary>
+	private static void Put(JsonObject item, string path, JsonNode value)
+	{
+		var parts = path.Split('.');
+		JsonNode node = item;
+		foreach (var part in parts[..^1])
+			node = node is JsonArray a && int.TryParse(part, out var i) ? (i < a.Count ? a[i] : null) : node?[part];
+		if (node is JsonObject target) target[parts[^1]] = value;
 	}
 
 	public List<JsonObject> Delete(string collection, Func<JsonObject, bool> match)
@@ -254,7 +265,7 @@ public class Store
 			foreach (var (property, values) in filters)
 				item[property] = Typed(values[0]);
 			foreach (var (property, value) in Settings(item, each).ToList())
-				item[property] = value?.DeepClone();
+				Put(item, property, value?.DeepClone());
 			return item;
 		}
 		IResult Added(JsonObject item)

@@ -243,6 +243,8 @@ namespace Syncfusion.Blazor.Grids
         {
             // A grid not rendered yet has nothing to refresh: it reads its rows when first rendered.
             if (!_rendered) return;
+            // The rows are drawn again from the data, so a row being edited closes.
+            if (Mode != EditMode.Batch) StopEditing();
             await LoadAsync();
             StateHasChanged();
         }

@@ -184,13 +184,23 @@ namespace Syncfusion.Blazor.Inputs
             try { return f.ToString(format, CultureInfo.CurrentCulture); } catch (FormatException) { return f.ToString(); }
         }
 
+        // Min and Max bound the value only when they are given (a number type's default is 0).
+        private bool hasMin, hasMax;
+
+        public override Task SetParametersAsync(ParameterView parameters)
+        {
+            hasMin = parameters.TryGetValue<object>(nameof(Min), out _);
+            hasMax = parameters.TryGetValue<object>(nameof(Max), out _);
+            return base.SetParametersAsync(parameters);
+        }
+
         private TValue Clamp(TValue value)
         {
             if (value == null) return value;
             var d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
             if (Decimals.HasValue) d = Math.Round(d, Decimals.Value);
-            if (Min != null && d < Convert.ToDouble(Min, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Min, CultureInfo.InvariantCulture);
-            if (Max != null && d > Convert.ToDouble(Max, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Max, CultureInfo.InvariantCulture);
+            if (hasMin && Min != null && d < Convert.ToDouble(Min, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Min, CultureInfo.InvariantCulture);
+            if (hasMax && Max != null && d > Convert.ToDouble(Max, CultureInfo.InvariantCulture)) d = Convert.ToDouble(Max, CultureInfo.InvariantCulture);
             return (TValue)DataOperations.Convert(d, typeof(TValue));
         }
 
