@@ -44,8 +44,12 @@ public class SupportTests
         return page;
     }
 
-    private static AngleSharp.Dom.IElement Button<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
-        page.FindAll($"{within} button").First(b => b.TextContent.Trim() == text);
+    private static AngleSharp.Dom.IElement Button<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent
+    {
+        AngleSharp.Dom.IElement button = null;
+        page.WaitForAssertion(() => button = page.FindAll($"{within} button").First(b => b.TextContent.Trim() == text));
+        return button;
+    }
 
     private static Task Press<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
         Button(page, text, within).ClickAsync(new MouseEventArgs());

@@ -31,6 +31,9 @@ public sealed class TestHost : IAsyncDisposable
     private readonly WebApplicationFactory<global::Program> api;
     private readonly string store = Path.Combine(Path.GetTempPath(), $"pos-{Guid.NewGuid():N}.db");
 
+    // A page waits on the in-process server; under a whole run's load that takes longer than bunit's 1 s.
+    static TestHost() => BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(30);
+
     public TestHost(int tokenMinutes = 30, Action<IServiceCollection> configure = null)
     {
         api = new WebApplicationFactory<global::Program>()
