@@ -20,6 +20,7 @@ using GaldaTra.Common.ViewModels.Partners;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services.AuthproviderServices;
 using Action = Syncfusion.Blazor.Grids.Action;
+using EditMode = Syncfusion.Blazor.Grids.EditMode;
 
 namespace GaldaTra.Common.Pages.Partners
 {

@@ -2,5 +2,8 @@ namespace GaldaTra.Common.ViewModels.GeneralViewModels;
 
 public class Currencies
 {
-    public int Id { get; set; }
+    public byte Id { get; set; }
+    public string CurrencyFullName { get; set; }
+    public decimal Rate { get; set; } = 1;
+    public byte DecimalPlaces { get; set; }
 }

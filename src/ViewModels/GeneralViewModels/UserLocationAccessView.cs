@@ -8,4 +8,5 @@ public class UserLocationAccessView
     public string LocationName { get; set; } = string.Empty;
     public string LocationCode { get; set; } = string.Empty;
     public bool IsDefault { get; set; }
+    public int? LocationPriceGroupId { get; set; }
 }

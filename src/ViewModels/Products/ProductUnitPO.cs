@@ -1,3 +1,4 @@
+using GaldaTra.Common.Pages.InventoryQuavoto.Products;
 using GaldaTra.Common.ViewModels.UOM;
 
 namespace GaldaTra.Common.ViewModels.Products;
@@ -9,6 +10,8 @@ public class ProductUnitPO
     public byte UnitOfMeasureId { get; set; }
     public decimal PackUnits { get; set; }
     public UnitOfMeasureDto UnitOfMeasure { get; set; } = new();
+    public List<BarcodeDto> ProductBarcodes { get; set; }
+    public List<RetailDto> Retails { get; set; }
 
     public ProductUnitPO Clone() => (ProductUnitPO)MemberwiseClone();
 }

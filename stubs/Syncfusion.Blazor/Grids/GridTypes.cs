@@ -56,6 +56,7 @@ namespace Syncfusion.Blazor.Grids
         public int RowIndex { get; set; }
         public List<int> RowIndexes { get; set; }
         public bool IsInteracted { get; set; }
+        public bool IsHeaderCheckboxClicked { get; set; }
     }
 
     public class RowDeselectEventArgs<T>
@@ -63,6 +64,15 @@ namespace Syncfusion.Blazor.Grids
         public T Data { get; set; }
         public int RowIndex { get; set; }
         public bool IsInteracted { get; set; }
+        public bool IsHeaderCheckboxClicked { get; set; }
+    }
+
+    /// <summary>The context of a group's caption: the grouped column's header, the key and the row count.</summary>
+    public class CaptionTemplateContext
+    {
+        public string HeaderText { get; set; }
+        public object Key { get; set; }
+        public int Count { get; set; }
     }
 
     /// <summary>The classes and styles a handler adds to a row or a cell.</summary>

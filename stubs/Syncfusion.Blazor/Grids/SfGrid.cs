@@ -280,6 +280,9 @@ namespace Syncfusion.Blazor.Grids
         public Task ShowColumnsAsync(string headerText) => SetVisible(new[] { headerText }, true);
         public Task HideColumnsAsync(string[] headerTexts) => SetVisible(headerTexts, false);
         public Task HideColumnsAsync(string headerText) => SetVisible(new[] { headerText }, false);
+        /// <summary>keyType names what the keys match: "HeaderText" or "Field" (both are matched).</summary>
+        public Task ShowColumnsAsync(string[] keys, string keyType) => SetVisible(keys, true);
+        public Task HideColumnsAsync(string[] keys, string keyType) => SetVisible(keys, false);
 
         private Task SetVisible(string[] names, bool visible)
         {

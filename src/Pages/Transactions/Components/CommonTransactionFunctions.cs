@@ -13,7 +13,6 @@ using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.Shared;
-using GaldaTra.Common.ViewModels.Auth;
 using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 using GaldaTra.Common.ViewModels.Products;

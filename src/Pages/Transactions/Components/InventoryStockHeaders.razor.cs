@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Data;
+using SoldaRa.Shared.Helpers;
 
 namespace GaldaTra.Common.Pages.Transactions.Components;
 public class InventoryStockHeaders : ComponentBase

@@ -13,22 +13,18 @@ using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 using GaldaTra.Common.ViewModels.Partners;
 using GaldaTra.Common.ViewModels.Products;
-using static GaldaTra.Common.Components.SearchCustomerAutocomplete;
 using ChangeArgs = Syncfusion.Blazor.Buttons.ChangeArgs<bool?>;
 using SoldaRa.Shared.ViewModels;
 using System;
-using static GaldaTra.Common.Components.SearchSupplierAutoComplete;
 using GaldaTra.Blazor.Shared.Services;
 using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Navigations;
 using BeforeBatchSaveArgs = Syncfusion.Blazor.Grids.BeforeBatchSaveArgs<GaldaTra.Common.ViewModels.Documents.GrnDetail>;
 using SoldaRa.Application.Shared.Custom_Exceptions;
-using SoldaRa.Application.Shared.Helpers;
 using SoldaRa.Shared.SharedClasses;
 using Microsoft.AspNetCore.Components.Rendering;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Pages.Products.CreateProducts;
-using GaldaTra.Common.Helpers;
 using GaldaTra.Common.Components.Utilities;
 
 //This is a base used by all transactions including DLs, GRNs, PurchaseReturns ,SaleReturn
@@ -348,7 +344,7 @@ namespace GaldaTra.Common.Pages.Transactions.Components
                 ShowLoader = true;
                 PODictionary = await DictionarySrv.GetScreenDictionaryAsync(4);
                 var TaskToReturnCurrencies = CurrencyService.GetCurrencies();
-                var LocationsTask = UserLocationAccessService.GetUserLocations(showall: true);
+                var LocationsTask = UserLocationAccessService.GetUserLocations(isInventoryOnly: false);
                 var PoliciesTask = GetPolicies();
 
 

@@ -5,6 +5,8 @@ using System.Linq.Expressions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Grids;
+using ColumnType = Syncfusion.Blazor.Grids.ColumnType;
+using FilterType = Syncfusion.Blazor.Grids.FilterType;
 using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 

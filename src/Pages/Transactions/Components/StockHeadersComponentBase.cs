@@ -15,23 +15,15 @@ using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Components.Dialogs;
-using GaldaTra.Common.ViewModels.Product;
-using GaldaTra.Shared.Helpers.ApiResultes;
 using PSC.Blazor.Components.BrowserDetect;
 using System.Net.Http.Headers;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.SplitButtons;
 using Syncfusion.Blazor.Popups;
-using GaldaTra.Common.ViewModels.Accounting.Transaction;
-using GaldaTra.Common.ViewModels.Accounting.Utilities;
-using GaldaTra.Common.ViewModels.Accounting.Chart;
 using System.Drawing.Imaging;
 using SoldaRa.Shared.Extensions;
 using SoldaRa.Shared.Helpers;
-using GaldaTra.Common.Helpers;
-using GaldaTra.Common.Helpers.Constants;
-using GaldaTra.Common.Models.Action.Print;
 
 namespace GaldaTra.Common.Pages.Transactions.Components
 {

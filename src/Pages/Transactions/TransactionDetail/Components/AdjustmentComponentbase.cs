@@ -1,3 +1,19 @@
+using Syncfusion.Blazor.Grids;
+using static GaldaTra.Common.Components.GridComponents.ProductUnitChooseComp;
+using GaldaTra.Blazor.Shared.Services;
+using GaldaTra.Common.Components.ProductComponents;
+using GaldaTra.Common.Helper;
+using GaldaTra.Common.Pages.Products.CreateProducts;
+using GaldaTra.Common.Pages.Transactions.Components;
+using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.Services.Documents;
+using GaldaTra.Common.Services.General;
+using GaldaTra.Common.ViewModels.Documents;
+using GaldaTra.Common.ViewModels.GeneralViewModels;
+using GaldaTra.Common.ViewModels.Products;
+using SoldaRa.Application.Shared.Custom_Exceptions;
+using SoldaRa.Shared.Extensions;
+using System.Globalization;
 namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components;
 
 public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, GrnDetail>

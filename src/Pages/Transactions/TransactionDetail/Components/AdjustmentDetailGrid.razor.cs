@@ -1,5 +1,4 @@
 using GaldaTra.Common.Components.GridComponents;
-using GaldaTra.Common.ViewModels.Whs;
 using GaldaTra.Common.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -21,7 +20,6 @@ using SoldaRa.Shared.Extensions;
 using SoldaRa.Shared.Helpers;
 using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.Products;
-using GaldaTra.Common.ViewModels.Wrappers.Http;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Services.Documents;

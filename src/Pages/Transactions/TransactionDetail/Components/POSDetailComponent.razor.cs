@@ -18,6 +18,7 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.GeneralViewModels;
+using Action = System.Action;
 
 namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
 {

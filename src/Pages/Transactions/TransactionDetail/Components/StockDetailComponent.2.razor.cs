@@ -10,7 +10,6 @@ using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Popups;
 using GaldaTra.Common.Components.GridComponents.ImportExcel;
 using GaldaTra.Common.Components.Utilities;
-using GaldaTra.Common.Fragments.PageStates;
 using GaldaTra.Common.Pages.Transactions.Components;
 using GaldaTra.Common.UIComponents;
 using GaldaTra.Common.ViewModels.Documents;

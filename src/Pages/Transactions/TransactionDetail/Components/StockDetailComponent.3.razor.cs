@@ -4,8 +4,6 @@ using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
 using Syncfusion.Blazor.Popups;
 using GaldaTra.Common.Components.GridComponents;
-using GaldaTra.Common.Components.PageModal.PageModalHelper;
-using GaldaTra.Common.DAO.Documents;
 using GaldaTra.Common.Pages.Transactions.Components;
 using GaldaTra.Common.ViewModels.Documents;
 

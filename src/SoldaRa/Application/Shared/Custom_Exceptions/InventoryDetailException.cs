@@ -1,9 +1,9 @@
 namespace SoldaRa.Application.Shared.Custom_Exceptions;
 
 /// <summary>
-/// A document line that fails a check on one of its fields; the message names that field.
+/// A document line that fails a check; the message says which, for the user.
 /// </summary>
-public class InventoryDetailException(string fieldName, string propertyName)
-    : Exception($"{fieldName} is not valid ({propertyName})")
+public class InventoryDetailException(string message, string itemCode = "") : Exception(message)
 {
+    public string ItemCode { get; } = itemCode;
 }

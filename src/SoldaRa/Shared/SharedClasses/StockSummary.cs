@@ -1,5 +1,0 @@
-namespace SoldaRa.Shared.SharedClasses;
-
-public class StockSummary
-{
-}
