@@ -24,6 +24,9 @@ namespace GaldaTra.Common.ViewModels.Documents
         public double? QtyInBase { get; set; }
 
         public double? LatestLandingCost { get; set; }
+        public string Sku { get; set; }
+        public int AdjustmentId { get; set; }
+        public string Adjustments { get; set; }
 
         /// <summary>
         /// Null when the product is not loaded or none of its units matches UnitOfMeasuresId.

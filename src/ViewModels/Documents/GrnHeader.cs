@@ -1,4 +1,4 @@
-using GaldaTra.Common.ViewModels.GeneralViewModels;
+using GaldaTra.Common.ViewModels.Transactions.Common;
 
 namespace GaldaTra.Common.ViewModels.Documents;
 
@@ -6,11 +6,10 @@ namespace GaldaTra.Common.ViewModels.Documents;
 /// An inventory document (goods received note, delivery note, return, adjustment, POS inventory
 /// invoice) with its item lines and service lines.
 /// </summary>
-public class GrnHeader : TransactionHeaderParentView
+public class GrnHeader : StockHeader
 {
     public List<GrnDetail> StockDetails { get; set; } = new();
     public List<StockServiceDetailView> StockServiceDetails { get; set; } = new();
-    public List<HeadersUseReferenceDto> HeadersUseReferences { get; set; }
     public List<PosStatementView> PosStatements { get; set; }
     public List<GrnDetail> AdditionalCosts { get; set; }
     public decimal CurrencyRate { get; set; } = 1;

@@ -340,6 +340,7 @@ namespace Syncfusion.Blazor.Navigations
     public class SfCarousel : SfBaseComponent
     {
         [Parameter] public RenderFragment ChildContent { get; set; }
+        [Parameter] public RenderFragment CarouselItems { get; set; }
         [Parameter] public bool ShowIndicators { get; set; } = true;
         [Parameter] public int SelectedIndex { get; set; }
         [Parameter] public EventCallback<int> SelectedIndexChanged { get; set; }
@@ -360,14 +361,14 @@ namespace Syncfusion.Blazor.Navigations
             b.OpenComponent<CascadingValue<SfCarousel>>(10);
             b.AddAttribute(11, "Value", this);
             b.AddAttribute(12, "IsFixed", true);
-            b.AddAttribute(13, "ChildContent", ChildContent);
+            b.AddAttribute(13, "ChildContent", ChildContent + CarouselItems);
             b.CloseComponent();
             if (Items.Count > 0)
             {
                 var index = Math.Clamp(SelectedIndex, 0, Items.Count - 1);
                 b.OpenElement(20, "div");
                 b.AddAttribute(21, "class", "e-carousel-item e-active");
-                b.AddContent(22, Items[index].ChildContent);
+                b.AddContent(22, Items[index].ItemTemplate?.Invoke(Items[index].Content) ?? Items[index].ChildContent);
                 b.CloseElement();
                 b.OpenElement(23, "button");
                 b.AddAttribute(24, "type", "button");
@@ -400,6 +401,9 @@ namespace Syncfusion.Blazor.Navigations
     {
         [CascadingParameter] internal SfCarousel Carousel { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
+        /// <summary>The item's data, handed to ItemTemplate as its context.</summary>
+        [Parameter] public object Content { get; set; }
+        [Parameter] public RenderFragment<object> ItemTemplate { get; set; }
 
         protected override void OnInitialized() { Carousel?.Items.Add(this); Carousel?.Changed(); }
         public void Dispose() { Carousel?.Items.Remove(this); Carousel?.Changed(); }

@@ -161,7 +161,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             __builder.AddAttribute(339, "ContentTemplate", (RenderFragment)RenderActionsTooltipContent);
             // The tooltip instance is captured so that CloseActionSplit can close it from the
             // Close button.
-            __builder.AddComponentReferenceCapture(384, CaptureTooltipReference);
+            __builder.AddComponentReferenceCapture(384, CaptureActionTooltip);
             __builder.CloseComponent();
             __builder.AddMarkupContent(385, "\n\n                ");
             __builder.OpenElement(386, "b");
@@ -183,7 +183,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             __builder.AddComponentParameter(399, "LatestCost", PODetailToEdit.LatestLandingCost);
             __builder.AddComponentParameter(400, "LatestCostChanged",
                 EventCallback.Factory.Create<double?>(this, SetLatestLandingCost));
-            __builder.AddAttribute(401, "ChildContent", (RenderFragment)RenderDetailsGridContent);
+            __builder.AddAttribute(401, "ChildContent", (RenderFragment)RenderDetailGridContent);
             // The captured reference is what DetailsGrid later returns. The actions panel reads
             // SelectedRecords from it, and the exporter reaches it through GetActiveGrid.
             __builder.AddComponentReferenceCapture(783, CaptureDetailsGridReference);

@@ -64,7 +64,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             builder.AddComponentParameter(455, "Index", 2);
             builder.AddComponentParameter(456, "ShowInColumnChooser", false);
             builder.AddComponentParameter(457, "Visible", true);
-            builder.AddComponentParameter(458, "Onkeydown", KeyDown(OnProductCodeKeyDown));
+            builder.AddComponentParameter(458, "Onkeydown", KeyDown(OnSkuKeyDown));
             builder.AddComponentParameter(459, "Width", "172");
             builder.AddAttribute(460, "Template", (RenderFragment<object>)ProductCodeTemplate);
             builder.AddAttribute(465, "EditTemplate", (RenderFragment<object>)ProductCodeEditTemplate);
@@ -80,7 +80,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             builder.AddComponentParameter(485, "Onkeydown", KeyDown(OnProductNameKeyDown));
             builder.AddComponentParameter(486, "Width", "300");
             builder.AddAttribute(487, "Template", (RenderFragment<object>)ProductNameTemplate);
-            builder.AddAttribute(491, "EditTemplate", (RenderFragment<object>)ProductNameEditTemplate);
+            builder.AddAttribute(491, "EditTemplate", (RenderFragment<object>)ProductTemplate);
             builder.CloseComponent();
             builder.AddMarkupContent(505, "\n\n\n                        \n\n                        ");
 
@@ -108,9 +108,9 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             builder.AddComponentParameter(525, "Visible", true);
             // Sorting is turned off for packing only.
             builder.AddComponentParameter(526, "AllowSorting", false);
-            builder.AddComponentParameter(527, "Onkeydown", KeyDown(OnPackingKeyDown));
+            builder.AddComponentParameter(527, "Onkeydown", KeyDown(OnUnitKeyDown));
             builder.AddComponentParameter(528, "Width", "150");
-            builder.AddAttribute(529, "Template", (RenderFragment<object>)PackingTemplate);
+            builder.AddAttribute(529, "Template", (RenderFragment<object>)UnitTemplate);
             builder.AddAttribute(543, "EditTemplate", (RenderFragment<object>)PackingEditTemplate);
             builder.CloseComponent();
             builder.AddMarkupContent(557, "\n\n                        \n                        ");
@@ -138,8 +138,8 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             builder.AddComponentParameter(582, "AllowEditing", false);
             builder.AddComponentParameter(583, "Index", 6);
             builder.AddComponentParameter(584, "HeaderToolTip", TranslateTxt("Stock Qty in chosen unit"));
-            builder.AddComponentParameter(585, "Onkeydown", KeyDown(OnBookQtyKeyDown));
-            builder.AddAttribute(586, "Template", (RenderFragment<object>)BookQtyTemplate);
+            builder.AddComponentParameter(585, "Onkeydown", KeyDown(OnStockQtyKeyDown));
+            builder.AddAttribute(586, "Template", (RenderFragment<object>)StockQtyTemplate);
             builder.CloseComponent();
 
             // Ordered Qty only matters when the document refers to another document. Without a
@@ -167,9 +167,9 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
                 builder.AddComponentParameter(602, "Field", "Price");
                 builder.AddComponentParameter(603, "AllowEditing", EnablePriceEdit());
                 builder.AddComponentParameter(604, "Index", 8);
-                builder.AddComponentParameter(605, "Onkeydown", KeyDown(OnSellingPriceKeyDown));
-                builder.AddAttribute(606, "Template", (RenderFragment<object>)SellingPriceTemplate);
-                builder.AddAttribute(610, "EditTemplate", (RenderFragment<object>)SellingPriceEditTemplate);
+                builder.AddComponentParameter(605, "Onkeydown", KeyDown(OnPriceKeyDown));
+                builder.AddAttribute(606, "Template", (RenderFragment<object>)PriceTemplate);
+                builder.AddAttribute(610, "EditTemplate", (RenderFragment<object>)PriceEditTemplate);
                 builder.CloseComponent();
             }
             else
@@ -179,8 +179,8 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
                 builder.AddComponentParameter(622, "Field", "UnitCost");
                 builder.AddComponentParameter(623, "AllowEditing", EnablePriceEdit());
                 builder.AddComponentParameter(624, "Index", 9);
-                builder.AddComponentParameter(625, "Onkeydown", KeyDown(OnPurchasePriceKeyDown));
-                builder.AddAttribute(626, "Template", (RenderFragment<object>)PurchasePriceTemplate);
+                builder.AddComponentParameter(625, "Onkeydown", KeyDown(OnUnitCostKeyDown));
+                builder.AddAttribute(626, "Template", (RenderFragment<object>)UnitCostTemplate);
                 builder.AddAttribute(630, "EditTemplate", (RenderFragment<object>)PurchasePriceEditTemplate);
                 builder.CloseComponent();
             }
@@ -243,8 +243,8 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             builder.AddComponentParameter(709, "HeaderText", TranslateTxt("Sub Net"));
             builder.AddComponentParameter(710, "HeaderToolTip", TranslateTxt("Amount after calculating discount (before tax)"));
             builder.AddComponentParameter(711, "Visible", Header.IsDiscountByInvoice == false);
-            builder.AddComponentParameter(712, "Onkeydown", KeyDown(OnSubNetKeyDown));
-            builder.AddAttribute(713, "Template", (RenderFragment<object>)SubNetTemplate);
+            builder.AddComponentParameter(712, "Onkeydown", KeyDown(OnNetAfterDiscountKeyDown));
+            builder.AddAttribute(713, "Template", (RenderFragment<object>)NetAfterDiscountTemplate);
             builder.CloseComponent();
             builder.AddMarkupContent(716, "\n\n                        \n                        ");
 
@@ -255,7 +255,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             builder.AddComponentParameter(719, "Field", "TaxPercentage");
             builder.AddComponentParameter(720, "AllowEditing", false);
             builder.AddComponentParameter(721, "Visible", false);
-            builder.AddComponentParameter(722, "Onkeydown", KeyDown(OnTaxPercentageKeyDown));
+            builder.AddComponentParameter(722, "Onkeydown", KeyDown(OnTaxKeyDown));
             builder.AddAttribute(723, "Template", (RenderFragment<object>)TaxPercentageTemplate);
             builder.CloseComponent();
             builder.AddMarkupContent(726, "\n                        ");

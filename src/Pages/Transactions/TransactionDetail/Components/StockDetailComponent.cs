@@ -16,6 +16,7 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Pages.Products.CreateProducts;
 using Syncfusion.Blazor.Buttons;
 using Microsoft.AspNetCore.Components.Forms;
+using static GaldaTra.Common.Classes.Enums.Enums;
 using GaldaTra.Common.Pages.Transactions.Components;
 using GaldaTra.Common.ViewModels.Products;
 using Blazored.Toast.Services;
@@ -79,28 +80,28 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             __builder.AddMarkupContent(875, "\n\n\n\n\n");
             __builder.OpenComponent<GaldaTra.Common.Components.ProductComponents.SearchProductComponent>(876);
             __builder.AddAttribute(877, "OnProductSelected", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<GaldaTra.Common.ViewModels.Products.ProductForSearch>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<GaldaTra.Common.ViewModels.Products.ProductForSearch>(this, SaveSearchedProduct)));
-            // searchRef keeps the search component reference so other code can open it; picked
+            // SearchModal keeps the search component reference so other code can open it; picked
             // products come back through SaveSearchedProduct.
-            __builder.AddComponentReferenceCapture(878, __value => searchRef = (GaldaTra.Common.Components.ProductComponents.SearchProductComponent)__value);
+            __builder.AddComponentReferenceCapture(878, __value => SearchModal = (GaldaTra.Common.Components.ProductComponents.SearchProductComponent)__value);
             __builder.CloseComponent();
             __builder.AddMarkupContent(879, "\n\n");
             __builder.OpenComponent<GaldaTra.Common.Components.Dialogs.TransactionDetailsModal>(880);
-            __builder.AddComponentReferenceCapture(881, __value => txnDetailsModal = (GaldaTra.Common.Components.Dialogs.TransactionDetailsModal)__value);
+            __builder.AddComponentReferenceCapture(881, __value => TransactionDetailsModal = (GaldaTra.Common.Components.Dialogs.TransactionDetailsModal)__value);
             __builder.CloseComponent();
             __builder.AddMarkupContent(882, "\n");
             __builder.OpenComponent<GaldaTra.Common.Components.ProductComponents.ExpiryProductBarcodeSelect>(883);
-            __builder.AddAttribute(884, "BarcodeSelected", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.String>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, ExpiryBarcodeSelected)));
+            __builder.AddAttribute(884, "BarcodeSelected", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.String>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, NewProductCode)));
             // PODictionary is passed to the expiry barcode picker, and the barcode chosen there
-            // comes back through ExpiryBarcodeSelected.
+            // comes back through NewProductCode.
             __builder.AddAttribute(885, "PODictionary", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Collections.Generic.Dictionary<System.String, System.String>>(PODictionary));
-            __builder.AddComponentReferenceCapture(886, __value => expiryProductBarcodeSelect = (GaldaTra.Common.Components.ProductComponents.ExpiryProductBarcodeSelect)__value);
+            __builder.AddComponentReferenceCapture(886, __value => ExpiryProductBarcodeSelect = (GaldaTra.Common.Components.ProductComponents.ExpiryProductBarcodeSelect)__value);
             __builder.CloseComponent();
             __builder.AddMarkupContent(887, "\n");
             __builder.OpenComponent<GaldaTra.Common.Pages.Products.CreateProducts.CreateProductDialog>(888);
             // When the create-product dialog adds a product, it sends the new SKU to
             // NewProductCode so the product can be used on this document.
             __builder.AddAttribute(889, "ProductAddedSku", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<System.String>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, NewProductCode)));
-            __builder.AddComponentReferenceCapture(890, __value => createProductDialog = (CreateProductDialog)__value);
+            __builder.AddComponentReferenceCapture(890, __value => CreateProductDialogRef = (CreateProductDialog)__value);
             __builder.CloseComponent();
         }
 
