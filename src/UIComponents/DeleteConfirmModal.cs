@@ -2,32 +2,33 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Syncfusion.Blazor.Popups;
-using GaldaTra.Common.Helper;
+using GaldaTra.Common.Services;
 
 namespace GaldaTra.Common.UIComponents;
 
 /// <summary>
-/// Yes/No prompt for a delete. The owner calls Show; either answer closes it and reaches
-/// ConfirmationChanged (true for yes).
+/// Yes/no prompt before a delete (or, with Confirmation, before another action). Show opens it;
+/// either button closes it and reports the answer through ConfirmationChanged (true for yes).
 /// </summary>
 public class DeleteConfirmModal : ComponentBase
 {
     [Inject]
-    public LanguageHelper languageHelper { get; set; }
-
-    [Parameter]
-    public string ConfirmationMessage { get; set; }
-
-    [Parameter]
-    public EventCallback<string> ConfirmationMessageChanged { get; set; }
-
-    [Parameter]
-    public bool Confirmation { get; set; }
+    public DictionaryService DictionarySrv { get; set; }
 
     [Parameter]
     public EventCallback<bool> ConfirmationChanged { get; set; }
 
-    public bool Visible { get; set; }
+    [Parameter]
+    public string ConfirmationMessage { get; set; } = string.Empty;
+
+    [Parameter]
+    public EventCallback<string> ConfirmationMessageChanged { get; set; }
+
+    /// <summary>True for a prompt that confirms an action other than a delete.</summary>
+    [Parameter]
+    public bool Confirmation { get; set; }
+
+    private bool Visible { get; set; }
 
     public void Show()
     {
@@ -49,33 +50,30 @@ public class DeleteConfirmModal : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        var rtl = languageHelper?.IsRTL ?? false;
         builder.OpenComponent<SfDialog>(0);
-        builder.AddComponentParameter(1, "Visible", Visible);
-        builder.AddComponentParameter(2, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => Visible = value));
-        builder.AddComponentParameter(3, "IsModal", true);
-        builder.AddComponentParameter(4, "Width", "400px");
-        builder.AddAttribute(5, "ChildContent", (RenderFragment)(dialog =>
+        builder.AddAttribute(1, "Width", "400px");
+        builder.AddAttribute(2, "IsModal", true);
+        builder.AddAttribute(3, "ShowCloseIcon", true);
+        builder.AddAttribute(4, "Visible", Visible);
+        builder.AddAttribute(5, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => Visible = value));
+        builder.AddAttribute(6, "ChildContent", (RenderFragment)(dialog =>
         {
-            dialog.OpenComponent<DialogTemplates>(6);
-            dialog.AddAttribute(7, "Content", (RenderFragment)(content =>
+            dialog.OpenComponent<DialogTemplates>(7);
+            dialog.AddAttribute(8, "Header", (RenderFragment)(header => header.AddContent(9, DictionarySrv.GetDictionaryValue(Confirmation ? "Confirm" : "Delete"))));
+            dialog.AddAttribute(10, "Content", (RenderFragment)(body => body.AddContent(11, ConfirmationMessage)));
+            dialog.CloseComponent();
+            dialog.OpenComponent<DialogButtons>(12);
+            dialog.AddAttribute(13, "ChildContent", (RenderFragment)(buttons =>
             {
-                content.OpenElement(8, "p");
-                content.AddAttribute(9, "class", "delete-confirm-message");
-                content.AddContent(10, ConfirmationMessage);
-                content.CloseElement();
-                content.OpenElement(11, "button");
-                content.AddAttribute(12, "type", "button");
-                content.AddAttribute(13, "class", "e-btn e-danger delete-confirm-yes");
-                content.AddAttribute(14, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Answer(true)));
-                content.AddContent(15, rtl ? "نعم" : "Yes");
-                content.CloseElement();
-                content.OpenElement(16, "button");
-                content.AddAttribute(17, "type", "button");
-                content.AddAttribute(18, "class", "e-btn delete-confirm-no");
-                content.AddAttribute(19, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Answer(false)));
-                content.AddContent(20, rtl ? "لا" : "No");
-                content.CloseElement();
+                buttons.OpenComponent<DialogButton>(14);
+                buttons.AddAttribute(15, "IsPrimary", true);
+                buttons.AddAttribute(16, "Content", DictionarySrv.GetDictionaryValue("Yes"));
+                buttons.AddAttribute(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Answer(true)));
+                buttons.CloseComponent();
+                buttons.OpenComponent<DialogButton>(18);
+                buttons.AddAttribute(19, "Content", DictionarySrv.GetDictionaryValue("No"));
+                buttons.AddAttribute(20, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Answer(false)));
+                buttons.CloseComponent();
             }));
             dialog.CloseComponent();
         }));

@@ -3,7 +3,7 @@ namespace GaldaTra.Common.ViewModels.Partners;
 public class SupplierDto
 {
     public int Id { get; set; }
-    public string SupplierName { get; set; }
+    public string SupplierName { get; set; } = string.Empty;
     public string Address { get; set; }
     public string Phone { get; set; }
     public string Mobile { get; set; }

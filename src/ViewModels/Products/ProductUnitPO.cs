@@ -10,8 +10,8 @@ public class ProductUnitPO
     public byte UnitOfMeasureId { get; set; }
     public decimal PackUnits { get; set; }
     public UnitOfMeasureDto UnitOfMeasure { get; set; } = new();
-    public List<BarcodeDto> ProductBarcodes { get; set; }
-    public List<RetailDto> Retails { get; set; }
 
     public ProductUnitPO Clone() => (ProductUnitPO)MemberwiseClone();
+    public List<ProductSearchBarcodeDto>? ProductBarcodes { get; set; }
+    public List<RetailDto>? Retails { get; set; }
 }
