@@ -14,7 +14,7 @@
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // first answers 204 and get, update and delete answer 404 when nothing matches.
 // set: property -> value source, written into the item an add or update (which then needs no body)
-//   answers; "{Prop}" in it stands for that property of the item, e.g. "=TXD-{Id}".
+//   or a delete answers; "{Prop}" in it stands for that property of the item, e.g. "=TXD-{Id}".
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
 // IsExcel=true as a base64 workbook (ReportDocuments.cs).
 // select answers one property of the item; dictKey/dictValue turn a list into a dictionary;
@@ -181,6 +181,7 @@ public class Store
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
 				if (deleted.Count == 0) return Results.NotFound();
+				foreach (var item in deleted) foreach (var (key, value) in Settings(item)) item[key] = value?.DeepClone();
 				return deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted);
 		}
 		return Results.Problem($"Unknown action {r.Action} in routes.json.");
