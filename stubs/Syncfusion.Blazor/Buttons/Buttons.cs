@@ -141,7 +141,7 @@ namespace Syncfusion.Blazor.Buttons
         [Parameter] public string Value { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
-            => Render(b, "e-radio-wrapper", "radio", Value != null && DataOperations.Text(Checked) == Value,
+            => Render(b, "e-radio-wrapper", "radio", Value != null && string.Equals(DataOperations.Text(Checked), Value, StringComparison.OrdinalIgnoreCase),
                 e => SetChecked((TChecked)DataOperations.Convert(Value, typeof(TChecked)), e), Value);
     }
 }
