@@ -1,14 +1,27 @@
 using System.Net.Http.Json;
 using AngleSharp.Dom;
+using Blazored.Toast.Services;
 using Bunit;
+using GaldaTra.Common.Components.GridComponents.ImportExcel;
+using GaldaTra.Common.Pages.Partners;
+using GaldaTra.Common.Pages.Transactions;
 using GaldaTra.Common.Pages.Transactions.TransactionDetail;
+using GaldaTra.Common.Pages.Transactions.TransactionDetail.Components;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.ViewModels.Documents;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using NPOI.XSSF.UserModel;
+using Mobile = GaldaTra.Common.Pages.Transactions.TransactionDetail.Components.Mobile;
 
 namespace GaldaTra.Common.Tests;
 
-/// <summary>Inventory transactions (purchases, sales, adjustments, their documents) and suppliers.</summary>
+/// <summary>
+/// Inventory transactions (purchase and sales lists, adjustments, goods received and delivery
+/// notes, returns, the mobile and POS documents, Excel imports) and suppliers, on the stand-in's
+/// seed (stubs/Api/data/stockHeaders.json: GRNs INV3-1 posted and INV3-2 draft, delivery note
+/// INV27-3, adjustment INV14-4, purchase return INV19-5, POS invoice INV44-6).
+/// </summary>
 public class TransactionsTests
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
@@ -24,30 +37,346 @@ public class TransactionsTests
         return host;
     }
 
+    /// <summary>The texts of the toasts the pages show from now on.</summary>
+    private static List<RenderFragment> Toasts(TestHost host)
+    {
+        var shown = new List<RenderFragment>();
+        host.Get<IToastService>().OnShow += (_, message, _) => shown.Add(message);
+        return shown;
+    }
+
+    private static string Text(TestHost host, List<RenderFragment> toasts) =>
+        string.Join(" | ", toasts.ToList().Select(t => host.Context.Render(t).Markup));
+
     private static IElement Button<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
         page.FindAll("button").First(b => b.TextContent.Trim() == text);
 
+    private static IElement Tool<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
+        page.FindAll("button.e-tbar-btn").First(b => b.TextContent == text);
+
+    /// <summary>Clicks once the element is there and wired (the page may still be rendering).</summary>
+    private static void Click<T>(IRenderedComponent<T> page, Func<IElement> find) where T : IComponent =>
+        page.WaitForAssertion(() => find().Click(), Wait);
+
+    /// <summary>Adds a line through the grid's Add once the page lets it (a partner chosen).</summary>
+    private static void AddLine<T>(IRenderedComponent<T> page, Func<bool> editable) where T : IComponent
+    {
+        page.WaitForAssertion(() => Assert.True(editable()), Wait);
+        Click(page, () => Tool(page, "Add"));
+        page.WaitForElement("#ProductCode_1", Wait);
+    }
+
+    private static bool Editable(IRenderedComponent<IComponent> page) =>
+        page.FindComponent<StockDetailComponent>().Instance.EnableDetailsEdit;
+
+    private static bool Sent(TestHost host, HttpMethod method, string path) =>
+        host.Sent.Any(r => r.Method == method && r.RequestUri!.PathAndQuery.StartsWith(path));
+
     private static Task<GrnHeader> Stored(TestHost host, int id) =>
         host.Get<HttpClient>().GetFromJsonAsync<GrnHeader>($"api/Grn/Header/{id}");
+
+    private static string Saved(TestHost host) => host.Get<NavigationManager>().Uri;
+
+    /// <summary>Picks the first partner (a supplier or a customer) once the page's box lists it.</summary>
+    private static void Partner<T>(IRenderedComponent<T> page, string first) where T : IComponent
+    {
+        page.WaitForAssertion(() => Assert.Contains(first, page.Find("select.e-dropdownlist").InnerHtml), Wait);
+        page.Find("select.e-dropdownlist").Change("0");
+    }
+
+    [Fact]
+    public async Task Purchases_list_shows_the_goods_received_notes_and_switches_to_purchase_returns()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<PurchaseTransactions>();
+
+        page.WaitForAssertion(() => Assert.Contains("INV3-2", page.Markup), Wait);
+        Assert.Contains("Aqua Springs Co.", page.Markup);
+        Assert.DoesNotContain("INV19-5", page.Markup);
+
+        Click(page, () => Button(page, "Purchase Return"));
+        page.WaitForAssertion(() => Assert.Contains("INV19-5", page.Markup), Wait);
+        Assert.DoesNotContain("INV3-2", page.Markup);
+    }
+
+    [Fact]
+    public async Task Sales_list_shows_the_delivery_notes_and_switches_to_POS_inventory_invoices()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<SaleTransactions>();
+
+        page.WaitForAssertion(() => Assert.Contains("INV27-3", page.Markup), Wait);
+        Click(page, () => Button(page, "POS Inventory Invoices"));
+        page.WaitForAssertion(() => Assert.Contains("INV44-6", page.Markup), Wait);
+        Assert.DoesNotContain("INV27-3", page.Markup);
+    }
+
+    [Fact]
+    public async Task Adjustment_is_saved_with_its_reason_and_counted_line()
+    {
+        await using var host = await SignedIn();
+        var list = host.Context.Render<AdjustmentsList>();
+        list.WaitForAssertion(() => Assert.Contains("INV14-4", list.Markup), Wait);
+
+        var page = host.Context.Render<Adjustment>();
+        page.WaitForAssertion(() => Assert.Contains("Stock count", page.Markup), Wait);
+        AddLine(page, () => page.FindComponent<AdjustmentComponent>().Instance.EnableDetailsEdit);
+        page.Find("#ProductCode_1").Change("P-1003");
+        page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Grn/GetProductStockSummary?productId=3")), Wait);
+        page.Find("#Qty_1").Change("18");
+        Button(page, "Save").Click();
+
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/Adjustments/7", Saved(host)), Wait);
+        var saved = await Stored(host, 7);
+        Assert.Equal(((byte)14, (byte?)1), (saved.DocumentTypeId, saved.ReasonTypeId));
+        Assert.Equal(18d, saved.StockDetails.Single().Qty);
+    }
 
     [Fact]
     public async Task Goods_received_note_takes_a_supplier_and_lines_by_code_and_saves_them()
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<GoodsRecievedNote>();
-        page.WaitForAssertion(() => Assert.Contains("Draft", page.Markup), Wait);
+        Partner(page, "Aqua Springs Co.");
+        AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
 
-        page.FindAll("select.e-dropdownlist")[0].Change("0");
-        page.WaitForAssertion(() => Assert.NotNull(page.FindAll("button.e-tbar-btn").First(b => b.TextContent == "Add")), Wait);
-        page.FindAll("button.e-tbar-btn").First(b => b.TextContent == "Add").Click();
-        page.WaitForElement("#ProductCode_1", Wait).Change("P-1001");
+        page.Find("#ProductCode_1").Change("P-1001");
         // The supplier's own reference for the product replaces the typed SKU.
         page.WaitForAssertion(() => Assert.Equal("AQ-500", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
         page.Find("#Qty_1").Change("10");
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/7", host.Get<NavigationManager>().Uri), Wait);
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/7", Saved(host)), Wait);
         var line = (await Stored(host, 7)).StockDetails.Single();
         Assert.Equal(("AQ-500", 10d, 1.2, 12d, 1.8), (line.ProductCode, line.Qty, line.UnitCost, line.Amount.Value, line.TaxAmount.Value));
+    }
+
+    [Fact]
+    public async Task Delivery_note_refuses_more_than_the_stock_and_saves_within_it()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var page = host.Context.Render<DeliveryNote>();
+        Partner(page, "Walk-in customer");
+        AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
+        page.Find("#ProductCode_1").Change("P-1003");
+        page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Product/GetProductTaxes?productId=3")), Wait);
+
+        page.Find("#Qty_1").Change("25");
+        Button(page, "Save").Click();
+        page.WaitForAssertion(() => Assert.Contains("There is no enough stock quantity", Text(host, toasts)), Wait);
+        Assert.False(Sent(host, HttpMethod.Post, "/api/Grn/v2"));
+
+        page.Find("#Qty_1").Change("5");
+        Button(page, "Save").Click();
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/DeliveryNote/7", Saved(host)), Wait);
+        var line = (await Stored(host, 7)).StockDetails.Single();
+        Assert.Equal((5d, 45d), (line.Qty, line.Price.Value));
+    }
+
+    [Fact]
+    public async Task Posted_goods_received_note_is_unposted_and_posted_again()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<GoodsRecievedNote>(p => p.Add(x => x.DocumentId, 1));
+        page.WaitForAssertion(() => Assert.Contains("Make Bill", page.Markup), Wait);
+        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "POST" or "Delete");
+
+        Button(page, "UnPost").Click();
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "POST"), Wait);
+        Assert.Equal((byte)1, (await Stored(host, 1)).DocumentStatusId);
+        Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Delete");
+
+        Button(page, "POST").Click();
+        page.WaitForAssertion(() => Assert.Contains("UnPost", page.Markup), Wait);
+        Assert.Equal((byte)8, (await Stored(host, 1)).DocumentStatusId);
+    }
+
+    [Fact]
+    public async Task Purchase_return_takes_the_lines_of_a_posted_goods_received_note()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<PurchaseReturn>();
+        page.WaitForAssertion(() => Assert.Contains("Retrieve from reference", page.Markup), Wait);
+
+        page.Find(".retreive-div input[type=text]").Change("INV3-1");
+        Button(page, "Retrieve from reference").Click();
+        page.WaitForElement("#Qty_2", Wait);
+        Button(page, "Save").Click();
+
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/7", Saved(host)), Wait);
+        var saved = await Stored(host, 7);
+        Assert.Equal(((byte)19, "INV3-1", (int?)1), (saved.DocumentTypeId, saved.DocumentRefNumber, saved.SupplierId));
+        Assert.Equal([48d, 12d], saved.StockDetails.Select(l => l.Qty));
+    }
+
+    [Fact]
+    public async Task Sale_return_refuses_more_than_was_delivered()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var page = host.Context.Render<SaleReturn>();
+        page.WaitForAssertion(() => Assert.Contains("Retrieve from reference", page.Markup), Wait);
+
+        page.Find(".retreive-div input[type=text]").Change("INV27-3");
+        Button(page, "Retrieve from reference").Click();
+        page.WaitForElement("#Qty_1", Wait).Change("30");
+        Button(page, "Save").Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Returned qty &gt; ordered qty at line: 1", Text(host, toasts)), Wait);
+        Assert.False(Sent(host, HttpMethod.Post, "/api/Grn/v2"));
+    }
+
+    [Fact]
+    public async Task Mobile_goods_received_note_looks_up_the_typed_code()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<Mobile.StockDetailComponent>();
+        page.WaitForElement(".e-carousel input", Wait).Change("6281001000028");
+
+        page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Grn/GetProductStockSummary?productId=2")), Wait);
+        Assert.True(Sent(host, HttpMethod.Get, "/api/Helper/SearchProduct?barcode=6281001000028"));
+    }
+
+    [Fact]
+    public async Task POS_inventory_invoice_shows_its_sales_and_is_unposted()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<PosInventory>(p => p.Add(x => x.DocumentId, 6));
+
+        page.WaitForAssertion(() => Assert.Contains("Total Products Sales", page.Markup), Wait);
+        Assert.Equal(["20", "0", "3", "0", "23"], page.FindAll("table tr td:nth-child(2) span:first-child, table tr td:nth-child(2) b").Select(e => e.TextContent).TakeLast(5));
+
+        Button(page, "UnPost").Click();
+        page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Put, "/api/Grn/V2/UnPost?Id=6")), Wait);
+    }
+
+    /// <summary>An .xlsx of the given rows, one cell a value.</summary>
+    private static byte[] Sheet(params object[][] rows)
+    {
+        var book = new XSSFWorkbook();
+        var sheet = book.CreateSheet("Lines");
+        for (var r = 0; r < rows.Length; r++)
+        {
+            var row = sheet.CreateRow(r);
+            for (var c = 0; c < rows[r].Length; c++)
+                row.CreateCell(c).SetCellValue(rows[r][c].ToString());
+        }
+        using var stream = new MemoryStream();
+        book.Write(stream, true);
+        return stream.ToArray();
+    }
+
+    /// <summary>A new goods received note with a supplier, and its Excel import open.</summary>
+    private static IRenderedComponent<ImportGridStock> ImportOn(IRenderedComponent<GoodsRecievedNote> page)
+    {
+        Partner(page, "Aqua Springs Co.");
+        page.WaitForAssertion(() => Assert.True(Editable((IRenderedComponent<IComponent>)page)), Wait);
+        Click(page, () => Tool(page, "Actions"));
+        var import = page.WaitForComponent<ImportGridStock>(Wait);
+        Click(import, () => Button(import, "Import Excel"));
+        return import;
+    }
+
+    [Fact]
+    public async Task Excel_import_adds_the_sheet_lines_in_their_units_to_a_goods_received_note()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<GoodsRecievedNote>();
+        var import = ImportOn(page);
+
+        // The columns as the import maps them at first: code, packing, price, received quantity.
+        import.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Sheet(["P-1001", "CARTON", "30", "2"], ["P-1003", "PCS", "40", "4"]), "lines.xlsx"));
+        import.WaitForAssertion(() => Assert.Equal(2, import.Instance.ProductsList.Count), Wait);
+        Button(import, "Save Products").Click();
+
+        var header = page.FindComponent<StockDetailComponent>().Instance.Header;
+        page.WaitForAssertion(() => Assert.Equal(2, header.StockDetails.Count(l => l.Amount > 0)), Wait);
+        var carton = header.StockDetails.First();
+        // A carton holds 24 pieces: the 240 pieces in stock are 10 cartons, and the 2 cartons count 48 pieces.
+        Assert.Equal((24m, 2d, 30d, 10d, 48d), (carton.PackageUnitRatio, carton.Qty, carton.UnitCost, carton.StockQuantityConverted.Value, header.GetProductQty(1).Value));
+        Assert.Equal((4d, 40d, 160d), (header.StockDetails[1].Qty, header.StockDetails[1].UnitCost, header.StockDetails[1].Amount.Value));
+    }
+
+    [Fact]
+    public async Task Excel_import_needs_mapped_columns_and_a_price_column()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var page = host.Context.Render<GoodsRecievedNote>();
+        var import = ImportOn(page);
+        var file = InputFileContent.CreateFromBinary(Sheet(["P-1001", "PCS", "30", "2"]), "lines.xlsx");
+
+        import.Instance.ColumnsList.ForEach(c => c.index = null);
+        import.FindComponent<InputFile>().UploadFiles(file);
+        import.WaitForAssertion(() => Assert.Contains("You Did not select any columns", Text(host, toasts)), Wait);
+        Assert.Empty(import.Instance.ProductsList);
+
+        foreach (var (field, index) in new[] { ("ProductCode", 0), ("Packing", 1), ("Price", 2), ("RecievedQty", 3) })
+            import.Instance.ColumnsList.First(c => c.Field == field).index = index;
+        import.FindComponent<InputFile>().UploadFiles(file);
+        import.WaitForAssertion(() => Assert.Single(import.Instance.ProductsList), Wait);
+        import.Instance.ColumnsList.First(c => c.Field == "Price").index = null;
+        Button(import, "Save Products").Click();
+        import.WaitForAssertion(() => Assert.Contains("Cannot Add Products without Price", Text(host, toasts)), Wait);
+        Assert.Empty(page.FindComponent<StockDetailComponent>().Instance.Header.StockDetails);
+    }
+
+    [Fact]
+    public async Task Line_amounts_follow_the_tax_type_and_the_line_or_invoice_discount()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<GoodsRecievedNote>();
+        page.WaitForAssertion(() => Assert.Contains("Draft", page.Markup), Wait);
+        var doc = page.FindComponent<StockDetailComponent>().Instance;
+        GrnDetail Line(byte taxType, bool byInvoice, double? invoicePercent = null)
+        {
+            doc.Header.TaxType = taxType;
+            doc.Header.IsDiscountByInvoice = byInvoice;
+            doc.Header.DiscountPercent = invoicePercent;
+            var line = new GrnDetail { Qty = 3, UnitCost = 40, DiscountAmount = 12, TaxPercentage = 15, HeaderTaxType = taxType };
+            doc.CalculateValues(line);
+            return line;
+        }
+
+        // Exclusive: 3 x 40 = 120, 12 off (10 %), tax 15 % of 108 = 16.2 on top.
+        var exclusive = Line(2, false);
+        Assert.Equal((120d, 10d, 16.2, 124.2), (exclusive.Amount.Value, exclusive.DiscountPercentage.Value, Math.Round(exclusive.TaxAmount.Value, 2), Math.Round(exclusive.FxNet.Value, 2)));
+        // Inclusive: the 108 after discount already holds its tax, 108 - 108 / 1.15.
+        var inclusive = Line(1, false);
+        Assert.Equal((14.09, 108d), (Math.Round(inclusive.TaxAmount.Value, 2), inclusive.FxNet.Value));
+        // By invoice: the header's 5 % replaces the line's own discount.
+        var byInvoice = Line(2, true, 5);
+        Assert.Equal((6d, 17.1), (byInvoice.DiscountAmount.Value, Math.Round(byInvoice.TaxAmount.Value, 2)));
+    }
+
+    [Fact]
+    public async Task Suppliers_are_listed_added_and_a_repeated_name_is_refused()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<Suppliers>();
+        page.WaitForAssertion(() => Assert.Contains("Gulf Foods Trading", page.Markup), Wait);
+
+        void Add(string name)
+        {
+            Click(page, () => Tool(page, "Add"));
+            page.WaitForElement(".e-dialog input[maxlength='100']", Wait).Input(name);
+            page.Find(".e-dialog input[maxlength='100']").Change(name);
+            page.Find(".e-dialog select.e-dropdownlist").Change("0");
+            page.FindAll(".e-dialog button").First(b => b.TextContent == "Add").Click();
+        }
+
+        Task<List<ViewModels.Partners.SupplierDto>> All() => host.Get<HttpClient>().GetFromJsonAsync<List<ViewModels.Partners.SupplierDto>>("api/Supplier/GetAllSuppliers");
+        int Posts() => host.Sent.Count(r => r.Method == HttpMethod.Post && r.RequestUri!.AbsolutePath == "/api/Supplier");
+
+        Add("Nile Traders");
+        page.WaitForAssertion(() => Assert.Equal(1, Posts()), Wait);
+        Assert.Contains("Nile Traders", page.Markup);
+        Assert.Equal("SUP-3", (await All()).Last().SupplierCode);
+
+        var toasts = Toasts(host);
+        Add("Aqua Springs Co.");
+        page.WaitForAssertion(() => Assert.Contains("Supplier already exists", Text(host, toasts)), Wait);
+        Assert.Equal(1, Posts());
     }
 }
