@@ -4,37 +4,49 @@
 // routes.json maps the client's calls onto generic actions over it:
 //   { "method": "GET", "route": "api/User/{id}", "collection": "users", "action": "get",
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
-// action: list | paged | first | last | get | add | update | delete.
+// action: list | paged | first | last | get | add | update | delete | upload | chain (the matched item and
+//   its ancestors through the "parent" property, root first).
 // where: item property -> value source; a source is a route or query value name, "header:Name",
 //   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
 //   (that property of the collection's item whose Id is the source's value). A property ending in
 //   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
-//   one ending in "!=" the items whose value differs from it. An empty source value skips
+//   one ending in "!=" the items whose value differs from it, one ending in "~" those whose text contains it,
+//   one ending in "~=" those whose date is on the source's day. A dotted property
+//   ("TimeLine.TimelineStatusId") reads nested objects and, through an array, each element: an item
+//   matches when any value does ("!=": when none equals). Route values are read unescaped ("%2F" as
+//   "/"). An empty source value skips
 //   its filter (get, update and delete then answer 404), except a claim, whose absence answers 401. get, update and delete without where
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // orderBy: "Prop" or "Prop desc", the order of a list (and of a page when the query gives none).
 // first answers 204 and get, update and delete answer 404 when nothing matches.
 // select answers one property of the item (of each item of a list); dictKey/dictValue turn a list
-// into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer }.
+// into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer };
+// nest answers the item with a copy of itself under that property (a reply that carries the request back).
 // A user's Password is never answered.
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
 // IsExcel=true as a base64 workbook (ReportDocuments.cs).
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
 // elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
-// set: property -> value source, written into the item an add or update (which then needs no body,
+// set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
+//   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
-//   "=TXD-{Id}".
+//   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
 // each: on add, a body array source; one item is added per element.
-// unique: properties that an add may not repeat (400 "<value> already exists.").
+// unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
+//   exists.", the value of the last one).
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
 //   items (or their select property, the first one, or their count) put on each answered item, and
-//   stored with an added one.
+//   stored with an added one. A dotted name ("TimeLine.CommentRecord.Attachments") puts them on each
+//   object at that path, which its on reads as "item:"; keep adds them to what the name holds; on
+//   pairs take the where operators, and a join may hold a without.
 // with / without: { collection, on } keeps only items that have / lack a related item. A join may
 //   hold a with of its own, whose on reads the joined item as "item:" and the answered one as "outer:".
 // then: further entries run after this one on the same request (until one answers an error);
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
+// upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
+//   record holding the where values and, in the property named by "file", the file's path.
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -59,7 +71,10 @@ public class RouteEntry
 	public string Each { get; set; }
 	public string OrderBy { get; set; }
 	public string Wrap { get; set; }
+	public string Parent { get; set; }
+	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
+	public string File { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -71,6 +86,8 @@ public class JoinEntry
 	public bool One { get; set; }
 	public bool Count { get; set; }
 	public JoinEntry With { get; set; }
+	public JoinEntry Without { get; set; }
+	public bool Keep { get; set; }
 }
 
 public class Store
@@ -78,6 +95,7 @@ public class Store
 	public static readonly JsonNodeOptions Options = new() { PropertyNameCaseInsensitive = true };
 	private readonly Dictionary<string, List<JsonObject>> collections = new(StringComparer.OrdinalIgnoreCase);
 	private readonly object gate = new();
+	private readonly List<(string Name, byte[] Data)> files = new();
 
 	public Store(string dataDir)
 	{
@@ -119,9 +137,19 @@ public class Store
 			var items = Items(collection).Where(match).ToList();
 			foreach (var item in items)
 				foreach (var (key, value) in changes.ToList())
-					item[key] = value?.DeepClone();
+					Put(item, key, value?.DeepClone());
 			return (JsonObject)items.FirstOrDefault()?.DeepClone();
 		}
+	}
+
+	/// <summary>Writes a property; a dotted path ("Products.0.Id") reaches into the item's objects and arrays.</summary>
+	private static void Put(JsonObject item, string path, JsonNode value)
+	{
+		var parts = path.Split('.');
+		JsonNode node = item;
+		foreach (var part in parts[..^1])
+			node = node is JsonArray a && int.TryParse(part, out var i) ? (i < a.Count ? a[i] : null) : node?[part];
+		if (node is JsonObject target) target[parts[^1]] = value;
 	}
 
 	public List<JsonObject> Delete(string collection, Func<JsonObject, bool> match)
@@ -135,6 +163,26 @@ public class Store
 		}
 	}
 
+	/// <summary>An uploaded file by its number, from 1.</summary>
+	public (string Name, byte[] Data)? Upload(int n)
+	{
+		lock (gate)
+			return n >= 1 && n <= files.Count ? files[n - 1] : null;
+	}
+
+	/// <summary>The nodes at a dotted path; an array on the way stands for each of its elements.</summary>
+	private static List<JsonNode> At(JsonNode node, string path)
+	{
+		var nodes = new List<JsonNode> { node };
+		foreach (var part in path.Split('.'))
+			nodes = nodes.SelectMany(n => n is JsonArray a ? a.AsEnumerable() : [n]).OfType<JsonObject>().Select(o => o[part]).Where(n => n is not null).ToList();
+		return nodes.SelectMany(n => n is JsonArray a ? a.Where(e => e is not null) : [n]).ToList();
+	}
+
+	/// <summary>The objects that hold the last property of a dotted path.</summary>
+	private static IEnumerable<JsonObject> Owners(JsonObject item, string path) =>
+		path.Contains('.') ? At(item, path[..path.LastIndexOf('.')]).OfType<JsonObject>() : [item];
+
 	private List<JsonObject> Items(string collection)
 	{
 		if (!collections.TryGetValue(collection, out var items))
@@ -145,7 +193,8 @@ public class Store
 	/// <summary>Serves one routes.json entry: its action, then the steps in then; the last one answers.</summary>
 	public async Task<IResult> Handle(RouteEntry r, HttpContext ctx, Func<HttpContext, string, string> claim)
 	{
-		var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+		if (ctx.Request.HasFormContentType) await ctx.Request.ReadFormAsync();
+		var text = ctx.Request.HasFormContentType ? "" : await new StreamReader(ctx.Request.Body).ReadToEndAsync();
 		JsonNode body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, Options) switch
 		{
 			JsonObject o => Pascal(o),
@@ -173,7 +222,7 @@ public class Store
 		_ when source.StartsWith("body:") => body is JsonObject b ? b[char.ToUpperInvariant(source[5]) + source[6..]] : null,
 		_ when source.StartsWith("item:") => item?[source[5..]],
 		"each" => each,
-		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault()),
+		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault()),
 	};
 
 	/// <summary>The values a source gives as text: each element of an array, none when it is missing or empty.</summary>
@@ -198,8 +247,9 @@ public class Store
 	private List<JsonObject> Related(JoinEntry j, JsonObject item, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject outer = null)
 	{
 		var on = j.On.Select(p => (p.Key, Values: Values(p.Value, ctx, claim, body, item, outer: outer))).ToList();
-		return Query(j.Collection, other => on.All(p => p.Values.Contains(Text(other, p.Key), StringComparer.OrdinalIgnoreCase))
-			&& (j.With is null || Related(j.With, other, ctx, claim, body, item).Count > 0));
+		return Query(j.Collection, other => on.All(p => p.Values.Any(v => Meets(other, p.Key, v)))
+			&& (j.With is null || Related(j.With, other, ctx, claim, body, item).Count > 0)
+			&& (j.Without is null || Related(j.Without, other, ctx, claim, body, item).Count == 0));
 	}
 
 	/// <summary>Runs one entry; answers its result and the item it wrote or read, for a next step's "last:" sources.</summary>
@@ -225,13 +275,15 @@ public class Store
 			&& (r.Without is null || Related(r.Without, item, ctx, claim, body).Count == 0);
 		JsonObject Shape(JsonObject item)
 		{
-			foreach (var (name, j) in r.Join ?? [])
-			{
-				var related = Related(j, item, ctx, claim, body);
-				item[name] = j.Count ? related.Count
-					: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
-					: new JsonArray(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone()).ToArray());
-			}
+			foreach (var (path, j) in r.Join ?? [])
+				foreach (var owner in Owners(item, path))
+				{
+					var (name, related) = (path[(path.LastIndexOf('.') + 1)..], Related(j, owner, ctx, claim, body));
+					var held = j.Keep && owner[name] is JsonArray a ? a.Select(n => n?.DeepClone()) : [];
+					owner[name] = j.Count ? related.Count
+						: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
+						: new JsonArray(held.Concat(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone())).ToArray());
+				}
 			return item;
 		}
 		JsonObject Settings(JsonObject item, JsonNode each = null)
@@ -240,7 +292,8 @@ public class Store
 			foreach (var (property, source) in r.Set ?? [])
 				settings[property] = Node(Regex.Replace(source, @"\{(\w+)\}", m => Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) switch
 				{
-					JsonValue v when v.GetValueKind() == JsonValueKind.String => Typed(v.GetValue<string>()),
+					// Text from the route, query, headers or a literal is typed; JSON keeps its own type.
+					JsonValue v when v.GetValueKind() == JsonValueKind.String && !Regex.IsMatch(source, "^(body|item|last|outer):|^each$") => Typed(v.GetValue<string>()),
 					var n => n?.DeepClone(),
 				};
 			return settings;
@@ -250,13 +303,13 @@ public class Store
 			foreach (var (property, values) in filters)
 				item[property] = Typed(values[0]);
 			foreach (var (property, value) in Settings(item, each).ToList())
-				item[property] = value?.DeepClone();
+				Put(item, property, value?.DeepClone());
 			return item;
 		}
 		IResult Added(JsonObject item)
 		{
-			var taken = r.Unique?.FirstOrDefault(p => Query(r.Collection, o => string.Equals(Text(o, p), Text(item, p), StringComparison.OrdinalIgnoreCase)).Count > 0);
-			return taken is null ? null : Results.Text($"{Text(item, taken)} already exists.", "text/plain", statusCode: 400);
+			var taken = r.Unique?.Select(u => u.Split('+')).FirstOrDefault(ps => Query(r.Collection, o => ps.All(p => string.Equals(Text(o, p), Text(item, p), StringComparison.OrdinalIgnoreCase))).Count > 0);
+			return taken is null ? null : Results.Text($"{Text(item, taken[^1])} already exists.", "text/plain", statusCode: 400);
 		}
 		var query = ctx.Request.Query;
 		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
@@ -279,7 +332,11 @@ public class Store
 				return (Answer(r, Shape(found)), found);
 			case "add":
 				if (r.Each is not null)
-					return (Answer(r, (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Add(r.Collection, Shape(Fill(new JsonObject(), e))))).ToList()), null);
+				{
+					var items = (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Fill(new JsonObject(), e))).ToList();
+					if (items.Select(Added).FirstOrDefault(a => a is not null) is { } refusedOne) return (refusedOne, null);
+					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), null);
+				}
 				if (body is JsonArray many)
 					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
 				if (body is not (JsonObject or null) && r.Set is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
@@ -290,11 +347,30 @@ public class Store
 				if (r.Set?.Values.Any(v => v.Contains('{')) == true)
 					added = Update(r.Collection, i => Text(i, "Id") == Text(added, "Id"), Settings(added));
 				return (Answer(r, Shape(added)), added);
+			case "upload":
+				var stored = new List<JsonObject>();
+				foreach (var file in ctx.Request.Form.Files)
+				{
+					using var data = new MemoryStream();
+					file.CopyTo(data);
+					int n;
+					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
+					var record = Fill(new JsonObject(Options));
+					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
+					stored.Add(Add(r.Collection, record));
+				}
+				return (Answer(r, stored), stored.LastOrDefault());
 			case "update":
 				var changes = r.Set is null ? body as JsonObject : Settings(body as JsonObject ?? new JsonObject());
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? (Results.NotFound(), null) : (Answer(r, Shape(updated)), updated);
+			case "chain":
+				var chain = Query(r.Collection, Match).Take(1).ToList();
+				while (chain.Count is > 0 and < 100 && Text(chain[0], r.Parent) is { Length: > 0 } parent
+					&& Query(r.Collection, i => Text(i, "Id") == parent).FirstOrDefault() is { } up)
+					chain.Insert(0, up);
+				return (Answer(r, chain), null);
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
 				if (deleted.Count == 0) return (Results.NotFound(), null);
@@ -304,17 +380,23 @@ public class Store
 		return (Results.Problem($"Unknown action {r.Action} in routes.json."), null);
 	}
 
-	/// <summary>Equal (ignoring case), or for a property ending in ">=" or "<=", at least or at most the value.</summary>
+	/// <summary>Equal (ignoring case), or for a property ending in ">=", "<=" or "~=", at least, at most or on the day of the value.</summary>
 	private static bool Meets(JsonObject item, string property, string value)
 	{
+		if (property.EndsWith('~'))
+			return Text(item, property[..^1]).Contains(value, StringComparison.OrdinalIgnoreCase);
 		if (property.EndsWith("!="))
-			return !string.Equals(Text(item, property[..^2]), value, StringComparison.OrdinalIgnoreCase);
-		if (!property.EndsWith(">=") && !property.EndsWith("<="))
-			return string.Equals(Text(item, property), value, StringComparison.OrdinalIgnoreCase);
-		var have = Text(item, property[..^2]);
-		int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
-			: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
-		return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
+			return !Meets(item, property[..^2], value);
+		if (!property.EndsWith(">=") && !property.EndsWith("<=") && !property.EndsWith("~="))
+			return At(item, property).Any(n => string.Equals(Plain(n), value, StringComparison.OrdinalIgnoreCase));
+		return At(item, property[..^2]).Select(Plain).Any(have =>
+		{
+			if (property.EndsWith("~="))
+				return DateTime.TryParse(have, CultureInfo.InvariantCulture, out var day) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var on) && day.Date == on.Date;
+			int? order = double.TryParse(have, CultureInfo.InvariantCulture, out var x) && double.TryParse(value, CultureInfo.InvariantCulture, out var y) ? x.CompareTo(y)
+				: DateTime.TryParse(have, CultureInfo.InvariantCulture, out var a) && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var b) ? a.CompareTo(b) : null;
+			return order is { } o && (property.EndsWith(">=") ? o >= 0 : o <= 0);
+		});
 	}
 
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
@@ -354,6 +436,7 @@ public class Store
 	{
 		if (r.Returns == "true") return Json(true);
 		if (r.Returns == "none") return Results.NoContent();
+		if (r.Nest is not null) item[r.Nest] = item.DeepClone();
 		JsonNode answer = r.Select is null ? Hide(r, item) : item[r.Select]?.DeepClone();
 		return Json(r.Wrap is null ? answer : new JsonObject { [r.Wrap] = answer });
 	}

@@ -1,11 +1,13 @@
 using System.Net.Http.Json;
 using Bunit;
+using GaldaTra.Common.Components.BillingComponents;
 using GaldaTra.Common.Pages.Billing;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using SoldaRa.PointOfSale.Data;
+using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Helper.BillingHelpers;
@@ -37,7 +39,7 @@ public class BillingTests
         var (host, _) = await Till();
         await host.Get<BillingAuthService>().CreateUserShift(new NewUserShiftView { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, CompanyId = 1, OpeningBalance = 500 });
         var cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
-        cut.WaitForElement("#Barcode-line", TimeSpan.FromSeconds(30));
+        cut.WaitForElement("#Barcode-line", Wait);
         return (host, cut, cut.FindComponent<PosPageMin>().Instance, host.Context.JSInterop);
     }
 
@@ -64,29 +66,148 @@ public class BillingTests
     private static void Press(IRenderedComponent<BillingLoading> cut, string text) =>
         Fire(() => cut.FindAll(".button, .payment-type, .final-button, button").First(b => b.TextContent.Trim() == text).Click());
 
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+
     [Fact]
-    public async Task Two_items_scanned_and_paid_by_card_and_cash_make_a_paid_invoice_with_change()
+    public async Task Two_items_scanned_and_paid_by_card_and_cash_make_a_paid_invoice_its_change_and_its_receipt()
     {
-        var (host, cut, page, _) = await OpenBilling();
+        var (host, cut, page, js) = await OpenBilling();
         await using var _ = host;
         Offline(host);
         Scan(cut, "6281000000011");
-        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), TimeSpan.FromSeconds(10));
-        Thread.Sleep(3000); Console.WriteLine("ERR1 " + page.ErrorMessage + " ID " + page.PosInvoice.Id + " LINES " + string.Join(",", page.PosInvoice.InvoiceDetails.Select(d => d.ProductCode + "x" + d.Quantity)));
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
         Scan(cut, "2*6281000000028");
-        Thread.Sleep(3000); using (var db = await host.Get<SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface.ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync()) Console.WriteLine("DB " + string.Join(";", db.Invoices.Select(i => i.Id + ":" + i.StatusId)) + " DET " + string.Join(";", db.InvoiceDetails.Select(d => d.InvoiceHeaderId + ":" + d.ProductCode)));
-        Console.WriteLine("ERR " + page.ErrorMessage + " ID " + page.PosInvoice.Id + " LINES " + string.Join(",", page.PosInvoice.InvoiceDetails.Select(d => d.ProductCode + "x" + d.Quantity)));
-        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), TimeSpan.FromSeconds(10));
-        Console.WriteLine("TOTAL " + page.Total + " TAX " + page.PosInvoice.TaxAmount);
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
+        Assert.Equal(20.70m, page.Total);
         Press(cut, "PAY");
-        cut.WaitForElement("#Amount-line");
+        cut.WaitForElement("#Amount-line", Wait);
         Type(cut, "#Amount-line", "10");
         Press(cut, "Card");
-        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoicePayments), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoicePayments), Wait);
         Type(cut, "#Amount-line", "20");
         Press(cut, "Cash");
-        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), TimeSpan.FromSeconds(10));
-        Console.WriteLine("BAL " + page.Balance);
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
+        Assert.Equal(-9.30m, page.Balance);
+        cut.WaitForAssertion(() => Assert.Contains(js.Invocations, i => i.Identifier == "saveAsFile" && ((string)i.Arguments[0]).StartsWith("INV-")), Wait);
+        await using var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync();
+        Assert.Equal(2, db.Invoices.Single().StatusId);
+        Assert.Equal(30m, db.InvoicePayments.Sum(p => p.Amount));
+    }
+
+    private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page)> OfflineSale(params string[] codes)
+    {
+        var (host, cut, page, _) = await OpenBilling();
+        Offline(host);
+        foreach (var (code, i) in codes.Select((c, i) => (c, i)))
+        {
+            Scan(cut, code);
+            cut.WaitForAssertion(() => Assert.Equal(i + 1, page.PosInvoice.InvoiceDetails.Count), Wait);
+        }
+        return (host, cut, page);
+    }
+
+    [Fact]
+    public async Task Item_lines_add_up_a_repeated_code_and_refuse_unknown_disabled_and_absurd_quantities()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011");
+        await using var _ = host;
+        Scan(cut, "3*6281000000011");
+        cut.WaitForAssertion(() => Assert.Equal("4", page.PosInvoice.InvoiceDetails.Single().Quantity), Wait);
+        foreach (var (code, error) in new[] { ("6281000000042", "Deactivated"), ("123", "could not be found"), ("200000*6281000000011", "quantity entered is invalid") })
+        {
+            Scan(cut, code);
+            cut.WaitForAssertion(() => Assert.Contains(error, page.ErrorMessage), Wait);
+            Scan(cut, "");
+        }
+        Assert.Single(page.PosInvoice.InvoiceDetails);
+        Assert.Equal(9.20m, page.Total);
+    }
+
+    [Fact]
+    public async Task Tax_comes_out_of_inclusive_prices_and_discounts_by_percent_and_by_amount_lower_the_lines()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000035", "6281000000011");
+        await using var _ = host;
+        var rice = page.PosInvoice.InvoiceDetails[0];
+        Assert.Equal((40m, 6m), (rice.Amount, rice.Tax));
+        Assert.Equal(48.30m, page.Total);
+        var modal = cut.FindComponent<DiscountModal>().Instance;
+        async Task Discount(byte input, params string[] keys)
+        {
+            await cut.InvokeAsync(() =>
+            {
+                modal.InputHighligted = input;
+                foreach (var key in keys) modal.HandleNumKeyClicked(key);
+                modal.DiscountConfirmed();
+            });
+        }
+        await Discount(2, "2", "5");
+        cut.WaitForAssertion(() => Assert.Contains("Discount Percentage Exceeded", page.ErrorMessage), Wait);
+        await cut.InvokeAsync(modal.HandleClearClicked);
+        await Discount(2, "1", "0");
+        cut.WaitForAssertion(() => Assert.Equal(43.47m, page.Total), Wait);
+        Assert.Equal((36m, 5.4m), (rice.Amount, rice.Tax));
+        await cut.InvokeAsync(() => { modal.ChangeDiscountType(3); modal.InputHighligted = 3; modal.HandleNumKeyClicked("2"); });
+        await Discount(1, "0", ".", "3", "4", "5");
+        cut.WaitForAssertion(() => Assert.Equal(1.7m, page.PosInvoice.InvoiceDetails[1].Amount), Wait);
+    }
+
+    [Fact]
+    public async Task A_held_invoice_leaves_the_screen_and_comes_back_by_its_barcode_with_its_lines()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011", "6281000000028");
+        await using var _ = host;
+        var held = page.PosInvoice;
+        Press(cut, "HOLD");
+        cut.WaitForAssertion(() => Assert.Empty(page.PosInvoice.InvoiceDetails), Wait);
+        Assert.Equal(3, held.StatusId);
+        await cut.InvokeAsync(() => page.HandleRetrieveClicked(null));
+        var modal = cut.FindComponent<HoldRetrivalModal>();
+        await cut.InvokeAsync(() => { modal.Instance.Barcode = "123"; modal.Instance.CallHoldedInvoice(); });
+        cut.WaitForAssertion(() => Assert.Contains("Valid Barcode", page.ErrorMessage), Wait);
+        await cut.InvokeAsync(() => { modal.Instance.Barcode = held.Barcode; modal.Instance.CallHoldedInvoice(); });
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
+        Assert.Equal(1, page.PosInvoice.StatusId);
+        Assert.Equal(11.50m, page.Total);
+    }
+
+    private static void PayCash(IRenderedComponent<BillingLoading> cut, PosPageMin page, string amount)
+    {
+        Press(cut, "PAY");
+        cut.WaitForElement("#Amount-line", Wait);
+        Type(cut, "#Amount-line", amount);
+        Press(cut, "Cash");
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
+    }
+
+    [Fact]
+    public async Task A_paid_line_returned_makes_a_credit_note_that_pays_a_new_sale_once()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011");
+        await using var _ = host;
+        PayCash(cut, page, "5");
+        var paid = page.PosInvoice.Barcode;
+        await cut.InvokeAsync(page.CreateCreditNote);
+        var replacement = cut.FindComponent<ReplacementPage>();
+        await cut.InvokeAsync(async () =>
+        {
+            replacement.Instance.SelectedInputType = 2;
+            replacement.Instance.BillCode = paid;
+            await replacement.Instance.EnterClicked();
+        });
+        cut.WaitForAssertion(() => Assert.Single(replacement.Instance.OriginalBill.InvoiceDetails), Wait);
+        await cut.InvokeAsync(async () => { replacement.Instance.MoveAllRight(); await replacement.Instance.ReplaceClicked(); });
+        cut.WaitForAssertion(() => Assert.Equal("Replacement Completed", replacement.Instance.Message), Wait);
+        string creditNote;
+        await using (var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync())
+            creditNote = db.Invoices.Single(i => i.CalledInvoiceGuid != "").Barcode;
+
+        Scan(cut, "6281000000028");
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
+        await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
+        cut.WaitForAssertion(() => Assert.Equal(9.20m - 2.30m, page.Balance), Wait);
+        await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
+        cut.WaitForAssertion(() => Assert.Contains("already used", page.ErrorMessage), Wait);
     }
 
     private static void Click(IRenderedComponent<IComponent> cut, string text) =>
@@ -98,16 +219,15 @@ public class BillingTests
         var (host, session) = await Till();
         await using var _ = host;
         var cut = host.Context.Render<BillingLoginComp>(p => p.Add(c => c.Visibility, true));
-        cut.WaitForState(() => cut.Instance.IsRender, TimeSpan.FromSeconds(10));
+        cut.WaitForState(() => cut.Instance.IsRender, Wait);
         cut.Find("input[type=password]").Change("Admin@123");
         cut.Find("form").Submit();
-        cut.WaitForAssertion(() => Assert.Contains("User Has No Active Shift!", cut.Markup), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.Contains("User Has No Active Shift!", cut.Markup), Wait);
         Click(cut, "Yes");
-        cut.WaitForAssertion(() => Assert.Equal("500.00", cut.Find("#PasswordDialogeBox .e-numeric input").GetAttribute("value")), TimeSpan.FromSeconds(10));
-        Console.WriteLine(cut.Find("#PasswordDialogeBox").OuterHtml);
+        cut.WaitForAssertion(() => Assert.Equal("500.00", cut.Find("#PasswordDialogeBox .e-numeric input").GetAttribute("value")), Wait);
         Click(cut, "Ok");
         var nav = host.Get<NavigationManager>();
-        cut.WaitForAssertion(() => Assert.EndsWith("/POS/Billing", nav.Uri), TimeSpan.FromSeconds(10));
+        cut.WaitForAssertion(() => Assert.EndsWith("/POS/Billing", nav.Uri), Wait);
         Assert.True((await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync()).shiftUserId > 0);
     }
 }

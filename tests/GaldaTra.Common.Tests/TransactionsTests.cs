@@ -22,8 +22,13 @@ namespace GaldaTra.Common.Tests;
 /// seed (stubs/Api/data/stockHeaders.json: GRNs INV3-1 posted and INV3-2 draft, delivery note
 /// INV27-3, adjustment INV14-4, purchase return INV19-5, POS invoice INV44-6).
 /// </summary>
+[Collection(nameof(TransactionsTests))]
 public class TransactionsTests
 {
+    /// <summary>These pages run many requests a step: the class runs alone, after the others.</summary>
+    [CollectionDefinition(nameof(TransactionsTests), DisableParallelization = true)]
+    public class Alone;
+
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
     /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
@@ -34,6 +39,8 @@ public class TransactionsTests
         host.Store("CompanyId", "1");
         host.Store("LocationId", "1");
         await host.Get<SharedAuthService>().GetActiveUserCompany();
+        // The language the shell sets at start (English: nothing stored), whatever an earlier test left as the default culture.
+        await host.Get<Services.DictionaryService>().GetCurrentLanguageAsync();
         return host;
     }
 
@@ -369,12 +376,14 @@ public class TransactionsTests
         Task<List<ViewModels.Partners.SupplierDto>> All() => host.Get<HttpClient>().GetFromJsonAsync<List<ViewModels.Partners.SupplierDto>>("api/Supplier/GetAllSuppliers");
         int Posts() => host.Sent.Count(r => r.Method == HttpMethod.Post && r.RequestUri!.AbsolutePath == "/api/Supplier");
 
+        var toasts = Toasts(host);
         Add("Nile Traders");
-        page.WaitForAssertion(() => Assert.Equal(1, Posts()), Wait);
+        // The save handler reloads the list and refreshes the grid, which closes the dialog.
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".e-dialog input[maxlength='100']")), Wait);
+        Assert.Equal(1, Posts());
         Assert.Contains("Nile Traders", page.Markup);
         Assert.Equal("SUP-3", (await All()).Last().SupplierCode);
 
-        var toasts = Toasts(host);
         Add("Aqua Springs Co.");
         page.WaitForAssertion(() => Assert.Contains("Supplier already exists", Text(host, toasts)), Wait);
         Assert.Equal(1, Posts());

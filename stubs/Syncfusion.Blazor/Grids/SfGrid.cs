@@ -243,6 +243,10 @@ namespace Syncfusion.Blazor.Grids
         {
             // A grid not rendered yet has nothing to refresh: it reads its rows when first rendered.
             if (!_rendered) return;
+            // A render the caller has pending (a new adaptor URL or query) reaches the data manager first.
+            await Task.Yield();
+            // Refreshing draws the rows again and drops an edit in progress.
+            if (Mode != EditMode.Batch && _editIndex != NoEdit) StopEditing();
             await LoadAsync();
             StateHasChanged();
         }
@@ -340,7 +344,7 @@ namespace Syncfusion.Blazor.Grids
             if (data != null)
             {
                 var args = new ActionEventArgs<TValue> { RequestType = Action.Save, Action = "Add", Data = data, RowIndex = index ?? 0 };
-                await RunAction(args, () => { Insert(data, index ?? 0); return Task.CompletedTask; });
+                await RunAction(args, () => { Insert(args.Data ?? data, index ?? 0); return Task.CompletedTask; });
                 return;
             }
             var add = new ActionEventArgs<TValue> { RequestType = Action.Add, Data = NewItem(), RowIndex = NewRow };
@@ -363,8 +367,10 @@ namespace Syncfusion.Blazor.Grids
                 RowData = _editOriginal, RowIndex = isAdd ? 0 : _editIndex
             };
             if (!await ActionBegin(args)) return;
-            if (isAdd) Insert(_editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
-            else Copy(_editRow, _editOriginal);
+            if (_editIndex == NoEdit) return; // the action's handler refreshed the grid, which ended the edit
+            // The handler may swap args.Data for the record it saved (with the server's Id).
+            if (isAdd) Insert(args.Data ?? _editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
+            else Copy(args.Data ?? _editRow, _editOriginal);
             StopEditing();
             await LoadAsync();
             await ActionComplete(args);
