@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net.Http.Json;
 using Bunit;
 using GaldaTra.Common;
@@ -33,6 +34,9 @@ public sealed class TestHost : IAsyncDisposable
 
     public TestHost(int tokenMinutes = 30, Action<IServiceCollection> configure = null)
     {
+        // Each host starts in the machine's culture, whatever default an earlier test's language switch left.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = null;
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InstalledUICulture;
         api = new WebApplicationFactory<global::Program>()
             .WithWebHostBuilder(b => b.UseSetting("TokenMinutes", tokenMinutes.ToString()).UseSetting("Urls", "http://127.0.0.1:0"));
         api.UseKestrel();
