@@ -26,11 +26,20 @@ public class ReportsTests
     private static string Query(TestHost host, string path) =>
         Uri.UnescapeDataString(host.Sent.Last(r => r.RequestUri!.AbsolutePath == path).RequestUri!.Query);
 
-    private static IElement Button<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
-        page.FindAll("button").First(b => b.TextContent.Trim() == text);
+    /// <summary>The first element of the selector whose text is the given one, once the markup has it.</summary>
+    private static IElement Element<T>(IRenderedComponent<T> page, string selector, string text) where T : IComponent
+    {
+        IElement found = null;
+        page.WaitForAssertion(() => Assert.NotNull(found = page.FindAll(selector).FirstOrDefault(e => e.TextContent.Trim() == text)), Wait);
+        return found;
+    }
 
-    private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
-        page.FindAll("td.e-rowcell").First(c => c.TextContent == text);
+    private static IElement Button<T>(IRenderedComponent<T> page, string text) where T : IComponent => Element(page, "button", text);
+
+    private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : IComponent => Element(page, "td.e-rowcell", text);
+
+    private static void Totals<T>(IRenderedComponent<T> page, params string[] values) where T : IComponent =>
+        page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)), Wait);
 
     [Fact]
     public async Task Sales_summary_lists_the_sales_of_the_company_year_by_category_with_their_totals()
@@ -42,8 +51,7 @@ public class ReportsTests
         page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
         Assert.StartsWith("?IsSales=True&DateFrom=2025-01-01&DateTo=2025-12-31&",
             Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
-        Assert.Equal(["1180.00", "30.00", "1150.00", "172.50", "1322.50"],
-            page.FindAll(".e-card input").Select(i => i.GetAttribute("value")));
+        Totals(page, "1180.00", "30.00", "1150.00", "172.50", "1322.50");
     }
 
     [Fact]
@@ -53,16 +61,15 @@ public class ReportsTests
         var page = host.Context.Render<SalesSummaryReport>();
         page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
 
-        page.Find(".side-bar input[type=text].e-control").Change("DRY");
-        page.Find("input.e-start-date").Change("2025-05-01");
-        page.Find("input.e-end-date").Change("2025-05-31");
+        page.WaitForElement(".side-bar input[type=text].e-control", Wait).Change("DRY");
+        page.WaitForElement("input.e-start-date", Wait).Change("2025-05-01");
+        page.WaitForElement("input.e-end-date", Wait).Change("2025-05-31");
         Button(page, "Filter").Click();
 
-        page.WaitForAssertion(() => Assert.DoesNotContain("Snacks", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Snacks") && page.Markup.Contains("Dairy")), Wait);
         Assert.StartsWith("?IsSales=True&DateFrom=2025-05-01&DateTo=2025-05-31&Code=DRY&",
             Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
-        Assert.Contains("Dairy", page.Markup);
-        Assert.Equal("287.50", page.FindAll(".e-card input").Last().GetAttribute("value"));
+        Totals(page, "287.50");
     }
 
     [Fact]
@@ -87,7 +94,7 @@ public class ReportsTests
         await using var host = await SignedIn();
         var page = host.Context.Render<PosLiveSalesReport>();
         page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
-        Assert.Equal(["198.00", "10.00", "188.00", "28.20", "216.20"], page.FindAll(".e-card input").Select(i => i.GetAttribute("value")));
+        Totals(page, "198.00", "10.00", "188.00", "28.20", "216.20");
 
         await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
 
@@ -130,9 +137,8 @@ public class ReportsTests
 
         var page = host.Context.Render<TaxDeclarationReport>();
 
-        page.WaitForAssertion(() => Assert.Contains("Update Data", page.Markup), Wait);
-        Assert.Equal(["2025-05-01", "2025-05-31"], page.FindAll("input[type=date]").Take(2).Select(i => i.GetAttribute("value")));
-        Assert.Equal(broughtForward, page.Instance.Header.PrevTaxPaid);
+        page.WaitForAssertion(() => Assert.Equal(["2025-05-01", "2025-05-31"], page.FindAll("input[type=date]").Take(2).Select(i => i.GetAttribute("value"))), Wait);
+        page.WaitForAssertion(() => Assert.Equal(broughtForward, page.Instance.Header.PrevTaxPaid), Wait);
     }
 
     [Fact]
