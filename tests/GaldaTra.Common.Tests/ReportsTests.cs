@@ -10,8 +10,6 @@ namespace GaldaTra.Common.Tests;
 
 public class ReportsTests
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
     /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
     private static async Task<TestHost> SignedIn()
     {
@@ -30,7 +28,7 @@ public class ReportsTests
     private static IElement Element<T>(IRenderedComponent<T> page, string selector, string text) where T : IComponent
     {
         IElement found = null;
-        page.WaitForAssertion(() => Assert.NotNull(found = page.FindAll(selector).FirstOrDefault(e => e.TextContent.Trim() == text)), Wait);
+        page.WaitForAssertion(() => Assert.NotNull(found = page.FindAll(selector).FirstOrDefault(e => e.TextContent.Trim() == text)));
         return found;
     }
 
@@ -39,7 +37,7 @@ public class ReportsTests
     private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : IComponent => Element(page, "td.e-rowcell", text);
 
     private static void Totals<T>(IRenderedComponent<T> page, params string[] values) where T : IComponent =>
-        page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)), Wait);
+        page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)));
 
     [Fact]
     public async Task Sales_summary_lists_the_sales_of_the_company_year_by_category_with_their_totals()
@@ -48,7 +46,7 @@ public class ReportsTests
 
         var page = host.Context.Render<SalesSummaryReport>();
 
-        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
         Assert.StartsWith("?IsSales=True&DateFrom=2025-01-01&DateTo=2025-12-31&",
             Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
         Totals(page, "1180.00", "30.00", "1150.00", "172.50", "1322.50");
@@ -59,14 +57,14 @@ public class ReportsTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<SalesSummaryReport>();
-        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
 
-        page.WaitForElement(".side-bar input[type=text].e-control", Wait).Change("DRY");
-        page.WaitForElement("input.e-start-date", Wait).Change("2025-05-01");
-        page.WaitForElement("input.e-end-date", Wait).Change("2025-05-31");
+        page.WaitForElement(".side-bar input[type=text].e-control").Change("DRY");
+        page.WaitForElement("input.e-start-date").Change("2025-05-01");
+        page.WaitForElement("input.e-end-date").Change("2025-05-31");
         Button(page, "Filter").Click();
 
-        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Snacks") && page.Markup.Contains("Dairy")), Wait);
+        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Snacks") && page.Markup.Contains("Dairy")));
         Assert.StartsWith("?IsSales=True&DateFrom=2025-05-01&DateTo=2025-05-31&Code=DRY&",
             Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
         Totals(page, "287.50");
@@ -77,12 +75,12 @@ public class ReportsTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<PurchaseReport>();
-        page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup));
         Assert.DoesNotContain("Snacks", page.Markup);
 
         await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
 
-        page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Markup));
         Assert.Contains("Category Summary - Beverages", page.Markup);
         Assert.Contains("IsSales=False&DateFrom=", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
         Assert.Contains("&Code=BEV&", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
@@ -93,12 +91,12 @@ public class ReportsTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<PosLiveSalesReport>();
-        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
         Totals(page, "198.00", "10.00", "188.00", "28.20", "216.20");
 
         await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
 
-        page.WaitForAssertion(() => Assert.Contains("Mineral Water 500ml", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Mineral Water 500ml", page.Markup));
         Assert.Contains("&Barcode=BEV", Query(host, "/api/PosReports/SalesPerformance"));
         Assert.DoesNotContain("Potato Chips", page.Markup);
     }
@@ -108,22 +106,22 @@ public class ReportsTests
     {
         await using var host = await SignedIn();
         var list = host.Context.Render<TaxDeclarationsList>();
-        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup), Wait);
+        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup));
         Button(list, "Add New").Click();
-        list.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/New", host.Get<NavigationManager>().Uri), Wait);
+        list.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/New", host.Get<NavigationManager>().Uri));
 
         var page = host.Context.Render<TaxDeclarationReport>();
-        page.WaitForAssertion(() => Assert.Contains("Update Data", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Update Data", page.Markup));
         Button(page, "Update Data").Click();
-        page.WaitForAssertion(() => Assert.Contains("68.25", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("68.25", page.Markup));
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/3", host.Get<NavigationManager>().Uri), Wait);
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/3", host.Get<NavigationManager>().Uri));
         var saved = await host.Get<TaxDeclarationService>().GetTaxDeclaration(3);
         Assert.Equal(("TXD-3", "Draft", 68.25, 2), (saved.Code, saved.StatusName, saved.NetTax, saved.Details.Count));
 
         Button(page, "Approve").Click();
-        page.WaitForAssertion(() => Assert.Contains("Approved", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Approved", page.Markup));
         Assert.Equal(2, (await host.Get<TaxDeclarationService>().GetTaxDeclaration(3)).StatusId);
     }
 
@@ -137,8 +135,8 @@ public class ReportsTests
 
         var page = host.Context.Render<TaxDeclarationReport>();
 
-        page.WaitForAssertion(() => Assert.Equal(["2025-05-01", "2025-05-31"], page.FindAll("input[type=date]").Take(2).Select(i => i.GetAttribute("value"))), Wait);
-        page.WaitForAssertion(() => Assert.Equal(broughtForward, page.Instance.Header.PrevTaxPaid), Wait);
+        page.WaitForAssertion(() => Assert.Equal(["2025-05-01", "2025-05-31"], page.FindAll("input[type=date]").Take(2).Select(i => i.GetAttribute("value"))));
+        page.WaitForAssertion(() => Assert.Equal(broughtForward, page.Instance.Header.PrevTaxPaid));
     }
 
     [Fact]
@@ -149,11 +147,11 @@ public class ReportsTests
         var shown = new List<string>();
         host.Get<IToastService>().OnShow += (level, _, _) => shown.Add(level.ToString());
         var list = host.Context.Render<TaxDeclarationsList>();
-        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup), Wait);
+        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup));
 
         Button(list, "Add New").Click();
 
-        list.WaitForAssertion(() => Assert.Equal(["Info"], shown), Wait);
+        list.WaitForAssertion(() => Assert.Equal(["Info"], shown));
         Assert.DoesNotContain("/New", host.Get<NavigationManager>().Uri);
     }
 }
