@@ -63,8 +63,12 @@ public class BillingTests
         Fire(() => cut.Find("#Barcode-line").KeyDown(new KeyboardEventArgs { Key = "Enter", Code = "Enter" }));
     }
 
-    private static void Press(IRenderedComponent<BillingLoading> cut, string text) =>
-        Fire(() => cut.FindAll(".button, .payment-type, .final-button, button").First(b => b.TextContent.Trim() == text).Click());
+    private static void Press(IRenderedComponent<BillingLoading> cut, string text)
+    {
+        const string clickable = ".button, .payment-type, .final-button, .option-type, button";
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(clickable), b => b.TextContent.Trim() == text), Wait);
+        Fire(() => cut.FindAll(clickable).First(b => b.TextContent.Trim() == text).Click());
+    }
 
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
@@ -208,6 +212,37 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Equal(9.20m - 2.30m, page.Balance), Wait);
         await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
         cut.WaitForAssertion(() => Assert.Contains("already used", page.ErrorMessage), Wait);
+    }
+
+    [Fact]
+    public async Task Ending_the_shift_is_refused_offline_and_online_opens_the_cash_handover_whose_counts_give_the_difference()
+    {
+        var (host, cut, page, _) = await OpenBilling();
+        await using var _ = host;
+        Offline(host);
+        Press(cut, "OPTIONS");
+        Press(cut, "Print X Report");
+        cut.WaitForAssertion(() => Assert.Contains("Cannot End Shift while Offline", page.ErrorMessage), Wait);
+        host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
+        Scan(cut, "");
+        Press(cut, "Print X Report");
+        Press(cut, "Yes");
+        var handover = cut.WaitForComponent<BillingCashHandover>(Wait);
+        cut.WaitForAssertion(() => Assert.True(handover.Instance.IsRender), Wait);
+        var rows = handover.Instance.CashHandoverRecord;
+        Assert.Equal(new[] { 100d, 50d, 10d, 1d }, rows[0].ActualValueDenomination.Select(d => d.DenominationValue));
+        await cut.InvokeAsync(() =>
+        {
+            handover.Instance.ShowDenomination(1, 0);
+            rows[0].ActualValueDenomination[0].Count = 5;
+            rows[0].ActualValueDenomination[2].Count = 9;
+            handover.Instance.CountDenomination();
+            rows[1].ActualValue = 45;
+            handover.Instance.Changehappend(1);
+        });
+        Assert.Equal(590d, rows[0].ActualValue);
+        Assert.Equal(-10d, rows[0].GainLoss);
+        Assert.Equal(-15d, handover.Instance.TotalGainLoss);
     }
 
     private static void Click(IRenderedComponent<IComponent> cut, string text) =>
