@@ -9,6 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 using SoldaRa.PointOfSale.Data;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
+using GaldaTra.Common.Helper;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Services.BillingServices;
@@ -20,6 +21,8 @@ public class BillingTests
     private static async Task<(TestHost Host, Dictionary<string, string> Session)> Till()
     {
         var host = new TestHost();
+        // The till speaks English here, whatever language another test left as the default.
+        host.Get<LanguageHelper>().LangCode = "en";
         var (local, session) = host.UseBrowserStorage();
         var response = await host.Get<HttpClient>().PostAsJsonAsync("api/Auth/Login", new { Email = "admin", Password = "Admin@123" });
         local["token"] = response.Headers.GetValues("token").Single();
@@ -243,6 +246,34 @@ public class BillingTests
         Assert.Equal(590d, rows[0].ActualValue);
         Assert.Equal(-10d, rows[0].GainLoss);
         Assert.Equal(-15d, handover.Instance.TotalGainLoss);
+    }
+
+    [Fact]
+    public async Task A_lost_connection_sends_the_cashier_to_the_offline_page_and_back_when_it_returns()
+    {
+        await using var host = new TestHost();
+        var network = host.Get<NetworkStatusHelper>();
+        var nav = host.Get<NavigationManager>();
+        await network.UpdateNetworkStatus(false);
+        Assert.EndsWith("/Offline", nav.Uri);
+        var page = host.Context.Render<OfflinePage>();
+        Assert.Contains("Your Internet Connection is Currently Unavailable!", page.Markup);
+        await network.UpdateNetworkStatus(true);
+        Assert.Equal(nav.BaseUri, nav.Uri);
+    }
+
+    [Fact]
+    public async Task A_sale_made_offline_is_sent_to_the_server_when_the_connection_returns()
+    {
+        var (host, cut, page) = await OfflineSale("6281000000011");
+        await using var _ = host;
+        PayCash(cut, page, "5");
+        var db = host.Get<ISqliteWasmDbContextFactory<POSDbContext>>();
+        cut.WaitForAssertion(() => { using var s = db.CreateDbContextAsync().Result; Assert.Contains(s.SyncLogs, l => !l.IsSynced); }, Wait);
+        host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
+        Press(cut, "SYNC & Work Online");
+        cut.WaitForAssertion(() => Assert.Contains(host.Sent, r => r.Method == HttpMethod.Post && r.RequestUri.AbsolutePath == "/api/OfflineSync"), Wait);
+        cut.WaitForAssertion(() => { using var s = db.CreateDbContextAsync().Result; Assert.All(s.SyncLogs, l => Assert.True(l.IsSynced)); }, Wait);
     }
 
     private static void Click(IRenderedComponent<IComponent> cut, string text) =>
