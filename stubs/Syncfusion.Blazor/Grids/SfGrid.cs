@@ -245,6 +245,8 @@ namespace Syncfusion.Blazor.Grids
             if (!_rendered) return;
             // A render the caller has pending (a new adaptor URL or query) reaches the data manager first.
             await Task.Yield();
+            // Refreshing draws the rows again and drops an edit in progress.
+            if (Mode != EditMode.Batch && _editIndex != NoEdit) StopEditing();
             await LoadAsync();
             StateHasChanged();
         }
@@ -362,6 +364,7 @@ namespace Syncfusion.Blazor.Grids
                 RowData = _editOriginal, RowIndex = isAdd ? 0 : _editIndex
             };
             if (!await ActionBegin(args)) return;
+            if (_editIndex == NoEdit) return; // the action's handler refreshed the grid, which ended the edit
             // The handler may swap args.Data for the record it saved (with the server's Id).
             if (isAdd) Insert(args.Data ?? _editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
             else Copy(args.Data ?? _editRow, _editOriginal);
