@@ -43,7 +43,7 @@ public class BillingTests
         await host.Get<BillingAuthService>().CreateUserShift(new NewUserShiftView { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, CompanyId = 1, OpeningBalance = 500 });
         var cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
         cut.WaitForElement("#Barcode-line", Wait);
-        return (host, cut, cut.FindComponent<PosPageMin>().Instance, host.Context.JSInterop);
+        return (host, cut, cut.WaitForComponent<PosPageMin>(Wait).Instance, host.Context.JSInterop);
     }
 
     private static void Offline(TestHost host) => host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(false);
@@ -58,7 +58,11 @@ public class BillingTests
         }
     }
 
-    private static void Type(IRenderedComponent<BillingLoading> cut, string selector, string text) => Fire(() => cut.Find(selector).Input(text));
+    private static void Type(IRenderedComponent<BillingLoading> cut, string selector, string text)
+    {
+        cut.WaitForElement(selector, Wait);
+        Fire(() => cut.Find(selector).Input(text));
+    }
 
     private static void Scan(IRenderedComponent<BillingLoading> cut, string code)
     {
@@ -66,9 +70,9 @@ public class BillingTests
         Fire(() => cut.Find("#Barcode-line").KeyDown(new KeyboardEventArgs { Key = "Enter", Code = "Enter" }));
     }
 
-    private static void Press(IRenderedComponent<BillingLoading> cut, string text)
+    /// <summary>Clicks the element showing the text, once the markup has it.</summary>
+    private static void Press(IRenderedComponent<IComponent> cut, string text, string clickable = ".button, .payment-type, .final-button, .option-type, button")
     {
-        const string clickable = ".button, .payment-type, .final-button, .option-type, button";
         cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(clickable), b => b.TextContent.Trim() == text), Wait);
         Fire(() => cut.FindAll(clickable).First(b => b.TextContent.Trim() == text).Click());
     }
@@ -85,7 +89,7 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
         Scan(cut, "2*6281000000028");
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
-        Assert.Equal(20.70m, page.Total);
+        cut.WaitForAssertion(() => Assert.Equal(20.70m, page.Total), Wait);
         Press(cut, "PAY");
         cut.WaitForElement("#Amount-line", Wait);
         Type(cut, "#Amount-line", "10");
@@ -94,11 +98,14 @@ public class BillingTests
         Type(cut, "#Amount-line", "20");
         Press(cut, "Cash");
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
-        Assert.Equal(-9.30m, page.Balance);
+        cut.WaitForAssertion(() => Assert.Equal(-9.30m, page.Balance), Wait);
         cut.WaitForAssertion(() => Assert.Contains(js.Invocations, i => i.Identifier == "saveAsFile" && ((string)i.Arguments[0]).StartsWith("INV-")), Wait);
-        await using var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync();
-        Assert.Equal(2, db.Invoices.Single().StatusId);
-        Assert.Equal(30m, db.InvoicePayments.Sum(p => p.Amount));
+        var store = host.Get<ISqliteWasmDbContextFactory<POSDbContext>>();
+        cut.WaitForAssertion(() =>
+        {
+            using var db = store.CreateDbContextAsync().Result;
+            Assert.Equal((2, 30m), (db.Invoices.Single().StatusId, db.InvoicePayments.Sum(p => p.Amount)));
+        }, Wait);
     }
 
     private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page)> OfflineSale(params string[] codes)
@@ -126,8 +133,8 @@ public class BillingTests
             cut.WaitForAssertion(() => Assert.Contains(error, page.ErrorMessage), Wait);
             Scan(cut, "");
         }
+        cut.WaitForAssertion(() => Assert.Equal(9.20m, page.Total), Wait);
         Assert.Single(page.PosInvoice.InvoiceDetails);
-        Assert.Equal(9.20m, page.Total);
     }
 
     [Fact]
@@ -136,9 +143,9 @@ public class BillingTests
         var (host, cut, page) = await OfflineSale("6281000000035", "6281000000011");
         await using var _ = host;
         var rice = page.PosInvoice.InvoiceDetails[0];
-        Assert.Equal((40m, 6m), (rice.Amount, rice.Tax));
-        Assert.Equal(48.30m, page.Total);
-        var modal = cut.FindComponent<DiscountModal>().Instance;
+        cut.WaitForAssertion(() => Assert.Equal((40m, 6m), (rice.Amount, rice.Tax)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(48.30m, page.Total), Wait);
+        var modal = cut.WaitForComponent<DiscountModal>(Wait).Instance;
         async Task Discount(byte input, params string[] keys)
         {
             await cut.InvokeAsync(() =>
@@ -167,15 +174,14 @@ public class BillingTests
         var held = page.PosInvoice;
         Press(cut, "HOLD");
         cut.WaitForAssertion(() => Assert.Empty(page.PosInvoice.InvoiceDetails), Wait);
-        Assert.Equal(3, held.StatusId);
+        cut.WaitForAssertion(() => Assert.Equal(3, held.StatusId), Wait);
         await cut.InvokeAsync(() => page.HandleRetrieveClicked(null));
-        var modal = cut.FindComponent<HoldRetrivalModal>();
+        var modal = cut.WaitForComponent<HoldRetrivalModal>(Wait);
         await cut.InvokeAsync(() => { modal.Instance.Barcode = "123"; modal.Instance.CallHoldedInvoice(); });
         cut.WaitForAssertion(() => Assert.Contains("Valid Barcode", page.ErrorMessage), Wait);
         await cut.InvokeAsync(() => { modal.Instance.Barcode = held.Barcode; modal.Instance.CallHoldedInvoice(); });
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
-        Assert.Equal(1, page.PosInvoice.StatusId);
-        Assert.Equal(11.50m, page.Total);
+        cut.WaitForAssertion(() => Assert.Equal((1, 11.50m), (page.PosInvoice.StatusId, page.Total)), Wait);
     }
 
     private static void PayCash(IRenderedComponent<BillingLoading> cut, PosPageMin page, string amount)
@@ -195,7 +201,7 @@ public class BillingTests
         PayCash(cut, page, "5");
         var paid = page.PosInvoice.Barcode;
         await cut.InvokeAsync(page.CreateCreditNote);
-        var replacement = cut.FindComponent<ReplacementPage>();
+        var replacement = cut.WaitForComponent<ReplacementPage>(Wait);
         await cut.InvokeAsync(async () =>
         {
             replacement.Instance.SelectedInputType = 2;
@@ -233,7 +239,7 @@ public class BillingTests
         var handover = cut.WaitForComponent<BillingCashHandover>(Wait);
         cut.WaitForAssertion(() => Assert.True(handover.Instance.IsRender), Wait);
         var rows = handover.Instance.CashHandoverRecord;
-        Assert.Equal(new[] { 100d, 50d, 10d, 1d }, rows[0].ActualValueDenomination.Select(d => d.DenominationValue));
+        cut.WaitForAssertion(() => Assert.Equal(new[] { 100d, 50d, 10d, 1d }, rows[0].ActualValueDenomination.Select(d => d.DenominationValue)), Wait);
         await cut.InvokeAsync(() =>
         {
             handover.Instance.ShowDenomination(1, 0);
@@ -243,7 +249,7 @@ public class BillingTests
             rows[1].ActualValue = 45;
             handover.Instance.Changehappend(1);
         });
-        Assert.Equal(590d, rows[0].ActualValue);
+        cut.WaitForAssertion(() => Assert.Equal(590d, rows[0].ActualValue), Wait);
         Assert.Equal(-10d, rows[0].GainLoss);
         Assert.Equal(-15d, handover.Instance.TotalGainLoss);
     }
@@ -257,7 +263,7 @@ public class BillingTests
         await network.UpdateNetworkStatus(false);
         Assert.EndsWith("/Offline", nav.Uri);
         var page = host.Context.Render<OfflinePage>();
-        Assert.Contains("Your Internet Connection is Currently Unavailable!", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("Your Internet Connection is Currently Unavailable!", page.Markup), Wait);
         await network.UpdateNetworkStatus(true);
         Assert.Equal(nav.BaseUri, nav.Uri);
     }
@@ -276,9 +282,6 @@ public class BillingTests
         cut.WaitForAssertion(() => { using var s = db.CreateDbContextAsync().Result; Assert.All(s.SyncLogs, l => Assert.True(l.IsSynced)); }, Wait);
     }
 
-    private static void Click(IRenderedComponent<IComponent> cut, string text) =>
-        cut.FindAll("button").First(b => b.TextContent.Trim() == text).Click();
-
     [Fact]
     public async Task A_cashier_without_a_shift_opens_one_at_the_POS_sign_in_and_goes_on_to_billing()
     {
@@ -286,12 +289,13 @@ public class BillingTests
         await using var _ = host;
         var cut = host.Context.Render<BillingLoginComp>(p => p.Add(c => c.Visibility, true));
         cut.WaitForState(() => cut.Instance.IsRender, Wait);
-        cut.Find("input[type=password]").Change("Admin@123");
-        cut.Find("form").Submit();
+        cut.WaitForElement("input[type=password]", Wait);
+        Fire(() => cut.Find("input[type=password]").Change("Admin@123"));
+        Fire(() => cut.WaitForElement("form", Wait).Submit());
         cut.WaitForAssertion(() => Assert.Contains("User Has No Active Shift!", cut.Markup), Wait);
-        Click(cut, "Yes");
+        Press(cut, "Yes", "button");
         cut.WaitForAssertion(() => Assert.Equal("500.00", cut.Find("#PasswordDialogeBox .e-numeric input").GetAttribute("value")), Wait);
-        Click(cut, "Ok");
+        Press(cut, "Ok", "button");
         var nav = host.Get<NavigationManager>();
         cut.WaitForAssertion(() => Assert.EndsWith("/POS/Billing", nav.Uri), Wait);
         Assert.True((await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync()).shiftUserId > 0);
