@@ -32,7 +32,8 @@
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
-// each: on add, a body array source; one item is added per element.
+// each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
+//   when it is an object); a next step's "last:" still reads the item before.
 // unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
 //   exists.", the value of the last one).
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
@@ -333,9 +334,9 @@ public class Store
 			case "add":
 				if (r.Each is not null)
 				{
-					var items = (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Fill(new JsonObject(), e))).ToList();
+					var items = (Node(r.Each, ctx, claim, body, last: last) as JsonArray ?? []).Select(e => Shape(Fill(e is JsonObject o ? (JsonObject)o.DeepClone() : new JsonObject(), e))).ToList();
 					if (items.Select(Added).FirstOrDefault(a => a is not null) is { } refusedOne) return (refusedOne, null);
-					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), null);
+					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), last);
 				}
 				if (body is JsonArray many)
 					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
