@@ -38,7 +38,7 @@ public class SupportTests
     private static async Task<IRenderedComponent<SuptSupportTicket>> Ticket(TestHost host, int id)
     {
         var page = host.Context.Render<SuptSupportTicket>(p => p.Add(c => c.RefernceNumberString, "TKT-1").Add(c => c.RefernceNumberId, id));
-        page.WaitForState(() => page.FindComponent<SupportTicketConversation>().Instance.IsRender, TimeSpan.FromSeconds(10));
+        page.WaitForState(() => page.FindComponent<SupportTicketConversation>().Instance.IsRender);
         // The render that follows the loading runs before this.
         await page.InvokeAsync(() => { });
         return page;
@@ -62,7 +62,7 @@ public class SupportTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<SuptTickets>();
-        page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup), TimeSpan.FromSeconds(10));
+        page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup));
 
         await Press(page, "Create New Ticket");
         page.FindAll("#CreateTicker select")[1].Change("1");
@@ -83,7 +83,6 @@ public class SupportTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<SuptTickets>();
-        page.WaitForAssertion(() => Button(page, "Create New Ticket"), TimeSpan.FromSeconds(10));
 
         await Press(page, "Create New Ticket");
         page.Find("#CreateTicker input[placeholder='Please Write Support Subject']").Change("No type chosen");
@@ -98,7 +97,7 @@ public class SupportTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<SuptTickets>();
-        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".e-grid tr.e-row").Count), TimeSpan.FromSeconds(10));
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".e-grid tr.e-row").Count));
 
         page.Find(".e-card select").Change("6");
         page.Find("input[placeholder='Reference Number']").Input("TKT-1");
@@ -154,7 +153,7 @@ public class SupportTests
         await host.Get<HttpClient>().PostAsync($"api/SupportTickets/AddSupportAttachment/2/1/{reply.CommentRecord.Id}", form);
 
         var page = host.Context.Render<SuptTickets>();
-        page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup), TimeSpan.FromSeconds(10));
+        page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup));
 
         var row = page.FindAll(".e-grid tr.e-row").Single(r => r.TextContent.Contains("Invoice total question"));
         Assert.Matches(@"Has Attachments\?\s*NO", row.TextContent);
