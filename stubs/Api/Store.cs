@@ -19,9 +19,10 @@
 // into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer }.
 // A user's Password is never answered.
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
-// IsExcel=true as a base64 workbook (ReportDocuments.cs).
+// IsExcel=true as a base64 workbook (ReportDocuments.cs); one with "pdf": true always answers the PDF.
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
-// elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
+// elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each) and
+// "now" (the current local time).
 // set: property -> value source, written into the item an add or update (which then needs no body,
 //   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}".
@@ -59,6 +60,7 @@ public class RouteEntry
 	public string Each { get; set; }
 	public string OrderBy { get; set; }
 	public string Wrap { get; set; }
+	public bool Pdf { get; set; }
 	public List<RouteEntry> Then { get; set; }
 }
 
@@ -173,6 +175,7 @@ public class Store
 		_ when source.StartsWith("body:") => body is JsonObject b ? b[char.ToUpperInvariant(source[5]) + source[6..]] : null,
 		_ when source.StartsWith("item:") => item?[source[5..]],
 		"each" => each,
+		"now" => JsonValue.Create(DateTime.Now.ToString("s", CultureInfo.InvariantCulture)),
 		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? v?.ToString() : ctx.Request.Query[source].FirstOrDefault()),
 	};
 
@@ -259,8 +262,8 @@ public class Store
 			return taken is null ? null : Results.Text($"{Text(item, taken)} already exists.", "text/plain", statusCode: 400);
 		}
 		var query = ctx.Request.Query;
-		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
-			return (Json(Convert.ToBase64String(query["IsPrint"] == "true"
+		if (r.Action is "list" or "paged" or "get" && (r.Pdf || query["IsPrint"] == "true" || query["IsExcel"] == "true"))
+			return (Json(Convert.ToBase64String(r.Pdf || query["IsPrint"] == "true"
 				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Query(r.Collection, Match))
 				: ReportDocuments.Xlsx(query["ColumnsName"], Query(r.Collection, Match)))), null);
 
