@@ -102,12 +102,12 @@ namespace GaldaTra.Common.Pages.HelpandSupport
                 NavigationManager.NavigateTo($"/{module}/AllSupportTicket", false, false);
                 return;
             }
+            TicketStatus = supportTicketService.CheckTicketStatus(SupportTicketInfo);
             this.langDictionary = await dictionaryService.GetScreenDictionaryAsync(318);
 
             CategoryStatuses = await supportTicketService.GetCategoryStatuses();
             PriorityStatuses = await supportTicketService.GetPriorityStatus();
             TypeStatuses = await supportTicketService.GetSupportTicketTypes();
-            TicketStatus = supportTicketService.CheckTicketStatus(SupportTicketInfo);
             supportTicketTimelineOrdered = CheckTicketTimeline(SupportTicketInfo.TimeLine);
             // LevelRoleId 2 marks an admin who may assign other agents; LevelId 2 lets a level-2
             // agent take a ticket after a transfer.
