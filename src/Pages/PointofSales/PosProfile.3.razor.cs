@@ -7,12 +7,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Syncfusion.Blazor.Lists;
 using Syncfusion.Blazor.Calendars;
-using SoldaRa.PointofSale.API.Models.Models;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Extensions;
 using GaldaTra.Common.UIComponents;
-using GaldaTra.Common.Utilities;
 using Microsoft.AspNetCore.Components.Web;
 using System.Linq.Expressions;
 using Syncfusion.Blazor.Inputs;
@@ -22,7 +20,6 @@ using Syncfusion.Blazor.TreeGrid;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.UIComponents.Models;
 using GaldaTra.Common.ViewModels;
-using GaldaTra.Common.Guards;
 using GaldaTra.Common.Models;
 
 namespace GaldaTra.Common.Pages.PointofSales;
@@ -32,4 +29,8 @@ namespace GaldaTra.Common.Pages.PointofSales;
 [Route("/BO/PosProfile/{Id:int}")]
 public partial class PosProfile : PosProfileBase
 {
+    [Inject] public Services.AuthproviderServices.AuthService authService { get; set; } = default!;
+    public Dictionary<string, string> Perms { get; set; } = new();
+
+    protected override async Task OnInitializedAsync() => Perms = await authService.GetUserScreenPerms("RRMEZ");
 }

@@ -1,0 +1,118 @@
+using Bunit;
+using GaldaTra.Common.Pages.PointofSales;
+using GaldaTra.Common.Pages.PointofSales.Reports;
+using GaldaTra.Common.Services.AuthproviderServices;
+using Microsoft.AspNetCore.Components;
+
+namespace GaldaTra.Common.Tests;
+
+public class PosBackOfficeTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+
+    /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
+    private static async Task<TestHost> SignedIn()
+    {
+        var host = new TestHost();
+        await host.SignIn();
+        host.Store("CompanyId", "1");
+        host.Store("LocationId", "1");
+        await host.Get<SharedAuthService>().GetActiveUserCompany();
+        return host;
+    }
+
+    /// <summary>Renders a page and waits until its markup shows each text.</summary>
+    private static async Task<(TestHost Host, IRenderedComponent<T> Page)> Shows<T>(Action<ComponentParameterCollectionBuilder<T>> parameters, params string[] texts) where T : IComponent
+    {
+        var host = await SignedIn();
+        var page = host.Context.Render(parameters);
+        page.WaitForAssertion(() => Assert.All(texts, t => Assert.Contains(t, page.Markup)), Wait);
+        return (host, page);
+    }
+
+    private static Task<(TestHost Host, IRenderedComponent<T> Page)> Shows<T>(params string[] texts) where T : IComponent => Shows<T>(_ => { }, texts);
+
+    [Fact]
+    public async Task Pos_profiles_list_the_locations_and_a_profile_opens_with_its_location()
+    {
+        var (host, _) = await Shows<PosLocations>("Main Store", "City Branch");
+        await using var __ = host;
+        var (profileHost, profile) = await Shows<PosProfile>(p => p.Add(c => c.Id, 1), "Pos Profile / Main Store");
+        await using var ___ = profileHost;
+        Assert.Equal(500, profile.Instance.posProfile.DefaultOpeningBalance);
+    }
+
+    [Fact]
+    public async Task Machines_and_printers_list_their_seed()
+    {
+        var (host, _) = await Shows<Machines>("GalneZa POS");
+        await using var __ = host;
+        var (printersHost, _) = await Shows<Printers>("Receipt Printer");
+        await using var ___ = printersHost;
+    }
+
+    [Fact]
+    public async Task Pos_roles_and_permissions_list_their_seed()
+    {
+        var (host, _) = await Shows<PosUserRoles>("Cashier", "Supervisor");
+        await using var __ = host;
+        var (permsHost, _) = await Shows<PosPermissions>("Billing page", "Quantity Supervision");
+        await using var ___ = permsHost;
+    }
+
+    [Fact]
+    public async Task Pos_categories_show_the_tree()
+    {
+        var (host, _) = await Shows<PosCategories>("Drinks", "Groceries");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task Currency_denominations_show_each_pos_currency()
+    {
+        var (host, _) = await Shows<PosCurrencydenominations>("SAR", "USD");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task Invoice_designer_shows_the_company_labels()
+    {
+        var (host, _) = await Shows<PosInvoiceDesigner>("Reference No.");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task WhatsApp_link_shows_the_session_state()
+    {
+        var (host, _) = await Shows<WhatsAppConnection>("Not connected");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task All_invoices_list_the_location_bills()
+    {
+        var (host, _) = await Shows<AllInvoices>("INV-0001", "INV-0003");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task Shifts_list_the_shift_sessions()
+    {
+        var (host, _) = await Shows<Shifts>("SH-2/2025");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task Reconciliation_report_of_all_shifts_lists_the_closed_ones()
+    {
+        var (host, _) = await Shows<AllConcilReport>("SH-2/2025");
+        await using var __ = host;
+    }
+
+    [Fact]
+    public async Task Sales_report_page_opens()
+    {
+        var (host, _) = await Shows<InvoiceReportsPage>("Sales");
+        await using var __ = host;
+    }
+}
