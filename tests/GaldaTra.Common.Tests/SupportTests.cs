@@ -39,8 +39,7 @@ public class SupportTests
     {
         var page = host.Context.Render<SuptSupportTicket>(p => p.Add(c => c.RefernceNumberString, "TKT-1").Add(c => c.RefernceNumberId, id));
         page.WaitForState(() => page.FindComponent<SupportTicketConversation>().Instance.IsRender);
-        // The render that follows the loading runs before this.
-        await page.InvokeAsync(() => { });
+        page.WaitForAssertion(() => Assert.True(page.FindAll("#TicketDetails select").Count > 2));
         return page;
     }
 
