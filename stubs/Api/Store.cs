@@ -30,7 +30,7 @@
 //   "=TXD-{Id}".
 // each: on add, a body array source; one item is added per element.
 // unique: properties that an add may not repeat (400 "<value> already exists.").
-// join: name -> { collection, on: { their property: source }, select, one, count }, the related
+// join: name (or a dotted path) -> { collection, on: { their property: source }, select, one, count }, the related
 //   items (or their select property, the first one, or their count) put on each answered item, and
 //   stored with an added one.
 // with / without: { collection, on } keeps only items that have / lack a related item. A join may
@@ -160,13 +160,26 @@ public class Store
 	/// <summary>Serves one routes.json entry: its action, then the steps in then; the last one answers.</summary>
 	public async Task<IResult> Handle(RouteEntry r, HttpContext ctx, Func<HttpContext, string, string> claim)
 	{
-		var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
-		JsonNode body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, Options) switch
+		// An uploaded form is taken as one object per file: FileName, ContentType and the file as a data URL.
+		JsonNode body;
+		if (ctx.Request.HasFormContentType)
+			body = new JsonArray((await ctx.Request.ReadFormAsync()).Files.Select(f =>
+			{
+				using var bytes = new MemoryStream();
+				f.CopyTo(bytes);
+				var type = string.IsNullOrEmpty(f.ContentType) ? "image/" + Path.GetExtension(f.FileName).TrimStart('.') : f.ContentType;
+				return (JsonNode)new JsonObject { ["FileName"] = f.FileName, ["ContentType"] = type, ["ImageBase64"] = $"data:{type};base64,{Convert.ToBase64String(bytes.ToArray())}" };
+			}).ToArray());
+		else
 		{
-			JsonObject o => Pascal(o),
-			JsonArray a => new JsonArray(a.Select(n => n is JsonObject o ? Pascal(o) : n?.DeepClone()).ToArray()),
-			var n => n,
-		};
+			var text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+			body = string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text, Options) switch
+			{
+				JsonObject o => Pascal(o),
+				JsonArray a => new JsonArray(a.Select(n => n is JsonObject o ? Pascal(o) : n?.DeepClone()).ToArray()),
+				var n => n,
+			};
+		}
 		var (answer, last) = Run(r, ctx, claim, body, null);
 		foreach (var step in r.Then ?? [])
 		{
@@ -243,9 +256,9 @@ public class Store
 			foreach (var (name, j) in r.Join ?? [])
 			{
 				var related = Related(j, item, ctx, claim, body);
-				item[name] = j.Count ? related.Count
+				Put(item, name, j.Count ? related.Count
 					: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
-					: new JsonArray(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone()).ToArray());
+					: new JsonArray(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone()).ToArray()));
 			}
 			return item;
 		}

@@ -172,8 +172,11 @@ namespace Syncfusion.Blazor.Inputs
                     Files = files.Select((f, i) => new UploadFiles { FileInfo = selected.FilesData[i], File = f }).ToList()
                 });
             _pending = files;
+            _formData = selected.CustomFormData;
             if (AutoUpload) await UploadAsync(selected.CustomFormData);
         }
+
+        private List<object> _formData;
 
         /// <summary>Posts the picked files to SaveUrl, one request each.</summary>
         private async Task UploadAsync(List<object> customFormData)
@@ -261,6 +264,16 @@ namespace Syncfusion.Blazor.Inputs
                 b.CloseElement();
             }
             b.CloseElement();
+            // Without AutoUpload the picked files wait for the Upload button.
+            if (!AutoUpload && _pending.Count > 0)
+            {
+                b.OpenElement(40, "button");
+                b.AddAttribute(41, "type", "button");
+                b.AddAttribute(42, "class", "e-btn e-flat e-upload-btn e-primary");
+                b.AddAttribute(43, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => UploadAsync(_formData)));
+                b.AddContent(44, "Upload");
+                b.CloseElement();
+            }
             b.CloseElement();
         }
     }
