@@ -204,6 +204,7 @@ namespace Syncfusion.Blazor.Inputs
             return (TValue)DataOperations.Convert(d, typeof(TValue));
         }
 
+
         private async Task Changed(ChangeEventArgs e)
         {
             var text = e.Value?.ToString()?.Trim();
