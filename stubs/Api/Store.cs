@@ -46,7 +46,8 @@
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
 // upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
-//   record holding the where values and, in the property named by "file", the file's path.
+//   record holding the where values and, in the property named by "file", the file's path (and, in
+//   the one named by "dataUrl", the file as a data: URL, for pages that show it as an image source).
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -75,6 +76,7 @@ public class RouteEntry
 	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
 	public string File { get; set; }
+	public string DataUrl { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -357,6 +359,7 @@ public class Store
 					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
 					var record = Fill(new JsonObject(Options));
 					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
+					if (r.DataUrl != null) record[r.DataUrl] = $"data:{file.ContentType};base64,{Convert.ToBase64String(data.ToArray())}";
 					stored.Add(Add(r.Collection, record));
 				}
 				return (Answer(r, stored), stored.LastOrDefault());

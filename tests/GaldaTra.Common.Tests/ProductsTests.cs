@@ -1,0 +1,229 @@
+using AngleSharp.Dom;
+using Blazored.Toast.Services;
+using Bunit;
+using Bunit.Rendering;
+using EldeLin.Blazor.Shared.Services.InventoryServices.ProductSetups;
+using GaldaTra.Common.Components.ProductComponents;
+using GaldaTra.Common.Pages.Products;
+using GaldaTra.Common.Pages.Products.ProductDetails;
+using GaldaTra.Common.Services.AuthproviderServices;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.RenderTree;
+using Microsoft.AspNetCore.Components.Web;
+
+namespace GaldaTra.Common.Tests;
+
+/// <summary>
+/// Products (jobs 25 to 31), as admin with the seed company: categories Beverages (Water, Juices)
+/// and Grocery (Rice), tags Sale (on product 1), New (on product 2) and Imported, and the barcode
+/// 6281001000011 on product 1.
+/// </summary>
+public class ProductsTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+
+    private static async Task<TestHost> SignedIn()
+    {
+        var host = new TestHost();
+        await host.SignIn();
+        host.Store("CompanyId", "1");
+        host.Store("LocationId", "1");
+        await host.Get<SharedAuthService>().GetActiveUserCompany();
+        return host;
+    }
+
+    /// <summary>The text of the toasts shown from now on.</summary>
+    private static Func<string> Toasts(TestHost host)
+    {
+        var shown = new List<string>();
+        host.Get<IToastService>().OnShow += (_, message, _) =>
+        {
+            var text = new RenderTreeBuilder();
+            message(text);
+            var frames = text.GetFrames();
+            lock (shown) shown.Add(string.Concat(frames.Array.Take(frames.Count).Select(f => f.FrameType == RenderTreeFrameType.Text ? f.TextContent : "")));
+        };
+        return () => { lock (shown) return string.Join(" | ", shown); };
+    }
+
+    /// <summary>The barcode printing component with the address that the app cascades to it.</summary>
+    private static IRenderedComponent<BarcodePrintComponent2> Printing(TestHost host) =>
+        host.Context.Render<CascadingValue<string>>(p => p.Add(c => c.Name, "ApiAddress")
+            .Add(c => c.Value, host.Get<HttpClient>().BaseAddress!.ToString())
+            .AddChildContent<BarcodePrintComponent2>(b => b.Add(c => c.Barcode, "6281001000011")))
+        .FindComponent<BarcodePrintComponent2>();
+
+    private static int Sent(TestHost host, string method, string path) =>
+        host.Sent.Count(r => r.Method.Method == method && r.RequestUri!.AbsolutePath == path);
+
+    private static IElement Button<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
+        page.FindAll($"{within} button").First(b => b.TextContent.Trim() == text);
+
+    /// <summary>Waits for the element, then acts on it, finding it again when a render replaced it first.</summary>
+    private static void On<T>(IRenderedComponent<T> page, Func<IElement> find, Action<IElement> act) where T : IComponent
+    {
+        page.WaitForAssertion(() => find(), Wait);
+        for (var i = 0; ; i++)
+        {
+            try { act(find()); return; }
+            catch (UnknownEventHandlerIdException) when (i < 10) { }
+        }
+    }
+
+    private static void Click<T>(IRenderedComponent<T> page, Func<IElement> find) where T : IComponent => On(page, find, e => e.Click());
+
+    private static void Change<T>(IRenderedComponent<T> page, Func<IElement> find, string value) where T : IComponent => On(page, find, e => e.Change(value));
+
+    /// <summary>The buttons of the category row that shows the text.</summary>
+    private static IReadOnlyList<IElement> RowButtons(IRenderedComponent<CategoriesList> page, string text) =>
+        page.FindAll(".master-grid").First(r => r.TextContent.Contains(text)).QuerySelectorAll("button").ToList();
+
+    private static void NewCategory(IRenderedComponent<CategoriesList> page, string name, string code)
+    {
+        Click(page, () => Button(page, "Add New Category"));
+        Change(page, () => page.Find("input[placeholder='Enter Category Name']"), name);
+        Change(page, () => page.Find("input[placeholder='Category Code']"), code);
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+    }
+
+    [Fact]
+    public async Task Categories_add_a_category_and_delete_it()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<CategoriesList>();
+        page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup), Wait);
+
+        NewCategory(page, "Snacks", "SN");
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(".master-grid"), r => r.TextContent.Contains("Snacks")), Wait);
+        Assert.Equal(1, Sent(host, "POST", "/api/Categories/AddCategory"));
+        // The dialog closes once the list has been read again.
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll("input[placeholder='Enter Category Name']")), Wait);
+
+        Click(page, () => RowButtons(page, "Snacks").Last());
+        Click(page, () => Button(page, "OK", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll(".master-grid"), r => r.TextContent.Contains("Snacks")), Wait);
+        Assert.Equal(1, Sent(host, "DELETE", "/api/Categories/DeleteCategory/6"));
+    }
+
+    [Fact]
+    public async Task Categories_refuse_a_repeated_name_and_keep_a_category_with_sub_categories_or_products()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var page = host.Context.Render<CategoriesList>();
+        page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup), Wait);
+
+        NewCategory(page, "WATER", "WT");
+        page.WaitForAssertion(() => Assert.Contains("a category with this name already exists", page.Find(".e-dialog").TextContent), Wait);
+        Assert.Equal(0, Sent(host, "POST", "/api/Categories/AddCategory"));
+
+        Click(page, () => RowButtons(page, "Beverages").Last());
+        page.WaitForAssertion(() => Assert.Contains("Cannot Delete Beverages! Because it has Sub-Categories", toasts()), Wait);
+        Assert.Equal(0, Sent(host, "GET", "/api/Categories/CategoryUsage/1"));
+    }
+
+    private static IElement TagRow(IRenderedComponent<Tags> page, string text) =>
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains(text));
+
+    private static void NewTag(IRenderedComponent<Tags> page, string name)
+    {
+        Click(page, () => Button(page, "Add a Tag"));
+        Change(page, () => page.Find("tr.e-editedrow input[name=TagName]"), name);
+        Click(page, () => page.Find("tr.e-editedrow button[title=Save]"));
+    }
+
+    [Fact]
+    public async Task Tags_add_a_tag_and_delete_an_unused_one()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<Tags>();
+        page.WaitForAssertion(() => Assert.Contains("Imported", page.Markup), Wait);
+
+        NewTag(page, "Organic");
+        page.WaitForAssertion(() => TagRow(page, "Organic"), Wait);
+        Assert.Equal(1, Sent(host, "POST", "/api/Tags/NewTag/Organic"));
+
+        Click(page, () => TagRow(page, "Imported").QuerySelector("button[title=Delete]")!);
+        Click(page, () => Button(page, "Yes", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("tr.e-row"), r => r.TextContent.Contains("Imported")), Wait);
+        Assert.Equal(1, Sent(host, "DELETE", "/api/Tags/DeleteTag/3"));
+    }
+
+    [Fact]
+    public async Task Tags_refuse_a_repeated_name_and_keep_a_tag_that_products_use()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var page = host.Context.Render<Tags>();
+        page.WaitForAssertion(() => Assert.Contains("Imported", page.Markup), Wait);
+
+        NewTag(page, "sale");
+        page.WaitForAssertion(() => Assert.Contains("Already Exists", toasts()), Wait);
+        Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath.StartsWith("/api/Tags/NewTag"));
+        Click(page, () => page.Find("tr.e-editedrow button[title=Cancel]"));
+
+        Click(page, () => TagRow(page, "Sale").QuerySelector("button[title=Delete]")!);
+        page.WaitForAssertion(() => Assert.Contains("Cannot Delete \"Sale\", it is used with 1 products", toasts()), Wait);
+        Assert.Equal(0, Sent(host, "DELETE", "/api/Tags/DeleteTag/1"));
+    }
+
+    [Fact]
+    public async Task Product_tags_add_a_tag_to_a_product()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<ProductTags>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Perms, new Dictionary<string, string> { ["EDIT"] = "EDIT" }));
+        page.WaitForAssertion(() => Assert.Equal(["New"], page.FindAll(".tag a").Select(a => a.TextContent)), Wait);
+
+        Click(page, () => page.Find(".AddButton button"));
+        On(page, () => page.FindAll("select option").First(o => o.TextContent == "Imported"), o => page.Find("select").Change(o.GetAttribute("value")));
+        Click(page, () => Button(page, "Save"));
+        page.WaitForAssertion(() => Assert.Equal(["New", "Imported"], page.FindAll(".tag a").Select(a => a.TextContent)), Wait);
+
+        Assert.Contains(await host.Get<TagsService>().GetProductTags(2), t => t.TagName == "Imported");
+    }
+
+    /// <summary>The print button beside the number of labels (the one with the icon alone).</summary>
+    private static IElement PrintButton(IRenderedComponent<BarcodePrintComponent2> page) =>
+        page.FindAll("button").First(b => b.QuerySelector(".e-print") != null && b.TextContent.Trim() == "");
+
+    [Fact]
+    public async Task Barcode_printing_sends_the_label_of_the_barcode_to_the_connected_printer()
+    {
+        await using var host = await SignedIn();
+        var page = Printing(host);
+        Click(page, () => Button(page, "Connect Printer"));
+        Click(page, () => PrintButton(page));
+
+        page.WaitForAssertion(() => Assert.Contains(host.Context.JSInterop.Invocations["console.log"],
+            i => ((string)i.Arguments[0]!).Contains("to Label printer") && ((string)i.Arguments[0]!).EndsWith("^FD6281001000011^FS^PQ1^XZ")), Wait);
+    }
+
+    [Fact]
+    public async Task Barcode_validation_finds_a_barcode_in_use_and_lets_a_new_one_pass()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<BarcodeValidationComponent>();
+
+        Change(page, () => page.Find("input"), "6281001000011");
+        page.WaitForAssertion(() => Assert.Equal(1, Sent(host, "GET", "/api/Product/CheckBarcodeExist/6281001000011")), Wait);
+        Assert.True(await page.InvokeAsync(page.Instance.IsDuplicateBarcode));
+
+        Change(page, () => page.Find("input"), "6281000099999");
+        Assert.False(await page.InvokeAsync(page.Instance.IsDuplicateBarcode));
+    }
+
+    [Fact]
+    public async Task Barcode_validation_takes_english_letters_and_digits_only_and_does_not_look_up_short_codes()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<BarcodeValidationComponent>();
+
+        Change(page, () => page.Find("input"), "628100#");
+        page.WaitForAssertion(() => Assert.Equal("English Letters and Numbers Only", page.Find(".e-tooltip").GetAttribute("title")), Wait);
+
+        Change(page, () => page.Find("input"), "123");
+        Assert.False(await page.InvokeAsync(page.Instance.IsDuplicateBarcode));
+        Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath == "/api/Product/CheckBarcodeExist/123");
+    }
+}
