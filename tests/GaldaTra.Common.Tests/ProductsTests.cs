@@ -6,7 +6,9 @@ using EldeLin.Blazor.Shared.Services.InventoryServices.ProductSetups;
 using GaldaTra.Common.Components.ProductComponents;
 using GaldaTra.Common.Pages.Products;
 using GaldaTra.Common.Pages.Products.ProductDetails;
+using GaldaTra.Common.Pages.Products.ProductLists;
 using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.Services.Product;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.RenderTree;
@@ -225,5 +227,65 @@ public class ProductsTests
         Change(page, () => page.Find("input"), "123");
         Assert.False(await page.InvokeAsync(page.Instance.IsDuplicateBarcode));
         Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath == "/api/Product/CheckBarcodeExist/123");
+    }
+
+    /// <summary>Picks the option that shows the text in whichever select of the page holds it.</summary>
+    private static void Pick<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
+        On(page, () => page.FindAll($"{within} select option").First(o => o.TextContent == text), o => o.ParentElement!.Change(o.GetAttribute("value")));
+
+    [Fact]
+    public async Task Product_list_shows_the_products_and_by_tag_only_the_tagged_ones()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<ProductsListComp>();
+        page.WaitForAssertion(() => Assert.Contains("6281001000028", page.Markup), Wait);
+        Assert.Contains("6281001000011", page.Markup);
+
+        var byTag = host.Context.Render<ProductsListComp>(p => p.Add(c => c.Tag, "Sale"));
+        byTag.WaitForAssertion(() => Assert.Contains("6281001000011", byTag.Markup), Wait);
+        Assert.DoesNotContain("6281001000028", byTag.Markup);
+    }
+
+    [Fact]
+    public async Task Create_product_saves_the_product_with_its_barcode_and_opens_its_details()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<ProductsListComp>();
+        Click(page, () => Button(page, "Create Product"));
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.Contains("All Fields With (*) Are Required", page.Find(".e-dialog").TextContent), Wait);
+
+        Pick(page, "BV - Beverages", ".e-dialog");
+        Pick(page, "WA - Water", ".e-dialog");
+        On(page, () => page.Find(".e-dialog input[placeholder='Select a Name']"), e => e.Input("Sparkling Water 330ml"));
+        Pick(page, "Count", ".e-dialog");
+        Change(page, () => page.Find(".e-dialog input[placeholder^='Barcodes with less']"), "6281001000011");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.Contains("[6281001000011] Barcode Already Exists", page.Find("[role=tooltip]").TextContent), Wait);
+        Assert.Equal(0, Sent(host, "POST", "/api/Product/CreateProduct"));
+
+        Change(page, () => page.Find(".e-dialog input[placeholder^='Barcodes with less']"), "6281001000110");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/Products/4", host.Get<NavigationManager>().Uri), Wait);
+        var created = await host.Get<ProductsService>().GetProductsDetails(4);
+        Assert.Equal("Sparkling Water 330ml", created.ProductTitle);
+    }
+
+    [Fact]
+    public async Task Product_details_show_the_product_and_save_a_new_name_but_not_an_empty_one()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var page = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Product, 2));
+        page.WaitForAssertion(() => Assert.Contains("6281001000028", page.Markup), Wait);
+
+        Click(page, () => Button(page, "Edit"));
+        On(page, () => page.Find("input[placeholder='Select a Name']"), e => e.Input(""));
+        Click(page, () => Button(page, "Save"));
+        page.WaitForAssertion(() => Assert.Contains("You must Enter the Product Name in the Main Language of the company", toasts()), Wait);
+
+        On(page, () => page.Find("input[placeholder='Select a Name']"), e => e.Input("Orange Juice 1 L"));
+        Click(page, () => Button(page, "Save"));
+        page.WaitForAssertion(() => Assert.Equal(1, Sent(host, "PUT", "/api/Product/UpdateProductDetails/2")), Wait);
     }
 }
