@@ -435,6 +435,10 @@ namespace GaldaTra.Common.Pages.Administration.Settings
                     // render. ConfirmDelete uses this captured instance.
                     body.AddComponentReferenceCapture(95, grid => PaymentGrid = (SfGrid<PaymentType>)grid);
                     body.CloseComponent();
+                    // Each location's POS payment setup, under the same screen and permissions.
+                    body.OpenComponent<PosPayment>(169);
+                    body.AddComponentParameter(170, "Perms", perms);
+                    body.CloseComponent();
                 }));
                 permBuilder.CloseComponent();
 

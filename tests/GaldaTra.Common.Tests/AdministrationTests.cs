@@ -1,0 +1,188 @@
+using AngleSharp.Dom;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+
+namespace GaldaTra.Common.Tests;
+
+/// <summary>
+/// Administration (jobs 7 to 24), through the app's router as admin or cashier, whose seed is the
+/// stand-in's: cashier (user 2) in the Cashiers role at City Branch, three payment types, the
+/// inventory and costing policies. Its many screens run by themselves, after the other parts'
+/// tests, so that they add no load to those.
+/// </summary>
+[Collection(nameof(AdministrationTests))]
+public class AdministrationTests
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+
+    private static async Task<(TestHost Host, IRenderedComponent<App> App)> Open(string uri, string user = "admin", string password = "Admin@123")
+    {
+        var host = new TestHost();
+        await host.SignIn(user, password);
+        // The company and location that a real start picks on Home.
+        host.Store("CompanyId", "1");
+        host.Store("LocationId", "1");
+        return (host, host.Open(uri));
+    }
+
+    private static void Go(TestHost host, string uri) => host.Get<NavigationManager>().NavigateTo(uri);
+
+    private static string Body(IRenderedComponent<App> app) => app.Find(".body-wrapper").TextContent;
+
+    private static IElement Row(IRenderedComponent<App> app, string text) => app.FindAll("tr").Last(r => r.TextContent.Contains(text));
+
+    private static void Press(IRenderedComponent<App> app, string text, string within = "") =>
+        app.WaitForAssertion(() => app.FindAll($"{within} button").First(b => b.TextContent.Trim() == text).Click(), Wait);
+
+    private static void Pick(IRenderedComponent<App> app, string selector, string option)
+    {
+        var select = app.Find(selector);
+        select.Change(select.QuerySelectorAll("option").First(o => o.TextContent.Trim() == option).GetAttribute("value"));
+    }
+
+    private static IEnumerable<HttpRequestMessage> Sent(TestHost host, HttpMethod method, string path) =>
+        host.Sent.Where(r => r.Method == method && r.RequestUri!.AbsolutePath.StartsWith(path));
+
+    [Theory]
+    [InlineData("/BO/Users", "cashier@galdatra.test")]
+    [InlineData("/BO/User/2", "Cashiers")]
+    [InlineData("/BO/User/2/Locations", "City Branch")]
+    [InlineData("/BO/User/2/Modules", "Point of Sale")]
+    [InlineData("/BO/User/2/Perms", "Administartion")]
+    [InlineData("/USRM/User/2/Companies", "GaldaTra Trading")]
+    [InlineData("/BO/Roles", "Cashiers")]
+    [InlineData("/BO/Role/2", "cashier@galdatra.test")]
+    [InlineData("/BO/Role/2/Modules", "Point of Sale")]
+    [InlineData("/BO/ClientArea", "Subscription Status")]
+    [InlineData("/BO/CompanyProfile", "US Dollar")]
+    [InlineData("/BO/SystemPolicies", "Send stock in batches")]
+    [InlineData("/BO/PaymentTypeManagement", "Bank Transfer")]
+    [InlineData("/BO/BarcodeSetup", "Label printer")]
+    [InlineData("/BO/UOM", "Box of 12")]
+    [InlineData("/BO/Screens", "User Companies and Locations")]
+    [InlineData("/BO/ModuleMenuDictionary", "/BO/PaymentTypeManagement")]
+    public async Task Each_screen_opens_from_its_route_with_its_records(string uri, string shown)
+    {
+        var (host, app) = await Open(uri);
+        await using var _ = host;
+        app.WaitForAssertion(() => Assert.Contains(shown, Body(app)), Wait);
+    }
+
+    [Theory]
+    [InlineData("/BO/Users", "Machines", "GalneZa POS")]
+    [InlineData("/BO/CompanyProfile", "Locations", "Warehouse East")]
+    public async Task Each_tab_shows_its_records(string uri, string tab, string shown)
+    {
+        var (host, app) = await Open(uri);
+        await using var _ = host;
+        app.WaitForAssertion(() => app.FindAll(".e-tab-text, .e-toolbar-item").First(t => t.TextContent.Contains(tab)).Click(), Wait);
+        app.WaitForAssertion(() => Assert.Contains(shown, Body(app)), Wait);
+    }
+
+    [Fact]
+    public async Task A_user_added_in_the_dialog_opens_at_its_details_and_a_repeated_user_name_is_refused()
+    {
+        var (host, app) = await Open("/BO/Users");
+        await using var _ = host;
+        foreach (var (name, email) in new[] { ("omar", "omar@galdatra.test"), ("omar", "omar2@galdatra.test") })
+        {
+            Go(host, "/BO/Users");
+            Press(app, "Add User");
+            app.WaitForAssertion(() =>
+            {
+                foreach (var (input, value) in app.FindAll(".e-dialog form input.e-input").Zip(new[] { "Omar Store", email, "0500000003", name, "Omar@1234" }, (i, v) => (i, v)).ToList())
+                    input.Change(value);
+                app.Find(".e-dialog form input[type=checkbox]").Change(true);
+            }, Wait);
+            app.Find(".e-dialog form").Submit();
+            if (email == "omar@galdatra.test")
+                app.WaitForAssertion(() => Assert.EndsWith("/BO/User/3", host.Get<NavigationManager>().Uri), Wait);
+        }
+        app.WaitForAssertion(() => Assert.Contains("omar already exists.", app.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task A_role_is_created_a_repeated_name_is_refused_and_a_role_with_users_is_not_deleted()
+    {
+        var (host, app) = await Open("/BO/Role");
+        await using var _ = host;
+        foreach (var added in new[] { true, false })
+        {
+            Go(host, "/BO/Role");
+            Press(app, "Add Role");
+            app.WaitForAssertion(() => app.Find("form.form input").Change("Auditors"), Wait);
+            Press(app, "Add", "form.form");
+            if (added)
+                app.WaitForAssertion(() => Assert.EndsWith("/BO/Role/4", host.Get<NavigationManager>().Uri), Wait);
+        }
+        app.WaitForAssertion(() => Assert.Contains("Auditors already exists.", app.Find("form.form").TextContent), Wait);
+
+        Go(host, "/BO/Role");
+        app.WaitForAssertion(() => Row(app, "Cashiers").QuerySelectorAll("button").First(b => b.TextContent.Contains("Delete")).Click(), Wait);
+        Press(app, "Yes", ".e-dialog");
+        app.WaitForAssertion(() => Assert.Contains("The Roles Still has Users Attached to it", app.Markup), Wait);
+        Assert.Empty(Sent(host, HttpMethod.Delete, "/api/Role"));
+    }
+
+    [Fact]
+    public async Task A_location_added_to_the_user_is_listed()
+    {
+        var (host, app) = await Open("/BO/User/2/Locations");
+        await using var _ = host;
+        Press(app, "Add location");
+        app.WaitForAssertion(() => Pick(app, ".e-dialog select", "Main Store"), Wait);
+        Press(app, "Save", ".e-dialog");
+        app.WaitForAssertion(() => Assert.Contains("Main Store", app.Find(".tab-page-container").TextContent), Wait);
+        Assert.Single(Sent(host, HttpMethod.Put, "/api/UserLocationAccess/AddUserLocation"));
+    }
+
+    [Fact]
+    public async Task A_claim_granted_on_the_user_permissions_page_opens_its_screen_to_the_cashier_and_nothing_more()
+    {
+        var (host, app) = await Open("/BO/User/2/Perms");
+        await using var _ = host;
+        app.WaitForAssertion(() => Row(app, "(USR)").QuerySelectorAll(".claim-name").First(c => c.TextContent.Contains("VIEW"))
+            .QuerySelector("input[type=checkbox]")!.Click(), Wait);
+        app.WaitForAssertion(() => Assert.Single(Sent(host, HttpMethod.Put, "/api/Permission/User")), Wait);
+
+        await host.SignIn("cashier", "Cashier@123");
+        Go(host, "/BO/Users");
+        app.WaitForAssertion(() => Assert.Contains("cashier@galdatra.test", Body(app)), Wait);
+        Assert.DoesNotContain("Add User", Body(app));
+        Go(host, "/BO/PaymentTypeManagement");
+        app.WaitForAssertion(() => Assert.Equal("http://localhost/", host.Get<NavigationManager>().Uri), Wait);
+    }
+
+    [Fact]
+    public async Task Batches_without_a_size_are_refused_and_tax_inclusive_retail_prices_switch_barcode_prices_on()
+    {
+        var (host, app) = await Open("/BO/Policies");
+        await using var _ = host;
+        app.WaitForAssertion(() => Row(app, "Send stock in batches").QuerySelector("input[type=checkbox]")!.Change(true), Wait);
+        app.WaitForAssertion(() => Row(app, "Retail price includes tax").QuerySelector("input[type=checkbox]")!.Change(true), Wait);
+        app.WaitForAssertion(() => Assert.Contains("YES", Row(app, "Barcode price includes tax").TextContent), Wait);
+
+        Press(app, "Save");
+        app.WaitForAssertion(() => Assert.Contains("Please enter number", Row(app, "Send stock in batches").TextContent), Wait);
+        Assert.Empty(Sent(host, HttpMethod.Put, "/api/PolicySetup/UpdatePolicy"));
+    }
+
+    [Fact]
+    public async Task A_payment_type_is_added_and_one_without_a_name_is_refused()
+    {
+        var (host, app) = await Open("/BO/PaymentTypeManagement");
+        await using var _ = host;
+        Press(app, "Add New Payment Type");
+        Press(app, "Save", ".e-dialog");
+        app.WaitForAssertion(() => Assert.Contains("The payment type name is required.", app.Find(".e-dialog").TextContent), Wait);
+        Assert.Empty(Sent(host, HttpMethod.Post, "/api/PosPaymentType/AddPaymentType"));
+
+        app.Find("#Name").Change("Voucher");
+        app.Find("#FxName").Change("قسيمة");
+        Press(app, "Save", ".e-dialog");
+        app.WaitForAssertion(() => Assert.Contains("قسيمة", Row(app, "Voucher").TextContent), Wait);
+    }
+}
+
+[CollectionDefinition(nameof(AdministrationTests), DisableParallelization = true)]
+public class AdministrationCollection;
