@@ -57,7 +57,7 @@ public class AdministrationTests
     [InlineData("/BO/CompanyProfile", "US Dollar")]
     [InlineData("/BO/SystemPolicies", "Send stock in batches")]
     [InlineData("/BO/PaymentTypeManagement", "Bank Transfer")]
-    [InlineData("/BO/BarcodeSetup", "Label printer")]
+    [InlineData("/BO/BarcodeSetup", "Add Sticker Field")]
     [InlineData("/BO/UOM", "Box of 12")]
     [InlineData("/BO/Screens", "User Companies and Locations")]
     [InlineData("/BO/ModuleMenuDictionary", "/BO/PaymentTypeManagement")]
@@ -108,12 +108,12 @@ public class AdministrationTests
         await using var _ = host;
         foreach (var added in new[] { true, false })
         {
-            Go(host, "/BO/Role");
             Press(app, "Add Role");
             app.WaitForAssertion(() => app.Find("form.form input").Change("Auditors"), Wait);
             Press(app, "Add", "form.form");
-            if (added)
-                app.WaitForAssertion(() => Assert.EndsWith("/BO/Role/4", host.Get<NavigationManager>().Uri), Wait);
+            if (!added) continue;
+            app.WaitForAssertion(() => Assert.EndsWith("/BO/Role/4", host.Get<NavigationManager>().Uri), Wait);
+            Go(host, "/BO/Role");
         }
         app.WaitForAssertion(() => Assert.Contains("Auditors already exists.", app.Find("form.form").TextContent), Wait);
 
@@ -134,6 +134,45 @@ public class AdministrationTests
         Press(app, "Save", ".e-dialog");
         app.WaitForAssertion(() => Assert.Contains("Main Store", app.Find(".tab-page-container").TextContent), Wait);
         Assert.Single(Sent(host, HttpMethod.Put, "/api/UserLocationAccess/AddUserLocation"));
+    }
+
+    [Fact]
+    public async Task A_unit_joins_its_category_and_a_second_unit_of_the_same_ratio_is_refused()
+    {
+        var (host, app) = await Open("/BO/UOM");
+        await using var _ = host;
+        foreach (var (name, code) in new[] { ("Pack of 6", "PK6"), ("Half dozen", "HD6") })
+        {
+            app.WaitForAssertion(() => app.Find("#UnitItem").QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Add").Click(), Wait);
+            app.WaitForAssertion(() =>
+            {
+                app.Find(".e-dialog input[placeholder='Unit Name']").Change(name);
+                app.Find(".e-dialog input[placeholder='Unit Code']").Change(code);
+                app.Find(".e-dialog #UnitRatio").Change("6");
+            }, Wait);
+            Press(app, "Save", ".e-dialog");
+            app.WaitForAssertion(() => Assert.Contains("Pack of 6", Row(app, "PK6").TextContent), Wait);
+        }
+        app.WaitForAssertion(() => Assert.Contains("A unit with that ratio already exists", app.Markup), Wait);
+        Assert.Single(Sent(host, HttpMethod.Post, "/api/UnitsOfMeasure/newUnit"));
+    }
+
+    [Fact]
+    public async Task A_permission_added_to_a_screen_is_listed_with_its_claims()
+    {
+        var (host, app) = await Open("/BO/Screens");
+        await using var _ = host;
+        IElement Users() => app.FindAll("tr").First(r => r.Children.Any(c => c.TextContent.Trim() == "USR"));
+        app.WaitForAssertion(() => Users().QuerySelectorAll("button").First(b => b.TextContent.Contains("Add Permission")).Click(), Wait);
+        app.WaitForAssertion(() =>
+        {
+            app.Find(".e-dialog input[placeholder='Permission Name']").Change("Export Users");
+            Pick(app, ".e-dialog select", "EDIT");
+        }, Wait);
+        Press(app, "Save", ".e-dialog");
+        app.WaitForAssertion(() => Assert.Single(Sent(host, HttpMethod.Post, "/api/Dictionaries/AddNewScreenClaim")), Wait);
+        app.WaitForAssertion(() => Users().QuerySelector(".e-detailrowcollapse")!.Click(), Wait);
+        app.WaitForAssertion(() => Assert.Contains("Export Users", Body(app)), Wait);
     }
 
     [Fact]
