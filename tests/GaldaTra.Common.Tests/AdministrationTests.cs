@@ -31,8 +31,19 @@ public class AdministrationTests
 
     private static IElement Row(IRenderedComponent<App> app, string text) => app.FindAll("tr").Last(r => r.TextContent.Contains(text));
 
+    private static void Click(IRenderedComponent<App> app, string text, string within = "") =>
+        app.FindAll($"{within} button").First(b => b.TextContent.Trim() == text).Click();
+
     private static void Press(IRenderedComponent<App> app, string text, string within = "") =>
-        app.WaitForAssertion(() => app.FindAll($"{within} button").First(b => b.TextContent.Trim() == text).Click(), Wait);
+        app.WaitForAssertion(() => Click(app, text, within), Wait);
+
+    /// <summary>Acts until what it opens shows: a page drawn again as it loads may drop a dialog opened on its first drawing.</summary>
+    private static void Opens(IRenderedComponent<App> app, string shows, Action act) =>
+        app.WaitForAssertion(() =>
+        {
+            if (app.FindAll(shows).Count == 0) act();
+            Assert.NotEmpty(app.FindAll(shows));
+        }, Wait);
 
     private static void Pick(IRenderedComponent<App> app, string selector, string option)
     {
@@ -87,7 +98,7 @@ public class AdministrationTests
         foreach (var (name, email) in new[] { ("omar", "omar@galdatra.test"), ("omar", "omar2@galdatra.test") })
         {
             Go(host, "/BO/Users");
-            Press(app, "Add User");
+            Opens(app, ".e-dialog form", () => Click(app, "Add User"));
             app.WaitForAssertion(() =>
             {
                 foreach (var (input, value) in app.FindAll(".e-dialog form input.e-input").Zip(new[] { "Omar Store", email, "0500000003", name, "Omar@1234" }, (i, v) => (i, v)).ToList())
@@ -108,7 +119,7 @@ public class AdministrationTests
         await using var _ = host;
         foreach (var added in new[] { true, false })
         {
-            Press(app, "Add Role");
+            Opens(app, "form.form input", () => Click(app, "Add Role"));
             app.WaitForAssertion(() => app.Find("form.form input").Change("Auditors"), Wait);
             Press(app, "Add", "form.form");
             if (!added) continue;
@@ -118,7 +129,7 @@ public class AdministrationTests
         app.WaitForAssertion(() => Assert.Contains("Auditors already exists.", app.Find("form.form").TextContent), Wait);
 
         Go(host, "/BO/Role");
-        app.WaitForAssertion(() => Row(app, "Cashiers").QuerySelectorAll("button").First(b => b.TextContent.Contains("Delete")).Click(), Wait);
+        Opens(app, ".e-dialog", () => Row(app, "Cashiers").QuerySelectorAll("button").First(b => b.TextContent.Contains("Delete")).Click());
         Press(app, "Yes", ".e-dialog");
         app.WaitForAssertion(() => Assert.Contains("The Roles Still has Users Attached to it", app.Markup), Wait);
         Assert.Empty(Sent(host, HttpMethod.Delete, "/api/Role"));
@@ -129,7 +140,7 @@ public class AdministrationTests
     {
         var (host, app) = await Open("/BO/User/2/Locations");
         await using var _ = host;
-        Press(app, "Add location");
+        Opens(app, ".e-dialog select", () => Click(app, "Add location"));
         app.WaitForAssertion(() => Pick(app, ".e-dialog select", "Main Store"), Wait);
         Press(app, "Save", ".e-dialog");
         app.WaitForAssertion(() => Assert.Contains("Main Store", app.Find(".tab-page-container").TextContent), Wait);
@@ -143,7 +154,7 @@ public class AdministrationTests
         await using var _ = host;
         foreach (var (name, code) in new[] { ("Pack of 6", "PK6"), ("Half dozen", "HD6") })
         {
-            app.WaitForAssertion(() => app.Find("#UnitItem").QuerySelectorAll("button").First(b => b.TextContent.Trim() == "Add").Click(), Wait);
+            Opens(app, ".e-dialog #UnitRatio", () => Click(app, "Add", "#UnitItem"));
             app.WaitForAssertion(() =>
             {
                 app.Find(".e-dialog input[placeholder='Unit Name']").Change(name);
@@ -163,7 +174,7 @@ public class AdministrationTests
         var (host, app) = await Open("/BO/Screens");
         await using var _ = host;
         IElement Users() => app.FindAll("tr").First(r => r.Children.Any(c => c.TextContent.Trim() == "USR"));
-        app.WaitForAssertion(() => Users().QuerySelectorAll("button").First(b => b.TextContent.Contains("Add Permission")).Click(), Wait);
+        Opens(app, ".e-dialog select", () => Users().QuerySelectorAll("button").First(b => b.TextContent.Contains("Add Permission")).Click());
         app.WaitForAssertion(() =>
         {
             app.Find(".e-dialog input[placeholder='Permission Name']").Change("Export Users");
@@ -211,7 +222,7 @@ public class AdministrationTests
     {
         var (host, app) = await Open("/BO/PaymentTypeManagement");
         await using var _ = host;
-        Press(app, "Add New Payment Type");
+        Opens(app, ".e-dialog #Name", () => Click(app, "Add New Payment Type"));
         Press(app, "Save", ".e-dialog");
         app.WaitForAssertion(() => Assert.Contains("The payment type name is required.", app.Find(".e-dialog").TextContent), Wait);
         Assert.Empty(Sent(host, HttpMethod.Post, "/api/PosPaymentType/AddPaymentType"));
