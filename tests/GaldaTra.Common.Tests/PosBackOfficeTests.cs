@@ -1,5 +1,6 @@
 using Bunit;
 using GaldaTra.Common.Pages.PointofSales;
+using GaldaTra.Common.Pages.PointofSales.Components;
 using GaldaTra.Common.Pages.PointofSales.Reports;
 using GaldaTra.Common.Services.AuthproviderServices;
 using Microsoft.AspNetCore.Components;
@@ -110,9 +111,72 @@ public class PosBackOfficeTests
     }
 
     [Fact]
-    public async Task Sales_report_page_opens()
+    public async Task Sales_report_shows_its_report_tabs()
     {
-        var (host, _) = await Shows<InvoiceReportsPage>("Sales");
+        var (host, _) = await Shows<InvoiceReportsPage>("Invoice Details (Basic)", "Invoice Details (Advanced)", "X Report");
         await using var __ = host;
+    }
+
+    [Fact]
+    public async Task Profile_denominations_sum_to_the_opening_balance_and_a_change_is_refused_during_the_active_shift()
+    {
+        var (host, page) = await Shows<PosProfile>(p => p.Add(c => c.Id, 1), "Pos Profile / Main Store");
+        await using var _ = host;
+        var profile = page.Instance;
+        await page.InvokeAsync(() =>
+        {
+            profile.MinusorPlusCurrencyCount(profile.DenominationCount.Single(d => d.DenominationValue == 100), 3);
+            profile.MinusorPlusCurrencyCount(profile.DenominationCount.Single(d => d.DenominationValue == 10), 2);
+        });
+        Assert.Equal(320, profile.TotalOpeningBalance);
+
+        await page.InvokeAsync(profile.ConfirmSave);
+
+        Assert.Equal("Shift Policies Can't Be Updated During An Active Shift", profile.AlertMessage);
+        Assert.DoesNotContain(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/PosProfile");
+    }
+
+    [Fact]
+    public async Task Cashier_reconciliation_loads_the_shift_counts_and_totals_each_edited_difference()
+    {
+        var host = await SignedIn();
+        await using var _ = host;
+        var page = host.Context.Render<PosConcilReportUser>(p => p.Add(c => c.Id, 2).Add(c => c.ShiftId, 2).Add(c => c.ShiftUserId, 1));
+        page.WaitForAssertion(() => Assert.Equal(2, page.Instance.CashHandoverRecord.Count), Wait);
+        var report = page.Instance;
+        Assert.Equal(-10, report.TotalGainLoss);
+
+        await page.InvokeAsync(() =>
+        {
+            report.CashHandoverRecord[1].ActualValue = 120;
+            report.Changehappend(1);
+        });
+
+        Assert.Equal(5, report.CashHandoverRecord[1].GainLoss);
+        Assert.Equal(-5, report.TotalGainLoss);
+        Assert.True(report.ChangeOccured);
+    }
+
+    [Fact]
+    public async Task User_reconciliation_report_filters_by_user_and_period()
+    {
+        var host = await SignedIn();
+        await using var _ = host;
+        var page = host.Context.Render<UserReconcilationReport>();
+        page.WaitForState(() => page.Instance.Render, Wait);
+        var report = page.Instance;
+        report.ReportParameters.DateFrom = new DateTime(2026, 1, 1);
+        report.ReportParameters.DateTo = new DateTime(2026, 12, 31);
+        await page.InvokeAsync(report.Filter);
+        Assert.Equal(3, report.Data.Count);
+
+        report.ReportParameters.UserId = 1;
+        await page.InvokeAsync(report.Filter);
+        Assert.Equal("admin", Assert.Single(report.Data).UserName);
+
+        report.ReportParameters.DateFrom = new DateTime(2025, 1, 1);
+        report.ReportParameters.DateTo = new DateTime(2025, 12, 31);
+        await page.InvokeAsync(report.Filter);
+        Assert.Empty(report.Data);
     }
 }
