@@ -31,9 +31,10 @@
 // "now" (the current local time).
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
-//   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
+//   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
-// each: on add, a body array source; one item is added per element.
+// each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
+//   when it is an object); a next step's "last:" still reads the item before.
 // unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
 //   exists.", the value of the last one).
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
@@ -47,7 +48,8 @@
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
 // upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
-//   record holding the where values and, in the property named by "file", the file's path.
+//   record holding the where values and, in the property named by "file", the file's path (and, in
+//   the one named by "dataUrl", the file as a data: URL, for pages that show it as an image source).
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -77,6 +79,7 @@ public class RouteEntry
 	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
 	public string File { get; set; }
+	public string DataUrl { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -336,9 +339,9 @@ public class Store
 			case "add":
 				if (r.Each is not null)
 				{
-					var items = (Node(r.Each, ctx, claim, body) as JsonArray ?? []).Select(e => Shape(Fill(new JsonObject(), e))).ToList();
+					var items = (Node(r.Each, ctx, claim, body, last: last) as JsonArray ?? []).Select(e => Shape(Fill(e is JsonObject o ? (JsonObject)o.DeepClone() : new JsonObject(), e))).ToList();
 					if (items.Select(Added).FirstOrDefault(a => a is not null) is { } refusedOne) return (refusedOne, null);
-					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), null);
+					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), last);
 				}
 				if (body is JsonArray many)
 					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
@@ -360,6 +363,7 @@ public class Store
 					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
 					var record = Fill(new JsonObject(Options));
 					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
+					if (r.DataUrl != null) record[r.DataUrl] = $"data:{file.ContentType};base64,{Convert.ToBase64String(data.ToArray())}";
 					stored.Add(Add(r.Collection, record));
 				}
 				return (Answer(r, stored), stored.LastOrDefault());
@@ -377,6 +381,7 @@ public class Store
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
 				if (deleted.Count == 0) return (Results.NotFound(), null);
+				foreach (var item in deleted) foreach (var (key, value) in Settings(item)) item[key] = value?.DeepClone();
 				return (deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted), deleted[0]);
 		}
 		return (Results.Problem($"Unknown action {r.Action} in routes.json."), null);
