@@ -62,6 +62,13 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task Pos_customers_list_the_loyalty_customers()
+    {
+        var (host, _) = await Shows<PosCustomers>("LC0001", "Sara Ali");
+        await using var __ = host;
+    }
+
+    [Fact]
     public async Task Pos_categories_show_the_tree()
     {
         var (host, _) = await Shows<PosCategories>("Drinks", "Groceries");
