@@ -40,6 +40,36 @@ public class ReportsTests
         page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)));
 
     [Fact]
+    public async Task Inventory_report_lists_the_stock_moves_of_the_period_and_filters_them_by_sku()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<InventoryReport>();
+        page.WaitForElement("input.e-start-date").Change("2025-01-01");
+        Button(page, "Filter").Click();
+        page.WaitForAssertion(() => Assert.Contains("Potato Chips", page.Markup));
+
+        page.WaitForElement(".side-bar input[type=text].e-control").Change("BEV-OJ1");
+        Button(page, "Filter").Click();
+
+        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Potato Chips") && page.Markup.Contains("Orange Juice 1L")));
+        Assert.Contains("&SKU=BEV-OJ1&", Query(host, "/api/InventoryReports/InventoryReportV2"));
+    }
+
+    [Fact]
+    public async Task Credit_sales_list_the_invoices_of_the_company_year_and_filter_them_by_customer()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<CreditSalesReport>();
+        page.WaitForAssertion(() => Assert.Contains("DOR-1", page.Markup));
+
+        Element(page, "select.e-dropdownlist option", "Al Noor Restaurant").ParentElement!.Change("1");
+        Button(page, "Filter").Click();
+
+        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("DOR-1") && page.Markup.Contains("DOR-2")));
+        Assert.Contains("&SupplierId=2&", Query(host, "/api/InventoryReports/InvoicingProfitReport"));
+    }
+
+    [Fact]
     public async Task Sales_summary_lists_the_sales_of_the_company_year_by_category_with_their_totals()
     {
         await using var host = await SignedIn();
