@@ -68,7 +68,8 @@ public class TransactionsTests
     /// <summary>Adds a line through the grid's Add once the page lets it (a partner chosen).</summary>
     private static void AddLine<T>(IRenderedComponent<T> page, Func<bool> editable) where T : IComponent
     {
-        page.WaitForAssertion(() => Assert.True(editable()), Wait);
+        // The grid's Add takes the AllowAdding its edit settings were last rendered with.
+        page.WaitForAssertion(() => Assert.True(editable() && ((IRenderedComponent<IComponent>)page).FindComponents<Syncfusion.Blazor.Grids.GridEditSettings>().Any(e => e.Instance.AllowAdding)), Wait);
         Click(page, () => Tool(page, "Add"));
         page.WaitForElement("#ProductCode_1", Wait);
     }
@@ -84,11 +85,16 @@ public class TransactionsTests
 
     private static string Saved(TestHost host) => host.Get<NavigationManager>().Uri;
 
-    /// <summary>Picks the first partner (a supplier or a customer) once the page's box lists it.</summary>
-    private static void Partner<T>(IRenderedComponent<T> page, string first) where T : IComponent
+    /// <summary>
+    /// Picks the first partner (a supplier or a customer) once the page's box lists it, and waits for the
+    /// page's handling of it (tax type, a grid refresh that would drop a line added meanwhile) to end with
+    /// the partner's currencies.
+    /// </summary>
+    private static void Partner<T>(TestHost host, IRenderedComponent<T> page, string first) where T : IComponent
     {
         page.WaitForAssertion(() => Assert.Contains(first, page.Find("select.e-dropdownlist").InnerHtml), Wait);
         page.Find("select.e-dropdownlist").Change("0");
+        page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Currency/AllPartnerCurrencies")), Wait);
     }
 
     [Fact]
@@ -144,7 +150,7 @@ public class TransactionsTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<GoodsRecievedNote>();
-        Partner(page, "Aqua Springs Co.");
+        Partner(host, page, "Aqua Springs Co.");
         AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
 
         page.Find("#ProductCode_1").Change("P-1001");
@@ -164,7 +170,7 @@ public class TransactionsTests
         await using var host = await SignedIn();
         var toasts = Toasts(host);
         var page = host.Context.Render<DeliveryNote>();
-        Partner(page, "Walk-in customer");
+        Partner(host, page, "Walk-in customer");
         AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
         page.Find("#ProductCode_1").Change("P-1003");
         page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Product/GetProductTaxes?productId=3")), Wait);
@@ -275,9 +281,9 @@ public class TransactionsTests
     }
 
     /// <summary>A new goods received note with a supplier, and its Excel import open.</summary>
-    private static IRenderedComponent<ImportGridStock> ImportOn(IRenderedComponent<GoodsRecievedNote> page)
+    private static IRenderedComponent<ImportGridStock> ImportOn(TestHost host, IRenderedComponent<GoodsRecievedNote> page)
     {
-        Partner(page, "Aqua Springs Co.");
+        Partner(host, page, "Aqua Springs Co.");
         page.WaitForAssertion(() => Assert.True(Editable((IRenderedComponent<IComponent>)page)), Wait);
         Click(page, () => Tool(page, "Actions"));
         var import = page.WaitForComponent<ImportGridStock>(Wait);
@@ -290,7 +296,7 @@ public class TransactionsTests
     {
         await using var host = await SignedIn();
         var page = host.Context.Render<GoodsRecievedNote>();
-        var import = ImportOn(page);
+        var import = ImportOn(host, page);
 
         // The columns as the import maps them at first: code, packing, price, received quantity.
         import.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Sheet(["P-1001", "CARTON", "30", "2"], ["P-1003", "PCS", "40", "4"]), "lines.xlsx"));
@@ -311,7 +317,7 @@ public class TransactionsTests
         await using var host = await SignedIn();
         var toasts = Toasts(host);
         var page = host.Context.Render<GoodsRecievedNote>();
-        var import = ImportOn(page);
+        var import = ImportOn(host, page);
         var file = InputFileContent.CreateFromBinary(Sheet(["P-1001", "PCS", "30", "2"]), "lines.xlsx");
 
         import.Instance.ColumnsList.ForEach(c => c.index = null);
