@@ -11,6 +11,8 @@ namespace GaldaTra.Common.Services.BillingServices;
 public class CountryService
 {
     public List<Countries> CountriesList { get; set; }
+    // The countries offered are those whose phone numbers the service checks.
+    public CountryService() => CountriesList = PhoneNumbers.Select(p => new Countries { Name = p.Value.CountryName, TwoLetterCode = p.Key }).ToList();
     public string DefaultCountry { get; set; }
     /// <summary>
     /// Returns false rather than throwing for an unknown country code or for input with no digits

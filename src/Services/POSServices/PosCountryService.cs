@@ -14,6 +14,9 @@ namespace GaldaTra.Common.Services.POSServices;
 
         public List<Countries> CountriesList { get; set; }
 
+        // The countries offered are those whose phone numbers the service checks.
+        public PosCountryService() => CountriesList = PhoneNumbers.Select(p => dmo(new Country { Name = p.Value.CountryName, TwoLetterCode = p.Key })).ToList();
+
         public string DefaultCountry { get; set; }
 
         public List<string> GetCitiesForCountry(string country)
