@@ -37,12 +37,15 @@ public class AdministrationTests
     private static void Press(IRenderedComponent<App> app, string text, string within = "") =>
         app.WaitForAssertion(() => Click(app, text, within), Wait);
 
-    /// <summary>Acts until what it opens shows: a page drawn again as it loads may drop a dialog opened on its first drawing.</summary>
-    private static void Opens(IRenderedComponent<App> app, string shows, Action act) =>
+    /// <summary>
+    /// Opens a dialog (when what it shows is missing), fills and sends it, again from the start
+    /// when a page drawn again as it loads dropped the dialog on the way.
+    /// </summary>
+    private static void Fill(IRenderedComponent<App> app, string shows, Action open, Action fill) =>
         app.WaitForAssertion(() =>
         {
-            if (app.FindAll(shows).Count == 0) act();
-            Assert.NotEmpty(app.FindAll(shows));
+            if (app.FindAll(shows).Count == 0) open();
+            fill();
         }, Wait);
 
     private static void Pick(IRenderedComponent<App> app, string selector, string option)
@@ -98,14 +101,13 @@ public class AdministrationTests
         foreach (var (name, email) in new[] { ("omar", "omar@galdatra.test"), ("omar", "omar2@galdatra.test") })
         {
             Go(host, "/BO/Users");
-            Opens(app, ".e-dialog form", () => Click(app, "Add User"));
-            app.WaitForAssertion(() =>
+            Fill(app, ".e-dialog form", () => Click(app, "Add User"), () =>
             {
                 foreach (var (input, value) in app.FindAll(".e-dialog form input.e-input").Zip(new[] { "Omar Store", email, "0500000003", name, "Omar@1234" }, (i, v) => (i, v)).ToList())
                     input.Change(value);
                 app.Find(".e-dialog form input[type=checkbox]").Change(true);
-            }, Wait);
-            app.Find(".e-dialog form").Submit();
+                app.Find(".e-dialog form").Submit();
+            });
             if (email == "omar@galdatra.test")
                 app.WaitForAssertion(() => Assert.EndsWith("/BO/User/3", host.Get<NavigationManager>().Uri), Wait);
         }
@@ -119,18 +121,23 @@ public class AdministrationTests
         await using var _ = host;
         foreach (var added in new[] { true, false })
         {
-            Opens(app, "form.form input", () => Click(app, "Add Role"));
-            app.WaitForAssertion(() => app.Find("form.form input").Change("Auditors"), Wait);
-            Press(app, "Add", "form.form");
+            Fill(app, "form.form input", () => Click(app, "Add Role"), () =>
+            {
+                if (!app.Find("form.form").TextContent.Contains("Auditors already exists."))
+                {
+                    app.Find("form.form input").Change("Auditors");
+                    Click(app, "Add", "form.form");
+                }
+                if (!added) Assert.Contains("Auditors already exists.", app.Find("form.form").TextContent);
+            });
             if (!added) continue;
             app.WaitForAssertion(() => Assert.EndsWith("/BO/Role/4", host.Get<NavigationManager>().Uri), Wait);
             Go(host, "/BO/Role");
         }
-        app.WaitForAssertion(() => Assert.Contains("Auditors already exists.", app.Find("form.form").TextContent), Wait);
 
         Go(host, "/BO/Role");
-        Opens(app, ".e-dialog", () => Row(app, "Cashiers").QuerySelectorAll("button").First(b => b.TextContent.Contains("Delete")).Click());
-        Press(app, "Yes", ".e-dialog");
+        Fill(app, ".e-dialog", () => Row(app, "Cashiers").QuerySelectorAll("button").First(b => b.TextContent.Contains("Delete")).Click(),
+            () => Click(app, "Yes", ".e-dialog"));
         app.WaitForAssertion(() => Assert.Contains("The Roles Still has Users Attached to it", app.Markup), Wait);
         Assert.Empty(Sent(host, HttpMethod.Delete, "/api/Role"));
     }
@@ -140,9 +147,11 @@ public class AdministrationTests
     {
         var (host, app) = await Open("/BO/User/2/Locations");
         await using var _ = host;
-        Opens(app, ".e-dialog select", () => Click(app, "Add location"));
-        app.WaitForAssertion(() => Pick(app, ".e-dialog select", "Main Store"), Wait);
-        Press(app, "Save", ".e-dialog");
+        Fill(app, ".e-dialog select", () => Click(app, "Add location"), () =>
+        {
+            Pick(app, ".e-dialog select", "Main Store");
+            Click(app, "Save", ".e-dialog");
+        });
         app.WaitForAssertion(() => Assert.Contains("Main Store", app.Find(".tab-page-container").TextContent), Wait);
         Assert.Single(Sent(host, HttpMethod.Put, "/api/UserLocationAccess/AddUserLocation"));
     }
@@ -154,14 +163,13 @@ public class AdministrationTests
         await using var _ = host;
         foreach (var (name, code) in new[] { ("Pack of 6", "PK6"), ("Half dozen", "HD6") })
         {
-            Opens(app, ".e-dialog #UnitRatio", () => Click(app, "Add", "#UnitItem"));
-            app.WaitForAssertion(() =>
+            Fill(app, ".e-dialog #UnitRatio", () => Click(app, "Add", "#UnitItem"), () =>
             {
                 app.Find(".e-dialog input[placeholder='Unit Name']").Change(name);
                 app.Find(".e-dialog input[placeholder='Unit Code']").Change(code);
                 app.Find(".e-dialog #UnitRatio").Change("6");
-            }, Wait);
-            Press(app, "Save", ".e-dialog");
+                Click(app, "Save", ".e-dialog");
+            });
             app.WaitForAssertion(() => Assert.Contains("Pack of 6", Row(app, "PK6").TextContent), Wait);
         }
         app.WaitForAssertion(() => Assert.Contains("A unit with that ratio already exists", app.Markup), Wait);
@@ -174,13 +182,12 @@ public class AdministrationTests
         var (host, app) = await Open("/BO/Screens");
         await using var _ = host;
         IElement Users() => app.FindAll("tr").First(r => r.Children.Any(c => c.TextContent.Trim() == "USR"));
-        Opens(app, ".e-dialog select", () => Users().QuerySelectorAll("button").First(b => b.TextContent.Contains("Add Permission")).Click());
-        app.WaitForAssertion(() =>
+        Fill(app, ".e-dialog select", () => Users().QuerySelectorAll("button").First(b => b.TextContent.Contains("Add Permission")).Click(), () =>
         {
             app.Find(".e-dialog input[placeholder='Permission Name']").Change("Export Users");
             Pick(app, ".e-dialog select", "EDIT");
-        }, Wait);
-        Press(app, "Save", ".e-dialog");
+            Click(app, "Save", ".e-dialog");
+        });
         app.WaitForAssertion(() => Assert.Single(Sent(host, HttpMethod.Post, "/api/Dictionaries/AddNewScreenClaim")), Wait);
         app.WaitForAssertion(() => Users().QuerySelector(".e-detailrowcollapse")!.Click(), Wait);
         app.WaitForAssertion(() => Assert.Contains("Export Users", Body(app)), Wait);
@@ -222,14 +229,17 @@ public class AdministrationTests
     {
         var (host, app) = await Open("/BO/PaymentTypeManagement");
         await using var _ = host;
-        Opens(app, ".e-dialog #Name", () => Click(app, "Add New Payment Type"));
-        Press(app, "Save", ".e-dialog");
+        void AddPaymentType() => Click(app, "Add New Payment Type");
+        Fill(app, ".e-dialog #Name", AddPaymentType, () => Click(app, "Save", ".e-dialog"));
         app.WaitForAssertion(() => Assert.Contains("The payment type name is required.", app.Find(".e-dialog").TextContent), Wait);
         Assert.Empty(Sent(host, HttpMethod.Post, "/api/PosPaymentType/AddPaymentType"));
 
-        app.Find("#Name").Change("Voucher");
-        app.Find("#FxName").Change("قسيمة");
-        Press(app, "Save", ".e-dialog");
+        Fill(app, ".e-dialog #Name", AddPaymentType, () =>
+        {
+            app.Find("#Name").Change("Voucher");
+            app.Find("#FxName").Change("قسيمة");
+            Click(app, "Save", ".e-dialog");
+        });
         app.WaitForAssertion(() => Assert.Contains("قسيمة", Row(app, "Voucher").TextContent), Wait);
     }
 }
