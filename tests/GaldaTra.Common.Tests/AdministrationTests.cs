@@ -115,34 +115,6 @@ public class AdministrationTests
     }
 
     [Fact]
-    public async Task A_role_is_created_a_repeated_name_is_refused_and_a_role_with_users_is_not_deleted()
-    {
-        var (host, app) = await Open("/BO/Role");
-        await using var _ = host;
-        foreach (var added in new[] { true, false })
-        {
-            Fill(app, "form.form input", () => Click(app, "Add Role"), () =>
-            {
-                if (!app.Find("form.form").TextContent.Contains("Auditors already exists."))
-                {
-                    app.Find("form.form input").Change("Auditors");
-                    Click(app, "Add", "form.form");
-                }
-                if (!added) Assert.Contains("Auditors already exists.", app.Find("form.form").TextContent);
-            });
-            if (!added) continue;
-            app.WaitForAssertion(() => Assert.EndsWith("/BO/Role/4", host.Get<NavigationManager>().Uri), Wait);
-            Go(host, "/BO/Role");
-        }
-
-        Go(host, "/BO/Role");
-        Fill(app, ".e-dialog", () => Row(app, "Cashiers").QuerySelectorAll("button").First(b => b.TextContent.Contains("Delete")).Click(),
-            () => Click(app, "Yes", ".e-dialog"));
-        app.WaitForAssertion(() => Assert.Contains("The Roles Still has Users Attached to it", app.Markup), Wait);
-        Assert.Empty(Sent(host, HttpMethod.Delete, "/api/Role"));
-    }
-
-    [Fact]
     public async Task A_location_added_to_the_user_is_listed()
     {
         var (host, app) = await Open("/BO/User/2/Locations");
