@@ -19,7 +19,8 @@
 //   match Id against the route's one placeholder (update without one: against the body's Id).
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // orderBy: "Prop" or "Prop desc", the order of a list (and of a page when the query gives none).
-// first answers 204 and get, update and delete answer 404 when nothing matches.
+// first answers 204 and get, update and delete answer 404 when nothing matches; a first or get with
+//   "missing": "message" answers 400 with that message instead.
 // select answers one property of the item (of each item of a list); dictKey/dictValue turn a list
 // into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer };
 // nest answers the item with a copy of itself under that property (a reply that carries the request back).
@@ -76,6 +77,7 @@ public class RouteEntry
 	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
 	public string File { get; set; }
+	public string Missing { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -329,7 +331,7 @@ public class Store
 			case "get":
 				var matches = Query(r.Collection, Match);
 				var found = r.Action == "last" ? matches.LastOrDefault() : matches.FirstOrDefault();
-				if (found is null) return (r.Action == "get" ? Results.NotFound() : Results.NoContent(), null);
+				if (found is null) return (r.Missing is not null ? Results.Text(r.Missing, "text/plain", statusCode: 400) : r.Action == "get" ? Results.NotFound() : Results.NoContent(), null);
 				return (Answer(r, Shape(found)), found);
 			case "add":
 				if (r.Each is not null)
