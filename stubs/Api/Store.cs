@@ -31,7 +31,7 @@
 // elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
-//   and whose body it replaces) answers; "{Prop}" in it stands for that property of the item, e.g.
+//   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
 // each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
 //   when it is an object); a next step's "last:" still reads the item before.
@@ -377,6 +377,7 @@ public class Store
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
 				if (deleted.Count == 0) return (Results.NotFound(), null);
+				foreach (var item in deleted) foreach (var (key, value) in Settings(item)) item[key] = value?.DeepClone();
 				return (deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted), deleted[0]);
 		}
 		return (Results.Problem($"Unknown action {r.Action} in routes.json."), null);
