@@ -26,9 +26,10 @@
 // nest answers the item with a copy of itself under that property (a reply that carries the request back).
 // A user's Password is never answered.
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
-// IsExcel=true as a base64 workbook (ReportDocuments.cs).
+// IsExcel=true as a base64 workbook (ReportDocuments.cs); one with "pdf": true always answers the PDF.
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
-// elements), "item:Prop" (the item at hand, in on) and "each" (the element at hand, with each).
+// elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each) and
+// "now" (the current local time).
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
@@ -48,7 +49,8 @@
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
 // upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
-//   record holding the where values and, in the property named by "file", the file's path.
+//   record holding the where values and, in the property named by "file", the file's path (and, in
+//   the one named by "dataUrl", the file as a data: URL, for pages that show it as an image source).
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -73,11 +75,13 @@ public class RouteEntry
 	public string Each { get; set; }
 	public string OrderBy { get; set; }
 	public string Wrap { get; set; }
+	public bool Pdf { get; set; }
 	public string Parent { get; set; }
 	public string Nest { get; set; }
 	public List<RouteEntry> Then { get; set; }
 	public string File { get; set; }
 	public string Missing { get; set; }
+	public string DataUrl { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -225,6 +229,7 @@ public class Store
 		_ when source.StartsWith("body:") => body is JsonObject b ? b[char.ToUpperInvariant(source[5]) + source[6..]] : null,
 		_ when source.StartsWith("item:") => item?[source[5..]],
 		"each" => each,
+		"now" => JsonValue.Create(DateTime.Now.ToString("s", CultureInfo.InvariantCulture)),
 		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault()),
 	};
 
@@ -315,8 +320,8 @@ public class Store
 			return taken is null ? null : Results.Text($"{Text(item, taken[^1])} already exists.", "text/plain", statusCode: 400);
 		}
 		var query = ctx.Request.Query;
-		if (r.Action is "list" or "paged" or "get" && (query["IsPrint"] == "true" || query["IsExcel"] == "true"))
-			return (Json(Convert.ToBase64String(query["IsPrint"] == "true"
+		if (r.Action is "list" or "paged" or "get" && (r.Pdf || query["IsPrint"] == "true" || query["IsExcel"] == "true"))
+			return (Json(Convert.ToBase64String(r.Pdf || query["IsPrint"] == "true"
 				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Query(r.Collection, Match))
 				: ReportDocuments.Xlsx(query["ColumnsName"], Query(r.Collection, Match)))), null);
 
@@ -360,6 +365,7 @@ public class Store
 					lock (gate) { files.Add((file.FileName, data.ToArray())); n = files.Count; }
 					var record = Fill(new JsonObject(Options));
 					record[r.File] = $"api/Files/{n}/{Uri.EscapeDataString(file.FileName)}";
+					if (r.DataUrl != null) record[r.DataUrl] = $"data:{file.ContentType};base64,{Convert.ToBase64String(data.ToArray())}";
 					stored.Add(Add(r.Collection, record));
 				}
 				return (Answer(r, stored), stored.LastOrDefault());
