@@ -38,6 +38,21 @@ namespace Syncfusion.Blazor.Popups
         internal DialogEvents Events;
         internal DialogPositionData PositionData;
 
+        private bool? _given;
+
+        /// <summary>A Visible that the parent passes again unchanged leaves what ShowAsync or HideAsync did.</summary>
+        public override Task SetParametersAsync(ParameterView parameters)
+        {
+            var shown = Visible;
+            parameters.SetParameterProperties(this);
+            if (parameters.TryGetValue<bool>(nameof(Visible), out var given))
+            {
+                if (given == _given) Visible = shown;
+                _given = given;
+            }
+            return base.SetParametersAsync(ParameterView.Empty);
+        }
+
         public async Task ShowAsync(bool? isFullScreen = null)
         {
             if (Visible) return;
