@@ -38,15 +38,23 @@ public class AdministrationTests
         app.WaitForAssertion(() => Click(app, text, within), Wait);
 
     /// <summary>
-    /// Opens a dialog (when what it shows is missing), fills and sends it, again from the start
-    /// when a page drawn again as it loads dropped the dialog on the way.
+    /// Opens a dialog (when what it shows is missing) once, waits for it, fills and sends it, again
+    /// from the start when a page drawn again as it loads dropped the dialog on the way.
     /// </summary>
-    private static void Fill(IRenderedComponent<App> app, string shows, Action open, Action fill) =>
-        app.WaitForAssertion(() =>
+    private static void Fill(IRenderedComponent<App> app, string shows, Action open, Action fill)
+    {
+        for (var tries = 0; ; tries++)
         {
-            if (app.FindAll(shows).Count == 0) open();
-            fill();
-        }, Wait);
+            try
+            {
+                if (app.FindAll(shows).Count == 0) app.WaitForAssertion(open, Wait);
+                app.WaitForElement(shows, Wait);
+                app.WaitForAssertion(fill, Wait);
+                return;
+            }
+            catch (Exception) when (tries < 2) { }
+        }
+    }
 
     private static void Pick(IRenderedComponent<App> app, string selector, string option)
     {
