@@ -64,8 +64,8 @@ public class SupportTests
         page.WaitForAssertion(() => Assert.Contains("Invoice total question", page.Markup));
 
         await Press(page, "Create New Ticket");
-        page.FindAll("#CreateTicker select")[1].Change("1");
-        page.Find("#CreateTicker input[placeholder='Please Write Support Subject']").Change("Cash drawer does not open");
+        page.WaitForAssertion(() => page.FindAll("#CreateTicker select")[1].Change("1"));
+        page.WaitForElement("#CreateTicker input[placeholder='Please Write Support Subject']").Change("Cash drawer does not open");
         await Press(page, "Submit", "#CreateTicker");
         page.WaitForAssertion(() => page.FindComponent<InputFile>());
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "drawer.png"));
@@ -84,10 +84,10 @@ public class SupportTests
         var page = host.Context.Render<SuptTickets>();
 
         await Press(page, "Create New Ticket");
-        page.Find("#CreateTicker input[placeholder='Please Write Support Subject']").Change("No type chosen");
+        page.WaitForElement("#CreateTicker input[placeholder='Please Write Support Subject']").Change("No type chosen");
         await Press(page, "Submit", "#CreateTicker");
 
-        Assert.Equal("All Fields Are Required (*)", page.Find("#CreateTicker h4").TextContent);
+        page.WaitForAssertion(() => Assert.Equal("All Fields Are Required (*)", page.Find("#CreateTicker h4").TextContent));
         Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath.EndsWith("AddSupportTicket"));
     }
 
@@ -99,7 +99,7 @@ public class SupportTests
         page.WaitForAssertion(() => Assert.Equal(2, page.FindAll(".e-grid tr.e-row").Count));
 
         page.Find(".e-card select").Change("6");
-        page.Find("input[placeholder='Reference Number']").Input("TKT-1");
+        page.WaitForElement("input[placeholder='Reference Number']").Input("TKT-1");
         Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() == "Retrieve");
         page.Find("input[placeholder='Reference Number']").Input("TKT-1/2");
         await Press(page, "Retrieve");
@@ -115,7 +115,7 @@ public class SupportTests
         var page = await Ticket(host, 1);
 
         await Press(page, "Reply");
-        page.Find("#CreateComment textarea").Change("Here is a photo of a cut receipt.");
+        page.WaitForElement("#CreateComment textarea").Change("Here is a photo of a cut receipt.");
         await Press(page, "Submit", "#CreateComment");
         page.WaitForAssertion(() => page.FindComponent<InputFile>());
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Png, "receipt.png"));
@@ -136,7 +136,7 @@ public class SupportTests
         await Press(page, "Reply");
         await Press(page, "Submit", "#CreateComment");
 
-        Assert.Equal("All Fields With (*) Are Required", page.Find("#CreateComment h4").TextContent);
+        page.WaitForAssertion(() => Assert.Equal("All Fields With (*) Are Required", page.Find("#CreateComment h4").TextContent));
         Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath.EndsWith("AddSupportTicketTimeline"));
     }
 
@@ -182,7 +182,7 @@ public class SupportTests
         Assert.Null(page.FindAll("#TicketDetails select")[2].GetAttribute("disabled"));
 
         await Press(page, "Close");
-        page.Find("#CreateActionComment textarea").Change("Fixed by the driver update.");
+        page.WaitForElement("#CreateActionComment textarea").Change("Fixed by the driver update.");
         await Press(page, "Submit", "#CreateActionComment");
 
         page.WaitForAssertion(() => Assert.Contains("Status- CLOSED", page.Find(".statusbar").TextContent));
