@@ -126,7 +126,12 @@ public class ShellTests
         app.FindAll(".e-footer-content button").First(b => b.TextContent == "OK").Click();
 
         app.WaitForAssertion(() => Assert.True(Asked(host, "/api/Auth/ChangePassword")), Wait);
-        await host.SignIn("admin", "Admin@456");
+        // The request has gone; its answer (the new password kept) may still be on its way.
+        for (var i = 0; ; i++)
+        {
+            try { await host.SignIn("admin", "Admin@456"); break; }
+            catch (InvalidOperationException) when (i < 50) { await Task.Delay(200); }
+        }
         app.FindAll(".actions button").First(b => b.TextContent.Contains("Change Password")).Click();
         app.WaitForElement("input[placeholder='Current Password']", Wait);
     }
@@ -154,7 +159,7 @@ public class ShellTests
         app.WaitForAssertion(() => Assert.Contains("Disconnected", app.Find(".page-header").TextContent), Wait);
         // What the browser's offline event calls (monitorNetworkStatus).
         await app.InvokeAsync(() => host.Get<Helper.NetworkStatusHelper>().UpdateNetworkStatus(false));
-        Assert.EndsWith("/Offline", host.Get<NavigationManager>().Uri);
+        app.WaitForAssertion(() => Assert.EndsWith("/Offline", host.Get<NavigationManager>().Uri), Wait);
     }
 
     [Fact]
