@@ -11,21 +11,10 @@ public class PosBackOfficeTests
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
-    /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
-    private static async Task<TestHost> SignedIn()
-    {
-        var host = new TestHost();
-        await host.SignIn();
-        host.Store("CompanyId", "1");
-        host.Store("LocationId", "1");
-        await host.Get<SharedAuthService>().GetActiveUserCompany();
-        return host;
-    }
-
     /// <summary>Renders a page and waits until its markup shows each text.</summary>
     private static async Task<(TestHost Host, IRenderedComponent<T> Page)> Shows<T>(Action<ComponentParameterCollectionBuilder<T>> parameters, params string[] texts) where T : IComponent
     {
-        var host = await SignedIn();
+        var host = await TestHost.SignedIn();
         var page = host.Context.Render(parameters);
         page.WaitForAssertion(() => Assert.All(texts, t => Assert.Contains(t, page.Markup)), Wait);
         return (host, page);
@@ -146,7 +135,7 @@ public class PosBackOfficeTests
     [Fact]
     public async Task Cashier_reconciliation_loads_the_shift_counts_and_totals_each_edited_difference()
     {
-        var host = await SignedIn();
+        var host = await TestHost.SignedIn();
         await using var _ = host;
         var page = host.Context.Render<PosConcilReportUser>(p => p.Add(c => c.Id, 2).Add(c => c.ShiftId, 2).Add(c => c.ShiftUserId, 1));
         page.WaitForAssertion(() => Assert.Equal(2, page.Instance.CashHandoverRecord.Count), Wait);
@@ -167,7 +156,7 @@ public class PosBackOfficeTests
     [Fact]
     public async Task User_reconciliation_report_filters_by_user_and_period()
     {
-        var host = await SignedIn();
+        var host = await TestHost.SignedIn();
         await using var _ = host;
         var page = host.Context.Render<UserReconcilationReport>();
         page.WaitForState(() => page.Instance.Render, Wait);

@@ -25,16 +25,6 @@ public class ProductsTests
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
-    private static async Task<TestHost> SignedIn()
-    {
-        var host = new TestHost();
-        await host.SignIn();
-        host.Store("CompanyId", "1");
-        host.Store("LocationId", "1");
-        await host.Get<SharedAuthService>().GetActiveUserCompany();
-        return host;
-    }
-
     /// <summary>The text of the toasts shown from now on.</summary>
     private static Func<string> Toasts(TestHost host)
     {
@@ -92,7 +82,7 @@ public class ProductsTests
     [Fact]
     public async Task Categories_add_a_category_and_delete_it()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<CategoriesList>();
         page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup), Wait);
 
@@ -111,7 +101,7 @@ public class ProductsTests
     [Fact]
     public async Task Categories_refuse_a_repeated_name_and_keep_a_category_with_sub_categories_or_products()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var toasts = Toasts(host);
         var page = host.Context.Render<CategoriesList>();
         page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup), Wait);
@@ -138,7 +128,7 @@ public class ProductsTests
     [Fact]
     public async Task Tags_add_a_tag_and_delete_an_unused_one()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<Tags>();
         page.WaitForAssertion(() => Assert.Contains("Imported", page.Markup), Wait);
 
@@ -155,7 +145,7 @@ public class ProductsTests
     [Fact]
     public async Task Tags_refuse_a_repeated_name_and_keep_a_tag_that_products_use()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var toasts = Toasts(host);
         var page = host.Context.Render<Tags>();
         page.WaitForAssertion(() => Assert.Contains("Imported", page.Markup), Wait);
@@ -173,7 +163,7 @@ public class ProductsTests
     [Fact]
     public async Task Product_tags_add_a_tag_to_a_product()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<ProductTags>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Perms, new Dictionary<string, string> { ["EDIT"] = "EDIT" }));
         page.WaitForAssertion(() => Assert.Equal(["New"], page.FindAll(".tag a").Select(a => a.TextContent)), Wait);
 
@@ -192,7 +182,7 @@ public class ProductsTests
     [Fact]
     public async Task Barcode_printing_sends_the_label_of_the_barcode_to_the_connected_printer()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = Printing(host);
         Click(page, () => Button(page, "Connect Printer"));
         Click(page, () => PrintButton(page));
@@ -204,7 +194,7 @@ public class ProductsTests
     [Fact]
     public async Task Barcode_validation_finds_a_barcode_in_use_and_lets_a_new_one_pass()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<BarcodeValidationComponent>();
 
         Change(page, () => page.Find("input"), "6281001000011");
@@ -218,7 +208,7 @@ public class ProductsTests
     [Fact]
     public async Task Barcode_validation_takes_english_letters_and_digits_only_and_does_not_look_up_short_codes()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<BarcodeValidationComponent>();
 
         Change(page, () => page.Find("input"), "628100#");
@@ -236,7 +226,7 @@ public class ProductsTests
     [Fact]
     public async Task Product_list_shows_the_products_and_by_tag_only_the_tagged_ones()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<ProductsListComp>();
         page.WaitForAssertion(() => Assert.Contains("6281001000028", page.Markup), Wait);
         Assert.Contains("6281001000011", page.Markup);
@@ -249,7 +239,7 @@ public class ProductsTests
     [Fact]
     public async Task Create_product_saves_the_product_with_its_barcode_and_opens_its_details()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<ProductsListComp>();
         Click(page, () => Button(page, "Create Product"));
         Click(page, () => Button(page, "Save", ".e-dialog"));
@@ -274,7 +264,7 @@ public class ProductsTests
     [Fact]
     public async Task Product_details_show_the_product_and_save_a_new_name_but_not_an_empty_one()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var toasts = Toasts(host);
         var page = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Product, 2));
         page.WaitForAssertion(() => Assert.Contains("6281001000028", page.Markup), Wait);

@@ -10,17 +10,6 @@ namespace GaldaTra.Common.Tests;
 
 public class ReportsTests
 {
-    /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
-    private static async Task<TestHost> SignedIn()
-    {
-        var host = new TestHost();
-        await host.SignIn();
-        host.Store("CompanyId", "1");
-        host.Store("LocationId", "1");
-        await host.Get<SharedAuthService>().GetActiveUserCompany();
-        return host;
-    }
-
     private static string Query(TestHost host, string path) =>
         Uri.UnescapeDataString(host.Sent.Last(r => r.RequestUri!.AbsolutePath == path).RequestUri!.Query);
 
@@ -42,7 +31,7 @@ public class ReportsTests
     [Fact]
     public async Task Inventory_report_lists_the_stock_moves_of_the_period_and_filters_them_by_sku()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
         page.WaitForElement("input.e-start-date").Change("2025-01-01");
         Button(page, "Filter").Click();
@@ -58,7 +47,7 @@ public class ReportsTests
     [Fact]
     public async Task Credit_sales_list_the_invoices_of_the_company_year_and_filter_them_by_customer()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<CreditSalesReport>();
         page.WaitForAssertion(() => Assert.Contains("DOR-1", page.Markup));
 
@@ -72,7 +61,7 @@ public class ReportsTests
     [Fact]
     public async Task Sales_summary_lists_the_sales_of_the_company_year_by_category_with_their_totals()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
 
         var page = host.Context.Render<SalesSummaryReport>();
 
@@ -85,7 +74,7 @@ public class ReportsTests
     [Fact]
     public async Task Sales_summary_filter_sends_the_category_code_and_period()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<SalesSummaryReport>();
         page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
 
@@ -103,7 +92,7 @@ public class ReportsTests
     [Fact]
     public async Task Purchase_summary_lists_the_purchases_and_a_double_click_opens_the_products_of_the_category()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<PurchaseReport>();
         page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup));
         Assert.DoesNotContain("Snacks", page.Markup);
@@ -119,7 +108,7 @@ public class ReportsTests
     [Fact]
     public async Task Live_sales_lists_the_location_sales_with_totals_and_a_double_click_opens_the_products_of_the_category()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<PosLiveSalesReport>();
         page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
         Totals(page, "198.00", "10.00", "188.00", "28.20", "216.20");
@@ -134,7 +123,7 @@ public class ReportsTests
     [Fact]
     public async Task Tax_declarations_list_the_declarations_and_a_new_one_is_generated_saved_and_approved()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         var list = host.Context.Render<TaxDeclarationsList>();
         list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup));
         Button(list, "Add New").Click();
@@ -160,7 +149,7 @@ public class ReportsTests
     [InlineData(4, 0)]
     public async Task A_new_declaration_runs_a_month_from_the_day_after_the_last_one_and_carries_its_net_tax_only_when_unpaid(byte lastStatus, double broughtForward)
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         await host.Get<TaxDeclarationService>().UpdateTaxDeclarationStatus(2, lastStatus);
 
         var page = host.Context.Render<TaxDeclarationReport>();
@@ -172,7 +161,7 @@ public class ReportsTests
     [Fact]
     public async Task A_new_declaration_is_refused_while_the_last_one_is_not_resolved()
     {
-        await using var host = await SignedIn();
+        await using var host = await TestHost.SignedIn();
         await host.Get<TaxDeclarationService>().UpdateTaxDeclarationStatus(2, 2);
         var shown = new List<string>();
         host.Get<IToastService>().OnShow += (level, _, _) => shown.Add(level.ToString());

@@ -70,6 +70,17 @@ public sealed class TestHost : IAsyncDisposable
         return token;
     }
 
+    /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
+    public static async Task<TestHost> SignedIn()
+    {
+        var host = new TestHost();
+        await host.SignIn();
+        host.Store("CompanyId", "1");
+        host.Store("LocationId", "1");
+        await host.Get<GaldaTra.Common.Services.AuthproviderServices.SharedAuthService>().GetActiveUserCompany();
+        return host;
+    }
+
     /// <summary>Answers localStorage.getItem for a key as the browser would.</summary>
     public void Store(string key, string value) => Context.JSInterop.Setup<string>("localStorage.getItem", key).SetResult(value);
 

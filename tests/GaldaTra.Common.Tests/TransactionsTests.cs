@@ -31,14 +31,10 @@ public class TransactionsTests
 
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
 
-    /// <summary>Signed in as admin, with the company and location that the home page chooses.</summary>
+    /// <summary>Signed in, in the language the shell sets at start.</summary>
     private static async Task<TestHost> SignedIn()
     {
-        var host = new TestHost();
-        await host.SignIn();
-        host.Store("CompanyId", "1");
-        host.Store("LocationId", "1");
-        await host.Get<SharedAuthService>().GetActiveUserCompany();
+        var host = await TestHost.SignedIn();
         // The language the shell sets at start (English: nothing stored), whatever an earlier test left as the default culture.
         await host.Get<Services.DictionaryService>().GetCurrentLanguageAsync();
         return host;
