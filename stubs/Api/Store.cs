@@ -461,7 +461,8 @@ public class Store
 				dict[Text(i, r.DictKey)] = r.DictValue is null ? Hide(r, i) : i[r.DictValue]?.DeepClone();
 			return Json(dict);
 		}
-		return Json(new JsonArray(items.Select(i => r.Select is null ? Hide(r, i) : i[r.Select]?.DeepClone()).ToArray()));
+		var list = new JsonArray(items.Select(i => r.Select is null ? Hide(r, i) : i[r.Select]?.DeepClone()).ToArray());
+		return Json(r.Wrap is null ? list : new JsonObject { [r.Wrap] = list });
 	}
 
 	/// <summary>The users collection holds the stand-in's passwords; they never leave it.</summary>
