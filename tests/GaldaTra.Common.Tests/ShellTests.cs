@@ -85,6 +85,16 @@ public class ShellTests
     }
 
     [Fact]
+    public async Task A_page_opened_by_its_address_starts_with_the_active_company_loaded()
+    {
+        await using var host = new TestHost();
+        host.BeforeSend = r => r.RequestUri!.AbsolutePath == "/api/Company/UserCompanies" ? Task.Delay(1000) : Task.CompletedTask;
+        var app = await OpenSignedIn(host, "/BO/Products");
+
+        app.WaitForAssertion(() => Assert.Contains("6281001000011", app.Find(".body-wrapper").TextContent), Wait);
+    }
+
+    [Fact]
     public async Task The_sidebar_and_the_dashboard_follow_the_users_permissions()
     {
         await using var host = new TestHost();

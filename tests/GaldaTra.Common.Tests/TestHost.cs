@@ -29,6 +29,8 @@ public sealed class TestHost : IAsyncDisposable
 {
     public BunitContext Context { get; } = new();
     public List<HttpRequestMessage> Sent { get; } = new();
+    /// <summary>Awaited before each request goes out: a test slows an answer with it, as a slow network does.</summary>
+    public Func<HttpRequestMessage, Task> BeforeSend { get; set; } = _ => Task.CompletedTask;
     private readonly WebApplicationFactory<global::Program> api;
     private readonly string store = Path.Combine(Path.GetTempPath(), $"pos-{Guid.NewGuid():N}.db");
 
@@ -45,7 +47,7 @@ public sealed class TestHost : IAsyncDisposable
         api.UseKestrel();
         api.StartServer();
         var address = api.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
-        var http = new HttpClient(new Recorder(Sent) { InnerHandler = new HttpClientHandler() }) { BaseAddress = new Uri(address + "/") };
+        var http = new HttpClient(new Recorder(this) { InnerHandler = new HttpClientHandler() }) { BaseAddress = new Uri(address + "/") };
         Context.JSInterop.Mode = JSRuntimeMode.Loose;
         Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
         Context.JSInterop.Setup<string>("getUserTimeZone").SetResult("UTC");
@@ -138,12 +140,13 @@ public sealed class TestHost : IAsyncDisposable
         File.Delete(store);
     }
 
-    private sealed class Recorder(List<HttpRequestMessage> sent) : DelegatingHandler
+    private sealed class Recorder(TestHost host) : DelegatingHandler
     {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            sent.Add(request);
-            return base.SendAsync(request, cancellationToken);
+            host.Sent.Add(request);
+            await host.BeforeSend(request);
+            return await base.SendAsync(request, cancellationToken);
         }
     }
 }

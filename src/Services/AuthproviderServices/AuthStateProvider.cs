@@ -90,6 +90,7 @@ namespace GaldaTra.Common.Services.AuthproviderServices
                 _httpClient.DefaultRequestHeaders.Remove("CompanyId");
                 _httpClient.DefaultRequestHeaders.Add("CompanyId", user.CompanyId.ToString());
                 await _localStorage.SetItemAsync("CompanyId",user.CompanyId);
+                await authService.GetActiveUserCompany();
 
                 // A failure while setting the location is ignored so sign-in still completes
                 // without a LocationId.

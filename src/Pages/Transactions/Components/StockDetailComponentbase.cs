@@ -353,6 +353,7 @@ namespace GaldaTra.Common.Pages.Transactions.Components
                 PartnerCurrencies = currencies.ToList();
                 // The company's main currency is used, with the first currency as a fallback. An
                 // empty list throws here.
+                await SharedAuthService.GetActiveUserCompany();
                 UserCurrency = currencies.FirstOrDefault(x => x.Id == (SharedAuthService?.ActiveCompany.MainCurrencyId)) ?? currencies.First();
                 UserLocations = (await LocationsTask).ToList();
 
