@@ -6,6 +6,8 @@
 //     "where": { "Id": "id" }, "select": "Prop", "dictKey": "Prop", "dictValue": "Prop", "returns": "true" }
 // action: list | paged | first | last | get | add | update | delete | upload | chain (the matched item and
 //   its ancestors through the "parent" property, root first).
+// replace: deletes the items that match and adds the body's items (an array) in their place, with the
+//   where values; answers the added ones.
 // where: item property -> value source; a source is a route or query value name, "header:Name",
 //   "claim:name" (from the signed-in user's token), "=literal", or "lookup:collection.Property:source"
 //   (that property of the collection's item whose Id is the source's value). A property ending in
@@ -275,7 +277,7 @@ public class Store
 		{
 			var values = Values(source, ctx, claim, body, last: last);
 			if (values.Count > 0) filters.Add((property, values));
-			else if (r.Action is "get" or "update" or "delete") return (Results.NotFound(), null);
+			else if (r.Action is "get" or "update" or "delete" or "replace") return (Results.NotFound(), null);
 			else if (r.Action == "add") return (Results.NoContent(), null);
 		}
 		bool Match(JsonObject item) => filters.All(f => f.Values.Any(v => Meets(item, f.Property, v)))
@@ -374,6 +376,9 @@ public class Store
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? (Results.NotFound(), null) : (Answer(r, Shape(updated)), updated);
+			case "replace":
+				Delete(r.Collection, Match);
+				return (Answer(r, (body as JsonArray ?? []).Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);
 			case "chain":
 				var chain = Query(r.Collection, Match).Take(1).ToList();
 				while (chain.Count is > 0 and < 100 && Text(chain[0], r.Parent) is { Length: > 0 } parent

@@ -33,6 +33,30 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task A_saved_profile_change_is_what_the_profile_shows_again()
+    {
+        var (host, page) = await Shows<PosProfile>(p => p.Add(c => c.Id, 1), "Hold Sales", "Number of Copies required for Each Invoice", "Payment Setup", "US Dollar");
+        await using var _ = host;
+        AngleSharp.Dom.IElement Row(IRenderedComponent<PosProfile> p, string text) => p.FindAll("tr, .row-highlight").First(r => r.TextContent.Contains(text));
+        Row(page, "Hold Sales").QuerySelector("input[type=checkbox]")!.Change(false);
+        Row(page, "Number of Copies").QuerySelector("input")!.Change("3");
+        page.Find("#PaymentGrid_Add").Click();
+        page.WaitForAssertion(() => page.Find("#PaymentGrid select").Change(page.FindAll("#PaymentGrid option").First(o => o.TextContent == "Mobile Wallet").GetAttribute("value")), Wait);
+        page.WaitForAssertion(() => page.FindAll("#PaymentGrid button").First(b => b.TextContent.Trim() == "Save").Click(), Wait);
+        page.WaitForAssertion(() => Assert.Single(host.Sent, r => r.Method == HttpMethod.Post && r.RequestUri!.AbsolutePath == "/api/PosPaymentType"), Wait);
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click(), Wait);
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click(), Wait);
+        // Save leaves the page once all that the page saves has been answered.
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() == "Save"), Wait);
+        Assert.Contains(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/PosProfile");
+
+        var again = host.Context.Render<PosProfile>(p => p.Add(c => c.Id, 1));
+        again.WaitForAssertion(() => Assert.Contains("Mobile Wallet", again.Find("#PaymentGrid").TextContent), Wait);
+        Assert.False(Row(again, "Hold Sales").QuerySelector("input[type=checkbox]")!.HasAttribute("checked"));
+        Assert.Equal("3", Row(again, "Number of Copies").QuerySelector("input")!.GetAttribute("value"));
+    }
+
+    [Fact]
     public async Task Machines_and_printers_list_their_seed()
     {
         var (host, _) = await Shows<Machines>("GalneZa POS");

@@ -11,14 +11,10 @@ using System.Dynamic;
 using Newtonsoft.Json;
 using Stimulsoft.Report;
 using GaldaTra.Common.ViewModels;
-using GaldaTra.Common.ViewModels.AccountTypes;
-using GaldaTra.Common.ViewModels.BOPolicy;
 using GaldaTra.Common.ViewModels.POS;
 using GaldaTra.Common.UIComponents;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Grids;
-using CurrencyExchange.BusinessServices.Entities;
-using GaldaTra.Common.ViewModels.Fiscal;
 
 
 namespace GaldaTra.Common.Pages.PointofSales

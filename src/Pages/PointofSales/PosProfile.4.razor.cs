@@ -5,25 +5,22 @@ using Syncfusion.Blazor.Cards;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Grids;
 using System.Linq.Expressions;
-using GaldaTra.Common.BO.General;
+using EditMode = Syncfusion.Blazor.Grids.EditMode;
 using GaldaTra.Common.Enums;
 using GaldaTra.Common.Extensions;
-using GaldaTra.Common.ViewModels.DTO.POS;
-using GaldaTra.Common.ViewModels.General;
 using GaldaTra.Common.ViewModels.POS;
 
 
 namespace GaldaTra.Common.Pages.PointofSales
 {
     [Authorize]
-    [Layout(typeof(Layouts.MainLayout))]
-    [Route("/BO/PosProfile/{Id:int}")]
 
     public partial class PosProfile : PosProfileBase
     {
 
         #region Policies Grid
 
+#if SPARE_COPY // the role policies grid it binds is in none of the files (README, "Not in the build")
         /// <summary>
         /// Runs after the policy grid binds its data; it hides the spinner and decides whether the
         /// policies card is shown at all.
@@ -62,6 +59,7 @@ namespace GaldaTra.Common.Pages.PointofSales
                 });
             }
         }
+#endif
 
         /// <summary>
         /// Shared edit settings for the grids. Batch mode with no confirm dialog means cell edits
@@ -79,6 +77,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             __builder.CloseComponent();
         }
 
+#if SPARE_COPY // a second BuildPolicyColumns: PosProfile.cs's is built (README, "Not in the build")
         void BuildPolicyColumns(RenderTreeBuilder __builder)
         {
             __builder.OpenComponent<GridColumn>(0);
@@ -98,6 +97,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             __builder.AddAttribute(9, "Template", (RenderFragment<object>)PolicyIsActiveTemplate);
             __builder.CloseComponent();
         }
+#endif
 
         void BuildShiftPoliciesCard(RenderTreeBuilder __builder)
         {
@@ -105,7 +105,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             __builder.AddComponentParameter(1, "Title", DictionaryService.GetDictionaryValue("Shift Policies", ScreenCode));
             __builder.CloseComponent();
             __builder.OpenComponent<CardContent>(2);
-            __builder.AddAttribute(3, "ChildContent", (RenderFragment)ShiftPoliciesContent);
+            __builder.AddAttribute(3, "ChildContent", (RenderFragment)Pieces.skk);
             __builder.CloseComponent();
         }
 

@@ -10,9 +10,7 @@ using Syncfusion.Blazor.Cards;
 using Syncfusion.Blazor.DropDowns;
 using Syncfusion.Blazor.Inputs;
 using SoldaRa.Shared;
-using SoldaRa.Shared.Constants;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.Pages.Base;
 using GaldaTra.Common.Pages.PointofSales;
 using GaldaTra.Common.ViewModels.POS;
 using PolicySwitch = Syncfusion.Blazor.Buttons.SfSwitch<bool>;
@@ -23,8 +21,6 @@ using CurrencySelectEventArgs = Syncfusion.Blazor.DropDowns.SelectEventArgs<Gald
 namespace GaldaTra.Common.Pages.PointofSales
 {
     [Authorize]
-    [Layout(typeof(MainLayout))]
-    [Route("/BO/PosProfile/{Id:int}")]
     public partial class PosProfile : PosProfileBase
     {
         protected RenderFragment<object> RenderPoliciesSwatches(bool isDisabled)

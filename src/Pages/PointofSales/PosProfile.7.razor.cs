@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Newtonsoft.Json;
 using GaldaTra.Common.Layouts;
-using GaldaTra.Common.Pages.POS.Payload;
 using GaldaTra.Common.ViewModels;
 using GaldaTra.Common.ViewModels.POS;
 

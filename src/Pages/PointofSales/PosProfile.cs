@@ -9,15 +9,11 @@ using Syncfusion.Blazor.Cards;
 using Syncfusion.Blazor.Grids;
 using System.Collections.Generic;
 using System.Linq;
-using GaldaTra.Common.Consts;
 using GaldaTra.Common.Enums;
 using GaldaTra.Common.Extensions;
-using GaldaTra.Common.Helpers;
-using GaldaTra.Common.InternalServices;
 using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Services;
 using GaldaTra.Common.ViewModels.POS;
-using static GaldaTra.Common.Services.PointOfSaleService;
 
 namespace GaldaTra.Common.Pages.PointofSales;
 
@@ -95,13 +91,13 @@ public partial class PosProfile : PosProfileBase
         builder.OpenComponent<SfCard>(171);
         builder.AddComponentParameter(172, "ID", "BasicCard");
         builder.AddComponentParameter(173, "CssClass", "tech-settings");
-        builder.AddAttribute(174, "ChildContent", (RenderFragment)BuildSettingsCardContent);
+        builder.AddAttribute(174, "ChildContent", (RenderFragment)BuildShiftPoliciesCard);
         builder.CloseComponent();
 
         builder.OpenComponent<SfCard>(322);
         builder.AddComponentParameter(323, "ID", "BasicCard");
         builder.AddComponentParameter(324, "CssClass", "tech-settings");
-        builder.AddAttribute(325, "ChildContent", (RenderFragment)BuildExtraSettingsCardContent);
+        builder.AddAttribute(325, "ChildContent", (RenderFragment)Pieces.skl);
         builder.CloseComponent();
 
         builder.OpenComponent<SfCard>(478);
@@ -185,7 +181,7 @@ public partial class PosProfile : PosProfileBase
                         columns.AddComponentParameter(525, "Field", DictionaryService.IsEnglish ? "PosPaymnetTypeName" : "ForeignName");
                         // The custom edit template replaces the default text box, so the Required
                         // rule only has effect if the template binds to the same field.
-                        columns.AddAttribute(526, "EditTemplate", (RenderFragment<object>)(context => PaymentTypeEditTemplate(context)));
+                        columns.AddAttribute(526, "EditTemplate", (RenderFragment<object>)(context => PaymentTypeTemplate(context)));
                         columns.CloseComponent();
 
                         columns.OpenComponent<GridColumn>(552);
@@ -231,14 +227,14 @@ public partial class PosProfile : PosProfileBase
         builder.OpenElement(574, "div");
         builder.OpenComponent<SfCard>(575);
         builder.AddComponentParameter(576, "ID", "BasicCard");
-        builder.AddAttribute(577, "ChildContent", (RenderFragment)BuildBasicCardContent);
+        builder.AddAttribute(577, "ChildContent", (RenderFragment)Pieces.skn);
         builder.CloseComponent();
         builder.CloseElement();
 
         builder.OpenElement(602, "div");
         builder.OpenComponent<SfCard>(603);
         builder.AddComponentParameter(604, "ID", "Card");
-        builder.AddAttribute(605, "ChildContent", (RenderFragment)BuildLastCardContent);
+        builder.AddAttribute(605, "ChildContent", RenderPrintSettings(EDIT, !EDIT));
         builder.CloseComponent();
         builder.CloseElement();
 
@@ -263,7 +259,7 @@ public partial class PosProfile : PosProfileBase
         builder.AddComponentParameter(71, "HeaderText", string.Empty);
         builder.AddComponentParameter(72, "Field", "IsActive");
         builder.AddComponentParameter(73, "AllowEditing", false);
-        builder.AddAttribute(74, "Template", (RenderFragment<object>)(context => PolicyActiveTemplate(context)));
+        builder.AddAttribute(74, "Template", (RenderFragment<object>)RenderPoliciesSwatches(!EDIT));
         builder.CloseComponent();
     }
 
@@ -282,7 +278,7 @@ public partial class PosProfile : PosProfileBase
         builder.AddComponentParameter(122, "HeaderText", string.Empty);
         builder.AddComponentParameter(123, "Field", "IsActive");
         builder.AddComponentParameter(124, "AllowEditing", false);
-        builder.AddAttribute(125, "Template", (RenderFragment<object>)(context => ConfigurationActiveTemplate(context)));
+        builder.AddAttribute(125, "Template", (RenderFragment<object>)RenderPoliciesSwatchesForEdit(!EDIT));
         builder.CloseComponent();
     }
 }

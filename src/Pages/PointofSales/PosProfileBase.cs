@@ -15,6 +15,7 @@ using GaldaTra.Common.ViewModels.GeneralViewModels;
 using GaldaTra.Common.ViewModels.POS;
 using SoldaRa.PointOfSale.ViewModels;
 using PosProfileView = GaldaTra.Common.ViewModels.POS.PosProfileView;
+using PosProfilePolicyView = GaldaTra.Common.ViewModels.POS.PosProfilePolicyView;
 namespace GaldaTra.Common.Pages.PointofSales
 {
     public class PosProfileBase : ComponentBase

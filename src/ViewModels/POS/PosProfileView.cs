@@ -18,6 +18,8 @@ public class PosProfileView
     public short MaxDiscountPermissible { get; set; }
     public short ReplacementExpiryPeriod { get; set; }
     public short RefundExpiryPeriod { get; set; }
+    public string Header { get; set; } = string.Empty;
+    public string Footer { get; set; } = string.Empty;
     public List<PosProfilePolicyView> PosProfilePolicies { get; set; } = new();
     public List<PosProfilePaymentView> PosProfilePayments { get; set; } = new();
     public List<PosProfileProductView> PosProfileProducts { get; set; } = new();

@@ -3,6 +3,7 @@ using SoldaRa.PointOfSale.ViewModels;
 using GaldaTra.Common.ViewModels.Masters;
 using GaldaTra.Common.ViewModels.POS;
 using PosProfileView = SoldaRa.PointOfSale.ViewModels.PosProfileView;
+using PosProfilePolicyView = SoldaRa.PointOfSale.ViewModels.PosProfilePolicyView;
 using LoyaltyPgrmSettingsView = SoldaRa.PointOfSale.ViewModels.LoyaltyPgrmSettingsView;
 using PosCustomerView = SoldaRa.PointOfSale.ViewModels.PosCustomerView;
 

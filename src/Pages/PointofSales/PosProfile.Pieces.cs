@@ -1,0 +1,58 @@
+using Microsoft.AspNetCore.Components.Rendering;
+using GaldaTra.Common.ViewModels.POS;
+
+namespace GaldaTra.Common.Pages.PointofSales;
+
+/// <summary>
+/// What joins the render pieces of the page (PosProfile.cs, .2.cs, .4.razor.cs to .6.razor.cs):
+/// the policy grids' contents, the policy name cell, and the scope that bhy's pieces read.
+/// </summary>
+public partial class PosProfile
+{
+    // What DataBoundPaymentType (PosProfile.4.razor.cs) sets.
+    private bool spinnerVisible;
+    private bool ButtonDisable;
+
+    private void BuildPolicyGridContent(RenderTreeBuilder builder) => BuildEditableGrid(builder, EDIT, BuildPolicyColumns);
+
+    private void BuildConfigurationGridContent(RenderTreeBuilder builder) => BuildEditableGrid(builder, EDIT, BuildConfigurationColumns);
+
+    private void BuildInvoiceDesignerGridContent(RenderTreeBuilder builder) => BuildEditableGrid(builder, EDIT, BuildPolicyColumns);
+
+    /// <summary>The policy's name in the page's language; policy 9 is marked as coming soon.</summary>
+    private RenderFragment PolicyNameTemplate(object context) => builder =>
+    {
+        if (context is not PosProfilePolicyView policy) return;
+        var name = _languageHelper.IsRTL ? policy.ForeignPolicyName : policy.PolicyName;
+        builder.OpenElement(0, "h5");
+        if (policy.PolicyId == 9)
+        {
+            builder.AddAttribute(1, "style", "font-weight: normal; margin: 0; font-style: italic;");
+            builder.AddContent(2, name + " - " + DictionaryService.GetDictionaryValue("Coming Soon in Next Release", ScreenCode));
+        }
+        else
+        {
+            builder.AddAttribute(3, "style", "font-weight: normal; margin: 0;");
+            builder.AddContent(4, name);
+        }
+        builder.CloseElement();
+    };
+
+    /// <summary>bhy's pieces for this render: the markup's IsDisabled (not EDIT) and the page.</summary>
+    private bhy Pieces => new() { skb = new(new(this), !EDIT) };
+
+    private sealed record PageScope(PosProfile sis);
+
+    private sealed record MarkupScope(PageScope siu, bool IsDisabled);
+
+    private sealed partial class bhy
+    {
+        internal MarkupScope skb { get; init; } = default!;
+
+        private bool EDIT => skb.siu.sis.EDIT;
+        private int decimalPlaces => skb.siu.sis.decimalPlaces;
+        private string decimalPlacesString => skb.siu.sis.decimalPlacesString;
+
+        private void sko(RenderTreeBuilder builder) => skb.siu.sis.RenderCurrencies(EDIT, skb.IsDisabled)(builder);
+    }
+}
