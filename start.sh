@@ -1,14 +1,23 @@
 #!/usr/bin/env bash
 # Starts the stand-in back-office API (stubs/Api, http://127.0.0.1:5080, its appsettings.json) and
 # the client (http://127.0.0.1:5000, client/Properties/launchSettings.json) together, waits until
-# both answer, and stops both on Ctrl-C or when either one ends. First it installs sql.js (npm),
-# the SQLite of the POS store in the browser, where the client serves it.
+# both answer, and stops both on Ctrl-C or when either one ends. First it installs with npm, where
+# the client serves them: sql.js, the SQLite of the POS store in the browser, and the CSS that the
+# markup's classes name (Bootstrap, and Font Awesome with its webfonts) into client/wwwroot/lib.
 set -uo pipefail
 cd "$(dirname "$0")"
 
 sqljs=stubs/SQLitePCLRaw.provider.sqljs
 npm ci --prefix "$sqljs" --no-audit --no-fund || exit 1
 cp "$sqljs"/node_modules/sql.js/dist/sql-wasm.js "$sqljs"/node_modules/sql.js/dist/sql-wasm.wasm "$sqljs"/wwwroot/ || exit 1
+
+npm ci --prefix client --no-audit --no-fund || exit 1
+lib=client/wwwroot/lib
+fa=client/node_modules/@fortawesome/fontawesome-free
+mkdir -p "$lib"/bootstrap "$lib"/fontawesome/css "$lib"/fontawesome/webfonts || exit 1
+cp client/node_modules/bootstrap/dist/css/bootstrap.min.css "$lib"/bootstrap/ || exit 1
+cp "$fa"/css/all.min.css "$lib"/fontawesome/css/ || exit 1
+cp "$fa"/webfonts/* "$lib"/fontawesome/webfonts/ || exit 1
 
 dotnet build stubs/Api/Api.csproj || exit 1
 dotnet build client/client.csproj || exit 1

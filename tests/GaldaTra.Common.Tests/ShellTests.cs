@@ -99,6 +99,31 @@ public class ShellTests
     }
 
     [Fact]
+    public async Task The_cashier_opens_each_screen_that_his_sidebar_and_dashboard_shortcuts_offer()
+    {
+        await using var host = new TestHost();
+        var app = await OpenSignedIn(host, "/BO/Dashboard", "cashier", "Cashier@123");
+        app.WaitForAssertion(() => Assert.Contains("POS Shift", app.Find(".body-wrapper").TextContent), Wait);
+        app.WaitForAssertion(() => Assert.Contains(app.FindAll(".sidebar a"), a => a.GetAttribute("href") == "/BO/SalesReport"), Wait);
+        var offered = app.FindAll(".sidebar a").Select(a => a.GetAttribute("href"))
+            .Concat(app.FindComponents<UIComponents.Cards.CardButton>().Select(b => "/" + b.Instance.URL.TrimStart('/'))).ToList();
+
+        // Each screen with the code its page asks the VIEW permission of; without it the page goes home.
+        (string Uri, string Code)[] screens = [("/BO/PosProfile", "RRMEZ"), ("/BO/Machines", "NWFVJ"), ("/BO/Printers", "RBNLW"),
+            ("/BO/POS/Roles", "ILLBB"), ("/BO/Shifts", "UNZIR"), ("/BO/Permissions", "WCQAC"), ("/BO/POS/Customers", "DBRHB"),
+            ("/POS/Category", "RVQAD"), ("/BO/CurrencyDenominations", "YPGER"), ("/BO/InvoiceDesigner", "POSRD"),
+            ("/BO/WhatsAppLink", "PWC"), ("/BO/PosInvoice", "OWODF"), ("/BO/Shifts/LocationShift", "UNZIR"),
+            ("/BO/AllConcilReport", "IVVHU"), ("/BO/SalesReport", "EEPGO"), ("/BO/SalesSummaryReport", "SSR")];
+        foreach (var (uri, code) in screens)
+        {
+            Assert.Contains(uri, offered);
+            host.Get<NavigationManager>().NavigateTo(uri);
+            app.WaitForAssertion(() => Assert.Contains(app.FindComponents<Components.Utilities.Perm>(), p => p.Instance.ScreenCode == code && p.Instance.Show), Wait);
+            Assert.EndsWith(uri, host.Get<NavigationManager>().Uri);
+        }
+    }
+
+    [Fact]
     public async Task Forgot_password_sends_the_address_to_the_server_and_says_a_mail_is_on_its_way()
     {
         await using var host = new TestHost();
@@ -134,6 +159,20 @@ public class ShellTests
         }
         app.FindAll(".actions button").First(b => b.TextContent.Contains("Change Password")).Click();
         app.WaitForElement("input[placeholder='Current Password']", Wait);
+    }
+
+    [Fact]
+    public async Task A_location_card_on_the_profile_becomes_the_default_location_read_at_home()
+    {
+        await using var host = new TestHost();
+        var app = await OpenSignedIn(host, "/BO/profile");
+
+        app.WaitForAssertion(() => app.FindAll(".locations .sn-card").Single(c => c.TextContent.Contains("City Branch")).Click(), Wait);
+
+        // The page reloads the app at home, which reads the user and the default location afresh.
+        app.WaitForAssertion(() => Assert.Equal("http://localhost/", host.Get<NavigationManager>().Uri), Wait);
+        Assert.Equal("City Branch", (await host.Get<Services.AuthproviderServices.SharedAuthService>().GetUserDefaultLocation()).LocationName);
+        Assert.Equal("City Branch", (await host.Get<Helper.HttpClientHelper>().Get<SoldaRa.PointOfSale.ViewModels.UserDto>("api/User/UserDetails")).DefaultLocationName);
     }
 
     [Fact]
