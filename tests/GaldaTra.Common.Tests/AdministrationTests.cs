@@ -222,6 +222,93 @@ public class AdministrationTests
         });
         app.WaitForAssertion(() => Assert.Contains("قسيمة", Row(app, "Voucher").TextContent), Wait);
     }
+
+    [Fact]
+    public async Task A_location_payment_deleted_from_its_setup_stays_deleted()
+    {
+        var (host, app) = await Open("/BO/PaymentTypeManagement");
+        await using var _ = host;
+        app.WaitForAssertion(() => app.FindAll("#PaymentGrid tr").Single(r => r.TextContent.Contains("Card")).QuerySelector("button[title=Delete]")!.Click(), Wait);
+        app.WaitForAssertion(() => Assert.Single(Sent(host, HttpMethod.Delete, "/api/PosPaymentType/DeleteV2/2/1")), Wait);
+        Go(host, "/BO/Users");
+        Go(host, "/BO/PaymentTypeManagement");
+        app.WaitForAssertion(() => Assert.Contains("Cash", app.Find("#PaymentGrid").TextContent), Wait);
+        Assert.DoesNotContain("Card", app.Find("#PaymentGrid").TextContent);
+    }
+
+    [Fact]
+    public async Task Choosing_other_as_the_reason_opens_its_text_box()
+    {
+        var (host, app) = await Open("/BO/ClientArea");
+        await using var _ = host;
+        Fill(app, ".e-dialog input[type=radio]", () => Click(app, "Refund Request"), () => app.Find(".e-dialog input[type=radio][value='4']").Change("4"));
+        app.WaitForAssertion(() => Assert.False(app.Find(".e-dialog input.e-input").HasAttribute("disabled")), Wait);
+        app.Find(".e-dialog input[type=radio][value='1']").Change("1");
+        app.WaitForAssertion(() => Assert.True(app.Find(".e-dialog input.e-input").HasAttribute("disabled")), Wait);
+    }
+
+    [Fact]
+    public async Task A_category_added_in_the_grid_is_listed_at_once_and_after_a_reload()
+    {
+        var (host, app) = await Open("/BO/UOM");
+        await using var _ = host;
+        Fill(app, "#Uom .e-editedrow input", () => app.Find("#Uom_Add").Click(), () =>
+        {
+            app.Find("#Uom .e-editedrow input").Change("Volume");
+            app.Find("#Uom .e-editedrow button[title=Save]").Click();
+        });
+        app.WaitForAssertion(() => Assert.Contains("Volume", app.Find("#Uom > table > tbody").TextContent), Wait);
+        Assert.Empty(app.FindAll("#Uom .e-editedrow"));
+        Go(host, "/BO/Users");
+        Go(host, "/BO/UOM");
+        app.WaitForAssertion(() => Assert.Contains("Volume", app.Find("#Uom > table > tbody").TextContent), Wait);
+    }
+
+    [Fact]
+    public async Task A_sticker_field_moved_down_and_deleted_is_the_one_removed()
+    {
+        var (host, app) = await Open("/BO/BarcodeSetup");
+        await using var _ = host;
+        string[] Fields() => app.FindAll(".card-body .parent .account-name").Select(f => f.TextContent.Trim()).ToArray();
+        app.WaitForAssertion(() => app.Find(".card-body .parent .arrow").Click(), Wait);
+        app.WaitForAssertion(() => Assert.Equal(new[] { "Barcode", "Product Name", "Product Price" }, Fields()), Wait);
+        app.Find(".card-body .parent .delete-icon").Click();
+        app.WaitForAssertion(() => Assert.Equal(new[] { "Product Name", "Product Price" }, Fields()), Wait);
+        Go(host, "/BO/Users");
+        Go(host, "/BO/BarcodeSetup");
+        app.WaitForAssertion(() => Assert.Equal(new[] { "Product Name", "Product Price" }, Fields()), Wait);
+    }
+
+    [Fact]
+    public async Task Each_permission_tab_lists_the_screens_of_its_module()
+    {
+        var (host, app) = await Open("/BO/Role/2/Perms");
+        await using var _ = host;
+        foreach (var (tab, screen) in new[] { ("Settings", "(EGTCM)"), ("Reports", "(TXD)"), ("Point of sale", "(RRMEZ)"), ("Orders", "(PGRN)"), ("Products", "(IPRO)"), ("Dashboard", "(DHLT)") })
+        {
+            app.WaitForAssertion(() => app.FindAll(".tab").First(t => t.TextContent.Trim() == tab).Click(), Wait);
+            app.WaitForAssertion(() => Assert.Contains(screen, Body(app)), Wait);
+        }
+    }
+
+    [Fact]
+    public async Task A_menu_added_with_its_translation_lists_the_translation()
+    {
+        var (host, app) = await Open("/BO/ModuleMenuDictionary");
+        await using var _ = host;
+        Fill(app, "#AddNewMenu select", () => Click(app, "Add Parent"), () =>
+        {
+            Pick(app, "#AddNewMenu select", "Settings");
+            app.Find("#AddNewMenu input[placeholder='Enter Menu Name']").Change("Locations");
+            app.Find("#AddNewMenu input[placeholder='Enter Menu Path']").Change("/BO/Locations");
+            app.Find("#AddNewMenu input[placeholder='Enter Arabic Translation']").Change("المواقع");
+            Click(app, "Save", "#AddNewMenu");
+        });
+        app.WaitForAssertion(() => Assert.Contains("المواقع", Row(app, "/BO/Locations").TextContent), Wait);
+        Go(host, "/BO/Users");
+        Go(host, "/BO/ModuleMenuDictionary");
+        app.WaitForAssertion(() => Assert.Contains("المواقع", Row(app, "/BO/Locations").TextContent), Wait);
+    }
 }
 
 [CollectionDefinition(nameof(AdministrationTests), DisableParallelization = true)]

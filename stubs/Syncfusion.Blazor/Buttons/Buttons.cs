@@ -136,7 +136,13 @@ namespace Syncfusion.Blazor.Buttons
     {
         [Parameter] public EventCallback<ChangeArgs<TChecked>> ValueChange { get; set; }
 
-        protected override Task Changed(TChecked value, object e) => ValueChange.InvokeAsync(new ChangeArgs<TChecked> { Value = value, Event = e });
+        protected override async Task Changed(TChecked value, object e)
+        {
+            await ValueChange.InvokeAsync(new ChangeArgs<TChecked> { Value = value, Event = e });
+            // An @onchange given to the radio button runs with its input's change: the attribute
+            // lands on the wrapping label, where a change event doesn't bubble up to.
+            if (AdditionalAttributes?.GetValueOrDefault("onchange") is EventCallback<ChangeEventArgs> onChange) await onChange.InvokeAsync(e as ChangeEventArgs);
+        }
 
         [Parameter] public string Value { get; set; }
 

@@ -70,6 +70,7 @@ namespace Syncfusion.Blazor.Grids
         private object _lastSource;
         private int _lastCount = -1;
         private bool _rendered, _preventRender, _chooserOpen, _loading;
+        private bool _inActionBegin, _refreshedInBegin;
         private string _menuFor;
         private int? _contextRow;
 
@@ -222,7 +223,13 @@ namespace Syncfusion.Blazor.Grids
 
         private async Task<bool> ActionBegin(ActionEventArgs<TValue> args)
         {
-            if (_events != null) await _events.OnActionBegin.InvokeAsync(args);
+            _inActionBegin = true;
+            _refreshedInBegin = false;
+            try { if (_events != null) await _events.OnActionBegin.InvokeAsync(args); }
+            finally { _inActionBegin = false; }
+            // A refresh asked for by the handler ends the edit only when the handler cancels the
+            // action: a save that goes on still adds or updates its row.
+            if (args.Cancel && _refreshedInBegin && Mode != EditMode.Batch && _editIndex != NoEdit) { StopEditing(); StateHasChanged(); }
             return !args.Cancel;
         }
 
@@ -245,8 +252,13 @@ namespace Syncfusion.Blazor.Grids
             if (!_rendered) return;
             // A render the caller has pending (a new adaptor URL or query) reaches the data manager first.
             await Task.Yield();
-            // Refreshing draws the rows again and drops an edit in progress.
-            if (Mode != EditMode.Batch && _editIndex != NoEdit) StopEditing();
+            // Refreshing draws the rows again and drops an edit in progress (inside OnActionBegin,
+            // once the handler is done and only if it cancelled the action).
+            if (Mode != EditMode.Batch && _editIndex != NoEdit)
+            {
+                if (_inActionBegin) _refreshedInBegin = true;
+                else StopEditing();
+            }
             await LoadAsync();
             StateHasChanged();
         }
@@ -367,7 +379,7 @@ namespace Syncfusion.Blazor.Grids
                 RowData = _editOriginal, RowIndex = isAdd ? 0 : _editIndex
             };
             if (!await ActionBegin(args)) return;
-            if (_editIndex == NoEdit) return; // the action's handler refreshed the grid, which ended the edit
+            if (_editIndex == NoEdit) return; // the action's handler ended the edit itself
             // The handler may swap args.Data for the record it saved (with the server's Id).
             if (isAdd) Insert(args.Data ?? _editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
             else Copy(args.Data ?? _editRow, _editOriginal);
@@ -416,7 +428,7 @@ namespace Syncfusion.Blazor.Grids
                 StateHasChanged();
                 return;
             }
-            var del = new ActionEventArgs<TValue> { RequestType = Action.Delete, Data = rows[0], RowData = rows[0], RowIndex = _view.IndexOf(rows[0]), PromptDeleteRecords = rows };
+            var del = new ActionEventArgs<TValue> { RequestType = Action.Delete, Action = "Delete", Data = rows[0], RowData = rows[0], RowIndex = _view.IndexOf(rows[0]), PromptDeleteRecords = rows };
             await RunAction(del, () =>
             {
                 if (DataSource is IList list) foreach (var r in rows) list.Remove(r);
