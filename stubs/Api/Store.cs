@@ -11,7 +11,8 @@
 //   (that property of the collection's item whose Id is the source's value). A property ending in
 //   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
 //   one ending in "!=" the items whose value differs from it, one ending in "~" those whose text contains it,
-//   one ending in "~=" those whose date is on the source's day. A dotted property
+//   one ending in "~=" those whose date is on the source's day, one ending in ">" or "<" those whose value is
+//   greater or less. A dotted property
 //   ("TimeLine.TimelineStatusId") reads nested objects and, through an array, each element: an item
 //   matches when any value does ("!=": when none equals). Route values are read unescaped ("%2F" as
 //   "/"). An empty source value skips
@@ -27,9 +28,13 @@
 // A user's Password is never answered.
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
 // IsExcel=true as a base64 workbook (ReportDocuments.cs); one with "pdf": true always answers the PDF.
+// The base64 comes as a JSON string whose '+' is not escaped: the Excel export reads it as text.
+// rows: the array property of the matched items whose elements the PDF and workbook list instead.
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
-// elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each) and
-// "now" (the current local time).
+// elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each),
+// "now" (the current local time), "ids:source" (the source's comma-separated values, each matched;
+// "0" and empty ones left out) and "when:name=value:source" (the source, only while the value named
+// gives that text).
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
@@ -82,6 +87,7 @@ public class RouteEntry
 	public string File { get; set; }
 	public string Missing { get; set; }
 	public string DataUrl { get; set; }
+	public string Rows { get; set; }
 }
 
 /// <summary>Items of another collection that match an item on every pair of On (their property, source).</summary>
@@ -222,6 +228,10 @@ public class Store
 	{
 		_ when source.StartsWith("lookup:") => JsonValue.Create(Lookup(source[7..], ctx, claim, body, item, each, last, outer)),
 		_ when source.StartsWith("last:") => last?[source[5..]],
+		_ when source.StartsWith("ids:") => new JsonArray(Plain(Node(source[4..], ctx, claim, body, item, each, last, outer)).Split(',')
+			.Select(v => v.Trim()).Where(v => v is not ("" or "0")).Select(v => (JsonNode)v).ToArray()),
+		_ when source.StartsWith("when:") && Regex.Match(source, "^when:([^=]+)=([^:]*):(.+)$") is { Success: true } w
+			=> Plain(Node(w.Groups[1].Value, ctx, claim, body, item, each, last, outer)) == w.Groups[2].Value ? Node(w.Groups[3].Value, ctx, claim, body, item, each, last, outer) : null,
 		_ when source.StartsWith("outer:") => outer?[source[6..]],
 		_ when source.StartsWith('=') => JsonValue.Create(source[1..]),
 		_ when source.StartsWith("header:") => JsonValue.Create(ctx.Request.Headers[source[7..]].FirstOrDefault()),
@@ -320,10 +330,11 @@ public class Store
 			return taken is null ? null : Results.Text($"{Text(item, taken[^1])} already exists.", "text/plain", statusCode: 400);
 		}
 		var query = ctx.Request.Query;
+		List<JsonObject> Report() => r.Rows is null ? Query(r.Collection, Match) : Query(r.Collection, Match).SelectMany(i => i[r.Rows] as JsonArray ?? []).OfType<JsonObject>().Select(o => (JsonObject)o.DeepClone()).ToList();
 		if (r.Action is "list" or "paged" or "get" && (r.Pdf || query["IsPrint"] == "true" || query["IsExcel"] == "true"))
-			return (Json(Convert.ToBase64String(r.Pdf || query["IsPrint"] == "true"
-				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Query(r.Collection, Match))
-				: ReportDocuments.Xlsx(query["ColumnsName"], Query(r.Collection, Match)))), null);
+			return (Results.Text($"\"{Convert.ToBase64String(r.Pdf || query["IsPrint"] == "true"
+				? ReportDocuments.Pdf(Query("reportTemplates", t => Text(t, "Id") == query["TemplateId"]).FirstOrDefault(), r.Route, Report())
+				: ReportDocuments.Xlsx(query["ColumnsName"], Report()))}\"", "application/json"), null);
 
 		switch (r.Action)
 		{
@@ -396,6 +407,8 @@ public class Store
 			return Text(item, property[..^1]).Contains(value, StringComparison.OrdinalIgnoreCase);
 		if (property.EndsWith("!="))
 			return !Meets(item, property[..^2], value);
+		if (property.EndsWith('>') || property.EndsWith('<'))
+			return Meets(item, property + "=", value) && !Meets(item, property[..^1], value);
 		if (!property.EndsWith(">=") && !property.EndsWith("<=") && !property.EndsWith("~="))
 			return At(item, property).Any(n => string.Equals(Plain(n), value, StringComparison.OrdinalIgnoreCase));
 		return At(item, property[..^2]).Select(Plain).Any(have =>

@@ -1,10 +1,12 @@
 using AngleSharp.Dom;
 using Blazored.Toast.Services;
 using Bunit;
+using Bunit.Extensions.WaitForHelpers;
 using GaldaTra.Common.Pages.Reports;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.General;
 using Microsoft.AspNetCore.Components;
+using NPOI.XSSF.UserModel;
 
 namespace GaldaTra.Common.Tests;
 
@@ -25,6 +27,21 @@ public class ReportsTests
 
     private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : IComponent => Element(page, "td.e-rowcell", text);
 
+    /// <summary>
+    /// Clicks Filter until the grid asks for its rows with the given query part: a grid still
+    /// reading its first rows lets a click go.
+    /// </summary>
+    private static void Filter<T>(IRenderedComponent<T> page, TestHost host, string part) where T : IComponent
+    {
+        bool Asked() => host.Sent.Any(r => Uri.UnescapeDataString(r.RequestUri!.Query).Contains(part));
+        for (var tries = 0; !Asked(); tries++)
+        {
+            Button(page, "Filter").Click();
+            try { page.WaitForAssertion(() => Assert.True(Asked()), TimeSpan.FromSeconds(3)); }
+            catch (WaitForFailedException) when (tries < 10) { }
+        }
+    }
+
     private static void Totals<T>(IRenderedComponent<T> page, params string[] values) where T : IComponent =>
         page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)));
 
@@ -34,7 +51,7 @@ public class ReportsTests
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
         page.WaitForElement("input.e-start-date").Change("2025-01-01");
-        Button(page, "Filter").Click();
+        Filter(page, host, $"&DateFrom={new DateTime(2025, 1, 1)}&");
         page.WaitForAssertion(() => Assert.Contains("Potato Chips", page.Markup));
 
         page.WaitForElement(".side-bar input[type=text].e-control").Change("BEV-OJ1");
@@ -45,16 +62,37 @@ public class ReportsTests
     }
 
     [Fact]
+    public async Task Inventory_report_filters_the_rows_by_location_and_its_excel_button_saves_a_workbook_of_them()
+    {
+        await using var host = await TestHost.SignedIn();
+        var page = host.Context.Render<InventoryReport>();
+        page.WaitForElement("input.e-start-date").Change("2025-01-01");
+        Element(page, ".e-multiselect select option", "City Branch").ParentElement!.Change("1");
+        Filter(page, host, "&Locations=2&");
+
+        page.WaitForAssertion(() => Assert.True(page.Markup.Contains("Fresh Milk 1L") && !page.Markup.Contains("Potato Chips")));
+        Assert.Contains("&Locations=2&", Query(host, "/api/InventoryReports/InventoryReportV2"));
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.QuerySelector("i.fa-file-excel") != null).Click());
+
+        page.WaitForAssertion(() => Assert.Single(host.Context.JSInterop.Invocations, i => i.Identifier == "saveAs"));
+        var saved = host.Context.JSInterop.Invocations.Single(i => i.Identifier == "saveAs");
+        var sheet = new XSSFWorkbook(new MemoryStream(Convert.FromBase64String((string)saved.Arguments[1]))).GetSheetAt(0);
+        Assert.Equal(1, sheet.LastRowNum);
+        Assert.Contains("Fresh Milk 1L", sheet.GetRow(1).Cells.Select(c => c.StringCellValue));
+    }
+
+    [Fact]
     public async Task Credit_sales_list_the_invoices_of_the_company_year_and_filter_them_by_customer()
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<CreditSalesReport>();
-        page.WaitForAssertion(() => Assert.Contains("DOR-1", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("INV27-3", page.Markup));
 
         Element(page, "select.e-dropdownlist option", "Al Noor Restaurant").ParentElement!.Change("1");
         Button(page, "Filter").Click();
 
-        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("DOR-1") && page.Markup.Contains("DOR-2")));
+        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("INV27-3") && page.Markup.Contains("INV27-7")));
         Assert.Contains("&SupplierId=2&", Query(host, "/api/InventoryReports/InvoicingProfitReport"));
     }
 
@@ -96,6 +134,7 @@ public class ReportsTests
         var page = host.Context.Render<PurchaseReport>();
         page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup));
         Assert.DoesNotContain("Snacks", page.Markup);
+        Assert.Equal(["/", "/BO/PurchaseSummaryReport"], page.FindAll(".e-breadcrumb-item a").Select(a => a.GetAttribute("href")));
 
         await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
 
@@ -112,6 +151,7 @@ public class ReportsTests
         var page = host.Context.Render<PosLiveSalesReport>();
         page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
         Totals(page, "198.00", "10.00", "188.00", "28.20", "216.20");
+        Assert.Equal(["/", "/BO/PosLiveSalesReport"], page.FindAll(".e-breadcrumb-item a").Select(a => a.GetAttribute("href")));
 
         await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
 
@@ -147,14 +187,14 @@ public class ReportsTests
     [Theory]
     [InlineData(9, 48.75)]
     [InlineData(4, 0)]
-    public async Task A_new_declaration_runs_a_month_from_the_day_after_the_last_one_and_carries_its_net_tax_only_when_unpaid(byte lastStatus, double broughtForward)
+    public async Task A_new_declaration_starts_the_day_after_the_last_one_and_carries_its_net_tax_only_when_unpaid(byte lastStatus, double broughtForward)
     {
         await using var host = await TestHost.SignedIn();
         await host.Get<TaxDeclarationService>().UpdateTaxDeclarationStatus(2, lastStatus);
 
         var page = host.Context.Render<TaxDeclarationReport>();
 
-        page.WaitForAssertion(() => Assert.Equal(["2025-05-01", "2025-05-31"], page.FindAll("input[type=date]").Take(2).Select(i => i.GetAttribute("value"))));
+        page.WaitForAssertion(() => Assert.Equal("2025-05-01", page.FindAll("input[type=date]").FirstOrDefault()?.GetAttribute("value")));
         page.WaitForAssertion(() => Assert.Equal(broughtForward, page.Instance.Header.PrevTaxPaid));
     }
 

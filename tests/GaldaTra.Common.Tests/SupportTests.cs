@@ -159,6 +159,20 @@ public class SupportTests
     }
 
     [Fact]
+    public async Task An_agents_priority_change_answers_the_ticket_with_it_on_the_timeline()
+    {
+        await using var host = await SignedIn();
+
+        var ticket = await host.Get<SupportTicketService>().AddSupportTicketTimeline(new SupportTicketTimelineView
+        {
+            SupportTicketid = 1, TimelineStatusId = 8, PriorityRecord = new PriorityRecordView { OldPriorityId = 2, NewPriorityId = 3 },
+        });
+
+        Assert.Equal(("TKT-1/1", (byte)8, (byte)3), (ticket.ReferenceId, ticket.TimeLine.Last().TimelineStatusId, ticket.TimeLine.Last().PriorityRecord.NewPriorityId));
+        Assert.Equal(8, (await Stored(host, 1)).TimeLine.Last().TimelineStatusId);
+    }
+
+    [Fact]
     public void Ticket_status_follows_its_timeline()
     {
         var service = new SupportTicketService(null);

@@ -19,8 +19,8 @@ namespace GaldaTra.Common.Tests;
 /// <summary>
 /// Inventory transactions (purchase and sales lists, adjustments, goods received and delivery
 /// notes, returns, the mobile and POS documents, Excel imports) and suppliers, on the stand-in's
-/// seed (stubs/Api/data/stockHeaders.json: GRNs INV3-1 posted and INV3-2 draft, delivery note
-/// INV27-3, adjustment INV14-4, purchase return INV19-5, POS invoice INV44-6).
+/// seed (stubs/Api/data/stockHeaders.json: GRNs INV3-1 posted and INV3-2 draft, delivery notes
+/// INV27-3 and INV27-7, adjustment INV14-4, purchase return INV19-5, POS invoice INV44-6).
 /// </summary>
 [Collection(nameof(TransactionsTests))]
 public class TransactionsTests
@@ -135,8 +135,8 @@ public class TransactionsTests
         page.Find("#Qty_1").Change("18");
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/Adjustments/7", Saved(host)), Wait);
-        var saved = await Stored(host, 7);
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/Adjustments/8", Saved(host)), Wait);
+        var saved = await Stored(host, 8);
         Assert.Equal(((byte)14, (byte?)1), (saved.DocumentTypeId, saved.ReasonTypeId));
         Assert.Equal(18d, saved.StockDetails.Single().Qty);
     }
@@ -155,8 +155,8 @@ public class TransactionsTests
         page.Find("#Qty_1").Change("10");
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/7", Saved(host)), Wait);
-        var line = (await Stored(host, 7)).StockDetails.Single();
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/8", Saved(host)), Wait);
+        var line = (await Stored(host, 8)).StockDetails.Single();
         Assert.Equal(("AQ-500", 10d, 1.2, 12d, 1.8), (line.ProductCode, line.Qty, line.UnitCost, line.Amount.Value, line.TaxAmount.Value));
     }
 
@@ -178,8 +178,8 @@ public class TransactionsTests
 
         page.Find("#Qty_1").Change("5");
         Button(page, "Save").Click();
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/DeliveryNote/7", Saved(host)), Wait);
-        var line = (await Stored(host, 7)).StockDetails.Single();
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/DeliveryNote/8", Saved(host)), Wait);
+        var line = (await Stored(host, 8)).StockDetails.Single();
         Assert.Equal((5d, 45d), (line.Qty, line.Price.Value));
     }
 
@@ -213,8 +213,8 @@ public class TransactionsTests
         page.WaitForElement("#Qty_2", Wait);
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/7", Saved(host)), Wait);
-        var saved = await Stored(host, 7);
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/8", Saved(host)), Wait);
+        var saved = await Stored(host, 8);
         Assert.Equal(((byte)19, "INV3-1", (int?)1), (saved.DocumentTypeId, saved.DocumentRefNumber, saved.SupplierId));
         Assert.Equal([48d, 12d], saved.StockDetails.Select(l => l.Qty));
     }

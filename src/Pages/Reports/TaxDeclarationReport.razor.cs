@@ -105,12 +105,12 @@ namespace GaldaTra.Common.Pages.Reports
                 
                 // With no earlier declaration the period defaults to the current quarter.
                 // Otherwise it starts the day after the last period ended and runs one calendar
-                // month from there, ending the day before the same date a month later.
+                // month from there, so the end date falls on the same day as the start date.
                 Header = new TaxDeclarationHeaderDto
                 {
                     DocumentDate = DateTime.Now,
                     FromDate = lastDeclaration == null ? DateTime.Now.FirstDayOfQuarter() : lastDeclaration.ToDate.AddDays(1),
-                    ToDate = lastDeclaration == null ? DateTime.Now.LastDayOfQuarter() : lastDeclaration.ToDate.AddDays(1).AddMonths(1).AddDays(-1),
+                    ToDate = lastDeclaration == null ? DateTime.Now.LastDayOfQuarter() : lastDeclaration.ToDate.AddDays(1).AddMonths(1),
                     StatusId = 1
                 };
 
