@@ -11,7 +11,8 @@
 //   (that property of the collection's item whose Id is the source's value). A property ending in
 //   ">=" or "<=" keeps the items whose value (a number or a date) is at least or at most the source's,
 //   one ending in "!=" the items whose value differs from it, one ending in "~" those whose text contains it,
-//   one ending in "~=" those whose date is on the source's day. A dotted property
+//   one ending in "~=" those whose date is on the source's day; properties joined by "|" ("A|B~") keep
+//   the items where any of them does. A dotted property
 //   ("TimeLine.TimelineStatusId") reads nested objects and, through an array, each element: an item
 //   matches when any value does ("!=": when none equals). Route values are read unescaped ("%2F" as
 //   "/"). An empty source value skips
@@ -20,7 +21,7 @@
 // paged answers { MetaData, List } from PageNumber, PageSize, SearchString or Filter, OrderBy.
 // orderBy: "Prop" or "Prop desc", the order of a list (and of a page when the query gives none).
 // first answers 204 and get, update and delete answer 404 when nothing matches; a first or get with
-//   "missing": "message" answers 400 with that message instead.
+//   "missing": "message" answers 400 with that message instead, a delete with returns "none" 204.
 // select answers one property of the item (of each item of a list); dictKey/dictValue turn a list
 // into a dictionary; returns "true" answers true, "none" answers 204; wrap answers { Wrap: answer };
 // nest answers the item with a copy of itself under that property (a reply that carries the request back).
@@ -33,13 +34,15 @@
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
-//   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
+//   "=TXD-{Id}", or for a setting written before it in the same set. A dotted property ("CommentRecord.Id")
+//   is written into the nested object.
 // each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
 //   when it is an object); a next step's "last:" still reads the item before.
 // unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
 //   exists.", the value of the last one).
-// join: name -> { collection, on: { their property: source }, select, one, count }, the related
-//   items (or their select property, the first one, or their count) put on each answered item, and
+// join: name -> { collection, on: { their property: source }, select, one, count, sum }, the related
+//   items (or their select property, the first one, their count, or the total of their sum property)
+//   put on each answered item, and
 //   stored with an added one. A dotted name ("TimeLine.CommentRecord.Attachments") puts them on each
 //   object at that path, which its on reads as "item:"; keep adds them to what the name holds; on
 //   pairs take the where operators, and a join may hold a without.
@@ -92,6 +95,7 @@ public class JoinEntry
 	public string Select { get; set; }
 	public bool One { get; set; }
 	public bool Count { get; set; }
+	public string Sum { get; set; }
 	public JoinEntry With { get; set; }
 	public JoinEntry Without { get; set; }
 	public bool Keep { get; set; }
@@ -289,6 +293,7 @@ public class Store
 					var (name, related) = (path[(path.LastIndexOf('.') + 1)..], Related(j, owner, ctx, claim, body));
 					var held = j.Keep && owner[name] is JsonArray a ? a.Select(n => n?.DeepClone()) : [];
 					owner[name] = j.Count ? related.Count
+						: j.Sum is not null ? related.Sum(o => double.TryParse(Text(o, j.Sum), CultureInfo.InvariantCulture, out var n) ? n : 0)
 						: j.One ? (j.Select is null ? related.FirstOrDefault() : related.FirstOrDefault()?[j.Select]?.DeepClone())
 						: new JsonArray(held.Concat(related.Select(o => j.Select is null ? o : o[j.Select]?.DeepClone())).ToArray());
 				}
@@ -298,7 +303,7 @@ public class Store
 		{
 			var settings = new JsonObject();
 			foreach (var (property, source) in r.Set ?? [])
-				settings[property] = Node(Regex.Replace(source, @"\{(\w+)\}", m => Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) switch
+				settings[property] = Node(Regex.Replace(source, @"\{(\w+)\}", m => settings[m.Groups[1].Value] is { } done ? Plain(done) : Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) switch
 				{
 					// Text from the route, query, headers or a literal is typed; JSON keeps its own type.
 					JsonValue v when v.GetValueKind() == JsonValueKind.String && !Regex.IsMatch(source, "^(body|item|last|outer):|^each$") => Typed(v.GetValue<string>()),
@@ -382,7 +387,7 @@ public class Store
 				return (Answer(r, chain), null);
 			case "delete":
 				var deleted = Delete(r.Collection, Match);
-				if (deleted.Count == 0) return (Results.NotFound(), null);
+				if (deleted.Count == 0) return (r.Returns == "none" ? Results.NoContent() : Results.NotFound(), null);
 				foreach (var item in deleted) foreach (var (key, value) in Settings(item)) item[key] = value?.DeepClone();
 				return (deleted.Count == 1 ? Answer(r, deleted[0]) : Answer(r, deleted), deleted[0]);
 		}
@@ -392,6 +397,11 @@ public class Store
 	/// <summary>Equal (ignoring case), or for a property ending in ">=", "<=" or "~=", at least, at most or on the day of the value.</summary>
 	private static bool Meets(JsonObject item, string property, string value)
 	{
+		if (property.Contains('|'))
+		{
+			var op = Regex.Match(property, "(~=|>=|<=|!=|~)$").Value;
+			return property[..^op.Length].Split('|').Any(p => Meets(item, p + op, value));
+		}
 		if (property.EndsWith('~'))
 			return Text(item, property[..^1]).Contains(value, StringComparison.OrdinalIgnoreCase);
 		if (property.EndsWith("!="))

@@ -19,8 +19,8 @@ namespace GaldaTra.Common.Tests;
 /// <summary>
 /// Inventory transactions (purchase and sales lists, adjustments, goods received and delivery
 /// notes, returns, the mobile and POS documents, Excel imports) and suppliers, on the stand-in's
-/// seed (stubs/Api/data/stockHeaders.json: GRNs INV3-1 posted and INV3-2 draft, delivery note
-/// INV27-3, adjustment INV14-4, purchase return INV19-5, POS invoice INV44-6).
+/// seed (stubs/Api/data/stockHeaders.json, their lines in stockDetails.json: GRNs INV3-1 posted and
+/// INV3-2 draft, delivery note INV27-3, adjustment INV14-4, purchase return INV19-5, POS invoice INV44-6).
 /// </summary>
 [Collection(nameof(TransactionsTests))]
 public class TransactionsTests
@@ -93,15 +93,44 @@ public class TransactionsTests
         page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Currency/AllPartnerCurrencies")), Wait);
     }
 
+    /// <summary>Saves a document of two lines (15 % tax on top) as its page does: 12 + 1.8 and 40 + 6.</summary>
+    private static Task<GrnHeader> SaveTwoLines(TestHost host, byte documentTypeId, int partnerId) =>
+        host.Get<Services.Documents.GrnService>().CreateGrnHeader(new GrnHeader
+        {
+            DocumentTypeId = documentTypeId, SupplierId = partnerId, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Today,
+            StockDetails = [new() { ProductId = 1, ProductCode = "P-1001", Qty = 10, UnitCost = 1.2, Amount = 12, TaxAmount = 1.8 },
+                new() { ProductId = 3, ProductCode = "P-1003", Qty = 1, UnitCost = 40, Amount = 40, TaxAmount = 6 }],
+        });
+
+    /// <summary>The cells of a list's row that holds the reference, "|" between them.</summary>
+    private static string Row<T>(IRenderedComponent<T> page, string reference) where T : IComponent =>
+        page.FindAll("table.e-table tbody tr").Select(r => string.Join("|", r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()))).First(t => t.Contains(reference));
+
+    private static void Search<T>(IRenderedComponent<T> page, string text) where T : IComponent
+    {
+        page.Find("input[placeholder^='Search by']").Input(text);
+        page.Find(".search-local button").Click();
+    }
+
     [Fact]
     public async Task Purchases_list_shows_the_goods_received_notes_and_switches_to_purchase_returns()
     {
         await using var host = await SignedIn();
+        await SaveTwoLines(host, 3, 2);
         var page = host.Context.Render<PurchaseTransactions>();
 
-        page.WaitForAssertion(() => Assert.Contains("INV3-2", page.Markup), Wait);
-        Assert.Contains("Aqua Springs Co.", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("INV3-7", page.Markup), Wait);
+        // The saved note shows its supplier, its total with tax and its two lines.
+        page.WaitForAssertion(() => Assert.Matches(@"\|Gulf Foods Trading\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV3-7")), Wait);
+        Assert.Contains("Aqua Springs Co.", Row(page, "INV3-1"));
         Assert.DoesNotContain("INV19-5", page.Markup);
+
+        Search(page, "gulf");
+        page.WaitForAssertion(() => Assert.DoesNotContain("INV3-1", page.Markup), Wait);
+        Assert.Contains("INV3-7", page.Markup);
+        Assert.Contains("INV3-2", page.Markup);
+        Search(page, "");
+        page.WaitForAssertion(() => Assert.Contains("INV3-1", page.Markup), Wait);
 
         Click(page, () => Button(page, "Purchase Return"));
         page.WaitForAssertion(() => Assert.Contains("INV19-5", page.Markup), Wait);
@@ -112,8 +141,15 @@ public class TransactionsTests
     public async Task Sales_list_shows_the_delivery_notes_and_switches_to_POS_inventory_invoices()
     {
         await using var host = await SignedIn();
+        await SaveTwoLines(host, 27, 2);
         var page = host.Context.Render<SaleTransactions>();
 
+        page.WaitForAssertion(() => Assert.Contains("INV27-7", page.Markup), Wait);
+        // The customer's name, not the supplier's of the same number.
+        page.WaitForAssertion(() => Assert.Matches(@"\|Al Noor Restaurant\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV27-7")), Wait);
+        Search(page, "noor");
+        page.WaitForAssertion(() => Assert.DoesNotContain("INV27-3", page.Markup), Wait);
+        Search(page, "");
         page.WaitForAssertion(() => Assert.Contains("INV27-3", page.Markup), Wait);
         Click(page, () => Button(page, "POS Inventory Invoices"));
         page.WaitForAssertion(() => Assert.Contains("INV44-6", page.Markup), Wait);
@@ -121,24 +157,51 @@ public class TransactionsTests
     }
 
     [Fact]
-    public async Task Adjustment_is_saved_with_its_reason_and_counted_line()
+    public async Task Adjustment_is_saved_with_its_reason_and_counted_lines()
     {
         await using var host = await SignedIn();
-        var list = host.Context.Render<AdjustmentsList>();
-        list.WaitForAssertion(() => Assert.Contains("INV14-4", list.Markup), Wait);
-
         var page = host.Context.Render<Adjustment>();
         page.WaitForAssertion(() => Assert.Contains("Stock count", page.Markup), Wait);
         AddLine(page, () => page.FindComponent<AdjustmentComponent>().Instance.EnableDetailsEdit);
         page.Find("#ProductCode_1").Change("P-1003");
         page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Grn/GetProductStockSummary?productId=3")), Wait);
         page.Find("#Qty_1").Change("18");
+        // Enter in the last line's quantity opens the next line; the counted one stays.
+        page.Find("#Qty_1").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "Enter" });
+        page.WaitForElement("#ProductCode_2", Wait).Change("P-1001");
+        page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Grn/GetProductStockSummary?productId=1")), Wait);
+        page.Find("#Qty_2").Change("230");
+        Assert.Equal("18", page.Find("#Qty_1").GetAttribute("value"));
         Button(page, "Save").Click();
 
         page.WaitForAssertion(() => Assert.EndsWith("/BO/Adjustments/7", Saved(host)), Wait);
         var saved = await Stored(host, 7);
         Assert.Equal(((byte)14, (byte?)1), (saved.DocumentTypeId, saved.ReasonTypeId));
-        Assert.Equal(18d, saved.StockDetails.Single().Qty);
+        Assert.Equal([18d, 230d], saved.StockDetails.Select(l => l.Qty));
+        Assert.Equal(2, saved.StockDetails.Select(l => l.Id).Distinct().Count(id => id > 0));
+
+        var list = host.Context.Render<AdjustmentsList>();
+        list.WaitForAssertion(() => Assert.Matches(@"^INV14-7\|Main Store\|Stock count\|.*\|2\|Draft$", Row(list, "INV14-7")), Wait);
+    }
+
+    [Fact]
+    public async Task Draft_adjustment_line_edit_is_kept()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
+        page.WaitForAssertion(() => Assert.Contains("P-1002", page.Markup), Wait);
+
+        Click(page, () => page.Find("table.e-table tbody tr td:nth-child(2)")); // selects the line
+        page.Find("table.e-table tbody tr td:nth-child(2)").DoubleClick();
+        page.WaitForElement("#Qty_1", Wait).Change("55");
+        page.Find("table.e-table tbody tr button:has(.e-save)").Click();
+
+        // The grid reads its lines again once the line is saved.
+        page.WaitForAssertion(() => Assert.Contains("55 x PCS", page.Markup), Wait);
+        Assert.True(Sent(host, HttpMethod.Put, "/api/grn/v2/details"));
+        Assert.Equal(55d, (await Stored(host, 4)).StockDetails.Single().Qty);
+        var again = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
+        again.WaitForAssertion(() => Assert.Contains("55 x PCS", again.Markup), Wait);
     }
 
     [Fact]
@@ -321,10 +384,19 @@ public class TransactionsTests
         import.WaitForAssertion(() => Assert.Contains("You Did not select any columns", Text(host, toasts)), Wait);
         Assert.Empty(import.Instance.ProductsList);
 
-        foreach (var (field, index) in new[] { ("ProductCode", 0), ("Packing", 1), ("Price", 2), ("RecievedQty", 3) })
-            import.Instance.ColumnsList.First(c => c.Field == field).index = index;
+        // The configuration numbers the fields in the order they are picked, from column 1.
+        Click(import, () => Button(import, "Set Excel Configuration"));
+        var fields = import.WaitForComponent<Components.Utilities.SelectDataFields>(Wait);
+        foreach (var (field, column) in new[] { ("ProductCode", 1), ("Packing", 2), ("Price", 3), ("RecievedQty", 4) })
+        {
+            fields.WaitForAssertion(() => Assert.Contains($"Column no. {column}", fields.Markup), Wait);
+            var name = import.Instance.ColumnsList.First(c => c.Field == field).FieldAR;
+            fields.Find("select").Change(fields.FindAll("select option").First(o => o.TextContent == name).GetAttribute("value"));
+        }
         import.FindComponent<InputFile>().UploadFiles(file);
         import.WaitForAssertion(() => Assert.Single(import.Instance.ProductsList), Wait);
+        var row = import.Instance.ProductsList[0];
+        Assert.Equal(("P-1001", "PCS", "30", "2"), (row.ProductCode, row.Packing, row.Price, row.RecievedQty));
         import.Instance.ColumnsList.First(c => c.Field == "Price").index = null;
         Button(import, "Save Products").Click();
         import.WaitForAssertion(() => Assert.Contains("Cannot Add Products without Price", Text(host, toasts)), Wait);
@@ -366,12 +438,18 @@ public class TransactionsTests
         var page = host.Context.Render<Suppliers>();
         page.WaitForAssertion(() => Assert.Contains("Gulf Foods Trading", page.Markup), Wait);
 
-        void Add(string name)
+        void Add(string name, string otherCurrency = null)
         {
             Click(page, () => Tool(page, "Add"));
             page.WaitForElement(".e-dialog input[maxlength='100']", Wait).Input(name);
             page.Find(".e-dialog input[maxlength='100']").Change(name);
             page.Find(".e-dialog select.e-dropdownlist").Change("0");
+            if (otherCurrency != null)
+            {
+                var currencies = page.Find(".e-dialog .e-multiselect select");
+                currencies.Change(currencies.QuerySelectorAll("option").First(o => o.TextContent == otherCurrency).GetAttribute("value"));
+                page.WaitForAssertion(() => Assert.Contains(otherCurrency, page.Find(".e-dialog .e-chips-collection").TextContent), Wait);
+            }
             page.FindAll(".e-dialog button").First(b => b.TextContent == "Add").Click();
         }
 
@@ -379,12 +457,15 @@ public class TransactionsTests
         int Posts() => host.Sent.Count(r => r.Method == HttpMethod.Post && r.RequestUri!.AbsolutePath == "/api/Supplier");
 
         var toasts = Toasts(host);
-        Add("Nile Traders");
+        Add("Nile Traders", "USD");
         // The save handler reloads the list and refreshes the grid, which closes the dialog.
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".e-dialog input[maxlength='100']")), Wait);
         Assert.Equal(1, Posts());
         Assert.Contains("Nile Traders", page.Markup);
         Assert.Equal("SUP-3", (await All()).Last().SupplierCode);
+        // The other currency picked for the new supplier is stored with it.
+        var currencies = await host.Get<HttpClient>().GetFromJsonAsync<List<ViewModels.Partners.PartnerCurrencyDto>>("api/Supplier/GetSupplierCurrencies?PartnerId=3");
+        Assert.Equal([(byte)2], currencies.Select(c => c.CurrencyId));
 
         Add("Aqua Springs Co.");
         page.WaitForAssertion(() => Assert.Contains("Supplier already exists", Text(host, toasts)), Wait);

@@ -33,6 +33,8 @@ namespace GaldaTra.Common.Components.GridComponents
             {
                 cellBuilder.OpenElement(20, "div");
                 cellBuilder.AddAttribute(21, "class", "template-div");
+                cellBuilder.AddAttribute(26, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this,
+                    e => OnKeyDownEventHandler(new EventColumn { KeyboardEventArgs = e, Context = context, Field = Field })));
                 // The edit template wins only when AllowEditing is true; otherwise Template is
                 // used, and with neither the plain Field text is shown.
                 if (AllowEditing && EditTemplate != null)

@@ -75,10 +75,8 @@ namespace GaldaTra.Common.Components.Utilities
 
         public void AddField(SelectEventArgs<DataField> args)
         {
-            // A field's position is the number of fields already placed, so the first pick gets 0;
-            // this counts fields without an index, which is the pool still offered in the
-            // dropdown.
-            var count = ColumnsList.Where(c => !c.index.HasValue).Count();
+            // A field's position is the number of fields already placed, so the first pick gets 0.
+            var count = ColumnsList.Where(c => c.index.HasValue).Count();
             args.ItemData.index = count;
             show = false;
             return;

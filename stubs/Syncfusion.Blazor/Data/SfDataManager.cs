@@ -1,6 +1,6 @@
 // Stand-in for Syncfusion Blazor (not the real package): the data manager that a grid or dropdown
-// reads its rows through (a custom adaptor component, a web address, or a local list), and the
-// base of custom adaptors.
+// reads its rows through (a custom adaptor component, a web address, or a local list) and saves a
+// grid's added and edited rows through (its CrudUrl), and the base of custom adaptors.
 using System.Collections;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -90,6 +90,15 @@ namespace Syncfusion.Blazor.Data
             response.EnsureSuccessStatusCode();
             using var doc = JsonDocument.Parse(await response.Content.ReadAsStringAsync());
             return Parse<T>(doc.RootElement, dm);
+        }
+
+        /// <summary>Sends an added record (POST) or an edited one (PUT) to the CrudUrl, when there is one.</summary>
+        internal async Task SaveAsync<T>(T record, bool isAdd)
+        {
+            if (string.IsNullOrEmpty(CrudUrl)) return;
+            var http = Services.GetRequiredService<HttpClient>();
+            var response = isAdd ? await http.PostAsJsonAsync(CrudUrl, record) : await http.PutAsJsonAsync(CrudUrl, record);
+            response.EnsureSuccessStatusCode();
         }
 
         private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);

@@ -371,6 +371,7 @@ namespace Syncfusion.Blazor.Grids
             // The handler may swap args.Data for the record it saved (with the server's Id).
             if (isAdd) Insert(args.Data ?? _editRow, _edit.NewRowPosition == NewRowPosition.Bottom ? int.MaxValue : 0);
             else Copy(args.Data ?? _editRow, _editOriginal);
+            if (DataManager != null) await DataManager.SaveAsync(args.Data ?? _editRow, isAdd);
             StopEditing();
             await LoadAsync();
             await ActionComplete(args);
@@ -605,7 +606,8 @@ namespace Syncfusion.Blazor.Grids
 
         private async Task ToolbarClick(string id, object item)
         {
-            var args = new ClickEventArgs { Item = item as ItemModel ?? new ItemModel { Id = id, Text = id } };
+            // A built-in item ("Add", "Edit", ...) carries its icon class, "e-add", as the pages test it.
+            var args = new ClickEventArgs { Item = item as ItemModel ?? new ItemModel { Id = id, Text = id, PrefixIcon = "e-" + id.ToLowerInvariant() } };
             if (_events != null) await _events.OnToolbarClick.InvokeAsync(args);
             if (args.Cancel) return;
             switch (id)
