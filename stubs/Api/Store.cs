@@ -28,12 +28,15 @@
 // A list, paged or get route asked with IsPrint=true answers its items as a base64 PDF, with
 // IsExcel=true as a base64 workbook (ReportDocuments.cs); one with "pdf": true always answers the PDF.
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
-// elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each) and
-// "now" (the current local time).
+// elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each),
+// "now" (the current local time) and "when:Name=value:source" (the source's value only while the
+// route or query value Name is value, so that a filter applies to one choice of the client's).
+// A where source "a|b" gives the values of both sources (an item matches either).
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
-//   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
+//   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object. On a
+//   list, set is written into the answered items only (the stored ones stay as they are).
 // each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
 //   when it is an object); a next step's "last:" still reads the item before.
 // unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
@@ -48,6 +51,8 @@
 // then: further entries run after this one on the same request (until one answers an error);
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
+// update with an array body updates, for each element, the matching item with the element's Id.
+// A collection may be a view (View, defined in Program.cs): worked out from the others at each read.
 // upload: keeps each file of a multipart form in memory, served at api/Files/{n}/{name}, and adds a
 //   record holding the where values and, in the property named by "file", the file's path (and, in
 //   the one named by "dataUrl", the file as a data: URL, for pages that show it as an image source).
@@ -103,6 +108,7 @@ public class Store
 	private readonly Dictionary<string, List<JsonObject>> collections = new(StringComparer.OrdinalIgnoreCase);
 	private readonly object gate = new();
 	private readonly List<(string Name, byte[] Data)> files = new();
+	private readonly Dictionary<string, Func<List<JsonObject>>> views = new(StringComparer.OrdinalIgnoreCase);
 
 	public Store(string dataDir)
 	{
@@ -190,8 +196,12 @@ public class Store
 	private static IEnumerable<JsonObject> Owners(JsonObject item, string path) =>
 		path.Contains('.') ? At(item, path[..path.LastIndexOf('.')]).OfType<JsonObject>() : [item];
 
+	/// <summary>A collection that is worked out from what the others hold whenever it is read; it keeps nothing written to it.</summary>
+	public void View(string name, Func<List<JsonObject>> items) => views[name] = items;
+
 	private List<JsonObject> Items(string collection)
 	{
+		if (views.TryGetValue(collection, out var view)) return view();
 		if (!collections.TryGetValue(collection, out var items))
 			collections[collection] = items = new();
 		return items;
@@ -220,6 +230,8 @@ public class Store
 	/// <summary>What a source gives: a route, query, header, claim or literal value as text, or the body's or an item's own JSON.</summary>
 	private JsonNode Node(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null) => source switch
 	{
+		_ when source.StartsWith("when:") && source.IndexOf(':', 5) is var at and > 0 =>
+			source[5..at].Split('=') is [var name, var want] && Plain(Node(name, ctx, claim, body)) == want ? Node(source[(at + 1)..], ctx, claim, body, item, each, last, outer) : null,
 		_ when source.StartsWith("lookup:") => JsonValue.Create(Lookup(source[7..], ctx, claim, body, item, each, last, outer)),
 		_ when source.StartsWith("last:") => last?[source[5..]],
 		_ when source.StartsWith("outer:") => outer?[source[6..]],
@@ -273,7 +285,7 @@ public class Store
 		var filters = new List<(string Property, List<string> Values)>();
 		foreach (var (property, source) in where)
 		{
-			var values = Values(source, ctx, claim, body, last: last);
+			var values = source.Split('|').SelectMany(s => Values(s, ctx, claim, body, last: last)).ToList();
 			if (values.Count > 0) filters.Add((property, values));
 			else if (r.Action is "get" or "update" or "delete") return (Results.NotFound(), null);
 			else if (r.Action == "add") return (Results.NoContent(), null);
@@ -306,6 +318,12 @@ public class Store
 				};
 			return settings;
 		}
+		JsonObject Stamp(JsonObject item)
+		{
+			foreach (var (property, value) in Settings(item).ToList())
+				Put(item, property, value?.DeepClone());
+			return item;
+		}
 		JsonObject Fill(JsonObject item, JsonNode each = null)
 		{
 			foreach (var (property, values) in filters)
@@ -328,7 +346,7 @@ public class Store
 		switch (r.Action)
 		{
 			case "list":
-				return (Answer(r, Sorted(Query(r.Collection, Match), r.OrderBy).Select(Shape).ToList()), null);
+				return (Answer(r, Sorted(Query(r.Collection, Match), r.OrderBy).Select(i => Shape(Stamp(i))).ToList()), null);
 			case "paged":
 				return (Paged(r, ctx.Request.Query, Query(r.Collection, Match), Shape), null);
 			case "first":
@@ -370,6 +388,8 @@ public class Store
 				}
 				return (Answer(r, stored), stored.LastOrDefault());
 			case "update":
+				if (body is JsonArray rows && r.Set is null)
+					return (Answer(r, rows.OfType<JsonObject>().Select(o => Update(r.Collection, i => Match(i) && Text(i, "Id") == Text(o, "Id"), o)).OfType<JsonObject>().Select(Shape).ToList()), null);
 				var changes = r.Set is null ? body as JsonObject : Settings(body as JsonObject ?? new JsonObject());
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
 				var updated = Update(r.Collection, Match, changes);

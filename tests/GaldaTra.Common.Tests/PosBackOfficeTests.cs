@@ -42,6 +42,25 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task A_printer_added_in_its_dialog_is_listed_and_a_search_shows_only_its_matches()
+    {
+        var (host, page) = await Shows<Printers>("Receipt Printer");
+        await using var _ = host;
+        // The scroll sentinel below the grid comes into view twice, past the one page there is.
+        await page.InvokeAsync(page.Instance.GetNextSet);
+        await page.InvokeAsync(page.Instance.GetNextSet);
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Add New Printer").Click();
+        page.WaitForElement("input[placeholder='Printer Name']", Wait).Input("Bar Printer");
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click();
+        string[] Listed() => page.FindAll("td").Select(c => c.TextContent.Trim()).Where(t => t.EndsWith("Printer")).ToArray();
+        page.WaitForAssertion(() => Assert.Equal(new[] { "Receipt Printer", "Kitchen Printer", "Bar Printer" }, Listed()), Wait);
+
+        page.Instance.pagination.SearchString = "Kitchen";
+        await page.InvokeAsync(page.Instance.HandleSearch);
+        page.WaitForAssertion(() => Assert.Equal(new[] { "Kitchen Printer" }, Listed()), Wait);
+    }
+
+    [Fact]
     public async Task Pos_roles_and_permissions_list_their_seed()
     {
         var (host, _) = await Shows<PosUserRoles>("Cashier", "Supervisor");
@@ -55,6 +74,24 @@ public class PosBackOfficeTests
     {
         var (host, _) = await Shows<PosCustomers>("LC0001", "Sara Ali");
         await using var __ = host;
+    }
+
+    [Fact]
+    public async Task A_new_pos_customer_is_saved_and_listed()
+    {
+        var (host, page) = await Shows<PosCustomers>("LC0001");
+        await using var _ = host;
+        await page.InvokeAsync(page.FindComponent<AddNewCustomer>().Instance.OpenDialog);
+        page.WaitForElement("#CountryListBox", Wait);
+        page.Find("#AddNewCustomer input[placeholder=Name]").Change("Omar Hadi");
+        page.Find("#CountryListBox").Change(page.FindAll("#CountryListBox option").Single(o => o.TextContent == "Saudi Arabia").GetAttribute("value"));
+        page.Find("#AddNewCustomer input[placeholder=Contact]").Change("551112233");
+        page.Find("#AddNewCustomer .Confirm-button").Click();
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Yes"), Wait);
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Yes").Click();
+
+        page.WaitForAssertion(() => Assert.Contains("+966551112233", page.Markup), Wait);
+        Assert.Contains("Omar Hadi", page.Markup);
     }
 
     [Fact]
@@ -109,8 +146,23 @@ public class PosBackOfficeTests
     [Fact]
     public async Task Sales_report_shows_its_report_tabs()
     {
-        var (host, _) = await Shows<InvoiceReportsPage>("Invoice Details (Basic)", "Invoice Details (Advanced)", "X Report");
+        var (host, page) = await Shows<InvoiceReportsPage>("Invoice Details (Basic)", "Invoice Details (Advanced)", "X Report", "Voided Items Report");
         await using var __ = host;
+        var nav = host.Get<NavigationManager>();
+        page.FindAll("button").First(b => b.TextContent.Trim() == "X Report").Click();
+        page.WaitForAssertion(() => Assert.Contains("Report Of Specific Week", page.Markup), Wait);
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Z Report").Click();
+        page.WaitForAssertion(() => Assert.Contains("Print Z Report", page.Markup), Wait);
+        Assert.DoesNotContain("/404", nav.Uri);
+    }
+
+    [Fact]
+    public async Task A_shift_opens_its_add_user_dialog()
+    {
+        var (host, page) = await Shows<Shift>(p => p.Add(c => c.Id, 1), "Funds Reconciliation Pending");
+        await using var _ = host;
+        await page.InvokeAsync(page.Instance.HandleAddClicked);
+        page.WaitForAssertion(() => Assert.Contains("Only employees with POS-related roles can be added here.", page.Markup), Wait);
     }
 
     [Fact]
@@ -151,6 +203,37 @@ public class PosBackOfficeTests
         Assert.Equal(5, report.CashHandoverRecord[1].GainLoss);
         Assert.Equal(-5, report.TotalGainLoss);
         Assert.True(report.ChangeOccured);
+    }
+
+    [Fact]
+    public async Task A_cash_handover_counted_by_notes_is_saved_and_read_back()
+    {
+        var host = await TestHost.SignedIn();
+        await using var _ = host;
+        PosConcilReportUser Open(out IRenderedComponent<PosConcilReportUser> page)
+        {
+            page = host.Context.Render<PosConcilReportUser>(p => p.Add(c => c.Id, 1).Add(c => c.ShiftId, 1).Add(c => c.ShiftUserId, 3));
+            var rendered = page;
+            rendered.WaitForAssertion(() => Assert.Contains("Cash Handover Dashboard", rendered.Markup), Wait);
+            return page.Instance;
+        }
+        var report = Open(out var page);
+        Assert.Equal("1", page.FindComponents<Syncfusion.Blazor.Inputs.SfTextBox>()[0].Instance.Value);
+        await page.InvokeAsync(() =>
+        {
+            report.ShowDenomination(0, 0);
+            foreach (var (note, count) in new[] { (100, 5), (50, 1), (10, 4) })
+                report.MinusorPlusCurrencyCount(report.CashHandoverRecord[0].ActualValueDenomination.Single(d => d.DenominationValue == note), count);
+            report.CashHandoverRecord[1].ActualValue = 50;
+            report.Changehappend(1);
+        });
+        await page.InvokeAsync(report.ConfirmSave);
+        Assert.Equal(2, report.CashHandoverRecord.Count);
+
+        var again = Open(out var reloaded);
+        Assert.True(again.IsEditPage);
+        Assert.Equal(new[] { 590.0, 50.0 }, again.CashHandoverRecord.Select(r => r.ActualValue));
+        Assert.Equal(-10, again.TotalGainLoss);
     }
 
     [Fact]

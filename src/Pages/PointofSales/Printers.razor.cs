@@ -121,14 +121,15 @@ public partial class Printers
     }
     public async Task HandleSearch()
     {
-        // A new search starts again from page 1.
+        // A new search starts again from page 1, in place of the rows shown.
         pagination.PageNumber = 1;
-        await GetPrinters();
+        await GetPrinters(true);
     }
     public async Task GetNextSet()
     {
         // Called when the sentinel below the grid scrolls into view; each call fetches and appends
-        // the next page.
+        // the next page, while the server reports one.
+        if (!metaData.HasNext) return;
         pagination.PageNumber = pagination.PageNumber + 1;
         await GetPrinters();
     }

@@ -347,7 +347,8 @@ namespace Syncfusion.Blazor.Grids
                 await RunAction(args, () => { Insert(args.Data ?? data, index ?? 0); return Task.CompletedTask; });
                 return;
             }
-            var add = new ActionEventArgs<TValue> { RequestType = Action.Add, Data = NewItem(), RowIndex = NewRow };
+            var item = NewItem();
+            var add = new ActionEventArgs<TValue> { RequestType = Action.Add, Data = item, RowData = item, RowIndex = NewRow };
             if (!await ActionBegin(add)) return;
             BeginEditing(NewRow, add.Data, default);
             await ActionComplete(add);

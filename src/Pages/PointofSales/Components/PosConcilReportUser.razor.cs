@@ -459,7 +459,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
                 // An unbound ShiftUser callback means the page stands alone, so it shows
                 // breadcrumbs and Save/Discard. When embedded, it shows a single save-and-close
                 // button that calls FundsSave.
-                if (ShiftUser.Equals(EventCallback<ShiftUserView>.Empty))
+                if (!ShiftUser.HasDelegate)
                 {
                     __builder.OpenElement(10, "div");
                     __builder.AddAttribute(11, "class", "d-flex flex-column gap-1");
@@ -601,7 +601,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
                 __builder.AddContent(90, Translate("Cashier Id:"));
                 __builder.CloseElement();
                 __builder.OpenComponent<SfTextBox>(92);
-                __builder.AddComponentParameter(93, "Value", CashierInfo.Id.ToString());
+                __builder.AddComponentParameter(93, "Value", CashierInfo.UserId.ToString());
                 __builder.AddComponentParameter(94, "Enabled", false);
                 __builder.CloseComponent();
                 __builder.CloseElement();

@@ -80,6 +80,9 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             try
             {
                 IsRender = false;
+                // Until a shift is chosen (Id 0) there is none to load; asking for it leads to the
+                // not-found page.
+                if (Id == 0) return;
                 CurrencyFormat = await shiftService.GetCurrencyFormat();
                 shift = await shiftService.GetShift(Id);
                 // Reached only when both loads succeed; on an exception IsRender stays false and
