@@ -29,13 +29,15 @@
 // IsExcel=true as a base64 workbook (ReportDocuments.cs); one with "pdf": true always answers the PDF.
 // Sources may also be "body:Prop" (the request body's property; an array matches any of its
 // elements), "item:Prop" (the item at hand, in on), "each" (the element at hand, with each) and
-// "now" (the current local time).
+// "now" (the current local time). A "body:" or "last:" source may be a dotted path, as in set
+// ("last:Products.0.ProductUnits"). A query name given more than once gives each of its values.
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
 //   "=TXD-{Id}". A dotted property ("CommentRecord.Id") is written into the nested object.
 // each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
-//   when it is an object); a next step's "last:" still reads the item before.
+//   when it is an object); a next step's "last:" still reads the item before. The then of an entry with
+//   each runs once for each added item, which its "last:" reads.
 // unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
 //   exists.", the value of the last one).
 // join: name -> { collection, on: { their property: source }, select, one, count }, the related
@@ -45,6 +47,7 @@
 //   pairs take the where operators, and a join may hold a without.
 // with / without: { collection, on } keeps only items that have / lack a related item. A join may
 //   hold a with of its own, whose on reads the joined item as "item:" and the answered one as "outer:".
+//   A with or without on answered items is skipped when a request value its on reads is empty.
 // then: further entries run after this one on the same request (until one answers an error);
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
@@ -209,7 +212,7 @@ public class Store
 			var n => n,
 		};
 		var (answer, last) = Run(r, ctx, claim, body, null);
-		foreach (var step in r.Then ?? [])
+		foreach (var step in r.Each is null ? r.Then ?? [] : [])
 		{
 			if (answer is IStatusCodeHttpResult { StatusCode: >= 400 }) break;
 			(answer, last) = Run(step, ctx, claim, body, last);
@@ -221,17 +224,22 @@ public class Store
 	private JsonNode Node(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null) => source switch
 	{
 		_ when source.StartsWith("lookup:") => JsonValue.Create(Lookup(source[7..], ctx, claim, body, item, each, last, outer)),
-		_ when source.StartsWith("last:") => last?[source[5..]],
+		_ when source.StartsWith("last:") => Reach(last, source[5..]),
 		_ when source.StartsWith("outer:") => outer?[source[6..]],
 		_ when source.StartsWith('=') => JsonValue.Create(source[1..]),
 		_ when source.StartsWith("header:") => JsonValue.Create(ctx.Request.Headers[source[7..]].FirstOrDefault()),
 		_ when source.StartsWith("claim:") => JsonValue.Create(claim(ctx, source[6..]) ?? throw new UnauthorizedAccessException()),
-		_ when source.StartsWith("body:") => body is JsonObject b ? b[char.ToUpperInvariant(source[5]) + source[6..]] : null,
+		_ when source.StartsWith("body:") => body is JsonObject b ? Reach(b, char.ToUpperInvariant(source[5]) + source[6..]) : null,
 		_ when source.StartsWith("item:") => item?[source[5..]],
 		"each" => each,
 		"now" => JsonValue.Create(DateTime.Now.ToString("s", CultureInfo.InvariantCulture)),
+		_ when !ctx.Request.RouteValues.ContainsKey(source) && ctx.Request.Query[source].Count > 1 => new JsonArray(ctx.Request.Query[source].Select(q => (JsonNode)JsonValue.Create(q)).ToArray()),
 		_ => JsonValue.Create(ctx.Request.RouteValues.TryGetValue(source, out var v) ? Uri.UnescapeDataString(v?.ToString() ?? "") : ctx.Request.Query[source].FirstOrDefault()),
 	};
+
+	/// <summary>The node at a property or a dotted path ("Products.0.ProductUnits"), through objects and, by index, arrays.</summary>
+	private static JsonNode Reach(JsonObject item, string path) => path.Split('.').Aggregate((JsonNode)item,
+		(node, part) => node is JsonArray a && int.TryParse(part, out var i) ? (i < a.Count ? a[i] : null) : (node as JsonObject)?[part]);
 
 	/// <summary>The values a source gives as text: each element of an array, none when it is missing or empty.</summary>
 	private List<string> Values(string source, HttpContext ctx, Func<HttpContext, string, string> claim, JsonNode body, JsonObject item = null, JsonNode each = null, JsonObject last = null, JsonObject outer = null)
@@ -278,9 +286,12 @@ public class Store
 			else if (r.Action is "get" or "update" or "delete") return (Results.NotFound(), null);
 			else if (r.Action == "add") return (Results.NoContent(), null);
 		}
+		// A with or without whose on reads an empty request value is skipped, as an empty where value is.
+		JoinEntry Asked(JoinEntry j) => j?.On.Values.All(s => Regex.IsMatch(s, "^(item|outer|lookup):") || Values(s, ctx, claim, body, last: last).Count > 0) == true ? j : null;
+		var (having, lacking) = (Asked(r.With), Asked(r.Without));
 		bool Match(JsonObject item) => filters.All(f => f.Values.Any(v => Meets(item, f.Property, v)))
-			&& (r.With is null || Related(r.With, item, ctx, claim, body).Count > 0)
-			&& (r.Without is null || Related(r.Without, item, ctx, claim, body).Count == 0);
+			&& (having is null || Related(having, item, ctx, claim, body).Count > 0)
+			&& (lacking is null || Related(lacking, item, ctx, claim, body).Count == 0);
 		JsonObject Shape(JsonObject item)
 		{
 			foreach (var (path, j) in r.Join ?? [])
@@ -343,7 +354,10 @@ public class Store
 				{
 					var items = (Node(r.Each, ctx, claim, body, last: last) as JsonArray ?? []).Select(e => Shape(Fill(e is JsonObject o ? (JsonObject)o.DeepClone() : new JsonObject(), e))).ToList();
 					if (items.Select(Added).FirstOrDefault(a => a is not null) is { } refusedOne) return (refusedOne, null);
-					return (Answer(r, items.Select(i => Shape(Add(r.Collection, i))).ToList()), last);
+					var each = items.Select(i => Shape(Add(r.Collection, i))).ToList();
+					foreach (var made in r.Then is null ? [] : each)
+						foreach (var step in r.Then) Run(step, ctx, claim, body, made);
+					return (Answer(r, each), last);
 				}
 				if (body is JsonArray many)
 					return (Answer(r, many.Select(n => Shape(Add(r.Collection, Shape(Fill((JsonObject)n!.DeepClone()))))).ToList()), null);

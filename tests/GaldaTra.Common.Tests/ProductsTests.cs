@@ -1,7 +1,6 @@
 using AngleSharp.Dom;
 using Blazored.Toast.Services;
 using Bunit;
-using Bunit.Rendering;
 using EldeLin.Blazor.Shared.Services.InventoryServices.ProductSetups;
 using GaldaTra.Common.Components.ProductComponents;
 using GaldaTra.Common.Pages.Products;
@@ -52,15 +51,11 @@ public class ProductsTests
     private static IElement Button<T>(IRenderedComponent<T> page, string text, string within = "") where T : IComponent =>
         page.FindAll($"{within} button").First(b => b.TextContent.Trim() == text);
 
-    /// <summary>Waits for the element, then acts on it, finding it again when a render replaced it first.</summary>
+    /// <summary>Waits for the element, then finds it again and acts on it on the renderer's thread, so that no render replaces it in between.</summary>
     private static void On<T>(IRenderedComponent<T> page, Func<IElement> find, Action<IElement> act) where T : IComponent
     {
         page.WaitForAssertion(() => find(), Wait);
-        for (var i = 0; ; i++)
-        {
-            try { act(find()); return; }
-            catch (UnknownEventHandlerIdException) when (i < 10) { }
-        }
+        page.InvokeAsync(() => act(find())).GetAwaiter().GetResult();
     }
 
     private static void Click<T>(IRenderedComponent<T> page, Func<IElement> find) where T : IComponent => On(page, find, e => e.Click());
@@ -143,14 +138,17 @@ public class ProductsTests
     }
 
     [Fact]
-    public async Task Tags_refuse_a_repeated_name_and_keep_a_tag_that_products_use()
+    public async Task Tags_refuse_an_empty_or_repeated_name_and_keep_a_tag_that_products_use()
     {
         await using var host = await TestHost.SignedIn();
         var toasts = Toasts(host);
         var page = host.Context.Render<Tags>();
         page.WaitForAssertion(() => Assert.Contains("Imported", page.Markup), Wait);
 
-        NewTag(page, "sale");
+        NewTag(page, "");
+        page.WaitForAssertion(() => Assert.Contains("This field is required.", page.Find("tr.e-editedrow").TextContent), Wait);
+        Change(page, () => page.Find("tr.e-editedrow input[name=TagName]"), "sale");
+        Click(page, () => page.Find("tr.e-editedrow button[title=Save]"));
         page.WaitForAssertion(() => Assert.Contains("Already Exists", toasts()), Wait);
         Assert.DoesNotContain(host.Sent, r => r.RequestUri!.AbsolutePath.StartsWith("/api/Tags/NewTag"));
         Click(page, () => page.Find("tr.e-editedrow button[title=Cancel]"));
@@ -161,7 +159,7 @@ public class ProductsTests
     }
 
     [Fact]
-    public async Task Product_tags_add_a_tag_to_a_product()
+    public async Task Product_tags_add_a_tag_to_a_product_and_its_link_lists_the_product()
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<ProductTags>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Perms, new Dictionary<string, string> { ["EDIT"] = "EDIT" }));
@@ -173,6 +171,10 @@ public class ProductsTests
         page.WaitForAssertion(() => Assert.Equal(["New", "Imported"], page.FindAll(".tag a").Select(a => a.TextContent)), Wait);
 
         Assert.Contains(await host.Get<TagsService>().GetProductTags(2), t => t.TagName == "Imported");
+
+        var byTag = host.Context.Render<ProductsListComp>(p => p.Add(c => c.Tag, "Imported"));
+        byTag.WaitForAssertion(() => Assert.Contains("6281001000028", byTag.Markup), Wait);
+        Assert.DoesNotContain("6281001000011", byTag.Markup);
     }
 
     /// <summary>The print button beside the number of labels (the one with the icon alone).</summary>
@@ -180,7 +182,7 @@ public class ProductsTests
         page.FindAll("button").First(b => b.QuerySelector(".e-print") != null && b.TextContent.Trim() == "");
 
     [Fact]
-    public async Task Barcode_printing_sends_the_label_of_the_barcode_to_the_connected_printer()
+    public async Task Barcode_printing_sends_the_label_of_the_barcode_to_the_connected_or_the_picked_printer()
     {
         await using var host = await TestHost.SignedIn();
         var page = Printing(host);
@@ -189,6 +191,11 @@ public class ProductsTests
 
         page.WaitForAssertion(() => Assert.Contains(host.Context.JSInterop.Invocations["console.log"],
             i => ((string)i.Arguments[0]!).Contains("to Label printer") && ((string)i.Arguments[0]!).EndsWith("^FD6281001000011^FS^PQ1^XZ")), Wait);
+
+        Click(page, () => page.Find("#btn"));
+        Pick(page, "Office printer", "[role=tooltip]");
+        Click(page, () => PrintButton(page));
+        page.WaitForAssertion(() => Assert.Contains(host.Context.JSInterop.Invocations["console.log"], i => ((string)i.Arguments[0]!).Contains("to Office printer")), Wait);
     }
 
     [Fact]
@@ -199,6 +206,8 @@ public class ProductsTests
 
         Change(page, () => page.Find("input"), "6281001000011");
         page.WaitForAssertion(() => Assert.Equal(1, Sent(host, "GET", "/api/Product/CheckBarcodeExist/6281001000011")), Wait);
+        page.WaitForAssertion(() => Assert.Equal("Barcode Already Exists", page.Find("[role=tooltip]").TextContent), Wait);
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll("[role=tooltip]")), Wait);
         Assert.True(await page.InvokeAsync(page.Instance.IsDuplicateBarcode));
 
         Change(page, () => page.Find("input"), "6281000099999");
@@ -212,7 +221,7 @@ public class ProductsTests
         var page = host.Context.Render<BarcodeValidationComponent>();
 
         Change(page, () => page.Find("input"), "628100#");
-        page.WaitForAssertion(() => Assert.Equal("English Letters and Numbers Only", page.Find(".e-tooltip").GetAttribute("title")), Wait);
+        page.WaitForAssertion(() => Assert.Equal("English Letters and Numbers Only", page.Find("[role=tooltip]").TextContent), Wait);
 
         Change(page, () => page.Find("input"), "123");
         Assert.False(await page.InvokeAsync(page.Instance.IsDuplicateBarcode));
@@ -236,8 +245,22 @@ public class ProductsTests
         Assert.DoesNotContain("6281001000028", byTag.Markup);
     }
 
+    /// <summary>Fills the create dialog's required fields, the main unit's barcode and its retail price.</summary>
+    private static void FillNewProduct(IRenderedComponent<ProductsListComp> page, string name, string barcode, string price)
+    {
+        Pick(page, "BV - Beverages", ".e-dialog");
+        Pick(page, "WA - Water", ".e-dialog");
+        On(page, () => page.Find(".e-dialog input[placeholder='Select a Name']"), e => e.Input(name));
+        Pick(page, "Count", ".e-dialog");
+        Change(page, () => page.Find(".e-dialog input[placeholder^='Barcodes with less']"), barcode);
+        Change(page, () => page.FindAll(".e-dialog input[inputmode=decimal]")[1], price);
+    }
+
+    private static void ShowsCard<T>(IRenderedComponent<T> page, params string[] texts) where T : IComponent =>
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(".product-card"), c => texts.All(c.TextContent.Contains)), Wait);
+
     [Fact]
-    public async Task Create_product_saves_the_product_with_its_barcode_and_opens_its_details()
+    public async Task Create_product_saves_the_product_with_its_barcode_and_price_and_refuses_its_barcode_to_the_next()
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<ProductsListComp>();
@@ -245,11 +268,7 @@ public class ProductsTests
         Click(page, () => Button(page, "Save", ".e-dialog"));
         page.WaitForAssertion(() => Assert.Contains("All Fields With (*) Are Required", page.Find(".e-dialog").TextContent), Wait);
 
-        Pick(page, "BV - Beverages", ".e-dialog");
-        Pick(page, "WA - Water", ".e-dialog");
-        On(page, () => page.Find(".e-dialog input[placeholder='Select a Name']"), e => e.Input("Sparkling Water 330ml"));
-        Pick(page, "Count", ".e-dialog");
-        Change(page, () => page.Find(".e-dialog input[placeholder^='Barcodes with less']"), "6281001000011");
+        FillNewProduct(page, "Sparkling Water 330ml", "6281001000011", "3.75");
         Click(page, () => Button(page, "Save", ".e-dialog"));
         page.WaitForAssertion(() => Assert.Contains("[6281001000011] Barcode Already Exists", page.Find("[role=tooltip]").TextContent), Wait);
         Assert.Equal(0, Sent(host, "POST", "/api/Product/CreateProduct"));
@@ -257,8 +276,66 @@ public class ProductsTests
         Change(page, () => page.Find(".e-dialog input[placeholder^='Barcodes with less']"), "6281001000110");
         Click(page, () => Button(page, "Save", ".e-dialog"));
         page.WaitForAssertion(() => Assert.EndsWith("/BO/Products/4", host.Get<NavigationManager>().Uri), Wait);
-        var created = await host.Get<ProductsService>().GetProductsDetails(4);
-        Assert.Equal("Sparkling Water 330ml", created.ProductTitle);
+
+        // A second product may not take the first one's barcode; with a barcode of its own it is saved apart.
+        Click(page, () => Button(page, "Create Product"));
+        FillNewProduct(page, "Still Water 330ml", "6281001000110", "2.5");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.Contains("[6281001000110] Barcode Already Exists", page.Find("[role=tooltip]").TextContent), Wait);
+        Change(page, () => page.Find(".e-dialog input[placeholder^='Barcodes with less']"), "6281001000127");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/Products/5", host.Get<NavigationManager>().Uri), Wait);
+
+        foreach (var (id, name, barcode, price) in new[] { (4, "Sparkling Water 330ml", "6281001000110", 3.75m), (5, "Still Water 330ml", "6281001000127", 2.5m) })
+        {
+            var unit = Assert.Single((await host.Get<ProductsService>().GetProductsDetails(id)).Products![0].ProductUnits!);
+            Assert.Equal((barcode, price), (Assert.Single(unit.ProductBarcodes!).Barcode, Assert.Single(unit.ProductRetails!).Retail));
+            ShowsCard(host.Context.Render<ProductsListComp>(), name, barcode, price.ToString("N2"));
+        }
+
+        // Quick search opens the new product's card with its unit's price and barcode.
+        var search = host.Context.Render<ProductQuickSearch>();
+        On(search, () => search.FindAll(".product-card").First(c => c.TextContent.Contains("Still Water 330ml")).QuerySelector(".card-inner")!, e => e.Click());
+        search.WaitForAssertion(() => Assert.Contains("P-5", search.Find(".e-dialog").TextContent), Wait);
+        Assert.Contains("2.5", search.Find(".e-dialog #retails").TextContent);
+        Assert.Contains("6281001000127", search.Find(".e-dialog #barcodes").TextContent);
+    }
+
+    /// <summary>The edit button of the retail row that shows the price.</summary>
+    private static IElement EditRetail(IRenderedComponent<ProductMasterDetailsPage> page, string price) =>
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Retail") && r.QuerySelectorAll("td").Any(td => td.TextContent.Trim() == price)).QuerySelector("button[title=Edit]")!;
+
+    private static void SupplierRow(IRenderedComponent<ProductMasterDetailsPage> page, string supplier, string reference) =>
+        Assert.Contains(page.FindAll("tr.e-row"), r => r.TextContent.Contains(supplier) && r.TextContent.Contains(reference));
+
+    [Fact]
+    public async Task Product_details_keep_a_changed_price_and_a_new_supplier_reference_after_a_reload()
+    {
+        await using var host = await TestHost.SignedIn();
+        // The page is used once it shows both units' barcodes, the last it reads.
+        IRenderedComponent<ProductMasterDetailsPage> Open()
+        {
+            var page = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Product, 2));
+            page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("button").Count(b => b.TextContent.Trim() == "Connect Printer")), Wait);
+            return page;
+        }
+        var page = Open();
+        Click(page, () => EditRetail(page, "7.5"));
+        Change(page, () => page.FindAll(".e-dialog").First(d => d.TextContent.Contains("Retail Price")).QuerySelector("input[inputmode=decimal]")!, "8.25");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => EditRetail(page, "8.25"), Wait);
+
+        Click(page, () => page.FindAll("button[role=tab]").First(b => b.TextContent == "Suppliers"));
+        Click(page, () => Button(page, "New Reference"));
+        Pick(page, "Gulf Foods Trading", ".e-dialog");
+        Change(page, () => page.Find(".e-dialog input[placeholder='Product Reference']"), "GF-OJ1");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => SupplierRow(page, "Gulf Foods Trading", "GF-OJ1"), Wait);
+
+        var reloaded = Open();
+        reloaded.WaitForAssertion(() => EditRetail(reloaded, "8.25"), Wait);
+        Click(reloaded, () => reloaded.FindAll("button[role=tab]").First(b => b.TextContent == "Suppliers"));
+        reloaded.WaitForAssertion(() => SupplierRow(reloaded, "Gulf Foods Trading", "GF-OJ1"), Wait);
     }
 
     [Fact]

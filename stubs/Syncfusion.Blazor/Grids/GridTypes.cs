@@ -222,6 +222,20 @@ namespace Syncfusion.Blazor.Grids
         public bool Email { get; set; }
         public bool Number { get; set; }
         public Dictionary<string, object> Messages { get; set; }
+
+        /// <summary>The message for a value that breaks a rule; null when it keeps them all (an empty value only breaks Required).</summary>
+        internal string Check(object value)
+        {
+            var text = Data.DataOperations.Text(value) ?? "";
+            if (string.IsNullOrWhiteSpace(text)) return Required ? "This field is required." : null;
+            if (text.Length < MinLength) return $"Please enter at least {MinLength} characters.";
+            if (text.Length > MaxLength) return $"Please enter no more than {MaxLength} characters.";
+            var isNumber = double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var number);
+            if (Number && !isNumber) return "Please enter a valid number.";
+            if (isNumber && number < Min) return $"Please enter a value greater than or equal to {Min}.";
+            if (isNumber && number > Max) return $"Please enter a value less than or equal to {Max}.";
+            return null;
+        }
     }
 
     /// <summary>What a footer aggregate template gets: each aggregate of its column, as text.</summary>

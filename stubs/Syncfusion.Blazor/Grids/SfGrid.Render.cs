@@ -387,6 +387,14 @@ namespace Syncfusion.Blazor.Grids
                     rb.OpenElement(217, "td");
                     if (c.Commands.Count > 0) RenderCommands(rb, c, i, true);
                     else RenderEditor(rb, c, _editRow, false);
+                    // A broken validation rule shows its message under the field's editor.
+                    foreach (var message in c.Field == null ? [] : _editContext?.GetValidationMessages(new FieldIdentifier(_editRow, c.Field)) ?? [])
+                    {
+                        rb.OpenElement(218, "label");
+                        rb.AddAttribute(219, "class", "e-error");
+                        rb.AddContent(220, message);
+                        rb.CloseElement();
+                    }
                     rb.CloseElement();
                 }
             }));

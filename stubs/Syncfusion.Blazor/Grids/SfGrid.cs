@@ -471,6 +471,22 @@ namespace Syncfusion.Blazor.Grids
             _editOriginal = original;
             _editContext = row == null ? null : new EditContext(row);
             if (_editContext != null) _editContext.EnableDataAnnotationsValidation(Services);
+            if (_editContext != null) CheckColumnRules(_editContext);
+        }
+
+        /// <summary>Holds the row being edited to its columns' validation rules: all on save, one as its field changes.</summary>
+        private void CheckColumnRules(EditContext context)
+        {
+            var messages = new ValidationMessageStore(context);
+            void Check(GridColumn c)
+            {
+                var field = new FieldIdentifier(context.Model, c.Field);
+                messages.Clear(field);
+                if (c.ValidationRules.Check(DataOperations.GetValue(context.Model, c.Field)) is { } message) messages.Add(field, message);
+            }
+            var ruled = Leaves.Where(c => c.Field != null && c.ValidationRules != null).ToList();
+            context.OnValidationRequested += (_, _) => ruled.ForEach(Check);
+            context.OnFieldChanged += (_, e) => ruled.Where(c => c.Field == e.FieldIdentifier.FieldName).ToList().ForEach(Check);
         }
 
         private void StopEditing()

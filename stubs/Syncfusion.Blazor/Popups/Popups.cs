@@ -194,7 +194,11 @@ namespace Syncfusion.Blazor.Popups
         }
     }
 
-    /// <summary>A tooltip: its content shows as the title of what it wraps, and in a box while opened.</summary>
+    /// <summary>
+    /// A tooltip: its content shows in a box while opened, by code (OpensOn "Custom"), by a click on
+    /// what it wraps (OpensOn "Click", a second click closes it), or else as the title of what it
+    /// wraps. CloseAsync closes it once the CloseDelay (ms) has passed, unless it was opened again.
+    /// </summary>
     public class SfTooltip : SfBaseComponent
     {
         [Parameter] public RenderFragment ChildContent { get; set; }
@@ -206,20 +210,33 @@ namespace Syncfusion.Blazor.Popups
         [Parameter] public double CloseDelay { get; set; }
 
         private bool _open;
+        private int _opened;
 
-        public Task OpenAsync(object element = null, object animation = null) { _open = true; StateHasChanged(); return Task.CompletedTask; }
-        public Task CloseAsync(object animation = null) { _open = false; StateHasChanged(); return Task.CompletedTask; }
+        public Task OpenAsync(object element = null, object animation = null) { _opened++; _open = true; StateHasChanged(); return Task.CompletedTask; }
+
+        public Task CloseAsync(object animation = null)
+        {
+            var opened = _opened;
+            if (CloseDelay <= 0) Close();
+            else _ = Task.Delay(TimeSpan.FromMilliseconds(CloseDelay)).ContinueWith(_ => InvokeAsync(() => { if (opened == _opened) Close(); }));
+            return Task.CompletedTask;
+        }
+
+        private void Close() { _open = false; StateHasChanged(); }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             OpenRoot(b, "div", "e-tooltip");
-            if (Content != null) b.AddAttribute(10, "title", Content);
+            if (Content != null && OpensOn is not ("Custom" or "Click")) b.AddAttribute(10, "title", Content);
+            if (OpensOn == "Click") b.AddAttribute(17, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => _open ? CloseAsync() : OpenAsync()));
             b.AddContent(11, ChildContent);
-            if (_open)
+            // A tooltip with nothing to show shows no box.
+            if (_open && (Content != null || ContentTemplate != null))
             {
                 b.OpenElement(12, "div");
                 b.AddAttribute(13, "class", $"e-tooltip-wrap e-popup e-{Position.ToString().ToLowerInvariant()}");
                 b.AddAttribute(14, "role", "tooltip");
+                b.AddEventStopPropagationAttribute(18, "onclick", true);
                 if (ContentTemplate != null) b.AddContent(15, ContentTemplate);
                 else b.AddContent(16, Content);
                 b.CloseElement();
