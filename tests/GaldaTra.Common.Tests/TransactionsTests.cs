@@ -206,6 +206,20 @@ public class TransactionsTests
     }
 
     [Fact]
+    public async Task F9_on_a_line_opens_the_product_search_and_a_picked_product_fills_the_line()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<GoodsRecievedNote>();
+        Partner(host, page, "Aqua Springs Co.");
+        AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
+
+        page.Find("#ProductCode_1").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "F9" });
+        page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Find(".e-dialog").TextContent), Wait);
+        page.FindAll(".e-dialog tr.e-row").First(r => r.TextContent.Contains("P-1002")).QuerySelector("td")!.DoubleClick();
+        page.WaitForAssertion(() => Assert.Equal("P-1002", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
+    }
+
+    [Fact]
     public async Task Goods_received_note_takes_a_supplier_and_lines_by_code_and_saves_them()
     {
         await using var host = await SignedIn();

@@ -38,6 +38,8 @@ public partial class SearchProductComponent : ComponentBase
 		// Clears results from the last opening so the grid starts empty.
 		SearchedProducts = null;
 		Show = true;
+		// Called by the pages that hold it, whose own render leaves this component as it was.
+		StateHasChanged();
 	}
 
 	public void Close()
