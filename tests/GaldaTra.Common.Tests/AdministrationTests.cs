@@ -141,6 +141,8 @@ public class AdministrationTests
     {
         var (host, app) = await Open("/BO/UOM");
         await using var _ = host;
+        // The page takes a new unit's type from the category's units, once they are loaded.
+        app.WaitForAssertion(() => Assert.Contains("BX12", app.Find("#UnitItem").TextContent), Wait);
         foreach (var (name, code) in new[] { ("Pack of 6", "PK6"), ("Half dozen", "HD6") })
         {
             Fill(app, ".e-dialog #UnitRatio", () => Click(app, "Add", "#UnitItem"), () =>
