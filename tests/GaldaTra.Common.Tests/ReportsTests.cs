@@ -23,6 +23,13 @@ public class ReportsTests
         return found;
     }
 
+    /// <summary>Changes the element once it is there, found and changed in one step (the page renders again as it loads).</summary>
+    private static Task Change<T>(IRenderedComponent<T> page, string selector, string value) where T : IComponent
+    {
+        page.WaitForElement(selector);
+        return page.InvokeAsync(() => page.Find(selector).Change(value));
+    }
+
     private static IElement Button<T>(IRenderedComponent<T> page, string text) where T : IComponent => Element(page, "button", text);
 
     private static IElement Row<T>(IRenderedComponent<T> page, string text) where T : IComponent => Element(page, "td.e-rowcell", text);
@@ -50,7 +57,7 @@ public class ReportsTests
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
-        page.WaitForElement("input.e-start-date").Change("2025-01-01");
+        await Change(page, "input.e-start-date", "2025-01-01");
         Filter(page, host, $"&DateFrom={new DateTime(2025, 1, 1)}&");
         page.WaitForAssertion(() => Assert.Contains("Potato Chips", page.Markup));
 
@@ -66,8 +73,9 @@ public class ReportsTests
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
-        page.WaitForElement("input.e-start-date").Change("2025-01-01");
-        Element(page, ".e-multiselect select option", "City Branch").ParentElement!.Change("1");
+        await Change(page, "input.e-start-date", "2025-01-01");
+        Element(page, ".e-multiselect select option", "City Branch");
+        await page.InvokeAsync(() => page.FindAll(".e-multiselect select option").First(o => o.TextContent.Trim() == "City Branch").ParentElement!.Change("1"));
         Filter(page, host, "&Locations=2&");
 
         page.WaitForAssertion(() => Assert.True(page.Markup.Contains("Fresh Milk 1L") && !page.Markup.Contains("Potato Chips")));
