@@ -207,6 +207,9 @@ namespace GaldaTra.Common.Helper
         private DotNetObjectReference<NetworkStatusHelper> _dotNetObjectReference;
         private bool _isNavigating;  // Flag to prevent duplicate redirects
         private bool _wasOffline;  // Flag to prevent duplicate redirects
+        // The layouts share this one instance, and a new layout starts it before the old one is
+        // disposed: only the last layout to go removes the listener.
+        private int _layouts;
 
 
 
@@ -218,6 +221,7 @@ namespace GaldaTra.Common.Helper
 
         public async Task InitializeAsync(bool isRedirectionRequired = true)
         {
+            _layouts++;
             RequireRedirection = isRedirectionRequired;
             // The reference lets the script call UpdateNetworkStatus and must stay alive until
             // DisposeAsync removes the listener.
@@ -285,7 +289,8 @@ namespace GaldaTra.Common.Helper
         public async ValueTask DisposeAsync()
         {
             GC.SuppressFinalize(this);
-            if (_dotNetObjectReference != null)
+            _layouts = Math.Max(_layouts - 1, 0);
+            if (_layouts == 0 && _dotNetObjectReference != null)
             {
                 Console.WriteLine("DISPOSING Network Status Listener!!!");
                 // The listener is removed in JavaScript before the reference is disposed, so the

@@ -468,7 +468,7 @@ public class Store
 	}
 
 	/// <summary>The client posts camelCase names; the store keeps the seed files' PascalCase.</summary>
-	private static JsonObject Pascal(JsonObject item) =>
+	internal static JsonObject Pascal(JsonObject item) =>
 		new(item.Select(p => KeyValuePair.Create(char.ToUpperInvariant(p.Key[0]) + p.Key[1..], p.Value?.DeepClone())), Options);
 
 	private static IResult Paged(RouteEntry r, IQueryCollection query, List<JsonObject> items, Func<JsonObject, JsonObject> shape)

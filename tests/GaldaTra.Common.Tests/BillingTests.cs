@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.JSInterop;
 using SoldaRa.PointOfSale.Data;
 using SoldaRa.PointOfSale.DataSqliteWasmHelper.Interface;
 using SoldaRa.PointOfSale.ViewModels;
@@ -13,6 +14,7 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Services.BillingServices;
+using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Tests;
 
@@ -41,6 +43,7 @@ public class BillingTests
     {
         var (host, _) = await Till();
         await host.Get<BillingAuthService>().CreateUserShift(new NewUserShiftView { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, CompanyId = 1, OpeningBalance = 500 });
+        host.Get<NavigationManager>().NavigateTo("/POS/Billing");
         var cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
         cut.WaitForElement("#Barcode-line", Wait);
         return (host, cut, cut.WaitForComponent<PosPageMin>(Wait).Instance, host.Context.JSInterop);
@@ -104,7 +107,7 @@ public class BillingTests
         cut.WaitForAssertion(() =>
         {
             using var db = store.CreateDbContextAsync().Result;
-            Assert.Equal((2, 30m), (db.Invoices.Single().StatusId, db.InvoicePayments.Sum(p => p.Amount)));
+            Assert.Equal((2, 20.70m, 9.30m), (db.Invoices.Single().StatusId, db.InvoicePayments.Sum(p => p.Amount), db.InvoicePayments.Sum(p => p.ExtraAmount)));
         }, Wait);
     }
 
@@ -223,11 +226,45 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Contains("already used", page.ErrorMessage), Wait);
     }
 
+    /// <summary>What the stand-in server holds, read as the signed-in user.</summary>
+    private static Task<T> Read<T>(TestHost host, string route) => host.Get<HttpClient>().GetFromJsonAsync<T>(route);
+
     [Fact]
-    public async Task Ending_the_shift_is_refused_offline_and_online_opens_the_cash_handover_whose_counts_give_the_difference()
+    public async Task A_sale_left_midway_is_taken_up_on_re_entry_and_the_shift_ends_with_its_own_statement()
     {
         var (host, cut, page, _) = await OpenBilling();
         await using var _ = host;
+        Scan(cut, "6281000000011");
+        cut.WaitForAssertion(() => Assert.Equal(2.30m, page.Total), Wait);
+        Scan(cut, "3*6281000000028");
+        cut.WaitForAssertion(() => Assert.Equal(29.90m, page.Total), Wait);
+
+        // Leaving billing and signing in to the till again brings the open invoice back from the server.
+        var nav = host.Get<NavigationManager>();
+        Press(cut, "EXIT");
+        cut.WaitForAssertion(() => Assert.Equal(nav.BaseUri, nav.Uri), Wait);
+        await host.Context.DisposeComponentsAsync();
+        await host.Get<BillingAuthService>().Login(new userAuth { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS" });
+        nav.NavigateTo("/POS/Billing");
+        cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
+        page = cut.WaitForComponent<PosPageMin>(Wait).Instance;
+        cut.WaitForAssertion(() => Assert.Equal((2, 29.90m), (page.PosInvoice.InvoiceDetails.Count, page.Total)), Wait);
+        Scan(cut, "9999999999999");
+        cut.WaitForAssertion(() => Assert.Contains("could not be found", page.ErrorMessage), Wait);
+        Assert.EndsWith("/POS/Billing", nav.Uri);
+        Scan(cut, "");
+        Press(cut, "PAY");
+        Type(cut, "#Amount-line", "10");
+        Press(cut, "Card");
+        cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoicePayments), Wait);
+        Type(cut, "#Amount-line", "50");
+        Press(cut, "Cash");
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
+        var (shiftUserId, _) = await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync();
+        var sold = Assert.Single(await Read<List<InvoiceHeaderViewModel>>(host, $"api/PosInvoices/GetAllInvoices/{shiftUserId}"));
+        Assert.Equal((2, page.PosInvoice.Barcode, 2, 30.10m), (sold.StatusId, sold.Barcode, sold.InvoiceDetails.Count, sold.InvoicePayments.Sum(p => p.ExtraAmount)));
+
+        // Ending the shift is refused offline; online the cash handover counts the drawer against the shift's own statement.
         Offline(host);
         Press(cut, "OPTIONS");
         Press(cut, "Print X Report");
@@ -236,35 +273,59 @@ public class BillingTests
         Scan(cut, "");
         Press(cut, "Print X Report");
         Press(cut, "Yes");
-        var handover = cut.WaitForComponent<BillingCashHandover>(Wait);
-        cut.WaitForAssertion(() => Assert.True(handover.Instance.IsRender), Wait);
-        var rows = handover.Instance.CashHandoverRecord;
-        cut.WaitForAssertion(() => Assert.Equal(new[] { 100d, 50d, 10d, 1d }, rows[0].ActualValueDenomination.Select(d => d.DenominationValue)), Wait);
+        var handover = cut.WaitForComponent<BillingCashHandover>(Wait).Instance;
+        cut.WaitForAssertion(() => Assert.True(handover.IsRender), Wait);
+        var rows = handover.CashHandoverRecord;
+        Assert.Equal(new[] { (1, 519.90d), (2, 10d) }, rows.Select(r => ((int)r.PaymentTypeId, r.BookValue)));
+        Assert.Equal((19.90d, 500d), (handover.ConcilReportData.Cash, handover.ConcilReportData.OpeningBalance));
         await cut.InvokeAsync(() =>
         {
-            handover.Instance.ShowDenomination(1, 0);
+            handover.ShowDenomination(1, 0);
             rows[0].ActualValueDenomination[0].Count = 5;
-            rows[0].ActualValueDenomination[2].Count = 9;
-            handover.Instance.CountDenomination();
-            rows[1].ActualValue = 45;
-            handover.Instance.Changehappend(1);
+            rows[0].ActualValueDenomination[2].Count = 2;
+            handover.CountDenomination();
         });
-        cut.WaitForAssertion(() => Assert.Equal(590d, rows[0].ActualValue), Wait);
-        Assert.Equal(-10d, rows[0].GainLoss);
-        Assert.Equal(-15d, handover.Instance.TotalGainLoss);
+        Assert.Equal((520d, 0.10d), (rows[0].ActualValue, Math.Round(rows[0].GainLoss, 2)));
+        // A key typed in the handover reaches the billing screen too, which redraws it.
+        Fire(() => cut.Find("#MainScreen").KeyDown(new KeyboardEventArgs { Key = "Tab", Code = "Tab" }));
+        Assert.Single(host.Sent, r => r.RequestUri.AbsolutePath == "/api/PosReports/GetUserFundsReconciliation");
+        await cut.InvokeAsync(handover.FundsSave);
+        await cut.InvokeAsync(() => handover.ShowBreakdownReport = false);
+        cut.WaitForState(() => page.ShowPDFDialog, Wait);
+        await cut.InvokeAsync(() => page.ShowPDFDialog = false);
+        cut.WaitForAssertion(() => Assert.Contains(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri.AbsolutePath == "/api/Shifts/EndShift"), Wait);
+        // The PUT is recorded as it goes out: its answer is awaited here, off the renderer.
+        var status = 0;
+        for (var tries = 0; tries < 60 && (status = (await Read<ShiftUserView>(host, $"api/Shifts/1/{sold.ShiftId}/{shiftUserId}")).StatusId) != 3; tries++) await Task.Delay(500);
+        Assert.Equal(3, status);
+        var handedOver = await Read<List<UserReconciliation>>(host, $"api/PosReports/GetUserFundsReconciliation?ShiftId={sold.ShiftId}&UserId=1&ShiftUserId={shiftUserId}");
+        Assert.Equal(new[] { 520d, 0d }, handedOver.Select(r => r.ActualValue));
     }
 
     [Fact]
     public async Task A_lost_connection_sends_the_cashier_to_the_offline_page_and_back_when_it_returns()
     {
-        await using var host = new TestHost();
-        var network = host.Get<NetworkStatusHelper>();
+        await using var host = await TestHost.SignedIn();
         var nav = host.Get<NavigationManager>();
-        await network.UpdateNetworkStatus(false);
-        Assert.EndsWith("/Offline", nav.Uri);
-        var page = host.Context.Render<OfflinePage>();
-        page.WaitForAssertion(() => Assert.Contains("Your Internet Connection is Currently Unavailable!", page.Markup), Wait);
-        await network.UpdateNetworkStatus(true);
+        var app = host.Open("/BO/Dashboard");
+        // The layout starts listening before it reads the location that its header shows.
+        app.WaitForAssertion(() => Assert.Contains(": Main Store", app.Find(".page-header").TextContent), Wait);
+        // What the browser's online and offline events call: the reference that the last
+        // monitorNetworkStatus was given, unless removeNetworkStatusListener came after it.
+        DotNetObjectReference<NetworkStatusHelper> Listener()
+        {
+            var last = host.Context.JSInterop.Invocations.Last(i => i.Identifier is "monitorNetworkStatus" or "removeNetworkStatusListener");
+            Assert.Equal("monitorNetworkStatus", last.Identifier);
+            return (DotNetObjectReference<NetworkStatusHelper>)last.Arguments[0];
+        }
+        app.WaitForAssertion(() => Listener(), Wait);
+        await app.InvokeAsync(() => Listener().Value.UpdateNetworkStatus(false));
+        app.WaitForAssertion(() => Assert.Contains("Your Internet Connection is Currently Unavailable!", app.Markup), Wait);
+        await app.InvokeAsync(() => Listener().Value.UpdateNetworkStatus(true));
+        app.WaitForAssertion(() => Assert.Equal(nav.BaseUri, nav.Uri), Wait);
+        // Home listens too, and stays where it is when the connection goes.
+        app.WaitForAssertion(() => Assert.Contains("Point of Sale", app.Markup), Wait);
+        await app.InvokeAsync(() => Listener().Value.UpdateNetworkStatus(false));
         Assert.Equal(nav.BaseUri, nav.Uri);
     }
 

@@ -105,10 +105,11 @@ public sealed class TestHost : IAsyncDisposable
         var stores = (Local: new Dictionary<string, string>(), Session: new Dictionary<string, string>());
         foreach (var (area, items) in new[] { ("localStorage", stores.Local), ("sessionStorage", stores.Session) })
         {
-            Context.JSInterop.AddInvocationHandler(new Answer<string>(area + ".getItem", a => items.GetValueOrDefault((string)a[0])));
-            Context.JSInterop.AddInvocationHandler(new Answer<bool>(area + ".hasOwnProperty", a => items.ContainsKey((string)a[0])));
-            Context.JSInterop.AddInvocationHandler(new Act(area + ".setItem", a => items[(string)a[0]] = (string)a[1]));
-            Context.JSInterop.AddInvocationHandler(new Act(area + ".removeItem", a => items.Remove((string)a[0])));
+            // The pages' timers call in from the thread pool too.
+            Context.JSInterop.AddInvocationHandler(new Answer<string>(area + ".getItem", a => { lock (items) return items.GetValueOrDefault((string)a[0]); }));
+            Context.JSInterop.AddInvocationHandler(new Answer<bool>(area + ".hasOwnProperty", a => { lock (items) return items.ContainsKey((string)a[0]); }));
+            Context.JSInterop.AddInvocationHandler(new Act(area + ".setItem", a => { lock (items) items[(string)a[0]] = (string)a[1]; }));
+            Context.JSInterop.AddInvocationHandler(new Act(area + ".removeItem", a => { lock (items) items.Remove((string)a[0]); }));
         }
         return stores;
     }

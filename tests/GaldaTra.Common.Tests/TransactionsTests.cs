@@ -71,6 +71,22 @@ public class TransactionsTests
         page.WaitForElement("#ProductCode_1", Wait);
     }
 
+    /// <summary>
+    /// The adjustment page, editable. It reads the screen's permissions, which its Perm wrapper loads
+    /// beside it, once it has loaded; drawn before they came (under load) it stays read-only, so it is
+    /// drawn again.
+    /// </summary>
+    private static IRenderedComponent<Adjustment> EditableAdjustment(TestHost host, int documentId = 0)
+    {
+        for (var tries = 0; ; tries++)
+        {
+            var page = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, documentId));
+            var adjustment = page.FindComponent<AdjustmentComponent>().Instance;
+            page.WaitForState(() => adjustment.render, Wait);
+            if (!adjustment.IsApproved || tries == 2) return page;
+        }
+    }
+
     private static bool Editable(IRenderedComponent<IComponent> page) =>
         page.FindComponent<StockDetailComponent>().Instance.EnableDetailsEdit;
 
@@ -161,14 +177,14 @@ public class TransactionsTests
     public async Task Adjustment_is_saved_with_its_reason_and_counted_lines()
     {
         await using var host = await SignedIn();
-        var page = host.Context.Render<Adjustment>();
+        var page = EditableAdjustment(host);
         page.WaitForAssertion(() => Assert.Contains("Stock count", page.Markup), Wait);
         AddLine(page, () => page.FindComponent<AdjustmentComponent>().Instance.EnableDetailsEdit);
         page.Find("#ProductCode_1").Change("P-1003");
         page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Grn/GetProductStockSummary?productId=3")), Wait);
         page.Find("#Qty_1").Change("18");
         // Enter in the last line's quantity opens the next line; the counted one stays.
-        page.Find("#Qty_1").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "Enter" });
+        await page.InvokeAsync(() => page.Find("#Qty_1").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "Enter" }));
         page.WaitForElement("#ProductCode_2", Wait).Change("P-1001");
         page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Grn/GetProductStockSummary?productId=1")), Wait);
         page.Find("#Qty_2").Change("230");
@@ -189,19 +205,20 @@ public class TransactionsTests
     public async Task Draft_adjustment_line_edit_is_kept()
     {
         await using var host = await SignedIn();
-        var page = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
+        var page = EditableAdjustment(host, 4);
         page.WaitForAssertion(() => Assert.Contains("P-1002", page.Markup), Wait);
 
         Click(page, () => page.Find("table.e-table tbody tr td:nth-child(2)")); // selects the line
-        page.Find("table.e-table tbody tr td:nth-child(2)").DoubleClick();
-        page.WaitForElement("#Qty_1", Wait).Change("55");
-        page.Find("table.e-table tbody tr button:has(.e-save)").Click();
+        await page.InvokeAsync(() => page.Find("table.e-table tbody tr td:nth-child(2)").DoubleClick());
+        page.WaitForElement("#Qty_1", Wait);
+        await page.InvokeAsync(() => page.Find("#Qty_1").Change("55"));
+        await page.InvokeAsync(() => page.Find("table.e-table tbody tr button:has(.e-save)").Click());
 
         // The grid reads its lines again once the line is saved.
         page.WaitForAssertion(() => Assert.Contains("55 x PCS", page.Markup), Wait);
         Assert.True(Sent(host, HttpMethod.Put, "/api/grn/v2/details"));
         Assert.Equal(55d, (await Stored(host, 4)).StockDetails.Single().Qty);
-        var again = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
+        var again = EditableAdjustment(host, 4);
         again.WaitForAssertion(() => Assert.Contains("55 x PCS", again.Markup), Wait);
     }
 

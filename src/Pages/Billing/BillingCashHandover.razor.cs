@@ -95,7 +95,9 @@ public class BillingCashHandover : ComponentBase
 	public bool VIEWSALESINSIGHTS { get; set; }
 	public Currency? SelectedCurrency { get; set; } = new();
 
-	protected override async Task<bool> OnParametersSetAsync()
+	// Loaded once: the till creates this component each time its dialog opens, and redraws it
+	// with every key pressed on the billing screen, which must not reload the counts typed so far.
+	protected override async Task<bool> OnInitializedAsync()
 	{
 		try
 		{

@@ -402,10 +402,10 @@ namespace GaldaTra.Common.Pages.Billing
             await localStorageService.SetItemAsync<bool>("ShowTaxColumn", TaxColumnIsOpen);
         }
         /// <summary>
-        /// async void, so exceptions from the connectivity check are not seen by the caller. The
+        /// Awaited by the button's event callback, which then redraws the page with the dialog. The
         /// dialog stays closed while offline, or when the invoice has status 2 or no lines.
         /// </summary>
-        public async void CustomerDialogBox()
+        public async Task CustomerDialogBox()
         {
             if (PosInvoice.StatusId == 2 || PosInvoice.InvoiceDetails.IsNullOrEmpty())
             {
@@ -543,7 +543,7 @@ namespace GaldaTra.Common.Pages.Billing
                 {
                     // When the sync check is not bypassed, a missing header or a failed sync check
                     // stops the logout, leaving the session active.
-                    if (PosPageHeader is null || await PosPageHeader.CheckSyncBeforeLogout() == false)
+                    if (PosPageHeader is null || await PosPageHeader.CheckSyncBeforeLogout() == true)
                     {
                         return;
                     }
@@ -2211,9 +2211,9 @@ namespace GaldaTra.Common.Pages.Billing
             // reaches the caller.
             await InitializeSharedDataAsync();
             var printSettings = PrintingService.PrinterSettings ?? new PrinterView();
-            // The printer is required only when the paperless flag is set. That flag also sends
-            // output to a PDF instead of the printer.
-            if (!PrintingServices.IsPrinterConnected(printSettings.PrinterName) && printSettings.IsPrintPaperless == true)
+            // The printer is required unless the paperless flag is set. That flag sends output to
+            // a PDF instead of the printer.
+            if (!PrintingServices.IsPrinterConnected(printSettings.PrinterName) && printSettings.IsPrintPaperless != true)
             {
                 return false;
             }

@@ -56,7 +56,8 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
     /// <summary>
     /// Keys of the rows whose id is not named Id: one offline password per user, one permission
     /// row per user and name, templates and fonts by their own ids; an invoice's lines, payments
-    /// and deliveries point at it through their InvoiceHeaderId.
+    /// and deliveries point at it through their InvoiceHeaderId; a machine's devices go with it; the
+    /// profile's delivery settings point at it, as its other settings do, so they are cleared first.
     /// </summary>
     protected override void OnModelCreating(ModelBuilder modelBuilder)
     {
@@ -68,5 +69,7 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
         modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoiceDetails).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
         modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoicePayments).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
         modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoiceDeliveryDetail).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
+        modelBuilder.Entity<PosMachineView>().HasMany(v => v.MachineDevices).WithOne().OnDelete(DeleteBehavior.Cascade);
+        modelBuilder.Entity<PosProfileView>().HasOne(v => v.PosDeliveryPolicies).WithOne().HasForeignKey<PosDeliveryProfileView>("PosProfileId");
     }
 }

@@ -12,7 +12,7 @@ public class InvoicePaymentView
     public byte PaymentTypeId { get; set; }
     public string PaymentTypeName { get; set; } = string.Empty;
     public decimal? Rate { get; set; }
-    public string ReturnInvoiceBarcode { get; set; } = string.Empty;
+    public string ReturnInvoiceBarcode { get; set; }
     public bool UpdatedOffline { get; set; }
 
     public InvoicePaymentView Clone() => (InvoicePaymentView)MemberwiseClone();
