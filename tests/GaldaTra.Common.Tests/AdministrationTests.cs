@@ -5,7 +5,8 @@ using Microsoft.AspNetCore.Components;
 namespace GaldaTra.Common.Tests;
 
 /// <summary>
-/// Administration (jobs 7 to 24), through the app's router as admin or cashier, whose seed is the
+/// Administration: users, roles, companies, locations, policies, payment types, sticker setup,
+/// units and dictionaries, through the app's router as admin or cashier, whose seed is the
 /// stand-in's: cashier (user 2) in the Cashiers role at City Branch, three payment types, the
 /// inventory and costing policies. Its many screens run by themselves, after the other parts'
 /// tests, so that they add no load to those.

@@ -168,17 +168,20 @@ public class PosBackOfficeTests
     }
 
     [Fact]
-    public async Task Sales_report_shows_its_report_tabs()
+    public async Task Sales_report_finds_the_shift_of_the_number_typed()
     {
-        var (host, page) = await Shows<InvoiceReportsPage>("Invoice Details (Basic)", "Invoice Details (Advanced)", "X Report", "Voided Items Report");
+        var (host, page) = await Shows<InvoiceReportsPage>("Voided Items Report");
         await using var __ = host;
-        var nav = host.Get<NavigationManager>();
-        page.FindAll("button").First(b => b.TextContent.Trim() == "X Report").Click();
-        page.WaitForAssertion(() => Assert.Contains("Report Of Specific Week", page.Markup), Wait);
-        page.FindAll("button").First(b => b.TextContent.Trim() == "Z Report").Click();
-        page.WaitForAssertion(() => Assert.Contains("Print Z Report", page.Markup), Wait);
-        Assert.DoesNotContain("/404", nav.Uri);
+        Click(page, "Sold & Return Items Report");
+        Click(page, "Report Of Specific Shift");
+        page.WaitForElement("input[placeholder='Shift Id']", Wait).Input("SH-2/2025");
+        Click(page, "Retreive");
+
+        page.WaitForAssertion(() => Assert.Contains("SH-2/2025", Assert.Single(page.FindAll("tr.e-row")).TextContent), Wait);
     }
+
+    private static void Click<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == text).Click(), Wait);
 
     [Fact]
     public async Task A_shift_opens_its_add_user_dialog()

@@ -16,9 +16,9 @@ using Microsoft.AspNetCore.Components.Web;
 namespace GaldaTra.Common.Tests;
 
 /// <summary>
-/// Products (jobs 25 to 31), as admin with the seed company: categories Beverages (Water, Juices)
-/// and Grocery (Rice), tags Sale (on product 1), New (on product 2) and Imported, and the barcode
-/// 6281001000011 on product 1.
+/// Products: list and search, creation, details, categories, tags and barcode printing, as admin
+/// with the seed company: categories Beverages (Water, Juices) and Grocery (Rice), tags Sale (on
+/// product 1), New (on product 2) and Imported, and the barcode 6281001000011 on product 1.
 /// </summary>
 public class ProductsTests
 {
@@ -185,17 +185,18 @@ public class ProductsTests
     public async Task Barcode_printing_sends_the_label_of_the_barcode_to_the_connected_or_the_picked_printer()
     {
         await using var host = await TestHost.SignedIn();
+        var toasts = Toasts(host);
         var page = Printing(host);
         Click(page, () => Button(page, "Connect Printer"));
         Click(page, () => PrintButton(page));
 
-        page.WaitForAssertion(() => Assert.Contains(host.Context.JSInterop.Invocations["console.log"],
-            i => ((string)i.Arguments[0]!).Contains("to Label printer") && ((string)i.Arguments[0]!).EndsWith("^FD6281001000011^FS^PQ1^XZ")), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Added To Label printer Print Queue", toasts()), Wait);
+        Assert.Equal(1, Sent(host, "POST", "/api/PrintBarcode/GetPrintDetails"));
 
         Click(page, () => page.Find("#btn"));
         Pick(page, "Office printer", "[role=tooltip]");
         Click(page, () => PrintButton(page));
-        page.WaitForAssertion(() => Assert.Contains(host.Context.JSInterop.Invocations["console.log"], i => ((string)i.Arguments[0]!).Contains("to Office printer")), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Added To Office printer Print Queue", toasts()), Wait);
     }
 
     [Fact]

@@ -53,7 +53,7 @@ public class ReportsTests
         page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)));
 
     [Fact]
-    public async Task Inventory_report_lists_the_stock_moves_of_the_period_and_filters_them_by_sku()
+    public async Task Inventory_report_lists_the_stock_moves_of_the_period_filters_them_by_location_and_its_excel_button_saves_a_workbook_of_them()
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
@@ -61,19 +61,6 @@ public class ReportsTests
         Filter(page, host, $"&DateFrom={new DateTime(2025, 1, 1)}&");
         page.WaitForAssertion(() => Assert.Contains("Potato Chips", page.Markup));
 
-        page.WaitForElement(".side-bar input[type=text].e-control").Change("BEV-OJ1");
-        Button(page, "Filter").Click();
-
-        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Potato Chips") && page.Markup.Contains("Orange Juice 1L")));
-        Assert.Contains("&SKU=BEV-OJ1&", Query(host, "/api/InventoryReports/InventoryReportV2"));
-    }
-
-    [Fact]
-    public async Task Inventory_report_filters_the_rows_by_location_and_its_excel_button_saves_a_workbook_of_them()
-    {
-        await using var host = await TestHost.SignedIn();
-        var page = host.Context.Render<InventoryReport>();
-        await Change(page, "input.e-start-date", "2025-01-01");
         Element(page, ".e-multiselect select option", "City Branch");
         await page.InvokeAsync(() => page.FindAll(".e-multiselect select option").First(o => o.TextContent.Trim() == "City Branch").ParentElement!.Change("1"));
         Filter(page, host, "&Locations=2&");

@@ -15,8 +15,8 @@ using Microsoft.Extensions.DependencyInjection;
 namespace GaldaTra.Common.Tests;
 
 /// <summary>
-/// Help and support: the ticket list with a new ticket and its attachment (job 62) and a ticket's
-/// conversation (job 63), as admin, whose seed tickets are TKT-1/1 (assigned, with an agent's
+/// Help and support: the ticket list with a new ticket and its attachment and a ticket's
+/// conversation, as admin, whose seed tickets are TKT-1/1 (assigned, with an agent's
 /// comment) and TKT-1/2 (new).
 /// </summary>
 public class SupportTests
