@@ -294,10 +294,12 @@ namespace GaldaTra.Common.Helper
             {
                 Console.WriteLine("DISPOSING Network Status Listener!!!");
                 // The listener is removed in JavaScript before the reference is disposed, so the
-                // script never calls a disposed object.
-                await _jsRuntime.InvokeVoidAsync("removeNetworkStatusListener");
-                _dotNetObjectReference?.Dispose();
+                // script never calls a disposed object; the reference is taken before the await,
+                // so a layout that starts meanwhile keeps its own.
+                var reference = _dotNetObjectReference;
                 _dotNetObjectReference = null;
+                await _jsRuntime.InvokeVoidAsync("removeNetworkStatusListener");
+                reference.Dispose();
             }
 
         }
