@@ -4,8 +4,6 @@ namespace Neodynamic.Blazor
 {
     public class ClientPrintJob
     {
-        public string JobId { get; private set; } = string.Empty;
-
         public ClientPrinter ClientPrinter { get; set; } = new DefaultPrinter();
 
         /// <summary>Raw commands sent to the printer as they are, e.g. ZPL or ESC/POS.</summary>
@@ -15,7 +13,6 @@ namespace Neodynamic.Blazor
 
         public void GenerateUniqueId()
         {
-            JobId = Guid.NewGuid().ToString("N");
         }
 
         internal string Describe()

@@ -64,7 +64,7 @@ namespace Neodynamic.Blazor
             var printer = job.ClientPrinter is InstalledPrinter installed && !string.IsNullOrEmpty(installed.PrinterName)
                 ? installed.PrinterName
                 : "default printer";
-            await jsRuntime.InvokeVoidAsync("console.log", $"[JSPrintManager stand-in] print job {job.JobId} to {printer}: {job.Describe()}");
+            await jsRuntime.InvokeVoidAsync("console.log", $"[JSPrintManager stand-in] print job to {printer}: {job.Describe()}");
         }
     }
 }

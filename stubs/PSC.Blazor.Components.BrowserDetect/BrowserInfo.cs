@@ -1,13 +1,11 @@
-// Stand-in for the PSC.Blazor.Components.BrowserDetect package (not the real one): the browser,
-// operating system and device read from navigator.userAgent.
+// Stand-in for the PSC.Blazor.Components.BrowserDetect package (not the real one): the browser and
+// operating system read from navigator.userAgent.
 using System.Text.RegularExpressions;
 
 namespace PSC.Blazor.Components.BrowserDetect
 {
     public class BrowserInfo
     {
-        public string UserAgent { get; set; } = string.Empty;
-
         public string BrowserName { get; set; } = string.Empty;
 
         public string BrowserVersion { get; set; } = string.Empty;
@@ -15,9 +13,6 @@ namespace PSC.Blazor.Components.BrowserDetect
         public string OSName { get; set; } = string.Empty;
 
         public string OSVersion { get; set; } = string.Empty;
-
-        /// <summary>One of the Device names.</summary>
-        public string DeviceType { get; set; } = string.Empty;
 
         // Checked in order: several browsers also name the ones they are built on.
         private static readonly (string Name, string Pattern)[] Browsers =
@@ -44,13 +39,12 @@ namespace PSC.Blazor.Components.BrowserDetect
         public static BrowserInfo Parse(string userAgent)
         {
             userAgent ??= string.Empty;
-            var info = new BrowserInfo { UserAgent = userAgent };
+            var info = new BrowserInfo();
             (info.BrowserName, info.BrowserVersion) = Match(Browsers, userAgent);
             (info.OSName, info.OSVersion) = Match(Systems, userAgent);
             info.OSVersion = info.OSVersion.Replace('_', '.');
             if (info.OSName == "Windows")
                 info.OSVersion = info.OSVersion switch { "10.0" => "10", "6.3" => "8.1", "6.2" => "8", "6.1" => "7", var other => other };
-            info.DeviceType = Device.FromUserAgent(userAgent);
             return info;
         }
 
@@ -66,19 +60,8 @@ namespace PSC.Blazor.Components.BrowserDetect
         }
     }
 
+    /// <summary>Named by a using static directive in src/, which reads none of its device names.</summary>
     public static class Device
     {
-        public const string Desktop = "Desktop";
-        public const string Mobile = "Mobile";
-        public const string Tablet = "Tablet";
-
-        internal static string FromUserAgent(string userAgent)
-        {
-            if (userAgent.Contains("iPad") || userAgent.Contains("Tablet") || (userAgent.Contains("Android") && !userAgent.Contains("Mobile")))
-                return Tablet;
-            if (userAgent.Contains("Mobi") || userAgent.Contains("iPhone") || userAgent.Contains("iPod"))
-                return Mobile;
-            return Desktop;
-        }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for the Stimulsoft report renderer (not the real one): the licence key, which is kept
-// and never counted valid, and the font registry the report services fill.
-using System.Security.Cryptography;
-
+// and never counted valid, and the font registry the report services call.
 namespace Stimulsoft.Base
 {
     public static class StiLicense
@@ -14,18 +12,8 @@ namespace Stimulsoft.Base
 
     public static class StiFontCollection
     {
-        private static readonly Dictionary<string, byte[]> Fonts = new();
-
-        /// <summary>
-        /// Keeps each distinct font once; empty input is ignored. The stand-in writes its pages in
-        /// a standard PDF font, so the registered fonts are only kept.
-        /// </summary>
-        public static void AddFontBytes(byte[] fontBytes)
-        {
-            if (fontBytes == null || fontBytes.Length == 0)
-                return;
-            Fonts.TryAdd(Convert.ToHexString(SHA256.HashData(fontBytes)), fontBytes);
-        }
+        /// <summary>The stand-in writes its pages in a standard PDF font, so the fonts are not kept.</summary>
+        public static void AddFontBytes(byte[] fontBytes) { }
     }
 }
 

@@ -20,8 +20,6 @@ namespace Stimulsoft.Report.Components
 
         public double Width { get; set; }
 
-        public double Height { get; set; }
-
         /// <summary>The template text, where {source.Field} and {Variable} stand for data.</summary>
         internal string Text { get; set; } = string.Empty;
     }

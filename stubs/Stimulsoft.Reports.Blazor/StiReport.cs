@@ -1,6 +1,6 @@
 // Stand-in for the Stimulsoft report renderer (not the real one): a report loads a plain template
 // (JSON or XML: ReportName, and Pages with Orientation and Components, each with Name, Left, Top,
-// Width, Height and Text), takes the data and variables the code registers, renders them as text
+// Width and Text), takes the data and variables the code registers, renders them as text
 // lines (the components' texts with their {source.Field} and {Variable} filled in, then a listing
 // of every data source and variable) and exports those lines as a plain PDF.
 using Stimulsoft.Base;

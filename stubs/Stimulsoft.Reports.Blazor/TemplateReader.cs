@@ -49,7 +49,6 @@ namespace Stimulsoft.Base.Json.Linq
                     Left = Number(Property(item, "Left")),
                     Top = Number(Property(item, "Top")),
                     Width = Number(Property(item, "Width")),
-                    Height = Number(Property(item, "Height")),
                     Text = Text(Property(item, "Text")),
                 });
             }

@@ -58,9 +58,9 @@ namespace Syncfusion.Blazor
 
     public enum Adaptors { JsonAdaptor, UrlAdaptor, WebApiAdaptor, CustomAdaptor }
 
-    public enum Operator { None, Equal, NotEqual, Contains, StartsWith, EndsWith }
+    public enum Operator { None, Equal, Contains, StartsWith }
 
-    public enum Theme { Material, Bootstrap5, Fluent, Tailwind }
+    public enum Theme { Material }
 
-    public enum AnimationEffect { SlideLeftIn, SlideRightIn, FadeIn, None }
+    public enum AnimationEffect { SlideLeftIn, None }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Toolbelt.Blazor.HttpClientInterceptor package (not the real one): the
-// registration call that src/Program.cs makes.
+// registration call that src/Program.cs makes. Nothing in the app hooks into its requests, so it
+// registers nothing.
 using Microsoft.Extensions.DependencyInjection;
-using Toolbelt.Blazor;
 
 namespace Toolbelt.Blazor.Extensions.DependencyInjection
 {
@@ -9,8 +9,6 @@ namespace Toolbelt.Blazor.Extensions.DependencyInjection
     {
         public static IServiceCollection AddHttpClientInterceptor(this IServiceCollection services)
         {
-            services.AddScoped<HttpClientInterceptor>();
-            services.AddTransient<HttpClientInterceptorHandler>();
             return services;
         }
     }

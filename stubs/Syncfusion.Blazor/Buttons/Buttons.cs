@@ -9,20 +9,18 @@ using Syncfusion.Blazor.Data;
 
 namespace Syncfusion.Blazor.Buttons
 {
-    public enum IconPosition { Left, Right, Top, Bottom }
-    public enum LabelPosition { After, Before }
+    public enum IconPosition { Left, Right }
+    public enum LabelPosition { After }
 
     public class ChangeEventArgs<T>
     {
         public T Checked { get; set; }
-        public object Event { get; set; }
     }
 
     /// <summary>What a radio button's ValueChange gets.</summary>
     public class ChangeArgs<T>
     {
         public T Value { get; set; }
-        public object Event { get; set; }
     }
 
     public class SfButton : SfBaseComponent
@@ -33,7 +31,6 @@ namespace Syncfusion.Blazor.Buttons
         [Parameter] public IconPosition IconPosition { get; set; }
         [Parameter] public bool IsPrimary { get; set; }
         [Parameter] public bool IsToggle { get; set; }
-        [Parameter] public bool Disabled { get; set; }
         [Parameter] public EventCallback<MouseEventArgs> OnClick { get; set; }
 
         private bool _active;
@@ -48,9 +45,8 @@ namespace Syncfusion.Blazor.Buttons
         {
             OpenRoot(b, "button", "e-btn" + (IsPrimary ? " e-primary" : "") + (_active ? " e-active" : ""));
             if (AdditionalAttributes?.ContainsKey("type") != true) b.AddAttribute(10, "type", "button");
-            if (Disabled) b.AddAttribute(11, "disabled", true);
             if (OnClick.HasDelegate || IsToggle) b.AddAttribute(12, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Click));
-            var right = IconPosition is IconPosition.Right or IconPosition.Bottom;
+            var right = IconPosition is IconPosition.Right;
             if (IconCss != null && !right) Icon(b, 13);
             b.AddContent(15, ChildContent ?? (RenderFragment)(c => c.AddContent(0, Content)));
             if (IconCss != null && right) Icon(b, 13);
@@ -93,7 +89,6 @@ namespace Syncfusion.Blazor.Buttons
         protected void Render(RenderTreeBuilder b, string cls, string type, bool on, Func<ChangeEventArgs, Task> onChange, string value = null, string extra = null)
         {
             OpenRoot(b, "label", cls);
-            if (LabelPosition == LabelPosition.Before && Label != null) b.AddContent(10, Label);
             b.OpenElement(11, "input");
             b.AddAttribute(12, "type", type);
             if (Name != null) b.AddAttribute(13, "name", Name);
@@ -113,7 +108,7 @@ namespace Syncfusion.Blazor.Buttons
     {
         [Parameter] public EventCallback<ChangeEventArgs<TChecked>> ValueChange { get; set; }
 
-        protected override Task Changed(TChecked value, object e) => ValueChange.InvokeAsync(new ChangeEventArgs<TChecked> { Checked = value, Event = e });
+        protected override Task Changed(TChecked value, object e) => ValueChange.InvokeAsync(new ChangeEventArgs<TChecked> { Checked = value });
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
             => Render(b, "e-checkbox-wrapper", "checkbox", Checked is true, e => SetChecked(FromBool(e.Value is true), e));
@@ -123,7 +118,7 @@ namespace Syncfusion.Blazor.Buttons
     {
         [Parameter] public EventCallback<ChangeEventArgs<TChecked>> ValueChange { get; set; }
 
-        protected override Task Changed(TChecked value, object e) => ValueChange.InvokeAsync(new ChangeEventArgs<TChecked> { Checked = value, Event = e });
+        protected override Task Changed(TChecked value, object e) => ValueChange.InvokeAsync(new ChangeEventArgs<TChecked> { Checked = value });
 
         [Parameter] public string OnLabel { get; set; }
         [Parameter] public string OffLabel { get; set; }
@@ -138,7 +133,7 @@ namespace Syncfusion.Blazor.Buttons
 
         protected override async Task Changed(TChecked value, object e)
         {
-            await ValueChange.InvokeAsync(new ChangeArgs<TChecked> { Value = value, Event = e });
+            await ValueChange.InvokeAsync(new ChangeArgs<TChecked> { Value = value });
             // An @onchange given to the radio button runs with its input's change: the attribute
             // lands on the wrapping label, where a change event doesn't bubble up to.
             if (AdditionalAttributes?.GetValueOrDefault("onchange") is EventCallback<ChangeEventArgs> onChange) await onChange.InvokeAsync(e as ChangeEventArgs);

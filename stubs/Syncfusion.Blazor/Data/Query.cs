@@ -13,7 +13,6 @@ namespace Syncfusion.Blazor.Data
         public string Operator { get; set; }
         public object value { get; set; }
         public bool IgnoreCase { get; set; }
-        public bool IgnoreAccent { get; set; }
         public string Condition { get; set; }
         public bool IsComplex { get; set; }
         public List<WhereFilter> predicates { get; set; } = new();
@@ -52,7 +51,6 @@ namespace Syncfusion.Blazor.Data
         public List<SearchFilter> Search { get; set; }
         public List<Sort> Sorted { get; set; }
         public List<Aggregate> Aggregates { get; set; }
-        public List<string> Select { get; set; }
         public IDictionary<string, object> Params { get; set; }
     }
 
@@ -75,7 +73,7 @@ namespace Syncfusion.Blazor.Data
         public Query Where(WhereFilter filter) { Wheres.Add(filter); return this; }
 
         public Query Where(string field, string op, object value, bool ignoreCase = false, bool ignoreAccent = false)
-            => Where(new WhereFilter { Field = field, Operator = op, value = value, IgnoreCase = ignoreCase, IgnoreAccent = ignoreAccent });
+            => Where(new WhereFilter { Field = field, Operator = op, value = value, IgnoreCase = ignoreCase });
 
         public Query Take(int count) { TakeCount = count; return this; }
         public Query RequiresCount() { Counts = true; return this; }
@@ -102,7 +100,6 @@ namespace Syncfusion.Blazor.Data
                 dm.Params ??= new Dictionary<string, object>();
                 foreach (var p in Parameters) dm.Params[p.Key] = p.Value;
             }
-            if (Fields != null) dm.Select = Fields;
             if (TakeCount.HasValue && dm.Take == 0) dm.Take = TakeCount.Value;
             if (Counts) dm.RequiresCounts = true;
         }

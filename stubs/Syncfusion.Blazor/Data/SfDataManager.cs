@@ -68,7 +68,7 @@ namespace Syncfusion.Blazor.Data
         internal async Task<DataResult> ReadAsync<T>(DataManagerRequest dm)
         {
             if (AdaptorInstance != null)
-                return Normalize<T>(await AdaptorInstance.ReadAsync(dm), dm, false);
+                return Normalize<T>(await AdaptorInstance.ReadAsync(dm));
             // A web address, when given, is read in place of a local list.
             if (Data != null && string.IsNullOrEmpty(Url))
                 return DataOperations.Execute(Data.OfType<T>(), dm);
@@ -120,11 +120,11 @@ namespace Syncfusion.Blazor.Data
         }
 
         /// <summary>Accepts what an adaptor returns: a DataResult or a plain list.</summary>
-        internal static DataResult Normalize<T>(object read, DataManagerRequest dm, bool local)
+        internal static DataResult Normalize<T>(object read)
         {
             if (read is DataResult r) return new DataResult { Result = r.Result ?? new List<T>(), Count = r.Count, Aggregates = r.Aggregates };
             var list = (read as IEnumerable)?.Cast<object>().OfType<T>().ToList() ?? new List<T>();
-            return local ? DataOperations.Execute(list, dm) : new DataResult { Result = list, Count = list.Count };
+            return new DataResult { Result = list, Count = list.Count };
         }
     }
 }

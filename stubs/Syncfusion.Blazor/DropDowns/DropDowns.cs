@@ -13,44 +13,30 @@ using Syncfusion.Blazor.Inputs;
 
 namespace Syncfusion.Blazor.DropDowns
 {
-    public enum FilterType { StartsWith, EndsWith, Contains }
-    public enum SortOrder { None, Ascending, Descending }
-    public enum VisualMode { Default, Delimiter, Box, CheckBox }
+    public enum FilterType { StartsWith, Contains }
+    public enum SortOrder { None, Ascending }
+    public enum VisualMode { Default, Box }
 
     public class ChangeEventArgs<TValue, TItem>
     {
         public TValue Value { get; set; }
-        public TValue PreviousValue { get; set; }
         public TItem ItemData { get; set; }
-        public TItem PreviousItemData { get; set; }
-        public bool IsInteracted { get; set; }
-    }
-
-    public class MultiSelectChangeEventArgs<TValue>
-    {
-        public TValue Value { get; set; }
-        public TValue OldValue { get; set; }
-        public bool IsInteracted { get; set; }
     }
 
     public class SelectEventArgs<TItem>
     {
         public TItem ItemData { get; set; }
-        public bool IsInteracted { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class RemoveEventArgs<TItem>
     {
         public TItem ItemData { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class FilteringEventArgs
     {
         public string Text { get; set; }
         public bool PreventDefaultAction { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class PopupEventArgs
@@ -95,7 +81,6 @@ namespace Syncfusion.Blazor.DropDowns
     public class DropDownListEvents<TValue, TItem> : DropDownEventsBase<TValue, TItem>
     {
         [Parameter] public EventCallback<ChangeEventArgs<TValue, TItem>> ValueChange { get; set; }
-        [Parameter] public EventCallback<ChangeEventArgs<TValue, TItem>> OnChange { get; set; }
     }
 
     public class ComboBoxEvents<TValue, TItem> : DropDownEventsBase<TValue, TItem>
@@ -105,12 +90,10 @@ namespace Syncfusion.Blazor.DropDowns
 
     public class AutoCompleteEvents<TItem, TValue> : DropDownEventsBase<TValue, TItem>
     {
-        [Parameter] public EventCallback<ChangeEventArgs<TValue, TItem>> ValueChange { get; set; }
     }
 
     public class MultiSelectEvents<TValue, TItem> : DropDownEventsBase<TValue, TItem>
     {
-        [Parameter] public EventCallback<MultiSelectChangeEventArgs<TValue>> ValueChange { get; set; }
         [Parameter] public EventCallback<RemoveEventArgs<TItem>> OnValueRemove { get; set; }
         [Parameter] public EventCallback<RemoveEventArgs<TItem>> ValueRemoved { get; set; }
         [Parameter] public EventCallback<MouseEventArgs> Cleared { get; set; }
@@ -246,7 +229,7 @@ namespace Syncfusion.Blazor.DropDowns
             PopupOpen = true;
             var args = new FilteringEventArgs { Text = text };
             if (Events != null) await Events.Filtering.InvokeAsync(args);
-            if (!args.PreventDefaultAction && !args.Cancel) await LoadAsync(text);
+            if (!args.PreventDefaultAction) await LoadAsync(text);
             StateHasChanged();
         }
 
@@ -288,7 +271,6 @@ namespace Syncfusion.Blazor.DropDowns
         public Task HidePopupAsync() { PopupOpen = false; StateHasChanged(); return Task.CompletedTask; }
         public Task HideSpinnerAsync() => Task.CompletedTask;
         public Task FocusOutAsync() { PopupOpen = false; StateHasChanged(); return Task.CompletedTask; }
-        public Task FocusAsync() => Task.CompletedTask;
 
         // --- markup ---
 
@@ -393,25 +375,21 @@ namespace Syncfusion.Blazor.DropDowns
                 await SetValue((TValue)DataOperations.Convert(ItemValue(Items[Index.Value]), typeof(TValue)));
         }
 
-        protected async Task Pick(TItem item, bool interacted = true)
+        protected async Task Pick(TItem item)
         {
-            var select = new SelectEventArgs<TItem> { ItemData = item, IsInteracted = interacted };
+            var select = new SelectEventArgs<TItem> { ItemData = item };
             if (Events != null && item != null) await Events.OnValueSelect.InvokeAsync(select);
-            if (select.Cancel) return;
-            var previousItem = Selected;
-            var old = Value;
             var value = item == null ? default : (TValue)DataOperations.Convert(ItemValue(item), typeof(TValue));
             FilterText = null;
             PopupOpen = false;
             await SetValue(value);
             var index = item == null ? (int?)null : Items.IndexOf(item);
             if (index != Index) { Index = index; await IndexChanged.InvokeAsync(index); }
-            var change = new ChangeEventArgs<TValue, TItem> { Value = value, PreviousValue = old, ItemData = item, PreviousItemData = previousItem, IsInteracted = interacted };
+            var change = new ChangeEventArgs<TValue, TItem> { Value = value, ItemData = item };
             switch (Events)
             {
-                case DropDownListEvents<TValue, TItem> d: await d.ValueChange.InvokeAsync(change); await d.OnChange.InvokeAsync(change); break;
+                case DropDownListEvents<TValue, TItem> d: await d.ValueChange.InvokeAsync(change); break;
                 case ComboBoxEvents<TValue, TItem> c: await c.ValueChange.InvokeAsync(change); break;
-                case AutoCompleteEvents<TItem, TValue> a: await a.ValueChange.InvokeAsync(change); break;
             }
             StateHasChanged();
         }
@@ -495,7 +473,7 @@ namespace Syncfusion.Blazor.DropDowns
         public string HighLightSearch(string textValue, bool ignoreCase, Syncfusion.Blazor.DropDowns.FilterType type, string hiLightClass = "e-highlight")
         {
             if (string.IsNullOrEmpty(FilterText) || string.IsNullOrEmpty(textValue)) return textValue;
-            var at = type == Syncfusion.Blazor.DropDowns.FilterType.EndsWith ? textValue.Length - FilterText.Length : textValue.IndexOf(FilterText, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+            var at = textValue.IndexOf(FilterText, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
             if (at < 0 || (type == Syncfusion.Blazor.DropDowns.FilterType.StartsWith && at != 0)
                 || string.Compare(textValue, at, FilterText, 0, FilterText.Length, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) != 0) return textValue;
             return $"{textValue[..at]}<span class=\"{hiLightClass ?? "e-highlight"}\">{textValue.Substring(at, FilterText.Length)}</span>{textValue[(at + FilterText.Length)..]}";
@@ -558,18 +536,14 @@ namespace Syncfusion.Blazor.DropDowns
 
         private async Task Change(List<object> values)
         {
-            var old = Value;
             await SetValue(values.Count == 0 ? default : Build(values));
-            if (Events is MultiSelectEvents<TValue, TItem> m)
-                await m.ValueChange.InvokeAsync(new MultiSelectChangeEventArgs<TValue> { Value = Value, OldValue = old, IsInteracted = true });
             StateHasChanged();
         }
 
         private async Task Add(TItem item)
         {
-            var select = new SelectEventArgs<TItem> { ItemData = item, IsInteracted = true };
+            var select = new SelectEventArgs<TItem> { ItemData = item };
             if (Events != null) await Events.OnValueSelect.InvokeAsync(select);
-            if (select.Cancel) return;
             var values = SelectedValues;
             if (!values.Any(v => Same(Key(v), ItemValue(item)))) values.Add(Chosen(item));
             FilterText = null;
@@ -582,7 +556,6 @@ namespace Syncfusion.Blazor.DropDowns
             var args = new RemoveEventArgs<TItem> { ItemData = item };
             var events = Events as MultiSelectEvents<TValue, TItem>;
             if (events != null) await events.OnValueRemove.InvokeAsync(args);
-            if (args.Cancel) return;
             await Change(SelectedValues.Where(v => !Same(Key(v), Key(value))).ToList());
             if (events != null) await events.ValueRemoved.InvokeAsync(args);
         }

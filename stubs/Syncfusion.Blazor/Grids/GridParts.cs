@@ -71,9 +71,7 @@ namespace Syncfusion.Blazor.Grids
         [Parameter] public bool AutoFit { get; set; }
         [Parameter] public bool DisplayAsCheckBox { get; set; }
         [Parameter] public bool ShowInColumnChooser { get; set; } = true;
-        [Parameter] public ClipMode ClipMode { get; set; }
         [Parameter] public List<GridColumn> Columns { get; set; }
-        [Parameter] public object DefaultValue { get; set; }
         [Parameter] public int Index { get; set; }
         [Parameter] public IDictionary<string, object> CustomAttributes { get; set; }
         [Parameter] public FilterSettings FilterSettings { get; set; }
@@ -151,7 +149,6 @@ namespace Syncfusion.Blazor.Grids
     {
         public CommandButtonType Type;
         public CommandButtonOptions ButtonOption;
-        public string Title;
     }
 
     public class GridCommandColumn : ComponentBase
@@ -159,7 +156,6 @@ namespace Syncfusion.Blazor.Grids
         [CascadingParameter] internal GridColumn Column { get; set; }
         [Parameter] public CommandButtonType Type { get; set; }
         [Parameter] public CommandButtonOptions ButtonOption { get; set; }
-        [Parameter] public string Title { get; set; }
 
         private CommandButton _button;
 
@@ -168,7 +164,6 @@ namespace Syncfusion.Blazor.Grids
             if (_button == null) { _button = new CommandButton(); Column?.Commands.Add(_button); }
             _button.Type = Type;
             _button.ButtonOption = ButtonOption ?? new CommandButtonOptions();
-            _button.Title = Title;
         }
     }
 
@@ -188,10 +183,8 @@ namespace Syncfusion.Blazor.Grids
         [Parameter] public EventCallback<BeginEditArgs<TValue>> OnBeginEdit { get; set; }
         [Parameter] public EventCallback<BeforeBatchAddArgs<TValue>> OnBatchAdd { get; set; }
         [Parameter] public EventCallback<BeforeBatchDeleteArgs<TValue>> OnBatchDelete { get; set; }
-        [Parameter] public EventCallback<BeforeBatchSaveArgs<TValue>> OnBatchSave { get; set; }
         [Parameter] public EventCallback<object> Created { get; set; }
         [Parameter] public EventCallback<object> DataBound { get; set; }
-        [Parameter] public EventCallback<object> RowCreated { get; set; }
     }
 
     public class GridEditSettings : GridPart
@@ -231,9 +224,7 @@ namespace Syncfusion.Blazor.Grids
     /// <summary>The operator and value picked in a column's filter menu.</summary>
     public class PredicateModel<T>
     {
-        public string Field { get; set; }
         public Operator Operator { get; set; }
-        public T Value { get; set; }
     }
 
     public class GridFilterSettings : GridPart
@@ -295,7 +286,6 @@ namespace Syncfusion.Blazor.Grids
     {
         [Parameter] public RenderFragment<object> RowTemplate { get; set; }
         [Parameter] public RenderFragment<object> DetailTemplate { get; set; }
-        [Parameter] public RenderFragment EmptyRecordTemplate { get; set; }
     }
 
     public class GridAggregates : GridPart { }
@@ -309,7 +299,6 @@ namespace Syncfusion.Blazor.Grids
         [Parameter] public string Field { get; set; }
         [Parameter] public string ColumnName { get; set; }
         [Parameter] public AggregateType Type { get; set; }
-        [Parameter] public string Format { get; set; }
         [Parameter] public RenderFragment<object> FooterTemplate { get; set; }
         [Parameter] public RenderFragment<object> GroupFooterTemplate { get; set; }
         [Parameter] public RenderFragment<object> GroupCaptionTemplate { get; set; }

@@ -4,24 +4,24 @@ using Syncfusion.Blazor.Navigations;
 
 namespace Syncfusion.Blazor.Grids
 {
-    public enum Action { None, Paging, Sorting, Filtering, BeforeFilter, FilterBeforeOpen, Searching, Refresh, Add, BeginEdit, Save, BeginDelete, Delete, Cancel, Print }
+    public enum Action { None, Paging, Sorting, Filtering, BeforeFilter, FilterBeforeOpen, Searching, Add, BeginEdit, Save, BeginDelete, Delete, Cancel }
     public enum EditMode { Normal, Dialog, Batch }
     public enum NewRowPosition { Top, Bottom }
     public enum FilterBarMode { OnEnter, Immediate }
-    public enum FilterType { FilterBar, Excel, Menu, CheckBox }
+    public enum FilterType { FilterBar, Excel, Menu }
     public enum SelectionType { Single, Multiple }
     public enum CheckboxSelectionType { Default, ResetOnRowClick }
-    public enum ClipMode { Clip, Ellipsis, EllipsisWithTooltip }
-    public enum GridLine { Default, Both, None, Horizontal, Vertical }
-    public enum WrapMode { Both, Header, Content }
-    public enum AggregateType { Sum, Average, Max, Min, Count }
+    public enum ClipMode { Clip, EllipsisWithTooltip }
+    public enum GridLine { Default, Horizontal }
+    public enum WrapMode { Both, Content }
+    public enum AggregateType { Sum }
     public enum SortDirection { Ascending, Descending }
-    public enum ColumnType { None, String, Number, Boolean, Date, DateTime, CheckBox }
+    public enum ColumnType { None, DateTime, CheckBox }
     public enum CommandButtonType { None, Edit, Delete, Save, Cancel }
     public enum TextAlign { Left, Right, Center, Justify }
     public enum RowDirection { Horizontal, Vertical }
     public enum AdaptiveMode { Both, Desktop, Mobile, MobileView }
-    public enum EditType { DefaultEdit, DropDownEdit, BooleanEdit, NumericEdit, DatePickerEdit }
+    public enum EditType { DefaultEdit, DropDownEdit }
 
     public class ActionEventArgs<T>
     {
@@ -32,38 +32,26 @@ namespace Syncfusion.Blazor.Grids
         public T PreviousData { get; set; }
         public int RowIndex { get; set; }
         public bool Cancel { get; set; }
-        public int CurrentPage { get; set; }
-        public string SearchString { get; set; }
         public string ColumnName { get; set; }
         public string CurrentFilteringColumn { get; set; }
         public List<object> FilterOperators { get; set; }
         public bool PreventRender { get; set; }
         public object CurrentFilterObject { get; set; }
-        public List<T> PromptDeleteRecords { get; set; }
     }
 
     public class RecordDoubleClickEventArgs<T>
     {
         public T RowData { get; set; }
-        public int RowIndex { get; set; }
-        public int CellIndex { get; set; }
-        public GridColumn Column { get; set; }
     }
 
     public class RowSelectEventArgs<T>
     {
         public T Data { get; set; }
-        public int RowIndex { get; set; }
-        public List<int> RowIndexes { get; set; }
-        public bool IsInteracted { get; set; }
         public bool IsHeaderCheckboxClicked { get; set; }
     }
 
     public class RowDeselectEventArgs<T>
     {
-        public T Data { get; set; }
-        public int RowIndex { get; set; }
-        public bool IsInteracted { get; set; }
         public bool IsHeaderCheckboxClicked { get; set; }
     }
 
@@ -93,7 +81,6 @@ namespace Syncfusion.Blazor.Grids
     public class QueryCellInfoEventArgs<T>
     {
         public T Data { get; set; }
-        public GridColumn Column { get; set; }
         public ElementAttributes Cell { get; } = new();
     }
 
@@ -107,44 +94,32 @@ namespace Syncfusion.Blazor.Grids
     public class CellSaveArgs<T>
     {
         public T Data { get; set; }
-        public string ColumnName { get; set; }
         public object Value { get; set; }
         public object PreviousValue { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class CellSavedArgs<T>
     {
-        public T RowData { get; set; }
-        public T Data { get => RowData; set => RowData = value; }
-        public string ColumnName { get; set; }
-        public object Value { get; set; }
-        public object PreviousValue { get; set; }
+        public T Data { get; set; }
     }
 
     public class BeginEditArgs<T>
     {
         public T RowData { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class BeforeBatchAddArgs<T>
     {
-        public T DefaultData { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class BeforeBatchDeleteArgs<T>
     {
         public T RowData { get; set; }
-        public int RowIndex { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class BeforeBatchSaveArgs<T>
     {
         public BatchChanges<T> BatchChanges { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class BatchChanges<T>
@@ -157,8 +132,6 @@ namespace Syncfusion.Blazor.Grids
     public class ContextMenuOpenEventArgs<T>
     {
         public GridContextMenu ContextMenu { get; set; }
-        public RowInfo<T> RowInfo { get; set; }
-        public bool Cancel { get; set; }
     }
 
     /// <summary>The row context menu as its open handler sees it: items it can disable.</summary>
@@ -177,7 +150,6 @@ namespace Syncfusion.Blazor.Grids
     public class RowInfo<T>
     {
         public T RowData { get; set; }
-        public int RowIndex { get; set; }
     }
 
     public class ContextMenuItemModel
@@ -218,8 +190,6 @@ namespace Syncfusion.Blazor.Grids
         public int? MaxLength { get; set; }
         public int? MinLength { get; set; }
         public double? Min { get; set; }
-        public double? Max { get; set; }
-        public bool Email { get; set; }
         public bool Number { get; set; }
         public Dictionary<string, object> Messages { get; set; }
 
@@ -233,7 +203,6 @@ namespace Syncfusion.Blazor.Grids
             var isNumber = double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var number);
             if (Number && !isNumber) return "Please enter a valid number.";
             if (isNumber && number < Min) return $"Please enter a value greater than or equal to {Min}.";
-            if (isNumber && number > Max) return $"Please enter a value less than or equal to {Max}.";
             return null;
         }
     }
@@ -242,11 +211,5 @@ namespace Syncfusion.Blazor.Grids
     public class AggregateTemplateContext
     {
         public string Sum { get; set; }
-        public string Average { get; set; }
-        public string Max { get; set; }
-        public string Min { get; set; }
-        public string Count { get; set; }
-        public string Field { get; set; }
-        public object Key { get; set; }
     }
 }

@@ -92,8 +92,6 @@ namespace Syncfusion.Blazor.Grids
             b.CloseElement();
         }
 
-        private bool HasCommands => Leaves.Any(c => c.Commands.Count > 0);
-
         private void RenderTable(RenderTreeBuilder b)
         {
             var leaves = Leaves;
@@ -113,8 +111,7 @@ namespace Syncfusion.Blazor.Grids
                 b.AddAttribute(62, "class", "e-emptyrow");
                 b.OpenElement(63, "td");
                 b.AddAttribute(64, "colspan", Math.Max(1, leaves.Count + (_templates?.DetailTemplate != null ? 1 : 0)));
-                if (_templates?.EmptyRecordTemplate != null) b.AddContent(65, _templates.EmptyRecordTemplate);
-                else b.AddContent(66, "No records to display");
+                b.AddContent(66, "No records to display");
                 b.CloseElement();
                 b.CloseElement();
             }
@@ -209,7 +206,7 @@ namespace Syncfusion.Blazor.Grids
             b.OpenElement(120, "div");
             b.AddAttribute(121, "class", "e-filter-popup");
             b.AddEventStopPropagationAttribute(122, "onclick", true);
-            if (c.FilterTemplate != null) b.AddContent(123, c.FilterTemplate(new PredicateModel<object> { Field = c.Field, Operator = op, Value = value }));
+            if (c.FilterTemplate != null) b.AddContent(123, c.FilterTemplate(new PredicateModel<object> { Operator = op }));
             else
             {
                 b.OpenElement(124, "input");
@@ -330,7 +327,7 @@ namespace Syncfusion.Blazor.Grids
             RenderCellPrefix(b, c, row);
             if (c.Template != null) { b.AddContent(185, c.Template(row)); return; }
             var value = c.Display(row);
-            if (value is bool flag && (c.DisplayAsCheckBox || c.Type == ColumnType.Boolean))
+            if (value is bool flag && c.DisplayAsCheckBox)
             {
                 b.OpenElement(186, "input");
                 b.AddAttribute(187, "type", "checkbox");
@@ -340,7 +337,7 @@ namespace Syncfusion.Blazor.Grids
                 return;
             }
             var text = FormatValue(value, c.Format);
-            if (ClipMode == ClipMode.EllipsisWithTooltip || c.ClipMode == ClipMode.EllipsisWithTooltip) b.AddAttribute(190, "title", text);
+            if (ClipMode == ClipMode.EllipsisWithTooltip) b.AddAttribute(190, "title", text);
             b.AddContent(191, text);
         }
 
@@ -363,7 +360,7 @@ namespace Syncfusion.Blazor.Grids
                 b.OpenElement(200, "button");
                 b.AddAttribute(201, "type", "button");
                 b.AddAttribute(202, "class", $"e-btn e-unboundcelldiv {cmd.ButtonOption.CssClass}".Trim());
-                b.AddAttribute(203, "title", cmd.Title ?? cmd.Type.ToString());
+                b.AddAttribute(203, "title", cmd.Type.ToString());
                 b.AddAttribute(204, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Command(i, cmd)));
                 b.AddEventStopPropagationAttribute(205, "onclick", true);
                 if (cmd.ButtonOption.IconCss != null) { b.OpenElement(206, "span"); b.AddAttribute(207, "class", cmd.ButtonOption.IconCss); b.CloseElement(); }
@@ -474,16 +471,8 @@ namespace Syncfusion.Blazor.Grids
                     var field = a.Field ?? a.ColumnName;
                     var key = $"{field} - {a.Type.ToString().ToLowerInvariant()}";
                     var raw = _aggregateValues != null && _aggregateValues.TryGetValue(key, out var v) ? v : 0d;
-                    var text = FormatValue(raw, a.Format);
-                    var ctx = new AggregateTemplateContext { Field = field };
-                    switch (a.Type)
-                    {
-                        case AggregateType.Sum: ctx.Sum = text; break;
-                        case AggregateType.Average: ctx.Average = text; break;
-                        case AggregateType.Min: ctx.Min = text; break;
-                        case AggregateType.Max: ctx.Max = text; break;
-                        case AggregateType.Count: ctx.Count = text; break;
-                    }
+                    var text = FormatValue(raw, null);
+                    var ctx = new AggregateTemplateContext { Sum = text };
                     if (a.FooterTemplate != null) b.AddContent(245, a.FooterTemplate(ctx));
                     else b.AddContent(246, text);
                 }

@@ -161,7 +161,6 @@ namespace Syncfusion.Blazor.Grids
         internal static string OperatorName(Operator op) => op switch
         {
             Operator.None or Operator.Equal => "equal",
-            Operator.NotEqual => "notequal",
             _ => op.ToString().ToLowerInvariant()
         };
 
@@ -196,7 +195,7 @@ namespace Syncfusion.Blazor.Grids
                     for (int i = 0; i < _view.Count; i++)
                         foreach (var c in Leaves)
                         {
-                            var args = new QueryCellInfoEventArgs<TValue> { Data = _view[i], Column = c };
+                            var args = new QueryCellInfoEventArgs<TValue> { Data = _view[i] };
                             await tree.QueryCellInfo.InvokeAsync(args);
                             _cellClasses[(i, c.Uid)] = args.Cell;
                         }
@@ -266,10 +265,8 @@ namespace Syncfusion.Blazor.Grids
         public void PreventRender(bool preventRender = true) => _preventRender = preventRender;
 
         public Task SearchAsync(string searchString) => RunAction(
-            new ActionEventArgs<TValue> { RequestType = Action.Searching, SearchString = searchString },
+            new ActionEventArgs<TValue> { RequestType = Action.Searching },
             () => { _search = searchString; PageSettings.CurrentPage = 1; return Task.CompletedTask; });
-
-        public Task Search(string searchString) => SearchAsync(searchString);
 
         public Task ClearFilteringAsync() => RunAction(new ActionEventArgs<TValue> { RequestType = Action.Filtering },
             () => { FilterSettings.Columns?.Clear(); return Task.CompletedTask; });
@@ -277,7 +274,7 @@ namespace Syncfusion.Blazor.Grids
         public Task ClearSortingAsync() => RunAction(new ActionEventArgs<TValue> { RequestType = Action.Sorting },
             () => { _sorts.Clear(); return Task.CompletedTask; });
 
-        public Task GoToPageAsync(int page) => RunAction(new ActionEventArgs<TValue> { RequestType = Action.Paging, CurrentPage = page },
+        public Task GoToPageAsync(int page) => RunAction(new ActionEventArgs<TValue> { RequestType = Action.Paging },
             () => { PageSettings.CurrentPage = page; return Task.CompletedTask; });
 
         public Task<List<TValue>> GetSelectedRecordsAsync() => Task.FromResult(SelectedRecords);
@@ -294,10 +291,6 @@ namespace Syncfusion.Blazor.Grids
             return Task.FromResult(_view.FindIndex(r => Equals(DataOperations.Text(DataOperations.GetValue(r, pk)), DataOperations.Text(key))));
         }
 
-        public Task ShowColumnsAsync(string[] headerTexts) => SetVisible(headerTexts, true);
-        public Task ShowColumnsAsync(string headerText) => SetVisible(new[] { headerText }, true);
-        public Task HideColumnsAsync(string[] headerTexts) => SetVisible(headerTexts, false);
-        public Task HideColumnsAsync(string headerText) => SetVisible(new[] { headerText }, false);
         /// <summary>keyType names what the keys match: "HeaderText" or "Field" (both are matched).</summary>
         public Task ShowColumnsAsync(string[] keys, string keyType) => SetVisible(keys, true);
         public Task HideColumnsAsync(string[] keys, string keyType) => SetVisible(keys, false);
@@ -344,12 +337,11 @@ namespace Syncfusion.Blazor.Grids
         {
             if (Mode == EditMode.Batch)
             {
-                var args = new BeforeBatchAddArgs<TValue> { DefaultData = data ?? NewItem() };
-                if (_events != null) await _events.OnBatchAdd.InvokeAsync(args);
-                if (args.Cancel) return;
+                var row = data ?? NewItem();
+                if (_events != null) await _events.OnBatchAdd.InvokeAsync(new BeforeBatchAddArgs<TValue>());
                 var at = index ?? (_edit.NewRowPosition == NewRowPosition.Bottom ? _view.Count : 0);
-                _view.Insert(Math.Clamp(at, 0, _view.Count), args.DefaultData);
-                _batch.AddedRecords.Add(args.DefaultData);
+                _view.Insert(Math.Clamp(at, 0, _view.Count), row);
+                _batch.AddedRecords.Add(row);
                 StateHasChanged();
                 return;
             }
@@ -420,9 +412,8 @@ namespace Syncfusion.Blazor.Grids
             {
                 foreach (var r in rows)
                 {
-                    var args = new BeforeBatchDeleteArgs<TValue> { RowData = r, RowIndex = _view.IndexOf(r) };
+                    var args = new BeforeBatchDeleteArgs<TValue> { RowData = r };
                     if (_events != null) await _events.OnBatchDelete.InvokeAsync(args);
-                    if (args.Cancel) continue;
                     _view.Remove(r);
                     if (!_batch.AddedRecords.Remove(r)) _batch.DeletedRecords.Add(r);
                 }
@@ -430,7 +421,7 @@ namespace Syncfusion.Blazor.Grids
                 StateHasChanged();
                 return;
             }
-            var del = new ActionEventArgs<TValue> { RequestType = Action.Delete, Action = "Delete", Data = rows[0], RowData = rows[0], RowIndex = _view.IndexOf(rows[0]), PromptDeleteRecords = rows };
+            var del = new ActionEventArgs<TValue> { RequestType = Action.Delete, Action = "Delete", Data = rows[0], RowData = rows[0], RowIndex = _view.IndexOf(rows[0]) };
             await RunAction(del, () =>
             {
                 if (DataSource is IList list) foreach (var r in rows) list.Remove(r);
@@ -520,7 +511,6 @@ namespace Syncfusion.Blazor.Grids
             {
                 var be = new BeginEditArgs<TValue> { RowData = row };
                 await _events.OnBeginEdit.InvokeAsync(be);
-                if (be.Cancel) return;
             }
             var args = new ActionEventArgs<TValue> { RequestType = Action.BeginEdit, Data = row, RowData = row, RowIndex = index };
             if (!await ActionBegin(args)) return;
@@ -546,13 +536,12 @@ namespace Syncfusion.Blazor.Grids
             var value = DataOperations.GetValue(row, c.Column.Field);
             if (_events != null)
             {
-                var args = new CellSaveArgs<TValue> { Data = row, ColumnName = c.Column.Field, Value = value, PreviousValue = c.Before };
+                var args = new CellSaveArgs<TValue> { Data = row, Value = value, PreviousValue = c.Before };
                 await _events.OnCellSave.InvokeAsync(args);
-                if (args.Cancel) { DataOperations.SetValue(row, c.Column.Field, c.Before); return; }
                 if (!Equals(args.Value, value)) DataOperations.SetValue(row, c.Column.Field, args.Value);
             }
             if (_events is TreeGrid.TreeGridEvents<TValue> tree)
-                await tree.CellSaved.InvokeAsync(new CellSavedArgs<TValue> { RowData = row, ColumnName = c.Column.Field, Value = DataOperations.GetValue(row, c.Column.Field), PreviousValue = c.Before });
+                await tree.CellSaved.InvokeAsync(new CellSavedArgs<TValue> { Data = row });
             if (!Equals(DataOperations.Text(c.Before), DataOperations.Text(DataOperations.GetValue(row, c.Column.Field)))
                 && !_batch.AddedRecords.Contains(row) && !_batch.ChangedRecords.Contains(row))
                 _batch.ChangedRecords.Add(row);
@@ -561,9 +550,6 @@ namespace Syncfusion.Blazor.Grids
         private async Task SaveBatch()
         {
             if (_batch.AddedRecords.Count + _batch.ChangedRecords.Count + _batch.DeletedRecords.Count == 0) return;
-            var args = new BeforeBatchSaveArgs<TValue> { BatchChanges = _batch };
-            if (_events != null) await _events.OnBatchSave.InvokeAsync(args);
-            if (args.Cancel) return;
             if (DataSource is IList list && !list.IsReadOnly)
             {
                 foreach (var r in _batch.DeletedRecords) list.Remove(r);
@@ -583,7 +569,7 @@ namespace Syncfusion.Blazor.Grids
             if (_selected.Contains(index) && (toggle || (_selection.EnableToggle && interacted && !multiple)))
             {
                 _selected.Remove(index);
-                if (_events != null) await _events.RowDeselected.InvokeAsync(new RowDeselectEventArgs<TValue> { Data = _view[index], RowIndex = index, IsInteracted = interacted });
+                if (_events != null) await _events.RowDeselected.InvokeAsync(new RowDeselectEventArgs<TValue>());
                 StateHasChanged();
                 return;
             }
@@ -593,12 +579,12 @@ namespace Syncfusion.Blazor.Grids
                 {
                     _selected.Remove(old);
                     if (_events != null && old < _view.Count)
-                        await _events.RowDeselected.InvokeAsync(new RowDeselectEventArgs<TValue> { Data = _view[old], RowIndex = old, IsInteracted = interacted });
+                        await _events.RowDeselected.InvokeAsync(new RowDeselectEventArgs<TValue>());
                 }
             }
             _selected.Add(index);
             if (_events != null)
-                await _events.RowSelected.InvokeAsync(new RowSelectEventArgs<TValue> { Data = _view[index], RowIndex = index, RowIndexes = SelectedRowIndexes, IsInteracted = interacted });
+                await _events.RowSelected.InvokeAsync(new RowSelectEventArgs<TValue> { Data = _view[index] });
             StateHasChanged();
         }
 
@@ -614,7 +600,7 @@ namespace Syncfusion.Blazor.Grids
         {
             if (index >= _view.Count) return;
             if (_events != null)
-                await _events.OnRecordDoubleClick.InvokeAsync(new RecordDoubleClickEventArgs<TValue> { RowData = _view[index], RowIndex = index, Column = column, CellIndex = column == null ? -1 : Leaves.IndexOf(column) });
+                await _events.OnRecordDoubleClick.InvokeAsync(new RecordDoubleClickEventArgs<TValue> { RowData = _view[index] });
             if (_edit.AllowEditOnDblClick && _editIndex == NoEdit) await BeginEdit(index);
         }
 
@@ -669,7 +655,7 @@ namespace Syncfusion.Blazor.Grids
             var args = new ActionEventArgs<TValue>
             {
                 RequestType = Action.Filtering, CurrentFilteringColumn = column.Field,
-                CurrentFilterObject = new PredicateModel<object> { Field = column.Field, Operator = op, Value = value }
+                CurrentFilterObject = new PredicateModel<object> { Operator = op }
             };
             _menuFor = null;
             await RunAction(args, () =>
@@ -692,11 +678,9 @@ namespace Syncfusion.Blazor.Grids
             {
                 var args = new ContextMenuOpenEventArgs<TValue>
                 {
-                    ContextMenu = new GridContextMenu { Items = _menuItems },
-                    RowInfo = new RowInfo<TValue> { RowData = _view[index], RowIndex = index }
+                    ContextMenu = new GridContextMenu { Items = _menuItems }
                 };
                 await _events.ContextMenuOpen.InvokeAsync(args);
-                if (args.Cancel) return;
             }
             _contextRow = index;
             _contextColumn = column;
@@ -712,7 +696,7 @@ namespace Syncfusion.Blazor.Grids
             if (_events != null && index >= 0 && index < _view.Count)
                 await _events.ContextMenuItemClicked.InvokeAsync(new ContextMenuClickEventArgs<TValue>
                 {
-                    Item = model, Column = _contextColumn, RowInfo = new RowInfo<TValue> { RowData = _view[index], RowIndex = index }
+                    Item = model, Column = _contextColumn, RowInfo = new RowInfo<TValue> { RowData = _view[index] }
                 });
             StateHasChanged();
         }

@@ -12,20 +12,17 @@ using Syncfusion.Blazor.Data;
 namespace Syncfusion.Blazor.Inputs
 {
     public enum FloatLabelType { Never, Always, Auto }
-    public enum InputType { Text, Password, Email, Number, Tel, Url, Search }
+    public enum InputType { Text, Password, Email }
     public enum AutoComplete { On, Off }
 
     public class InputEventArgs
     {
         public string Value { get; set; }
-        public string PreviousValue { get; set; }
     }
 
     public class ChangedEventArgs
     {
         public string Value { get; set; }
-        public string PreviousValue { get; set; }
-        public bool IsInteracted { get; set; }
     }
 
     /// <summary>A value bound two-way to a plain input, shared by the input components.</summary>
@@ -49,7 +46,6 @@ namespace Syncfusion.Blazor.Inputs
         protected readonly List<string> Icons = new();
 
         public ValueTask FocusAsync() => InputElement.FocusAsync();
-        public ValueTask FocusIn() => FocusAsync();
 
         /// <summary>Sets the value, tells the binding and the form, and returns the old value.</summary>
         protected async Task<TValue> SetValue(TValue value)
@@ -60,8 +56,6 @@ namespace Syncfusion.Blazor.Inputs
             if (ValueExpression != null) EditContext?.NotifyFieldChanged(FieldIdentifier.Create(ValueExpression));
             return old;
         }
-
-        protected static TValue Parse(object text) => (TValue)DataOperations.Convert(text, typeof(TValue));
 
         protected string FieldCss => ValueExpression != null && EditContext != null
             ? EditContext.FieldCssClass(FieldIdentifier.Create(ValueExpression)) : null;
@@ -137,23 +131,22 @@ namespace Syncfusion.Blazor.Inputs
         private async Task Typed(ChangeEventArgs e)
         {
             var text = e.Value?.ToString();
-            var old = Value;
             if (ValidateOnInput) await SetValue(text);
             await OnInput.InvokeAsync(e);
-            await Input.InvokeAsync(new InputEventArgs { Value = text, PreviousValue = old });
+            await Input.InvokeAsync(new InputEventArgs { Value = text });
         }
 
         private async Task Changed(ChangeEventArgs e)
         {
-            var old = await SetValue(e.Value?.ToString());
+            await SetValue(e.Value?.ToString());
             await OnChange.InvokeAsync(e);
-            await ValueChange.InvokeAsync(new ChangedEventArgs { Value = Value, PreviousValue = old, IsInteracted = true });
+            await ValueChange.InvokeAsync(new ChangedEventArgs { Value = Value });
         }
 
         protected override async Task Clear()
         {
-            var old = await SetValue(null);
-            await ValueChange.InvokeAsync(new ChangedEventArgs { Value = null, PreviousValue = old, IsInteracted = true });
+            await SetValue(null);
+            await ValueChange.InvokeAsync(new ChangedEventArgs { Value = null });
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder b) => RenderInput(b, Multiline ? "e-multi-line-input" : "", Type.ToString().ToLowerInvariant(), Value, i =>

@@ -16,20 +16,11 @@ namespace Syncfusion.Blazor.Inputs
         public string Type { get; set; }
         public string MimeContentType { get; set; }
         public string Status { get; set; }
-        public int StatusCode { get; set; }
     }
 
     public class UploadFiles
     {
-        public FileInfo FileInfo { get; set; }
         public IBrowserFile File { get; set; }
-    }
-
-    public class ResponseEventArgs
-    {
-        public int StatusCode { get; set; }
-        public string StatusText { get; set; }
-        public string Headers { get; set; }
     }
 
     public class UploadChangeEventArgs
@@ -39,33 +30,20 @@ namespace Syncfusion.Blazor.Inputs
 
     public class SelectedEventArgs
     {
-        public List<FileInfo> FilesData { get; set; }
         public List<object> CustomFormData { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class BeforeUploadEventArgs
     {
-        public List<FileInfo> FilesData { get; set; }
-        public List<object> CustomFormData { get; set; }
         public List<object> CurrentRequest { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class SuccessEventArgs
     {
-        public FileInfo File { get; set; }
-        public string Operation { get; set; }
-        public ResponseEventArgs Response { get; set; }
-        public string StatusText { get; set; }
     }
 
     public class FailureEventArgs
     {
-        public FileInfo File { get; set; }
-        public string Operation { get; set; }
-        public ResponseEventArgs Response { get; set; }
-        public string StatusText { get; set; }
     }
 
     public class ActionCompleteEventArgs
@@ -75,15 +53,11 @@ namespace Syncfusion.Blazor.Inputs
 
     public class RemovingEventArgs
     {
-        public List<FileInfo> FilesData { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class BeforeRemoveEventArgs
     {
-        public List<FileInfo> FilesData { get; set; }
         public List<object> CurrentRequest { get; set; }
-        public bool Cancel { get; set; }
     }
 
     public class UploaderEvents : ComponentBase
@@ -161,11 +135,10 @@ namespace Syncfusion.Blazor.Inputs
         {
             var files = (AllowMultiple ? e.GetMultipleFiles(100) : new[] { e.File }).Where(Allowed).ToList();
             if (files.Count == 0) return;
-            var selected = new SelectedEventArgs { FilesData = files.Select(Info).ToList() };
+            var selected = new SelectedEventArgs();
             if (Events != null) await Events.FileSelected.InvokeAsync(selected);
-            if (selected.Cancel) return;
             if (!AllowMultiple) Files.Clear();
-            Files.AddRange(selected.FilesData);
+            Files.AddRange(files.Select(Info));
             _pending = files;
             // With a SaveUrl the files are uploaded first, so the change reports stored files.
             var uploadFirst = AutoUpload && !string.IsNullOrEmpty(AsyncSettings?.SaveUrl);
@@ -173,7 +146,7 @@ namespace Syncfusion.Blazor.Inputs
             if (Events != null)
                 await Events.ValueChange.InvokeAsync(new UploadChangeEventArgs
                 {
-                    Files = files.Select((f, i) => new UploadFiles { FileInfo = selected.FilesData[i], File = f }).ToList()
+                    Files = files.Select(f => new UploadFiles { File = f }).ToList()
                 });
             _formData = selected.CustomFormData;
             if (AutoUpload && !uploadFirst) await UploadAsync(selected.CustomFormData);
@@ -190,12 +163,11 @@ namespace Syncfusion.Blazor.Inputs
             foreach (var file in _pending)
             {
                 var info = Files.LastOrDefault(f => f.Name == file.Name) ?? Info(file);
-                var before = new BeforeUploadEventArgs { FilesData = new() { info }, CustomFormData = customFormData };
+                var before = new BeforeUploadEventArgs();
                 if (Events != null) await Events.BeforeUpload.InvokeAsync(before);
-                if (before.Cancel) continue;
                 using var form = new MultipartFormDataContent();
                 form.Add(new StreamContent(file.OpenReadStream(long.MaxValue)), "UploadFiles", file.Name);
-                foreach (var field in before.CustomFormData ?? new())
+                foreach (var field in customFormData ?? new())
                     foreach (var p in field.GetType().GetProperties())
                         form.Add(new StringContent(p.GetValue(field)?.ToString() ?? ""), p.Name);
                 using var request = new HttpRequestMessage(HttpMethod.Post, url) { Content = form };
@@ -205,17 +177,15 @@ namespace Syncfusion.Blazor.Inputs
                 HttpResponseMessage response = null;
                 try { response = await Services.GetRequiredService<HttpClient>().SendAsync(request); }
                 catch (HttpRequestException) { }
-                var res = new ResponseEventArgs { StatusCode = (int)(response?.StatusCode ?? 0), StatusText = response?.ReasonPhrase };
-                info.StatusCode = res.StatusCode;
                 if (response?.IsSuccessStatusCode == true)
                 {
                     info.Status = "File uploaded successfully";
-                    if (Events != null) await Events.Success.InvokeAsync(new SuccessEventArgs { File = info, Operation = "upload", Response = res, StatusText = info.Status });
+                    if (Events != null) await Events.Success.InvokeAsync(new SuccessEventArgs());
                 }
                 else
                 {
                     info.Status = "File failed to upload";
-                    if (Events != null) await Events.OnFailure.InvokeAsync(new FailureEventArgs { File = info, Operation = "upload", Response = res, StatusText = info.Status });
+                    if (Events != null) await Events.OnFailure.InvokeAsync(new FailureEventArgs());
                 }
                 done.Add(info);
             }
@@ -226,15 +196,12 @@ namespace Syncfusion.Blazor.Inputs
 
         private async Task Remove(FileInfo file)
         {
-            var args = new RemovingEventArgs { FilesData = new() { file } };
             if (Events != null)
             {
-                var before = new BeforeRemoveEventArgs { FilesData = args.FilesData };
-                await Events.BeforeRemove.InvokeAsync(before);
-                if (before.Cancel) return;
-                await Events.OnRemove.InvokeAsync(args);
+                await Events.BeforeRemove.InvokeAsync(new BeforeRemoveEventArgs());
+                await Events.OnRemove.InvokeAsync(new RemovingEventArgs());
             }
-            if (!args.Cancel) Files.Remove(file);
+            Files.Remove(file);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)

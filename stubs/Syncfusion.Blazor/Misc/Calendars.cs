@@ -11,13 +11,7 @@ using Syncfusion.Blazor.Inputs;
 
 namespace Syncfusion.Blazor.Calendars
 {
-    public enum CalendarView { Month, Year, Decade }
-
-    public class ChangedEventArgs<TValue>
-    {
-        public TValue Value { get; set; }
-        public bool IsInteracted { get; set; }
-    }
+    public enum CalendarView { Month, Year }
 
     public class SfDatePicker<TValue> : SfInputTextBase<TValue>
     {
@@ -64,7 +58,6 @@ namespace Syncfusion.Blazor.Calendars
         [Parameter] public DateTime Min { get; set; } = new(1900, 1, 1);
         [Parameter] public DateTime Max { get; set; } = new(2099, 12, 31);
         [Parameter] public string Format { get; set; }
-        [Parameter] public string Placeholder { get; set; }
 
         private async Task Set(bool start, object text)
         {
@@ -80,7 +73,6 @@ namespace Syncfusion.Blazor.Calendars
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             OpenRoot(b, "span", "e-input-group e-date-range-wrapper");
-            if (Placeholder != null) { b.OpenElement(10, "label"); b.AddContent(11, Placeholder); b.CloseElement(); }
             foreach (var start in new[] { true, false })
             {
                 var value = DataOperations.Convert(start ? StartDate : EndDate, typeof(DateTime?)) as DateTime?;

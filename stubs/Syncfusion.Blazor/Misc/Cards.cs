@@ -20,7 +20,6 @@ namespace Syncfusion.Blazor.Cards
     public class CardHeader : ComponentBase
     {
         [Parameter] public string Title { get; set; }
-        [Parameter] public string SubTitle { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -28,7 +27,6 @@ namespace Syncfusion.Blazor.Cards
             b.OpenElement(0, "div");
             b.AddAttribute(1, "class", "e-card-header");
             if (Title != null) { b.OpenElement(2, "div"); b.AddAttribute(3, "class", "e-card-header-title"); b.AddContent(4, Title); b.CloseElement(); }
-            if (SubTitle != null) { b.OpenElement(5, "div"); b.AddAttribute(6, "class", "e-card-sub-title"); b.AddContent(7, SubTitle); b.CloseElement(); }
             b.AddContent(8, ChildContent);
             b.CloseElement();
         }
@@ -37,13 +35,11 @@ namespace Syncfusion.Blazor.Cards
     public class CardContent : ComponentBase
     {
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter] public string Content { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             b.OpenElement(0, "div");
             b.AddAttribute(1, "class", "e-card-content");
-            b.AddContent(2, Content);
             b.AddContent(3, ChildContent);
             b.CloseElement();
         }

@@ -1,5 +1,5 @@
 // Stand-in for Syncfusion Blazor (not the real package): the list view (a plain list of its
-// data's text field) and the dropdown button with its menu items.
+// data) and the dropdown button with its menu items.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -7,30 +7,22 @@ using Syncfusion.Blazor.Data;
 
 namespace Syncfusion.Blazor.Lists
 {
-    public enum DragEvent { None, MouseDown }
-
     public class SfListView<TValue> : SfBaseComponent
     {
         [Parameter] public IEnumerable<TValue> DataSource { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
 
-        internal ListViewFieldSettings<TValue> Fields;
-
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             OpenRoot(b, "div", "e-listview");
-            b.OpenComponent<CascadingValue<SfListView<TValue>>>(10);
-            b.AddAttribute(11, "Value", this);
-            b.AddAttribute(12, "IsFixed", true);
-            b.AddAttribute(13, "ChildContent", ChildContent);
-            b.CloseComponent();
+            b.AddContent(10, ChildContent);
             b.OpenElement(20, "ul");
             b.AddAttribute(21, "class", "e-list-parent");
             foreach (var item in DataSource ?? Enumerable.Empty<TValue>())
             {
                 b.OpenElement(22, "li");
                 b.AddAttribute(23, "class", "e-list-item");
-                b.AddContent(24, DataOperations.Text(Fields?.Text != null ? DataOperations.GetValue(item, Fields.Text) : item));
+                b.AddContent(24, DataOperations.Text(item));
                 b.CloseElement();
             }
             b.CloseElement();
@@ -40,10 +32,6 @@ namespace Syncfusion.Blazor.Lists
 
     public class ListViewFieldSettings<TValue> : ComponentBase
     {
-        [CascadingParameter] internal SfListView<TValue> List { get; set; }
-        [Parameter] public string Text { get; set; }
-        [Parameter] public string Id { get; set; }
-        protected override void OnParametersSet() { if (List != null) List.Fields = this; }
     }
 }
 
@@ -58,11 +46,8 @@ namespace Syncfusion.Blazor.SplitButtons
     public class SfDropDownButton : SfBaseComponent
     {
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter] public string Content { get; set; }
-        [Parameter] public string IconCss { get; set; }
         [Parameter] public bool Disabled { get; set; }
 
-        internal readonly List<DropDownMenuItem> Items = new();
         internal DropDownButtonEvents Events;
         private bool _open;
 
@@ -81,8 +66,6 @@ namespace Syncfusion.Blazor.SplitButtons
             b.AddAttribute(12, "class", "e-btn e-dropdown-btn");
             if (Disabled) b.AddAttribute(13, "disabled", true);
             b.AddAttribute(14, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => _open = !_open));
-            if (IconCss != null) { b.OpenElement(15, "span"); b.AddAttribute(16, "class", IconCss); b.CloseElement(); }
-            b.AddContent(17, Content);
             b.CloseElement();
             b.OpenElement(20, "ul");
             b.AddAttribute(21, "class", "e-dropdown-popup");
@@ -108,8 +91,6 @@ namespace Syncfusion.Blazor.SplitButtons
         [CascadingParameter] internal SfDropDownButton Button { get; set; }
         [Parameter] public string Text { get; set; }
         [Parameter] public string Id { get; set; }
-        [Parameter] public string IconCss { get; set; }
-        [Parameter] public bool Disabled { get; set; }
         [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object> Attributes { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -118,8 +99,7 @@ namespace Syncfusion.Blazor.SplitButtons
             b.AddMultipleAttributes(1, Attributes);
             b.AddAttribute(2, "class", "e-item");
             if (Id != null) b.AddAttribute(3, "id", Id);
-            if (!Disabled && Button != null) b.AddAttribute(4, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Button.Select(this)));
-            if (IconCss != null) { b.OpenElement(5, "span"); b.AddAttribute(6, "class", IconCss); b.CloseElement(); }
+            if (Button != null) b.AddAttribute(4, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Button.Select(this)));
             b.AddContent(7, Text);
             b.CloseElement();
         }

@@ -8,17 +8,13 @@ using Syncfusion.Blazor.Data;
 
 namespace Syncfusion.Blazor.QueryBuilder
 {
-    public enum ColumnType { String, Number, Boolean, Date }
+    public enum ColumnType { String, Number }
 
     public class RuleModel
     {
         public string Field { get; set; }
-        public string Label { get; set; }
         public string Operator { get; set; }
-        public string Type { get; set; }
         public object Value { get; set; }
-        public string Condition { get; set; }
-        public List<RuleModel> Rules { get; set; }
     }
 
     public class OperatorsModel
@@ -30,7 +26,6 @@ namespace Syncfusion.Blazor.QueryBuilder
     public class HeaderTemplateModel
     {
         public string ID { get; set; }
-        public string Condition { get; set; }
     }
 
     internal interface IQueryBuilder
@@ -65,7 +60,6 @@ namespace Syncfusion.Blazor.QueryBuilder
         {
             var column = Columns.FirstOrDefault();
             rule.Field ??= column?.Field;
-            rule.Label ??= column?.Label;
             rule.Operator ??= column?.Operators?.FirstOrDefault()?.Value ?? "equal";
             _rules.Add(rule);
             StateHasChanged();
@@ -84,18 +78,14 @@ namespace Syncfusion.Blazor.QueryBuilder
         }
 
         private static List<WhereFilter> ToFilters(List<RuleModel> rules) => rules
-            .Where(r => r.Rules?.Count > 0 || (r.Field != null && r.Value != null && !(r.Value is string s && s.Length == 0)))
-            .Select(r => r.Rules?.Count > 0
-                ? (r.Condition == "or" ? WhereFilter.Or(ToFilters(r.Rules)) : WhereFilter.And(ToFilters(r.Rules)))
-                : new WhereFilter { Field = r.Field, Operator = r.Operator ?? "equal", value = r.Value, IgnoreCase = true })
+            .Where(r => r.Field != null && r.Value != null && !(r.Value is string s && s.Length == 0))
+            .Select(r => new WhereFilter { Field = r.Field, Operator = r.Operator ?? "equal", value = r.Value, IgnoreCase = true })
             .ToList();
 
         private void SetField(RuleModel rule, string field)
         {
             var column = Columns.FirstOrDefault(c => c.Field == field);
             rule.Field = field;
-            rule.Label = column?.Label;
-            rule.Type = column?.Type.ToString();
             rule.Operator = column?.Operators?.FirstOrDefault()?.Value ?? "equal";
             rule.Value = null;
         }
@@ -106,8 +96,6 @@ namespace Syncfusion.Blazor.QueryBuilder
             return column?.Type switch
             {
                 ColumnType.Number => int.TryParse(text, out var i) ? i : double.TryParse(text, out var d) ? d : null,
-                ColumnType.Boolean => bool.TryParse(text, out var b) ? b : null,
-                ColumnType.Date => DateTime.TryParse(text, out var t) ? t : null,
                 _ => text
             };
         }
@@ -124,7 +112,7 @@ namespace Syncfusion.Blazor.QueryBuilder
             {
                 b.OpenElement(20, "div");
                 b.AddAttribute(21, "class", "e-group-header");
-                if (_header != null) b.AddContent(22, _header(new HeaderTemplateModel { ID = $"{ID}_group0", Condition = _condition }));
+                if (_header != null) b.AddContent(22, _header(new HeaderTemplateModel { ID = $"{ID}_group0" }));
                 else
                 {
                     b.OpenElement(23, "button");

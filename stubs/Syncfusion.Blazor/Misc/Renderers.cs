@@ -8,7 +8,7 @@ using Syncfusion.Blazor.Data;
 
 namespace Syncfusion.Blazor.Charts
 {
-    public enum ConnectorType { Line, Curve }
+    public enum ConnectorType { Line }
     public enum AccumulationLabelPosition { Inside, Outside }
 
     /// <summary>A pie or doughnut chart shown as a table of each series' points.</summary>
@@ -17,7 +17,6 @@ namespace Syncfusion.Blazor.Charts
         [Parameter] public RenderFragment ChildContent { get; set; }
         [Parameter] public Theme Theme { get; set; }
         [Parameter] public string Height { get; set; }
-        [Parameter] public string Title { get; set; }
         [Parameter] public bool EnableBorderOnMouseMove { get; set; }
 
         internal readonly List<AccumulationChartSeries> Series = new();
@@ -26,7 +25,6 @@ namespace Syncfusion.Blazor.Charts
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
             OpenRoot(b, "div", "e-accumulationchart", Height != null ? $"height:{Height};overflow:auto" : null);
-            if (Title != null) { b.OpenElement(10, "div"); b.AddContent(11, Title); b.CloseElement(); }
             b.OpenComponent<CascadingValue<SfAccumulationChart>>(12);
             b.AddAttribute(13, "Value", this);
             b.AddAttribute(14, "IsFixed", true);
@@ -121,7 +119,7 @@ namespace Syncfusion.Blazor.Charts
 
 namespace Syncfusion.Blazor.BarcodeGenerator
 {
-    public enum BarcodeType { Codabar, Code128, Code128A, Code128B, Code128C, Code32, Code39, Code39Extension, Code93, Ean13, Ean8, UpcA, UpcE }
+    public enum BarcodeType { Codabar, Code128, Code32, UpcE }
 
     /// <summary>Shows the barcode's value in a box of the barcode's size.</summary>
     public class SfBarcodeGenerator : SfBaseComponent

@@ -1,5 +1,5 @@
 // Stand-in for Syncfusion Blazor (not the real package): tabs, toolbar, breadcrumb and carousel,
-// rendered as plain HTML (a tab strip with the selected item's content, a row of buttons, a list
+// rendered as plain HTML (a tab strip with the selected item's content, a row of item templates, a list
 // of links, one slide at a time).
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -7,10 +7,10 @@ using Microsoft.AspNetCore.Components.Web;
 
 namespace Syncfusion.Blazor.Navigations
 {
-    public enum ItemType { Button, Separator, Input }
+    public enum ItemType { Button, Input }
     public enum ItemAlign { Left, Center, Right }
-    public enum ContentLoad { Dynamic, Init, Demand }
-    public enum BreadcrumbOverflowMode { Hidden, Collapsed, Menu, Wrap, Scroll, None }
+    public enum ContentLoad { Dynamic, Demand }
+    public enum BreadcrumbOverflowMode { Hidden, Scroll, None }
 
     public class ItemModel
     {
@@ -39,16 +39,8 @@ namespace Syncfusion.Blazor.Navigations
 
     public class SelectingEventArgs
     {
-        public int SelectingIndex { get; set; }
-        public int PreviousIndex { get; set; }
         public bool IsSwiped { get; set; }
         public bool Cancel { get; set; }
-    }
-
-    public class SelectEventArgs
-    {
-        public int SelectedIndex { get; set; }
-        public int PreviousIndex { get; set; }
     }
 
     // ---- Tabs ----
@@ -69,13 +61,11 @@ namespace Syncfusion.Blazor.Navigations
         private async Task SelectAsync(int index)
         {
             if (index == SelectedItem || index < 0 || index >= Items.Count) return;
-            var args = new SelectingEventArgs { SelectingIndex = index, PreviousIndex = SelectedItem };
+            var args = new SelectingEventArgs();
             if (Events != null) await Events.Selecting.InvokeAsync(args);
             if (args.Cancel) return;
-            var previous = SelectedItem;
             SelectedItem = index;
             await SelectedItemChanged.InvokeAsync(index);
-            if (Events != null) await Events.Selected.InvokeAsync(new SelectEventArgs { SelectedIndex = index, PreviousIndex = previous });
             StateHasChanged();
         }
 
@@ -90,15 +80,13 @@ namespace Syncfusion.Blazor.Navigations
             b.OpenElement(20, "div");
             b.AddAttribute(21, "class", "e-tab-header");
             b.AddAttribute(22, "role", "tablist");
-            var visible = Items.Where(i => i.Visible).ToList();
-            foreach (var item in visible)
+            foreach (var item in Items)
             {
                 var index = Items.IndexOf(item);
                 b.OpenElement(23, "button");
                 b.AddAttribute(24, "type", "button");
                 b.AddAttribute(25, "role", "tab");
                 b.AddAttribute(26, "class", index == SelectedItem ? "e-toolbar-item e-active" : "e-toolbar-item");
-                if (item.Disabled) b.AddAttribute(27, "disabled", true);
                 b.AddAttribute(28, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SelectAsync(index)));
                 if (item.HeaderTemplate != null) b.AddContent(29, item.HeaderTemplate);
                 else b.AddContent(30, item.Header?.Text);
@@ -109,14 +97,12 @@ namespace Syncfusion.Blazor.Navigations
             b.AddAttribute(41, "class", "e-content");
             for (int i = 0; i < Items.Count; i++)
             {
-                // Content loaded on demand stays in place once shown; the rest renders only when selected.
-                if (i != SelectedItem && !(LoadOn == ContentLoad.Init)) continue;
+                if (i != SelectedItem) continue;
                 b.OpenElement(42, "div");
                 b.SetKey(Items[i]);
                 b.AddAttribute(43, "class", i == SelectedItem ? "e-item e-active" : "e-item");
                 b.AddAttribute(44, "role", "tabpanel");
-                if (i != SelectedItem) b.AddAttribute(45, "hidden", true);
-                b.AddContent(46, Items[i].ContentTemplate ?? Items[i].Content);
+                b.AddContent(46, Items[i].ContentTemplate);
                 b.CloseElement();
             }
             b.CloseElement();
@@ -136,10 +122,7 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public RenderFragment ChildContent { get; set; }
         [Parameter] public RenderFragment HeaderTemplate { get; set; }
         [Parameter] public RenderFragment ContentTemplate { get; set; }
-        [Parameter] public RenderFragment Content { get; set; }
         [Parameter] public TabHeader Header { get; set; }
-        [Parameter] public bool Disabled { get; set; }
-        [Parameter] public bool Visible { get; set; } = true;
 
         private string _shape;
 
@@ -148,7 +131,7 @@ namespace Syncfusion.Blazor.Navigations
         // The tab re-renders only when what it shows of the item changed (not on every pass, which would loop).
         protected override void OnParametersSet()
         {
-            var shape = $"{Visible}|{Disabled}|{HeaderTemplate != null}|{Header?.Text}";
+            var shape = $"{HeaderTemplate != null}|{Header?.Text}";
             if (shape != _shape) { _shape = shape; Tab?.Changed(); }
         }
 
@@ -168,7 +151,6 @@ namespace Syncfusion.Blazor.Navigations
     {
         [CascadingParameter] internal TabItem Item { get; set; }
         [Parameter] public string Text { get; set; }
-        [Parameter] public string IconCss { get; set; }
 
         protected override void OnParametersSet()
         {
@@ -180,7 +162,6 @@ namespace Syncfusion.Blazor.Navigations
     {
         [CascadingParameter] internal SfTab Tab { get; set; }
         [Parameter] public EventCallback<SelectingEventArgs> Selecting { get; set; }
-        [Parameter] public EventCallback<SelectEventArgs> Selected { get; set; }
         protected override void OnInitialized() { if (Tab != null) Tab.Events = this; }
     }
 
@@ -205,15 +186,13 @@ namespace Syncfusion.Blazor.Navigations
     public class SfToolbar : SfBaseComponent
     {
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter] public string Width { get; set; }
-        [Parameter] public EventCallback<ClickEventArgs> Clicked { get; set; }
 
         internal readonly List<ToolbarItem> Items = new();
         internal void Changed() => StateHasChanged();
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
         {
-            OpenRoot(b, "div", "e-toolbar", Width != null ? $"width:{Width}" : null);
+            OpenRoot(b, "div", "e-toolbar");
             b.AddAttribute(6, "role", "toolbar");
             b.OpenComponent<CascadingValue<SfToolbar>>(10);
             b.AddAttribute(11, "Value", this);
@@ -224,38 +203,17 @@ namespace Syncfusion.Blazor.Navigations
             {
                 b.OpenElement(20, "div");
                 b.AddAttribute(21, "class", $"e-toolbar-{align.ToString().ToLowerInvariant()}");
-                foreach (var item in Items.Where(i => i.Align == align && i.Visible))
+                foreach (var item in Items.Where(i => i.Align == align))
                 {
                     b.OpenElement(22, "div");
                     b.SetKey(item);
-                    b.AddAttribute(23, "class", $"e-toolbar-item {item.CssClass}".Trim());
-                    if (item.Type == ItemType.Separator) b.AddAttribute(24, "role", "separator");
-                    else if (item.Template != null) b.AddContent(25, item.Template);
-                    else
-                    {
-                        b.OpenElement(26, "button");
-                        b.AddAttribute(27, "type", "button");
-                        b.AddAttribute(28, "class", "e-tbar-btn");
-                        if (item.Id != null) b.AddAttribute(29, "id", item.Id);
-                        if (item.TooltipText != null) b.AddAttribute(30, "title", item.TooltipText);
-                        if (item.Disabled) b.AddAttribute(31, "disabled", true);
-                        b.AddAttribute(32, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Click(item)));
-                        if (item.PrefixIcon != null) { b.OpenElement(33, "span"); b.AddAttribute(34, "class", item.PrefixIcon); b.CloseElement(); }
-                        b.AddContent(35, item.Text);
-                        b.CloseElement();
-                    }
+                    b.AddAttribute(23, "class", "e-toolbar-item");
+                    if (item.Template != null) b.AddContent(25, item.Template);
                     b.CloseElement();
                 }
                 b.CloseElement();
             }
             b.CloseElement();
-        }
-
-        private async Task Click(ToolbarItem item)
-        {
-            var args = new ClickEventArgs { Item = new ItemModel { Id = item.Id, Text = item.Text, PrefixIcon = item.PrefixIcon, TooltipText = item.TooltipText } };
-            await item.OnClick.InvokeAsync(args);
-            await Clicked.InvokeAsync(args);
         }
     }
 
@@ -268,17 +226,9 @@ namespace Syncfusion.Blazor.Navigations
     public class ToolbarItem : ComponentBase, IDisposable
     {
         [CascadingParameter] internal SfToolbar Toolbar { get; set; }
-        [Parameter] public string Id { get; set; }
-        [Parameter] public string Text { get; set; }
-        [Parameter] public string PrefixIcon { get; set; }
-        [Parameter] public string TooltipText { get; set; }
-        [Parameter] public string CssClass { get; set; }
         [Parameter] public ItemType Type { get; set; }
         [Parameter] public ItemAlign Align { get; set; }
-        [Parameter] public bool Disabled { get; set; }
-        [Parameter] public bool Visible { get; set; } = true;
         [Parameter] public RenderFragment Template { get; set; }
-        [Parameter] public EventCallback<ClickEventArgs> OnClick { get; set; }
 
         private string _shape;
 
@@ -286,7 +236,7 @@ namespace Syncfusion.Blazor.Navigations
 
         protected override void OnParametersSet()
         {
-            var shape = $"{Text}|{Visible}|{Disabled}|{Align}|{PrefixIcon}";
+            var shape = $"{Align}";
             if (shape != _shape) { _shape = shape; Toolbar?.Changed(); }
         }
         public void Dispose() => Toolbar?.Items.Remove(this);
@@ -343,16 +293,14 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public RenderFragment CarouselItems { get; set; }
         [Parameter] public bool ShowIndicators { get; set; } = true;
         [Parameter] public int SelectedIndex { get; set; }
-        [Parameter] public EventCallback<int> SelectedIndexChanged { get; set; }
 
         internal readonly List<CarouselItem> Items = new();
         internal void Changed() => StateHasChanged();
 
-        private async Task Go(int index)
+        private void Go(int index)
         {
             if (Items.Count == 0) return;
             SelectedIndex = (index + Items.Count) % Items.Count;
-            await SelectedIndexChanged.InvokeAsync(SelectedIndex);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)

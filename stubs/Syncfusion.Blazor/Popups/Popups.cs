@@ -7,13 +7,10 @@ using Syncfusion.Blazor.Buttons;
 
 namespace Syncfusion.Blazor.Popups
 {
-    public enum Position { TopLeft, TopCenter, TopRight, BottomLeft, BottomCenter, BottomRight, LeftTop, LeftCenter, LeftBottom, RightTop, RightCenter, RightBottom }
+    public enum Position { TopLeft, BottomLeft, BottomCenter, BottomRight, RightCenter }
 
     public class BeforeCloseEventArgs
     {
-        public bool Cancel { get; set; }
-        public bool IsInteracted { get; set; }
-        public string ClosedBy { get; set; }
     }
 
     public class SfDialog : SfBaseComponent
@@ -21,8 +18,6 @@ namespace Syncfusion.Blazor.Popups
         [Parameter] public bool Visible { get; set; } = true;
         [Parameter] public EventCallback<bool> VisibleChanged { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
-        [Parameter] public string Header { get; set; }
-        [Parameter] public string Content { get; set; }
         [Parameter] public string Width { get; set; }
         [Parameter] public string Height { get; set; }
         [Parameter] public string MinHeight { get; set; }
@@ -36,7 +31,6 @@ namespace Syncfusion.Blazor.Popups
         [Parameter] public EventCallback<KeyboardEventArgs> OnKeyDown { get; set; }
 
         internal DialogEvents Events;
-        internal DialogPositionData PositionData;
 
         private bool? _given;
 
@@ -61,14 +55,12 @@ namespace Syncfusion.Blazor.Popups
             StateHasChanged();
         }
 
-        public Task HideAsync() => Close(null, false);
+        public Task HideAsync() => Close();
 
-        private async Task Close(string by, bool interacted)
+        private async Task Close()
         {
             if (!Visible) return;
-            var args = new BeforeCloseEventArgs { ClosedBy = by, IsInteracted = interacted };
-            if (Events != null) await Events.OnClose.InvokeAsync(args);
-            if (args.Cancel) return;
+            if (Events != null) await Events.OnClose.InvokeAsync(new BeforeCloseEventArgs());
             Visible = false;
             await VisibleChanged.InvokeAsync(false);
             StateHasChanged();
@@ -77,7 +69,7 @@ namespace Syncfusion.Blazor.Popups
         private async Task KeyDown(KeyboardEventArgs e)
         {
             await OnKeyDown.InvokeAsync(e);
-            if (CloseOnEscape && e.Key == "Escape") await Close("Escape", true);
+            if (CloseOnEscape && e.Key == "Escape") await Close();
         }
 
         // The header, content and footer templates and the buttons render where they are declared,
@@ -94,25 +86,20 @@ namespace Syncfusion.Blazor.Popups
             b.AddAttribute(14, "role", "dialog");
             b.AddAttribute(15, "tabindex", "-1");
             b.AddAttribute(16, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, KeyDown));
-            if (Header != null || ShowCloseIcon)
+            if (ShowCloseIcon)
             {
                 b.OpenElement(20, "div");
                 b.AddAttribute(21, "class", "e-dlg-header-content");
                 b.AddAttribute(22, "style", "order:0");
-                if (Header != null) { b.OpenElement(23, "div"); b.AddAttribute(24, "class", "e-dlg-header"); b.AddContent(25, Header); b.CloseElement(); }
-                if (ShowCloseIcon)
-                {
-                    b.OpenElement(26, "button");
-                    b.AddAttribute(27, "type", "button");
-                    b.AddAttribute(28, "class", "e-dlg-closeicon-btn");
-                    b.AddAttribute(29, "aria-label", "Close");
-                    b.AddAttribute(30, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Close("Close Icon", true)));
-                    b.AddContent(31, "×");
-                    b.CloseElement();
-                }
+                b.OpenElement(26, "button");
+                b.AddAttribute(27, "type", "button");
+                b.AddAttribute(28, "class", "e-dlg-closeicon-btn");
+                b.AddAttribute(29, "aria-label", "Close");
+                b.AddAttribute(30, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Close));
+                b.AddContent(31, "×");
+                b.CloseElement();
                 b.CloseElement();
             }
-            if (Content != null) Part(b, 40, "e-dlg-content", 1, (RenderFragment)(c => c.AddContent(0, Content)));
             b.OpenComponent<CascadingValue<SfDialog>>(50);
             b.AddAttribute(51, "Value", this);
             b.AddAttribute(52, "IsFixed", true);
@@ -158,10 +145,8 @@ namespace Syncfusion.Blazor.Popups
 
     public class DialogPositionData : ComponentBase
     {
-        [CascadingParameter] internal SfDialog Dialog { get; set; }
         [Parameter] public string X { get; set; }
         [Parameter] public string Y { get; set; }
-        protected override void OnInitialized() { if (Dialog != null) Dialog.PositionData = this; }
     }
 
     public class DialogButtons : ComponentBase
@@ -177,7 +162,6 @@ namespace Syncfusion.Blazor.Popups
         [Parameter] public string IconCss { get; set; }
         [Parameter] public IconPosition IconPosition { get; set; }
         [Parameter] public bool IsPrimary { get; set; }
-        [Parameter] public bool Disabled { get; set; }
         [Parameter] public EventCallback<MouseEventArgs> OnClick { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -188,7 +172,6 @@ namespace Syncfusion.Blazor.Popups
             b.AddAttribute(3, "IconCss", IconCss);
             b.AddAttribute(4, "IconPosition", IconPosition);
             b.AddAttribute(5, "IsPrimary", IsPrimary);
-            b.AddAttribute(6, "Disabled", Disabled);
             b.AddAttribute(7, "OnClick", OnClick);
             b.CloseComponent();
         }

@@ -9,9 +9,9 @@ using Syncfusion.Blazor.Grids;
 
 namespace Syncfusion.Blazor.TreeGrid
 {
-    public enum EditMode { Row, Cell, Dialog, Batch }
+    public enum EditMode { Row, Batch }
     public enum PageSizeMode { All, Root }
-    public enum FilterHierarchyMode { Parent, Child, Both, None }
+    public enum FilterHierarchyMode { Parent, Both }
 
     public class SfTreeGrid<TValue> : SfGrid<TValue>
     {
@@ -114,7 +114,7 @@ namespace Syncfusion.Blazor.TreeGrid
         protected override void OnParametersSet() => Grid?.SetPart(new GridEditSettings
         {
             AllowAdding = AllowAdding, AllowEditing = AllowEditing, AllowDeleting = AllowDeleting, AllowEditOnDblClick = AllowEditOnDblClick,
-            Mode = Mode switch { EditMode.Batch or EditMode.Cell => Grids.EditMode.Batch, EditMode.Dialog => Grids.EditMode.Dialog, _ => Grids.EditMode.Normal }
+            Mode = Mode switch { EditMode.Batch => Grids.EditMode.Batch, _ => Grids.EditMode.Normal }
         });
     }
 
