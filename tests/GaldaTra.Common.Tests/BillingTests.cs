@@ -67,10 +67,15 @@ public class BillingTests
         Fire(() => cut.Find(selector).Input(text));
     }
 
+    /// <summary>Types the code and presses Enter in one step, so the end of an earlier scan can't clear the line between the two.</summary>
     private static void Scan(IRenderedComponent<BillingLoading> cut, string code)
     {
-        Type(cut, "#Barcode-line", code);
-        Fire(() => cut.Find("#Barcode-line").KeyDown(new KeyboardEventArgs { Key = "Enter", Code = "Enter" }));
+        cut.WaitForElement("#Barcode-line", Wait);
+        Fire(() => cut.InvokeAsync(() =>
+        {
+            cut.Find("#Barcode-line").Input(code);
+            cut.Find("#Barcode-line").KeyDown(new KeyboardEventArgs { Key = "Enter", Code = "Enter" });
+        }).GetAwaiter().GetResult());
     }
 
     /// <summary>Clicks the element showing the text, once the markup has it.</summary>

@@ -188,8 +188,15 @@ public class PosBackOfficeTests
     {
         var (host, page) = await Shows<Shift>(p => p.Add(c => c.Id, 1), "Funds Reconciliation Pending");
         await using var _ = host;
-        await page.InvokeAsync(page.Instance.HandleAddClicked);
-        page.WaitForAssertion(() => Assert.Contains("Only employees with POS-related roles can be added here.", page.Markup), Wait);
+        // The page's connection check reads the logins once on its timer and refreshes the grid,
+        // which closes an edit dialog opened before it.
+        page.WaitForAssertion(() => Assert.True(host.Sent.Count(r => r.RequestUri!.AbsolutePath == "/api/Shifts/PosLogins") >= 2), Wait);
+        for (var tries = 0; !page.Markup.Contains("Only employees with POS-related roles can be added here."); tries++)
+        {
+            await page.InvokeAsync(page.Instance.HandleAddClicked);
+            try { page.WaitForAssertion(() => Assert.Contains("Only employees with POS-related roles can be added here.", page.Markup), TimeSpan.FromSeconds(3)); }
+            catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException) when (tries < 10) { }
+        }
     }
 
     [Fact]

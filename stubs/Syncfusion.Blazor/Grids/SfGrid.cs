@@ -245,7 +245,10 @@ namespace Syncfusion.Blazor.Grids
 
         // --- public methods the app calls ---
 
-        public async Task Refresh()
+        // Called from timers too: the refresh runs on the renderer's dispatcher, between renders.
+        public Task Refresh() => InvokeAsync(RefreshRows);
+
+        private async Task RefreshRows()
         {
             // A grid not rendered yet has nothing to refresh: it reads its rows when first rendered.
             if (!_rendered) return;
