@@ -1,9 +1,15 @@
+using System.Net.Http.Json;
+using System.Text;
 using Bunit;
+using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Pages.PointofSales;
 using GaldaTra.Common.Pages.PointofSales.Components;
 using GaldaTra.Common.Pages.PointofSales.Reports;
 using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.Services.POSServices;
+using GaldaTra.Common.ViewModels.POS;
 using Microsoft.AspNetCore.Components;
+using SoldaRa.PointOfSale.ViewModels;
 
 namespace GaldaTra.Common.Tests;
 
@@ -161,10 +167,14 @@ public class PosBackOfficeTests
     }
 
     [Fact]
-    public async Task Reconciliation_report_of_all_shifts_lists_the_closed_ones()
+    public async Task Reconciliation_report_of_all_shifts_shows_their_users_and_opening_balances()
     {
-        var (host, _) = await Shows<AllConcilReport>("SH-2/2025");
+        var (host, page) = await Shows<AllConcilReport>("SH-2/2025", "2025-05-31");
         await using var __ = host;
+        // The open shift and the closed one each have two users, whose sessions opened with 500 and 300.
+        string[] Cells(int row) => page.FindAll("tr.e-row")[row].QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray();
+        page.WaitForAssertion(() => Assert.Equal(("SH-1/2025", "2", "800.00"), (Cells(0)[0], Cells(0)[2], Cells(0)[3])), Wait);
+        Assert.Equal(new[] { "SH-2/2025", "2025-05-31", "2", "800.00" }, Cells(1).Take(4));
     }
 
     [Fact]
@@ -278,8 +288,9 @@ public class PosBackOfficeTests
         var page = host.Context.Render<UserReconcilationReport>();
         page.WaitForState(() => page.Instance.Render, Wait);
         var report = page.Instance;
-        report.ReportParameters.DateFrom = new DateTime(2026, 1, 1);
-        report.ReportParameters.DateTo = new DateTime(2026, 12, 31);
+        // The seed's hand-overs of the shift of 31 May 2025: the cashier's cash and card, the admin's cash.
+        report.ReportParameters.DateFrom = new DateTime(2025, 1, 1);
+        report.ReportParameters.DateTo = new DateTime(2025, 12, 31);
         await page.InvokeAsync(report.Filter);
         Assert.Equal(3, report.Data.Count);
 
@@ -287,9 +298,83 @@ public class PosBackOfficeTests
         await page.InvokeAsync(report.Filter);
         Assert.Equal("admin", Assert.Single(report.Data).UserName);
 
-        report.ReportParameters.DateFrom = new DateTime(2025, 1, 1);
-        report.ReportParameters.DateTo = new DateTime(2025, 12, 31);
+        report.ReportParameters.DateFrom = new DateTime(2024, 1, 1);
+        report.ReportParameters.DateTo = new DateTime(2024, 12, 31);
         await page.InvokeAsync(report.Filter);
         Assert.Empty(report.Data);
+    }
+
+    /// <summary>
+    /// What the till sends when the user opens a session on the location's shift and sells one item,
+    /// paid in cash; answers the paid invoice.
+    /// </summary>
+    private static async Task<InvoiceHeaderViewModel> Sell(TestHost host, string user, string password, string code, decimal amount, decimal tax)
+    {
+        using var till = new HttpClient { BaseAddress = host.Get<HttpClient>().BaseAddress };
+        var login = await till.PostAsJsonAsync("api/Auth/Login", new { Email = user, Password = password });
+        till.DefaultRequestHeaders.Add("token", login.Headers.GetValues("token").Single());
+        await till.PostAsJsonAsync("api/PosAuth/CreateUserPosShift", new { Id = user, Password = password, DeviceInfo = "GalneZa POS", LocationId = 1, OpeningBalance = 100 });
+        var line = new InvoiceDetailViewModel { ProductCode = code, Quantity = "1", Price = amount, Amount = amount, Tax = tax, TaxPercentage = 15 };
+        var invoice = await (await till.PostAsJsonAsync("api/PosInvoices", new InvoiceHeaderViewModel { InvoiceDetails = [line] })).Content.ReadFromJsonAsync<InvoiceHeaderViewModel>();
+        await till.PostAsJsonAsync("api/PosInvoices/AddPayment", new InvoicePaymentView { InvoiceHeaderId = invoice!.Id, PaymentTypeId = 1, Amount = amount + tax });
+        return (await till.GetFromJsonAsync<InvoiceHeaderViewModel>($"api/PosInvoices/InvoiceGuid/{invoice.InvoiceGuid}"))!;
+    }
+
+    [Fact]
+    public async Task Two_cashiers_selling_on_one_shift_show_on_its_handover_pages_and_their_receipts_are_found()
+    {
+        var host = await TestHost.SignedIn();
+        await using var _ = host;
+        var admin = await Sell(host, "admin", "Admin@123", "6281000000011", 2m, 0.30m);
+        var cashier = await Sell(host, "cashier", "Cashier@123", "6281000000028", 8m, 1.20m);
+
+        // The cashier's hand-over, saved on his page, marks him alone as reconciled on the shift's page, which lists both with their sales.
+        var handover = host.Context.Render<PosConcilReportUser>(p => p.Add(c => c.Id, 2).Add(c => c.ShiftId, cashier.ShiftId).Add(c => c.ShiftUserId, cashier.ShiftUserId));
+        handover.WaitForAssertion(() => Assert.Contains("Cash Handover Dashboard", handover.Markup), Wait);
+        await handover.InvokeAsync(handover.Instance.ConfirmSave);
+        var shift = host.Context.Render<ConcilReport>(p => p.Add(c => c.ShiftID, cashier.ShiftId));
+        bool Listed(string user, string sales, bool reconciled) => shift.FindAll("tr.e-row").Any(r => r.TextContent.Contains(user) && r.TextContent.Contains(sales) && (r.QuerySelector(".fa-database") != null) == reconciled);
+        shift.WaitForAssertion(() => Assert.True(Listed("cashier", "9.20", true) && Listed("admin", "2.30", false)), Wait);
+        Assert.Single(shift.FindAll(".fa-database"));
+
+        // This year's user reconciliation report (the sales report's Cash Handover tab) holds it.
+        var report = host.Context.Render<UserReconcilationReport>();
+        report.WaitForState(() => report.Instance.Render, Wait);
+        Assert.Equal("cashier", Assert.Single(report.Instance.Data.Select(r => r.UserName).Distinct()));
+
+        // The till's cash-handover report is the PDF itself.
+        var pdf = await host.Get<ConcilReportService>().Getbreakdownreport(cashier.ShiftId, 2, cashier.ShiftUserId);
+        Assert.StartsWith("%PDF", Encoding.Latin1.GetString(Convert.FromBase64String(pdf)));
+
+        // The invoice lookup finds a till invoice by its receipt barcode.
+        var lookup = host.Context.Render<PosInvoiceLookup>();
+        lookup.WaitForState(() => lookup.Instance.IsRender, Wait);
+        lookup.Instance.Barcode = admin.Barcode;
+        await lookup.InvokeAsync(lookup.Instance.GetA4Invoice);
+        Assert.False(lookup.Instance.ShowDialogBox, lookup.Instance.DialogBoxMesage);
+        Assert.NotEmpty(lookup.Instance.InvoiceBase64);
+    }
+
+    [Fact]
+    public async Task The_sales_statements_of_a_shift_and_of_a_cashier_in_it_hold_that_shifts_bills()
+    {
+        var (host, page) = await Shows<PosSalesReport>("Report Of Specific Shift");
+        await using var _ = host;
+        await page.InvokeAsync(() => page.Instance.CheckReportFilter(1));
+        page.Find("input[placeholder='Shift Id']").Input("SH-2/2025");
+        Click(page, "Retrieve");
+        async Task<string> Statement(int kind, int userId)
+        {
+            var print = page.WaitForComponents<PrintReport>(Wait).First(p => p.Instance.ObjectPatameter is ReportSelectionFilterViewV2 f && f.SelectedSubFilterValue == kind && f.UserId == userId);
+            await print.InvokeAsync(print.Instance.ExternalPrint);
+            return Encoding.Latin1.GetString(Convert.FromBase64String(print.Instance.Base64));
+        }
+        // The shift's bills are the cashier's first two and the admin's third; the admin's fourth is of the shift after.
+        var shift = await Statement(1, 0);
+        Assert.All(new[] { "9000000000002212", "9000000000002222", "9000000000002134" }, b => Assert.Contains(b, shift));
+        Assert.DoesNotContain("9000000000001142", shift);
+        var admin = await Statement(4, 1);
+        Assert.Contains("9000000000002134", admin);
+        Assert.All(new[] { "9000000000002212", "9000000000001142" }, b => Assert.DoesNotContain(b, admin));
     }
 }

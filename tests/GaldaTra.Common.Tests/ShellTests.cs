@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 
@@ -58,10 +59,13 @@ public class ShellTests
     {
         await using var host = new TestHost();
         await host.SignIn();
+        // The user's shift is open at the till.
+        await host.Get<HttpClient>().PostAsJsonAsync("api/PosAuth/CreateUserPosShift", new { Id = "admin", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, OpeningBalance = 500 });
         var app = host.Open("/");
 
         app.WaitForAssertion(() => Assert.Contains("GaldaTra Trading", app.Find(".home-navbar").TextContent), Wait);
         Assert.Contains("Main Store", app.Find(".form-container").TextContent);
+        Assert.Contains("Starting Time", app.Find(".form-container").TextContent);
 
         app.FindAll(".home-navbar-button button").Single(b => b.TextContent.Contains("عربي")).Click();
         app.WaitForAssertion(() => Assert.Contains(app.FindAll(".home-navbar-button button"), b => b.TextContent.Contains("English")), Wait);

@@ -7,4 +7,6 @@ public class ShiftFundsView
     public DateTime StartingDate { get; set; }
     public double OpeningBalance { get; set; }
     public bool IsClosed { get; set; }
+    public int CurrUsers { get; set; }
+    public string StartingDateGrouping { get; set; } = string.Empty;
 }

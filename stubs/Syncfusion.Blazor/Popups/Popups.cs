@@ -52,7 +52,8 @@ namespace Syncfusion.Blazor.Popups
             if (Visible) return;
             Visible = true;
             await VisibleChanged.InvokeAsync(true);
-            StateHasChanged();
+            // A caller may go on off the renderer's thread (the invoice lookup awaits with ConfigureAwait(false)).
+            await InvokeAsync(StateHasChanged);
         }
 
         public Task HideAsync() => Close();
