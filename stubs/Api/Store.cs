@@ -43,7 +43,8 @@
 // set: property (or a dotted path into its objects and arrays, "Products.0.Id") -> value source,
 //   written into the item an add or update (which then needs no body,
 //   and whose body it replaces) or a delete answers; "{Prop}" in it stands for that property of the item, e.g.
-//   "=TXD-{Id}", or for a setting written before it in the same set. A dotted property ("CommentRecord.Id")
+//   "=TXD-{Id}", or for a setting written before it in the same set. A "when:" source whose value is
+//   not the one named leaves the property as it is. A dotted property ("CommentRecord.Id")
 //   is written into the nested object. On a list, set is written into the answered items only (the
 //   stored ones stay as they are).
 // each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
@@ -335,12 +336,14 @@ public class Store
 		{
 			var settings = new JsonObject();
 			foreach (var (property, source) in r.Set ?? [])
-				settings[property] = Node(Regex.Replace(source, @"\{(\w+)\}", m => settings[m.Groups[1].Value] is { } done ? Plain(done) : Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) switch
-				{
-					// Text from the route, query, headers or a literal is typed; JSON keeps its own type.
-					JsonValue v when v.GetValueKind() == JsonValueKind.String && !Regex.IsMatch(source, "^(body|item|last|outer):|^each$") => Typed(v.GetValue<string>()),
-					var n => n?.DeepClone(),
-				};
+				if (Node(Regex.Replace(source, @"\{(\w+)\}", m => settings[m.Groups[1].Value] is { } done ? Plain(done) : Text(item, m.Groups[1].Value)), ctx, claim, body, item, each, last) is var node
+					&& (node is not null || !source.StartsWith("when:")))
+					settings[property] = node switch
+					{
+						// Text from the route, query, headers or a literal is typed; JSON keeps its own type.
+						JsonValue v when v.GetValueKind() == JsonValueKind.String && !Regex.IsMatch(source, "^(body|item|last|outer):|^each$") => Typed(v.GetValue<string>()),
+						var n => n?.DeepClone(),
+					};
 			return settings;
 		}
 		JsonObject Stamp(JsonObject item)
@@ -473,6 +476,8 @@ public class Store
 
 	private static IResult Paged(RouteEntry r, IQueryCollection query, List<JsonObject> items, Func<JsonObject, JsonObject> shape)
 	{
+		// The items are searched and sorted with what their joins put on them, as the page shows them.
+		items = items.Select(shape).ToList();
 		var search = query["SearchString"].FirstOrDefault() ?? query["Filter"].FirstOrDefault();
 		if (!string.IsNullOrWhiteSpace(search))
 			items = items.Where(i => i.Any(p => p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String
@@ -482,7 +487,7 @@ public class Store
 		int.TryParse(query["PageNumber"].FirstOrDefault(), out var page);
 		if (size <= 0) size = Math.Max(items.Count, 1);
 		page = Math.Max(page, 1);
-		var list = new JsonArray(items.Skip((page - 1) * size).Take(size).Select(i => (JsonNode)Hide(r, shape(i))).ToArray());
+		var list = new JsonArray(items.Skip((page - 1) * size).Take(size).Select(i => (JsonNode)Hide(r, i)).ToArray());
 		return Json(new JsonObject
 		{
 			["MetaData"] = new JsonObject { ["PageSize"] = size, ["TotalCount"] = items.Count, ["CurrentPage"] = page, ["TotalPages"] = (items.Count + size - 1) / size },

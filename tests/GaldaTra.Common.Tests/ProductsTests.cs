@@ -310,7 +310,7 @@ public class ProductsTests
         Assert.Contains(page.FindAll("tr.e-row"), r => r.TextContent.Contains(supplier) && r.TextContent.Contains(reference));
 
     [Fact]
-    public async Task Product_details_keep_a_changed_price_and_a_new_supplier_reference_after_a_reload()
+    public async Task Product_details_keep_a_changed_price_and_a_new_supplier_reference_after_a_reload_and_the_list_shows_the_price()
     {
         await using var host = await TestHost.SignedIn();
         // The page is used once it shows both units' barcodes, the last it reads.
@@ -337,15 +337,19 @@ public class ProductsTests
         reloaded.WaitForAssertion(() => EditRetail(reloaded, "8.25"), Wait);
         Click(reloaded, () => reloaded.FindAll("button[role=tab]").First(b => b.TextContent == "Suppliers"));
         reloaded.WaitForAssertion(() => SupplierRow(reloaded, "Gulf Foods Trading", "GF-OJ1"), Wait);
+        ShowsCard(host.Context.Render<ProductsListComp>(), "6281001000028", "8.25");
     }
 
     [Fact]
-    public async Task Product_details_show_the_product_and_save_a_new_name_but_not_an_empty_one()
+    public async Task Product_details_show_the_product_followed_to_and_save_a_new_name_but_not_an_empty_one()
     {
         await using var host = await TestHost.SignedIn();
         var toasts = Toasts(host);
-        var page = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Product, 2));
-        page.WaitForAssertion(() => Assert.Contains("6281001000028", page.Markup), Wait);
+        var page = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 1).Add(c => c.Product, 1));
+        page.WaitForAssertion(() => Assert.Contains("6281001000011", page.Markup), Wait);
+        // A link to another product gives the open page its ids: it shows (and prints) that product's units and barcodes.
+        page.Render(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Product, 2));
+        page.WaitForAssertion(() => Assert.Equal(["6281001000028", "6281001000029"], page.FindComponents<BarcodePrintComponent2>().Select(c => c.Instance.Barcode)), Wait);
 
         Click(page, () => Button(page, "Edit"));
         On(page, () => page.Find("input[placeholder='Select a Name']"), e => e.Input(""));

@@ -88,6 +88,8 @@ public class ReportsTests
         Button(page, "Filter").Click();
 
         page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("INV27-3") && page.Markup.Contains("INV27-7")));
+        // Delivery note 7's one line: 180 and 27 tax.
+        Assert.Contains("|180.00 SAR|27.00 SAR|0.00 SAR|0.00 SAR|207.00 SAR|", string.Join("|", page.FindAll("td.e-rowcell").Select(c => c.TextContent.Trim())));
         Assert.Contains("&SupplierId=2&", Query(host, "/api/InventoryReports/InvoicingProfitReport"));
     }
 

@@ -159,7 +159,7 @@ public class SupportTests
     }
 
     [Fact]
-    public async Task An_agents_priority_change_answers_the_ticket_with_it_on_the_timeline()
+    public async Task An_agents_priority_change_answers_the_ticket_with_it_on_the_timeline_and_the_ticket()
     {
         await using var host = await SignedIn();
 
@@ -169,7 +169,8 @@ public class SupportTests
         });
 
         Assert.Equal(("TKT-1/1", (byte)8, (byte)3), (ticket.ReferenceId, ticket.TimeLine.Last().TimelineStatusId, ticket.TimeLine.Last().PriorityRecord.NewPriorityId));
-        Assert.Equal(8, (await Stored(host, 1)).TimeLine.Last().TimelineStatusId);
+        var stored = await Stored(host, 1);
+        Assert.Equal(((byte)8, (byte)3, "High"), (stored.TimeLine.Last().TimelineStatusId, stored.SupportpriorityId, stored.SupportpriorityName));
     }
 
     [Fact]

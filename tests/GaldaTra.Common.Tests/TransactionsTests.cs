@@ -96,6 +96,9 @@ public class TransactionsTests
     private static Task<GrnHeader> Stored(TestHost host, int id) =>
         host.Get<HttpClient>().GetFromJsonAsync<GrnHeader>($"api/Grn/Header/{id}");
 
+    private static Task<SoldaRa.Application.Shared.StockSummary> Stock(TestHost host, int productId) =>
+        host.Get<Services.Documents.GrnService>().GetProductStockSummary(productId, 1, null);
+
     private static string Saved(TestHost host) => host.Get<NavigationManager>().Uri;
 
     /// <summary>
@@ -164,6 +167,7 @@ public class TransactionsTests
         page.WaitForAssertion(() => Assert.Contains("INV27-8", page.Markup), Wait);
         // The customer's name, not the supplier's of the same number.
         page.WaitForAssertion(() => Assert.Matches(@"\|Al Noor Restaurant\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV27-8")), Wait);
+        Assert.Contains("|SAR|207.000|", Row(page, "INV27-7"));
         Search(page, "noor");
         page.WaitForAssertion(() => Assert.DoesNotContain("INV27-3", page.Markup), Wait);
         Search(page, "");
@@ -202,7 +206,7 @@ public class TransactionsTests
     }
 
     [Fact]
-    public async Task Draft_adjustment_line_edit_is_kept()
+    public async Task Draft_adjustment_line_edit_is_kept_and_posted_sets_the_stock_to_the_count()
     {
         await using var host = await SignedIn();
         var page = EditableAdjustment(host, 4);
@@ -220,6 +224,13 @@ public class TransactionsTests
         Assert.Equal(55d, (await Stored(host, 4)).StockDetails.Single().Qty);
         var again = EditableAdjustment(host, 4);
         again.WaitForAssertion(() => Assert.Contains("55 x PCS", again.Markup), Wait);
+
+        // Posted, the count of 55 against a book of 60 is the stock, and the line, opened again, shows them.
+        Click(again, () => Button(again, "POST"));
+        again.WaitForAssertion(() => Assert.Contains("UnPost", again.Markup), Wait);
+        var posted = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
+        posted.WaitForAssertion(() => Assert.Equal(["55 x PCS", "60 x PCS", "-5 x PCS"], posted.FindAll("table.e-table tbody td span").Select(e => e.TextContent).Where(t => t.Contains(" x "))), Wait);
+        Assert.Equal(55, (await Stock(host, 2)).LocationStockQty);
     }
 
     [Fact]
@@ -290,10 +301,13 @@ public class TransactionsTests
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "POST"), Wait);
         Assert.Equal((byte)1, (await Stored(host, 1)).DocumentStatusId);
         Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Delete");
+        // Its 48 pieces leave the stock that the documents check, and come back with the posting.
+        Assert.Equal(192, (await Stock(host, 1)).LocationStockQty);
 
         Button(page, "POST").Click();
         page.WaitForAssertion(() => Assert.Contains("UnPost", page.Markup), Wait);
         Assert.Equal((byte)8, (await Stored(host, 1)).DocumentStatusId);
+        Assert.Equal(240, (await Stock(host, 1)).LocationStockQty);
     }
 
     [Fact]

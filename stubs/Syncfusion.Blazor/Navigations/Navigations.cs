@@ -102,7 +102,9 @@ namespace Syncfusion.Blazor.Navigations
                 b.SetKey(Items[i]);
                 b.AddAttribute(43, "class", i == SelectedItem ? "e-item e-active" : "e-item");
                 b.AddAttribute(44, "role", "tabpanel");
-                b.AddContent(46, Items[i].ContentTemplate);
+                b.OpenComponent<TabContent>(45);
+                b.AddAttribute(46, nameof(TabContent.Item), Items[i]);
+                b.CloseComponent();
                 b.CloseElement();
             }
             b.CloseElement();
@@ -125,14 +127,18 @@ namespace Syncfusion.Blazor.Navigations
         [Parameter] public TabHeader Header { get; set; }
 
         private string _shape;
+        internal TabContent Content;
 
         protected override void OnInitialized() { Tab?.Items.Add(this); }
 
         // The tab re-renders only when what it shows of the item changed (not on every pass, which would loop).
+        // The tab draws the content before its items take their parameters, so the content is drawn again
+        // here with the ContentTemplate just given.
         protected override void OnParametersSet()
         {
             var shape = $"{HeaderTemplate != null}|{Header?.Text}";
             if (shape != _shape) { _shape = shape; Tab?.Changed(); }
+            else Content?.Changed();
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -145,6 +151,15 @@ namespace Syncfusion.Blazor.Navigations
         }
 
         public void Dispose() { Tab?.Items.Remove(this); Tab?.Changed(); }
+    }
+
+    /// <summary>The selected item's ContentTemplate, which the item draws again when it changes.</summary>
+    internal class TabContent : ComponentBase
+    {
+        [Parameter] public TabItem Item { get; set; }
+        protected override void OnParametersSet() => Item.Content = this;
+        internal void Changed() => StateHasChanged();
+        protected override void BuildRenderTree(RenderTreeBuilder b) => b.AddContent(0, Item.ContentTemplate);
     }
 
     public class TabHeader : ComponentBase
