@@ -2,6 +2,7 @@ using System.Net.Http.Json;
 using Bunit;
 using GaldaTra.Common.Components.BillingComponents;
 using GaldaTra.Common.Pages.Billing;
+using GaldaTra.Common.Pages.PointofSales;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.EntityFrameworkCore;
@@ -175,10 +176,13 @@ public class BillingTests
     }
 
     [Fact]
-    public async Task A_held_invoice_leaves_the_screen_and_comes_back_by_its_barcode_with_its_lines()
+    public async Task A_held_invoice_leaves_the_screen_comes_back_by_its_barcode_with_its_lines_and_once_paid_is_found_by_its_receipt()
     {
-        var (host, cut, page) = await OfflineSale("6281000000011", "6281000000028");
+        var (host, cut, page, _) = await OpenBilling();
         await using var _ = host;
+        Scan(cut, "6281000000011");
+        Scan(cut, "6281000000028");
+        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
         var held = page.PosInvoice;
         Press(cut, "HOLD");
         cut.WaitForAssertion(() => Assert.Empty(page.PosInvoice.InvoiceDetails), Wait);
@@ -190,6 +194,12 @@ public class BillingTests
         await cut.InvokeAsync(() => { modal.Instance.Barcode = held.Barcode; modal.Instance.CallHoldedInvoice(); });
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
         cut.WaitForAssertion(() => Assert.Equal((1, 11.50m), (page.PosInvoice.StatusId, page.Total)), Wait);
+        PayCash(cut, page, "20");
+        var lookup = host.Context.Render<PosInvoiceLookup>();
+        lookup.WaitForState(() => lookup.Instance.IsRender, Wait);
+        lookup.Instance.Barcode = page.PosInvoice.Barcode;
+        await lookup.InvokeAsync(lookup.Instance.GetA4Invoice);
+        Assert.False(lookup.Instance.ShowDialogBox, lookup.Instance.DialogBoxMesage);
     }
 
     private static void PayCash(IRenderedComponent<BillingLoading> cut, PosPageMin page, string amount)
