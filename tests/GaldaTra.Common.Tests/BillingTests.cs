@@ -67,7 +67,10 @@ public class BillingTests
         Fire(() => cut.Find(selector).Input(text));
     }
 
-    /// <summary>Types the code and presses Enter in one step, so the end of an earlier scan can't clear the line between the two.</summary>
+    /// <summary>
+    /// Types the code and presses Enter in one step, then waits for the till to clear its line, which
+    /// it does once it has handled the scan (a first line's invoice made), as the next scan needs.
+    /// </summary>
     private static void Scan(IRenderedComponent<BillingLoading> cut, string code)
     {
         cut.WaitForElement("#Barcode-line", Wait);
@@ -76,6 +79,7 @@ public class BillingTests
             cut.Find("#Barcode-line").Input(code);
             cut.Find("#Barcode-line").KeyDown(new KeyboardEventArgs { Key = "Enter", Code = "Enter" });
         }).GetAwaiter().GetResult());
+        cut.WaitForAssertion(() => Assert.Equal("", cut.Find("#Barcode-line").GetAttribute("value") ?? ""), Wait);
     }
 
     /// <summary>Clicks the element showing the text, once the markup has it.</summary>
@@ -275,6 +279,9 @@ public class BillingTests
         Press(cut, "Print X Report");
         cut.WaitForAssertion(() => Assert.Contains("Cannot End Shift while Offline", page.ErrorMessage), Wait);
         host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
+        // Had its connection check (every 5 s) seen the till offline, the till stays offline until a later check sees it online and clears that.
+        var connectivity = host.Get<POSConnectivityHelper>();
+        cut.WaitForAssertion(() => Assert.True(connectivity._isConnected && connectivity.IsOnline().Result), Wait);
         Scan(cut, "");
         Press(cut, "Print X Report");
         Press(cut, "Yes");

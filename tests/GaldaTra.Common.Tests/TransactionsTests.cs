@@ -248,6 +248,8 @@ public class TransactionsTests
         // The supplier's own reference for the product replaces the typed SKU.
         page.WaitForAssertion(() => Assert.Equal("AQ-500", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
         page.Find("#Qty_1").Change("10");
+        // The line's tax comes with the product's taxes, which can answer after its code shows: saved once the totals count it.
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr"), r => r.TextContent.Trim() == "Tax1.8 Saudi Riyal"), Wait);
         Button(page, "Save").Click();
 
         page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/8", Saved(host)), Wait);

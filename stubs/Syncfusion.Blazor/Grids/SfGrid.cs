@@ -245,13 +245,13 @@ namespace Syncfusion.Blazor.Grids
 
         // --- public methods the app calls ---
 
-        // Called from timers too: the refresh runs on the renderer's dispatcher, between renders.
-        public Task Refresh() => InvokeAsync(RefreshRows);
+        // A grid not rendered yet has nothing to refresh: it reads its rows when first rendered, and
+        // one never attached (a placeholder the page's @ref replaces) has no dispatcher. Called from
+        // timers too: the refresh runs on the renderer's dispatcher, between renders.
+        public Task Refresh() => _rendered ? InvokeAsync(RefreshRows) : Task.CompletedTask;
 
         private async Task RefreshRows()
         {
-            // A grid not rendered yet has nothing to refresh: it reads its rows when first rendered.
-            if (!_rendered) return;
             // A render the caller has pending (a new adaptor URL or query) reaches the data manager first.
             await Task.Yield();
             // Refreshing draws the rows again and drops an edit in progress (inside OnActionBegin,
