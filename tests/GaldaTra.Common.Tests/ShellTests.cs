@@ -35,7 +35,8 @@ public class ShellTests
 
         SignInOnPage(app, "admin", "Admin@123");
         app.WaitForAssertion(() => Assert.Equal("http://localhost/", host.Get<NavigationManager>().Uri), Wait);
-        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.setItem"], i => (string)i.Arguments[0]! == "token");
+        // Read from a copy: the home page, still loading, may store more meanwhile.
+        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.setItem"].ToArray(), i => (string)i.Arguments[0]! == "token");
     }
 
     [Fact]
@@ -65,7 +66,7 @@ public class ShellTests
 
         app.FindAll(".home-navbar-button button").Single(b => b.TextContent.Contains("عربي")).Click();
         app.WaitForAssertion(() => Assert.Contains(app.FindAll(".home-navbar-button button"), b => b.TextContent.Contains("English")), Wait);
-        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.setItem"], i => (string)i.Arguments[0]! == "BlazorCulture" && (string)i.Arguments[1]! == "ar");
+        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.setItem"].ToArray(), i => (string)i.Arguments[0]! == "BlazorCulture" && (string)i.Arguments[1]! == "ar");
 
         app.FindAll(".home-module .block").Last().Click();
         app.WaitForAssertion(() => Assert.EndsWith("/BO/Dashboard", host.Get<NavigationManager>().Uri), Wait);
@@ -195,7 +196,7 @@ public class ShellTests
         app.WaitForElement(".page-header .e-dialog button.default-button", Wait).Click();
 
         app.WaitForAssertion(() => Assert.EndsWith("/Login", host.Get<NavigationManager>().Uri), Wait);
-        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.removeItem"], i => (string)i.Arguments[0]! == "token");
+        Assert.Contains(host.Context.JSInterop.Invocations["localStorage.removeItem"].ToArray(), i => (string)i.Arguments[0]! == "token");
     }
 
     [Fact]
