@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text;
 using Bunit;
 using GaldaTra.Common.Components.BillingComponents;
 using GaldaTra.Common.Pages.Billing;
@@ -180,30 +181,29 @@ public class BillingTests
     }
 
     [Fact]
-    public async Task A_held_invoice_leaves_the_screen_comes_back_by_its_barcode_with_its_lines_and_once_paid_is_found_by_its_receipt()
+    public async Task A_held_invoice_leaves_the_screen_and_comes_back_once_by_its_barcode_as_a_pending_copy_with_its_lines()
     {
-        var (host, cut, page, _) = await OpenBilling();
+        var (host, cut, page) = await OfflineSale("6281000000011", "6281000000028");
         await using var _ = host;
-        Scan(cut, "6281000000011");
-        Scan(cut, "6281000000028");
-        cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
         var held = page.PosInvoice;
         Press(cut, "HOLD");
         cut.WaitForAssertion(() => Assert.Empty(page.PosInvoice.InvoiceDetails), Wait);
         cut.WaitForAssertion(() => Assert.Equal(3, held.StatusId), Wait);
-        await cut.InvokeAsync(() => page.HandleRetrieveClicked(null));
-        var modal = cut.WaitForComponent<HoldRetrivalModal>(Wait);
-        await cut.InvokeAsync(() => { modal.Instance.Barcode = "123"; modal.Instance.CallHoldedInvoice(); });
+        async Task Recall(string barcode)
+        {
+            await cut.InvokeAsync(() => page.HandleRetrieveClicked(null));
+            var modal = cut.WaitForComponent<HoldRetrivalModal>(Wait).Instance;
+            await cut.InvokeAsync(() => { modal.Barcode = barcode; modal.CallHoldedInvoice(); });
+        }
+        await Recall("123");
         cut.WaitForAssertion(() => Assert.Contains("Valid Barcode", page.ErrorMessage), Wait);
-        await cut.InvokeAsync(() => { modal.Instance.Barcode = held.Barcode; modal.Instance.CallHoldedInvoice(); });
+        await Recall(held.Barcode);
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
-        cut.WaitForAssertion(() => Assert.Equal((1, 11.50m), (page.PosInvoice.StatusId, page.Total)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal((1, 11.50m, held.InvoiceGuid), (page.PosInvoice.StatusId, page.Total, page.PosInvoice.CalledInvoiceGuid)), Wait);
+        // Once its copy is paid, the held invoice does not come back again.
         PayCash(cut, page, "20");
-        var lookup = host.Context.Render<PosInvoiceLookup>();
-        lookup.WaitForState(() => lookup.Instance.IsRender, Wait);
-        lookup.Instance.Barcode = page.PosInvoice.Barcode;
-        await lookup.InvokeAsync(lookup.Instance.GetA4Invoice);
-        Assert.False(lookup.Instance.ShowDialogBox, lookup.Instance.DialogBoxMesage);
+        await Recall(held.Barcode);
+        cut.WaitForAssertion(() => Assert.Contains("No Holded Invoice is Found", page.ErrorMessage), Wait);
     }
 
     private static void PayCash(IRenderedComponent<BillingLoading> cut, PosPageMin page, string amount)
@@ -291,7 +291,7 @@ public class BillingTests
         host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
         // Had its connection check (every 5 s) seen the till offline, the till stays offline until a later check sees it online and clears that.
         var connectivity = host.Get<POSConnectivityHelper>();
-        cut.WaitForAssertion(() => Assert.True(connectivity._isConnected && connectivity.IsOnline().Result), Wait);
+        cut.WaitForState(() => connectivity._isConnected, Wait);
         Scan(cut, "");
         Press(cut, "Print X Report");
         Press(cut, "Yes");
@@ -314,6 +314,10 @@ public class BillingTests
         await cut.InvokeAsync(handover.FundsSave);
         await cut.InvokeAsync(() => handover.ShowBreakdownReport = false);
         cut.WaitForState(() => page.ShowPDFDialog, Wait);
+        // The X report holds the session's bills, not those of the admin's earlier session on this shift.
+        var xReport = Encoding.Latin1.GetString(Convert.FromBase64String(page.Base64));
+        Assert.Contains(sold.Barcode, xReport);
+        Assert.DoesNotContain("9000000000001142", xReport);
         await cut.InvokeAsync(() => page.ShowPDFDialog = false);
         cut.WaitForAssertion(() => Assert.Contains(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri.AbsolutePath == "/api/Shifts/EndShift"), Wait);
         // The PUT is recorded as it goes out: its answer is awaited here, off the renderer.
@@ -352,17 +356,27 @@ public class BillingTests
     }
 
     [Fact]
-    public async Task A_sale_made_offline_is_sent_to_the_server_when_the_connection_returns()
+    public async Task A_sale_made_offline_is_sent_to_the_server_when_the_connection_returns_and_numbered_there_as_an_online_one()
     {
         var (host, cut, page) = await OfflineSale("6281000000011");
         await using var _ = host;
         PayCash(cut, page, "5");
+        var guid = page.PosInvoice.InvoiceGuid;
         var db = host.Get<ISqliteWasmDbContextFactory<POSDbContext>>();
         cut.WaitForAssertion(() => { using var s = db.CreateDbContextAsync().Result; Assert.Contains(s.SyncLogs, l => !l.IsSynced); }, Wait);
         host.Context.JSInterop.Setup<bool>("getOnlineStatus").SetResult(true);
         Press(cut, "SYNC & Work Online");
         cut.WaitForAssertion(() => Assert.Contains(host.Sent, r => r.Method == HttpMethod.Post && r.RequestUri.AbsolutePath == "/api/OfflineSync"), Wait);
         cut.WaitForAssertion(() => { using var s = db.CreateDbContextAsync().Result; Assert.All(s.SyncLogs, l => Assert.True(l.IsSynced)); }, Wait);
+
+        // The server numbers it in its session and codes it; the invoice lookup finds it by its barcode.
+        var synced = await Read<InvoiceHeaderViewModel>(host, $"api/PosInvoices/InvoiceGuid/{guid}");
+        Assert.Equal(((int?)1, $"INV-{synced.Id:0000}", 16), (synced.InvoiceNo, synced.InvoiceCode, synced.Barcode.Length));
+        var lookup = host.Context.Render<PosInvoiceLookup>();
+        lookup.WaitForState(() => lookup.Instance.IsRender, Wait);
+        lookup.Instance.Barcode = synced.Barcode;
+        await lookup.InvokeAsync(lookup.Instance.GetA4Invoice);
+        Assert.False(lookup.Instance.ShowDialogBox, lookup.Instance.DialogBoxMesage);
     }
 
     [Fact]

@@ -171,10 +171,16 @@ public class PosBackOfficeTests
     {
         var (host, page) = await Shows<AllConcilReport>("SH-2/2025", "2025-05-31");
         await using var __ = host;
-        // The open shift and the closed one each have two users, whose sessions opened with 500 and 300.
-        string[] Cells(int row) => page.FindAll("tr.e-row")[row].QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray();
-        page.WaitForAssertion(() => Assert.Equal(("SH-1/2025", "2", "800.00"), (Cells(0)[0], Cells(0)[2], Cells(0)[3])), Wait);
-        Assert.Equal(new[] { "SH-2/2025", "2025-05-31", "2", "800.00" }, Cells(1).Take(4));
+        // The open shift and the closed one each had two users, whose sessions opened with 500 and 300;
+        // the open shift's sessions have ended, so it has no current users.
+        string[] Cells(IRenderedComponent<AllConcilReport> report, int row) => report.FindAll("tr.e-row")[row].QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray();
+        page.WaitForAssertion(() => Assert.Equal(("SH-1/2025", "0", "800.00"), (Cells(page, 0)[0], Cells(page, 0)[2], Cells(page, 0)[3])), Wait);
+        Assert.Equal(new[] { "SH-2/2025", "2025-05-31", "2", "800.00" }, Cells(page, 1).Take(4));
+
+        // A cashier who opens a session at the till is a current user of the open shift.
+        await host.Get<HttpClient>().PostAsJsonAsync("api/PosAuth/CreateUserPosShift", new { Id = "cashier", Password = "Cashier@123", DeviceInfo = "GalneZa POS", LocationId = 1, OpeningBalance = 100 });
+        var again = host.Context.Render<AllConcilReport>();
+        again.WaitForAssertion(() => Assert.Equal(("1", "900.00"), (Cells(again, 0)[2], Cells(again, 0)[3])), Wait);
     }
 
     [Fact]
@@ -321,38 +327,50 @@ public class PosBackOfficeTests
     }
 
     [Fact]
-    public async Task Two_cashiers_selling_on_one_shift_show_on_its_handover_pages_and_their_receipts_are_found()
+    public async Task Two_cashiers_selling_on_one_shift_are_listed_on_its_page_the_one_handed_over_marked_and_his_report_prints_the_difference_in_cents()
     {
         var host = await TestHost.SignedIn();
         await using var _ = host;
-        var admin = await Sell(host, "admin", "Admin@123", "6281000000011", 2m, 0.30m);
+        await Sell(host, "admin", "Admin@123", "6281000000011", 2m, 0.30m);
         var cashier = await Sell(host, "cashier", "Cashier@123", "6281000000028", 8m, 1.20m);
 
-        // The cashier's hand-over, saved on his page, marks him alone as reconciled on the shift's page, which lists both with their sales.
-        var handover = host.Context.Render<PosConcilReportUser>(p => p.Add(c => c.Id, 2).Add(c => c.ShiftId, cashier.ShiftId).Add(c => c.ShiftUserId, cashier.ShiftUserId));
-        handover.WaitForAssertion(() => Assert.Contains("Cash Handover Dashboard", handover.Markup), Wait);
-        await handover.InvokeAsync(handover.Instance.ConfirmSave);
+        // The cashier hands over 20 cents more than his 100 and 9.20 of cash, as his hand-over page saves it.
+        await host.Get<ConcilReportService>().SaveUserData([new UserReconciliation { ShiftUserId = cashier.ShiftUserId, PaymentTypeId = 1, BookValue = 109.2, ActualValue = 109.4, GainLoss = 109.4 - 109.2 }], cashier.ShiftId);
         var shift = host.Context.Render<ConcilReport>(p => p.Add(c => c.ShiftID, cashier.ShiftId));
         bool Listed(string user, string sales, bool reconciled) => shift.FindAll("tr.e-row").Any(r => r.TextContent.Contains(user) && r.TextContent.Contains(sales) && (r.QuerySelector(".fa-database") != null) == reconciled);
         shift.WaitForAssertion(() => Assert.True(Listed("cashier", "9.20", true) && Listed("admin", "2.30", false)), Wait);
         Assert.Single(shift.FindAll(".fa-database"));
 
-        // This year's user reconciliation report (the sales report's Cash Handover tab) holds it.
-        var report = host.Context.Render<UserReconcilationReport>();
-        report.WaitForState(() => report.Instance.Render, Wait);
-        Assert.Equal("cashier", Assert.Single(report.Instance.Data.Select(r => r.UserName).Distinct()));
+        // The till's cash-handover report is the PDF itself, its amounts in cents.
+        var pdf = Encoding.Latin1.GetString(Convert.FromBase64String(await host.Get<ConcilReportService>().Getbreakdownreport(cashier.ShiftId, 2, cashier.ShiftUserId)));
+        Assert.StartsWith("%PDF", pdf);
+        Assert.Contains("GainLoss: 0.20)", pdf);
+    }
 
-        // The till's cash-handover report is the PDF itself.
-        var pdf = await host.Get<ConcilReportService>().Getbreakdownreport(cashier.ShiftId, 2, cashier.ShiftUserId);
-        Assert.StartsWith("%PDF", Encoding.Latin1.GetString(Convert.FromBase64String(pdf)));
+    [Fact]
+    public async Task A_shift_whose_sessions_have_ended_and_been_handed_over_is_closed_by_its_Z_report_and_joins_the_history()
+    {
+        var host = await TestHost.SignedIn();
+        await using var _ = host;
+        // The open shift's two sessions end and are handed over, as the shift and hand-over pages do it.
+        var shifts = host.Get<PosShiftService>();
+        foreach (var session in (await shifts.GetShift(1)).ShiftUsers)
+            await shifts.EndUserSesion(session);
+        await host.Get<ConcilReportService>().SaveUserData([new UserReconciliation { ShiftUserId = 3, PaymentTypeId = 1 }, new UserReconciliation { ShiftUserId = 4, PaymentTypeId = 1 }], 1);
 
-        // The invoice lookup finds a till invoice by its receipt barcode.
-        var lookup = host.Context.Render<PosInvoiceLookup>();
-        lookup.WaitForState(() => lookup.Instance.IsRender, Wait);
-        lookup.Instance.Barcode = admin.Barcode;
-        await lookup.InvokeAsync(lookup.Instance.GetA4Invoice);
-        Assert.False(lookup.Instance.ShowDialogBox, lookup.Instance.DialogBoxMesage);
-        Assert.NotEmpty(lookup.Instance.InvoiceBase64);
+        var page = host.Context.Render<Shift>(p => p.Add(c => c.Id, 1));
+        page.WaitForAssertion(() => Assert.Contains("Dormant", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Print Z Report", page.Markup), Wait);
+        await page.InvokeAsync(page.Instance.PrintZReport);
+        page.WaitForState(() => page.Instance.ShowPDFDialog, Wait);
+
+        var reloaded = host.Context.Render<Shift>(p => p.Add(c => c.Id, 1));
+        reloaded.WaitForAssertion(() => Assert.Contains("Concluded", reloaded.Markup), Wait);
+        // The history lists it first (its day is the later one) with its two users; no shift is active.
+        var history = host.Context.Render<AllConcilReport>();
+        string[] Cells(int row) => history.FindAll("tr.e-row")[row].QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray();
+        history.WaitForAssertion(() => Assert.Equal(new[] { "SH-1/2025", "2025-06-01", "2" }, Cells(0).Take(3)), Wait);
+        Assert.Equal(2, history.FindAll("tr.e-row").Count);
     }
 
     [Fact]

@@ -341,7 +341,7 @@ public class ProductsTests
     }
 
     [Fact]
-    public async Task Product_details_show_the_product_followed_to_and_save_a_new_name_but_not_an_empty_one()
+    public async Task Product_details_opened_by_a_link_to_another_product_show_its_barcodes_and_save_a_new_name_but_not_an_empty_one()
     {
         await using var host = await TestHost.SignedIn();
         var toasts = Toasts(host);

@@ -56,7 +56,7 @@ public class ShellTests
     }
 
     [Fact]
-    public async Task Home_shows_the_company_and_location_switches_language_and_opens_the_back_office()
+    public async Task Home_shows_the_company_the_location_and_the_open_shifts_start_switches_language_and_opens_the_back_office()
     {
         await using var host = new TestHost();
         await host.SignIn();

@@ -158,19 +158,25 @@ public class SupportTests
         Assert.Matches(@"Has Attachments\?\s*NO", row.TextContent);
     }
 
+    /// <summary>The conversation's timeline card: its latest entry.</summary>
+    private static string Latest(IRenderedComponent<SuptSupportTicket> page) => page.FindAll("h5.timeline__title").Last().TextContent.Trim();
+
     [Fact]
-    public async Task An_agents_priority_change_answers_the_ticket_with_it_on_the_timeline_and_the_ticket()
+    public async Task An_agents_priority_change_is_on_the_ticket_and_its_timeline_and_reads_as_such_in_the_conversation()
     {
         await using var host = await SignedIn();
 
+        // As the agent's side of the conversation sends it.
         var ticket = await host.Get<SupportTicketService>().AddSupportTicketTimeline(new SupportTicketTimelineView
         {
-            SupportTicketid = 1, TimelineStatusId = 8, PriorityRecord = new PriorityRecordView { OldPriorityId = 2, NewPriorityId = 3 },
+            SupportTicketid = 1, TimelineStatusId = 8, PriorityRecord = new PriorityRecordView { AgentId = 3, AgentName = "Sara Support", OldPriorityId = 2, NewPriorityId = 3 },
         });
 
         Assert.Equal(("TKT-1/1", (byte)8, (byte)3), (ticket.ReferenceId, ticket.TimeLine.Last().TimelineStatusId, ticket.TimeLine.Last().PriorityRecord.NewPriorityId));
         var stored = await Stored(host, 1);
         Assert.Equal(((byte)8, (byte)3, "High"), (stored.TimeLine.Last().TimelineStatusId, stored.SupportpriorityId, stored.SupportpriorityName));
+        var page = await Ticket(host, 1);
+        page.WaitForAssertion(() => Assert.Equal("Priority Changed To High By Sara Support (3)", Latest(page)));
     }
 
     [Fact]
@@ -201,6 +207,7 @@ public class SupportTests
         await Press(page, "Submit", "#CreateActionComment");
 
         page.WaitForAssertion(() => Assert.Contains("Status- CLOSED", page.Find(".statusbar").TextContent));
+        page.WaitForAssertion(() => Assert.Equal("Closed", Latest(page)));
         Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "Reply" or "Close");
         Assert.NotNull(page.FindAll("#TicketDetails select")[2].GetAttribute("disabled"));
         Assert.Equal(7, (await Stored(host, 1)).TimeLine.Last().TimelineStatusId);
