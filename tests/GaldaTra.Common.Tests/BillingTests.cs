@@ -216,6 +216,24 @@ public class BillingTests
     }
 
     [Fact]
+    public async Task A_sale_paid_at_the_till_counts_in_the_dashboards_current_shift_sales_tax_and_cashiers()
+    {
+        var (host, cut, page, _) = await OpenBilling();
+        await using var _ = host;
+        Scan(cut, "2*6281000000011");
+        cut.WaitForAssertion(() => Assert.Equal(4.60m, page.Total), Wait);
+        PayCash(cut, page, "5");
+        await host.Context.DisposeComponentsAsync();
+
+        // The Main Store's open shift held a paid invoice of 150.00 with 19.57 tax; now its cashier's session is open.
+        var app = host.Open("/BO/Dashboard");
+        string Card(string title) => app.FindAll(".dashboard-card").Single(c => c.TextContent.Contains(title)).TextContent;
+        app.WaitForAssertion(() => Assert.Contains("154.60SAR", Card("Current Shift Total Sales")), Wait);
+        Assert.Contains("20.17SAR", Card("Current Shift Tax Collected"));
+        Assert.Contains("1 / 2 Cashier(s)", Card("Current Active Shift Users"));
+    }
+
+    [Fact]
     public async Task A_paid_line_returned_makes_a_credit_note_that_pays_a_new_sale_once()
     {
         var (host, cut, page) = await OfflineSale("6281000000011");

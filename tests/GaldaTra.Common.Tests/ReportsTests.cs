@@ -146,15 +146,16 @@ public class ReportsTests
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<PosLiveSalesReport>();
-        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
-        Totals(page, "198.00", "10.00", "188.00", "28.20", "216.20");
+        // The seed till invoices paid at the Main Store: 9 Basmati Rice 5kg (category Rice) at a cost of 38.
+        page.WaitForAssertion(() => Assert.Contains("Rice", page.Markup));
+        Totals(page, "430.43", "0.00", "430.43", "64.57", "495.00");
         Assert.Equal(["/", "/BO/PosLiveSalesReport"], page.FindAll(".e-breadcrumb-item a").Select(a => a.GetAttribute("href")));
+        Assert.Contains("342.00", page.Markup);
 
-        await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
+        await page.InvokeAsync(() => Row(page, "Rice").DoubleClick());
 
-        page.WaitForAssertion(() => Assert.Contains("Mineral Water 500ml", page.Markup));
-        Assert.Contains("&Barcode=BEV", Query(host, "/api/PosReports/SalesPerformance"));
-        Assert.DoesNotContain("Potato Chips", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("Basmati Rice 5kg", page.Markup));
+        Assert.Contains("&Barcode=RI", Query(host, "/api/PosReports/SalesPerformance"));
     }
 
     [Fact]

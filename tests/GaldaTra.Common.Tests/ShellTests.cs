@@ -82,10 +82,13 @@ public class ShellTests
         await using var host = new TestHost();
         var app = await OpenSignedIn(host, "/BO/Dashboard");
 
-        app.WaitForAssertion(() => Assert.Contains("SH-0001", app.Find(".body-wrapper").TextContent), Wait);
+        // The Main Store's open shift: its paid seed invoice sold 4 Basmati Rice 5kg (category Rice), its last closed one 345.00.
+        app.WaitForAssertion(() => Assert.Contains("SH-1/2025", app.Find(".body-wrapper").TextContent), Wait);
         var body = app.Find(".body-wrapper").TextContent;
         Assert.Contains("Current Active Shift Users", body);
-        Assert.Contains("Beverages", body);
+        Assert.Equal(["Rice", "4"], app.FindAll(".e-chart-series td").Select(td => td.TextContent));
+        Assert.Contains("150.00SAR", body);
+        Assert.Contains("Last Shift: 345.00 SAR", body);
         app.WaitForAssertion(() => Assert.Contains(app.FindAll(".sidebar a"), a => a.GetAttribute("href") == "/BO/Users"), Wait);
     }
 
