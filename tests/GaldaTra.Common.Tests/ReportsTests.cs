@@ -4,7 +4,9 @@ using Bunit;
 using Bunit.Extensions.WaitForHelpers;
 using GaldaTra.Common.Pages.Reports;
 using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.Services.Documents;
 using GaldaTra.Common.Services.General;
+using GaldaTra.Common.ViewModels.Documents;
 using Microsoft.AspNetCore.Components;
 using NPOI.XSSF.UserModel;
 
@@ -52,29 +54,38 @@ public class ReportsTests
     private static void Totals<T>(IRenderedComponent<T> page, params string[] values) where T : IComponent =>
         page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)));
 
+    /// <summary>The text of the grid's cells of the row whose cells hold the given one, joined by "|".</summary>
+    private static string Cells<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
+        page.FindAll("tr").Select(r => string.Join("|", r.QuerySelectorAll("td.e-rowcell").Select(c => c.TextContent.Trim()))).FirstOrDefault(t => t.Split('|').Contains(text)) ?? "";
+
     [Fact]
-    public async Task Inventory_report_lists_the_stock_moves_of_the_period_filters_them_by_location_and_its_excel_button_saves_a_workbook_of_them()
+    public async Task Inventory_report_works_out_the_stock_of_the_period_from_the_posted_documents_its_excel_button_saves_a_workbook_of_it_and_it_filters_by_location()
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
-        await Change(page, "input.e-start-date", "2025-01-01");
-        Filter(page, host, $"&DateFrom={new DateTime(2025, 1, 1)}&");
-        page.WaitForAssertion(() => Assert.Contains("Potato Chips", page.Markup));
+        await Change(page, "input.e-start-date", "2025-02-01");
+        Filter(page, host, $"&DateFrom={new DateTime(2025, 2, 1)}&");
 
-        Element(page, ".e-multiselect select option", "City Branch");
-        await page.InvokeAsync(() => page.FindAll(".e-multiselect select option").First(o => o.TextContent.Trim() == "City Branch").ParentElement!.Change("1"));
-        Filter(page, host, "&Locations=2&");
-
-        page.WaitForAssertion(() => Assert.True(page.Markup.Contains("Fresh Milk 1L") && !page.Markup.Contains("Potato Chips")));
-        Assert.Contains("&Locations=2&", Query(host, "/api/InventoryReports/InventoryReportV2"));
+        // Cost, total cost, supplier, location, then opening, in, out and closing. Rice: 2 delivered in January, 4 in
+        // May, and no goods received note posted (INV3-2 is a draft).
+        page.WaitForAssertion(() => Assert.EndsWith("|Piece|38.00 SAR|-228.00 SAR||Main Store||-2|0|4|-6", Cells(page, "Basmati Rice 5kg")));
+        // Water: 48 received, 24 delivered and 10 sold at the till (its POS inventory invoice), all in January.
+        Assert.EndsWith("|Piece|1.20 SAR|16.80 SAR|Aqua Springs Co.|Main Store||14|0|0|14", Cells(page, "Mineral Water 500ml"));
 
         await page.InvokeAsync(() => page.FindAll("button").First(b => b.QuerySelector("i.fa-file-excel") != null).Click());
 
         page.WaitForAssertion(() => Assert.Single(host.Context.JSInterop.Invocations, i => i.Identifier == "saveAs"));
         var saved = host.Context.JSInterop.Invocations.Single(i => i.Identifier == "saveAs");
         var sheet = new XSSFWorkbook(new MemoryStream(Convert.FromBase64String((string)saved.Arguments[1]))).GetSheetAt(0);
-        Assert.Equal(1, sheet.LastRowNum);
-        Assert.Contains("Fresh Milk 1L", sheet.GetRow(1).Cells.Select(c => c.StringCellValue));
+        Assert.Equal(3, sheet.LastRowNum);
+        Assert.Contains(Enumerable.Range(1, 3), r => sheet.GetRow(r).Cells.Any(c => c.ToString() == "Basmati Rice 5kg"));
+
+        Element(page, ".e-multiselect select option", "City Branch");
+        await page.InvokeAsync(() => page.FindAll(".e-multiselect select option").First(o => o.TextContent.Trim() == "City Branch").ParentElement!.Change("1"));
+        Filter(page, host, "&Locations=2&");
+
+        // No posted document moved stock at City Branch.
+        page.WaitForAssertion(() => Assert.DoesNotContain("Basmati Rice 5kg", page.Markup));
     }
 
     [Fact]
@@ -100,10 +111,11 @@ public class ReportsTests
 
         var page = host.Context.Render<SalesSummaryReport>();
 
-        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("Water", page.Markup));
         Assert.StartsWith("?IsSales=True&DateFrom=2025-01-01&DateTo=2025-12-31&",
             Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
-        Totals(page, "1180.00", "30.00", "1150.00", "172.50", "1322.50");
+        // The posted delivery notes INV27-3 and INV27-7 and POS inventory invoice INV44-6, before tax, then with 15%.
+        Totals(page, "338.00", "0.00", "338.00", "50.70", "388.70");
     }
 
     [Fact]
@@ -111,17 +123,18 @@ public class ReportsTests
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<SalesSummaryReport>();
-        page.WaitForAssertion(() => Assert.Contains("Snacks", page.Markup));
+        page.WaitForAssertion(() => Assert.Contains("Water", page.Markup));
 
-        page.WaitForElement(".side-bar input[type=text].e-control").Change("DRY");
+        page.WaitForElement(".side-bar input[type=text].e-control").Change("RI");
         page.WaitForElement("input.e-start-date").Change("2025-05-01");
         page.WaitForElement("input.e-end-date").Change("2025-05-31");
         Button(page, "Filter").Click();
 
-        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Snacks") && page.Markup.Contains("Dairy")));
-        Assert.StartsWith("?IsSales=True&DateFrom=2025-05-01&DateTo=2025-05-31&Code=DRY&",
+        page.WaitForAssertion(() => Assert.True(!page.Markup.Contains("Water") && page.Markup.Contains("Rice")));
+        Assert.StartsWith("?IsSales=True&DateFrom=2025-05-01&DateTo=2025-05-31&Code=RI&",
             Query(host, "/api/InventoryReports/CategoryWiseSalesStockReport"));
-        Totals(page, "287.50");
+        // INV27-7's 4 pieces of rice at 45, with 15% tax.
+        Totals(page, "207.00");
     }
 
     [Fact]
@@ -129,16 +142,38 @@ public class ReportsTests
     {
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<PurchaseReport>();
-        page.WaitForAssertion(() => Assert.Contains("Beverages", page.Markup));
-        Assert.DoesNotContain("Snacks", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("Juices", page.Markup));
+        // The rice of INV3-2, a draft, is not bought yet.
+        Assert.DoesNotContain(page.FindAll("td.e-rowcell"), c => c.TextContent.Trim() == "Rice");
         Assert.Equal(["/", "/BO/PurchaseSummaryReport"], page.FindAll(".e-breadcrumb-item a").Select(a => a.GetAttribute("href")));
 
-        await page.InvokeAsync(() => Row(page, "Beverages").DoubleClick());
+        await page.InvokeAsync(() => Row(page, "Juices").DoubleClick());
 
         page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Markup));
-        Assert.Contains("Category Summary - Beverages", page.Markup);
+        Assert.Contains("Category Summary - Juices", page.Markup);
         Assert.Contains("IsSales=False&DateFrom=", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
-        Assert.Contains("&Code=BEV&", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
+        Assert.Contains("&Code=JU&", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
+    }
+
+    [Fact]
+    public async Task A_goods_received_note_posted_in_the_program_shows_in_the_purchase_summary_with_its_figures()
+    {
+        await using var host = await TestHost.SignedIn();
+        var notes = host.Get<GrnService>();
+        // Two cartons of 12 orange juices at 60, 10 off, 15% tax on the rest, saved and posted as the page does.
+        var note = await notes.CreateGrnHeader(new GrnHeader
+        {
+            DocumentTypeId = 3, SupplierId = 2, CurrencyId = 1, TargetLocationId = 1, DocumentDate = new DateTime(2025, 6, 10),
+            StockDetails = [new() { ProductId = 2, ProductCode = "P-1002", PackageUnitTypeId = 2, PackageUnitRatio = 12, Qty = 2, UnitCost = 60,
+                Amount = 120, DiscountAmount = 10, TaxAmount = 16.5, TaxId = 1, AvgCost = 5 }],
+        });
+        note.DocumentStatusId = 8;
+        await notes.UpdateGrnHeaderAndDetails(note);
+
+        var page = host.Context.Render<PurchaseReport>();
+
+        // With INV3-1's 12 juices at 5.20: 36 pieces, 182.40 less 10, and 25.86 of tax.
+        page.WaitForAssertion(() => Assert.EndsWith("|Juices|36|182.40|10.00|172.40|25.86|198.26", Cells(page, "Juices")));
     }
 
     [Fact]
@@ -169,12 +204,13 @@ public class ReportsTests
         var page = host.Context.Render<TaxDeclarationReport>();
         page.WaitForAssertion(() => Assert.Contains("Update Data", page.Markup));
         Button(page, "Update Data").Click();
-        page.WaitForAssertion(() => Assert.Contains("68.25", page.Markup));
+        // May: INV27-7's 27 of tax, and the 48.75 that the unpaid TXD-2 leaves.
+        page.WaitForAssertion(() => Assert.Contains("75.75", page.Markup));
         Button(page, "Save").Click();
 
         page.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/3", host.Get<NavigationManager>().Uri));
         var saved = await host.Get<TaxDeclarationService>().GetTaxDeclaration(3);
-        Assert.Equal(("TXD-3", "Draft", 68.25, 2), (saved.Code, saved.StatusName, saved.NetTax, saved.Details.Count));
+        Assert.Equal(("TXD-3", "Draft", 75.75, 1), (saved.Code, saved.StatusName, saved.NetTax, saved.Details.Count));
 
         Button(page, "Approve").Click();
         page.WaitForAssertion(() => Assert.Contains("Approved", page.Markup));
