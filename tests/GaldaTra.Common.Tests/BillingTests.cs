@@ -15,6 +15,7 @@ using GaldaTra.Common.Helper;
 using GaldaTra.Common.Helper.BillingAuth;
 using GaldaTra.Common.Helper.BillingHelpers;
 using GaldaTra.Common.Services.BillingServices;
+using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.ViewModels.POS;
 
 namespace GaldaTra.Common.Tests;
@@ -40,9 +41,10 @@ public class BillingTests
     /// online so that it fills the POS store from the stand-in; Online then answers the browser's
     /// online check.
     /// </summary>
-    private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page, BunitJSInterop Js)> OpenBilling()
+    private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page, BunitJSInterop Js)> OpenBilling(Func<TestHost, Task> first = null)
     {
         var (host, _) = await Till();
+        if (first is not null) await first(host);
         await host.Get<BillingAuthService>().CreateUserShift(new NewUserShiftView { Id = "1", Password = "Admin@123", DeviceInfo = "GalneZa POS", LocationId = 1, CompanyId = 1, OpeningBalance = 500 });
         host.Get<NavigationManager>().NavigateTo("/POS/Billing");
         var cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
@@ -98,11 +100,11 @@ public class BillingTests
         var (host, cut, page, js) = await OpenBilling();
         await using var _ = host;
         Offline(host);
-        Scan(cut, "6281000000011");
+        Scan(cut, "6281001000011");
         cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
-        Scan(cut, "2*6281000000028");
+        Scan(cut, "2*6281001000028");
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
-        cut.WaitForAssertion(() => Assert.Equal(20.70m, page.Total), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(19.55m, page.Total), Wait);
         Press(cut, "PAY");
         cut.WaitForElement("#Amount-line", Wait);
         Type(cut, "#Amount-line", "10");
@@ -111,19 +113,22 @@ public class BillingTests
         Type(cut, "#Amount-line", "20");
         Press(cut, "Cash");
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
-        cut.WaitForAssertion(() => Assert.Equal(-9.30m, page.Balance), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(-10.45m, page.Balance), Wait);
         cut.WaitForAssertion(() => Assert.Contains(js.Invocations, i => i.Identifier == "saveAsFile" && ((string)i.Arguments[0]).StartsWith("INV-")), Wait);
         var store = host.Get<ISqliteWasmDbContextFactory<POSDbContext>>();
         cut.WaitForAssertion(() =>
         {
             using var db = store.CreateDbContextAsync().Result;
-            Assert.Equal((2, 20.70m, 9.30m), (db.Invoices.Single().StatusId, db.InvoicePayments.Sum(p => p.Amount), db.InvoicePayments.Sum(p => p.ExtraAmount)));
+            Assert.Equal((2, 19.55m, 10.45m), (db.Invoices.Single().StatusId, db.InvoicePayments.Sum(p => p.Amount), db.InvoicePayments.Sum(p => p.ExtraAmount)));
         }, Wait);
     }
 
-    private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page)> OfflineSale(params string[] codes)
+    private static Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page)> OfflineSale(params string[] codes) => OfflineSale(null, codes);
+
+    /// <summary>Scans the codes offline on a till opened after the first step.</summary>
+    private static async Task<(TestHost Host, IRenderedComponent<BillingLoading> Cut, PosPageMin Page)> OfflineSale(Func<TestHost, Task> first, params string[] codes)
     {
-        var (host, cut, page, _) = await OpenBilling();
+        var (host, cut, page, _) = await OpenBilling(first);
         Offline(host);
         foreach (var (code, i) in codes.Select((c, i) => (c, i)))
         {
@@ -136,11 +141,12 @@ public class BillingTests
     [Fact]
     public async Task Item_lines_add_up_a_repeated_code_and_refuse_unknown_disabled_and_absurd_quantities()
     {
-        var (host, cut, page) = await OfflineSale("6281000000011");
+        // The rice is disabled in the back office (its details page's switch) before the till opens.
+        var (host, cut, page) = await OfflineSale(h => h.Get<ProductsService>().ProductActiveState(3, true), "6281001000011");
         await using var _ = host;
-        Scan(cut, "3*6281000000011");
+        Scan(cut, "3*6281001000011");
         cut.WaitForAssertion(() => Assert.Equal("4", page.PosInvoice.InvoiceDetails.Single().Quantity), Wait);
-        foreach (var (code, error) in new[] { ("6281000000042", "Deactivated"), ("123", "could not be found"), ("200000*6281000000011", "quantity entered is invalid") })
+        foreach (var (code, error) in new[] { ("6281001000035", "Deactivated"), ("123", "could not be found"), ("200000*6281001000011", "quantity entered is invalid") })
         {
             Scan(cut, code);
             cut.WaitForAssertion(() => Assert.Contains(error, page.ErrorMessage), Wait);
@@ -151,13 +157,23 @@ public class BillingTests
     }
 
     [Fact]
+    public async Task A_product_created_in_the_back_office_is_sold_by_its_barcode_at_its_price()
+    {
+        var (host, cut, page) = await OfflineSale(h => h.NewProduct("Sparkling Water 330ml", "6281001000110", 3.75m), "6281001000110");
+        await using var _ = host;
+        var line = page.PosInvoice.InvoiceDetails.Single();
+        Assert.Equal(("Sparkling Water 330ml", 3.75m, 3.75m), (line.ProductDescription, line.Price, page.Total));
+    }
+
+    [Fact]
     public async Task Tax_comes_out_of_inclusive_prices_and_discounts_by_percent_and_by_amount_lower_the_lines()
     {
-        var (host, cut, page) = await OfflineSale("6281000000035", "6281000000011");
+        // The company's retail prices include tax (its policy 26, set on the policies page).
+        var (host, cut, page) = await OfflineSale(h => h.Get<PolicySetupService>().UpdatePolicy(new ViewModels.GeneralViewModels.Policy { Id = 26, PolicyValue = true }), "6281001000035", "6281001000011");
         await using var _ = host;
         var rice = page.PosInvoice.InvoiceDetails[0];
-        cut.WaitForAssertion(() => Assert.Equal((40m, 6m), (rice.Amount, rice.Tax)), Wait);
-        cut.WaitForAssertion(() => Assert.Equal(48.30m, page.Total), Wait);
+        cut.WaitForAssertion(() => Assert.Equal((39.13m, 5.8695m), (rice.Amount, rice.Tax)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(47.00m, page.Total), Wait);
         var modal = cut.WaitForComponent<DiscountModal>(Wait).Instance;
         async Task Discount(byte input, params string[] keys)
         {
@@ -172,11 +188,12 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Contains("Discount Percentage Exceeded", page.ErrorMessage), Wait);
         await cut.InvokeAsync(modal.HandleClearClicked);
         await Discount(2, "1", "0");
-        cut.WaitForAssertion(() => Assert.Equal(43.47m, page.Total), Wait);
-        Assert.Equal((36m, 5.4m), (rice.Amount, rice.Tax));
-        await cut.InvokeAsync(() => { modal.ChangeDiscountType(3); modal.InputHighligted = 3; modal.HandleNumKeyClicked("2"); });
-        await Discount(1, "0", ".", "3", "4", "5");
-        cut.WaitForAssertion(() => Assert.Equal(1.7m, page.PosInvoice.InvoiceDetails[1].Amount), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(42.30m, page.Total), Wait);
+        Assert.Equal((35.217m, 5.28255m), (rice.Amount, rice.Tax));
+        // 0.345 with its tax typed in the amount box (the keypad would append to the line's "0.00").
+        await cut.InvokeAsync(() => { modal.ChangeDiscountType(3); modal.InputHighligted = 3; modal.HandleNumKeyClicked("2"); modal.InputHighligted = 1; modal.HandleValueChanged("0.345"); });
+        await Discount(1);
+        cut.WaitForAssertion(() => Assert.Equal(1.439m, page.PosInvoice.InvoiceDetails[1].Amount), Wait);
     }
 
     [Fact]
@@ -184,8 +201,8 @@ public class BillingTests
     {
         var (host, cut, page, _) = await OpenBilling();
         await using var _ = host;
-        Scan(cut, "6281000000011");
-        Scan(cut, "6281000000028");
+        Scan(cut, "6281001000011");
+        Scan(cut, "6281001000028");
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
         var held = page.PosInvoice;
         Press(cut, "HOLD");
@@ -197,7 +214,7 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Contains("Valid Barcode", page.ErrorMessage), Wait);
         await cut.InvokeAsync(() => { modal.Instance.Barcode = held.Barcode; modal.Instance.CallHoldedInvoice(); });
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.InvoiceDetails.Count), Wait);
-        cut.WaitForAssertion(() => Assert.Equal((1, 11.50m), (page.PosInvoice.StatusId, page.Total)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal((1, 10.92m), (page.PosInvoice.StatusId, page.Total)), Wait);
         PayCash(cut, page, "20");
         var lookup = host.Context.Render<PosInvoiceLookup>();
         lookup.WaitForState(() => lookup.Instance.IsRender, Wait);
@@ -218,7 +235,7 @@ public class BillingTests
     [Fact]
     public async Task A_paid_line_returned_makes_a_credit_note_that_pays_a_new_sale_once()
     {
-        var (host, cut, page) = await OfflineSale("6281000000011");
+        var (host, cut, page) = await OfflineSale("6281001000011");
         await using var _ = host;
         PayCash(cut, page, "5");
         var paid = page.PosInvoice.Barcode;
@@ -237,10 +254,10 @@ public class BillingTests
         await using (var db = await host.Get<ISqliteWasmDbContextFactory<POSDbContext>>().CreateDbContextAsync())
             creditNote = db.Invoices.Single(i => i.CalledInvoiceGuid != "").Barcode;
 
-        Scan(cut, "6281000000028");
+        Scan(cut, "6281001000028");
         cut.WaitForAssertion(() => Assert.Single(page.PosInvoice.InvoiceDetails), Wait);
         await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
-        cut.WaitForAssertion(() => Assert.Equal(9.20m - 2.30m, page.Balance), Wait);
+        cut.WaitForAssertion(() => Assert.Equal(6.32m, page.Balance), Wait);
         await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
         cut.WaitForAssertion(() => Assert.Contains("already used", page.ErrorMessage), Wait);
     }
@@ -253,10 +270,10 @@ public class BillingTests
     {
         var (host, cut, page, _) = await OpenBilling();
         await using var _ = host;
-        Scan(cut, "6281000000011");
+        Scan(cut, "6281001000011");
         cut.WaitForAssertion(() => Assert.Equal(2.30m, page.Total), Wait);
-        Scan(cut, "3*6281000000028");
-        cut.WaitForAssertion(() => Assert.Equal(29.90m, page.Total), Wait);
+        Scan(cut, "3*6281001000028");
+        cut.WaitForAssertion(() => Assert.Equal(28.18m, page.Total), Wait);
 
         // Leaving billing and signing in to the till again brings the open invoice back from the server.
         var nav = host.Get<NavigationManager>();
@@ -267,7 +284,7 @@ public class BillingTests
         nav.NavigateTo("/POS/Billing");
         cut = host.Context.Render<BillingLoading>(p => p.Add(l => l.Body, b => { b.OpenComponent<PosPageMin>(0); b.CloseComponent(); }));
         page = cut.WaitForComponent<PosPageMin>(Wait).Instance;
-        cut.WaitForAssertion(() => Assert.Equal((2, 29.90m), (page.PosInvoice.InvoiceDetails.Count, page.Total)), Wait);
+        cut.WaitForAssertion(() => Assert.Equal((2, 28.18m), (page.PosInvoice.InvoiceDetails.Count, page.Total)), Wait);
         Scan(cut, "9999999999999");
         cut.WaitForAssertion(() => Assert.Contains("could not be found", page.ErrorMessage), Wait);
         Assert.EndsWith("/POS/Billing", nav.Uri);
@@ -281,7 +298,7 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Equal(2, page.PosInvoice.StatusId), Wait);
         var (shiftUserId, _) = await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync();
         var sold = Assert.Single(await Read<List<InvoiceHeaderViewModel>>(host, $"api/PosInvoices/GetAllInvoices/{shiftUserId}"));
-        Assert.Equal((2, page.PosInvoice.Barcode, 2, 30.10m), (sold.StatusId, sold.Barcode, sold.InvoiceDetails.Count, sold.InvoicePayments.Sum(p => p.ExtraAmount)));
+        Assert.Equal((2, page.PosInvoice.Barcode, 2, 31.82m), (sold.StatusId, sold.Barcode, sold.InvoiceDetails.Count, sold.InvoicePayments.Sum(p => p.ExtraAmount)));
 
         // Ending the shift is refused offline; online the cash handover counts the drawer against the shift's own statement.
         Offline(host);
@@ -298,8 +315,8 @@ public class BillingTests
         var handover = cut.WaitForComponent<BillingCashHandover>(Wait).Instance;
         cut.WaitForAssertion(() => Assert.True(handover.IsRender), Wait);
         var rows = handover.CashHandoverRecord;
-        Assert.Equal(new[] { (1, 519.90d), (2, 10d) }, rows.Select(r => ((int)r.PaymentTypeId, r.BookValue)));
-        Assert.Equal((19.90d, 500d), (handover.ConcilReportData.Cash, handover.ConcilReportData.OpeningBalance));
+        Assert.Equal(new[] { (1, 518.18d), (2, 10d) }, rows.Select(r => ((int)r.PaymentTypeId, r.BookValue)));
+        Assert.Equal((18.18d, 500d), (handover.ConcilReportData.Cash, handover.ConcilReportData.OpeningBalance));
         await cut.InvokeAsync(() =>
         {
             handover.ShowDenomination(1, 0);
@@ -307,7 +324,7 @@ public class BillingTests
             rows[0].ActualValueDenomination[2].Count = 2;
             handover.CountDenomination();
         });
-        Assert.Equal((520d, 0.10d), (rows[0].ActualValue, Math.Round(rows[0].GainLoss, 2)));
+        Assert.Equal((520d, 1.82d), (rows[0].ActualValue, Math.Round(rows[0].GainLoss, 2)));
         // A key typed in the handover reaches the billing screen too, which redraws it.
         Fire(() => cut.Find("#MainScreen").KeyDown(new KeyboardEventArgs { Key = "Tab", Code = "Tab" }));
         Assert.Single(host.Sent, r => r.RequestUri.AbsolutePath == "/api/PosReports/GetUserFundsReconciliation");
@@ -354,7 +371,7 @@ public class BillingTests
     [Fact]
     public async Task A_sale_made_offline_is_sent_to_the_server_when_the_connection_returns()
     {
-        var (host, cut, page) = await OfflineSale("6281000000011");
+        var (host, cut, page) = await OfflineSale("6281001000011");
         await using var _ = host;
         PayCash(cut, page, "5");
         var db = host.Get<ISqliteWasmDbContextFactory<POSDbContext>>();

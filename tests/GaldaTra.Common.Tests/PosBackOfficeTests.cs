@@ -325,8 +325,8 @@ public class PosBackOfficeTests
     {
         var host = await TestHost.SignedIn();
         await using var _ = host;
-        var admin = await Sell(host, "admin", "Admin@123", "6281000000011", 2m, 0.30m);
-        var cashier = await Sell(host, "cashier", "Cashier@123", "6281000000028", 8m, 1.20m);
+        var admin = await Sell(host, "admin", "Admin@123", "6281001000011", 2m, 0.30m);
+        var cashier = await Sell(host, "cashier", "Cashier@123", "6281001000035", 45m, 6.75m);
 
         // The cashier's hand-over, saved on his page, marks him alone as reconciled on the shift's page, which lists both with their sales.
         var handover = host.Context.Render<PosConcilReportUser>(p => p.Add(c => c.Id, 2).Add(c => c.ShiftId, cashier.ShiftId).Add(c => c.ShiftUserId, cashier.ShiftUserId));
@@ -334,7 +334,7 @@ public class PosBackOfficeTests
         await handover.InvokeAsync(handover.Instance.ConfirmSave);
         var shift = host.Context.Render<ConcilReport>(p => p.Add(c => c.ShiftID, cashier.ShiftId));
         bool Listed(string user, string sales, bool reconciled) => shift.FindAll("tr.e-row").Any(r => r.TextContent.Contains(user) && r.TextContent.Contains(sales) && (r.QuerySelector(".fa-database") != null) == reconciled);
-        shift.WaitForAssertion(() => Assert.True(Listed("cashier", "9.20", true) && Listed("admin", "2.30", false)), Wait);
+        shift.WaitForAssertion(() => Assert.True(Listed("cashier", "51.75", true) && Listed("admin", "2.30", false)), Wait);
         Assert.Single(shift.FindAll(".fa-database"));
 
         // This year's user reconciliation report (the sales report's Cash Handover tab) holds it.

@@ -340,6 +340,36 @@ public class ProductsTests
         ShowsCard(host.Context.Render<ProductsListComp>(), "6281001000028", "8.25");
     }
 
+    /// <summary>A button of the supplier reference row that shows the reference.</summary>
+    private static IElement ReferenceButton(IRenderedComponent<ProductMasterDetailsPage> page, string reference, string title) =>
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains(reference)).QuerySelector($"button[title={title}]")!;
+
+    [Fact]
+    public async Task Product_details_keep_an_edited_supplier_reference_and_drop_one_deleted_after_its_confirmation()
+    {
+        await using var host = await TestHost.SignedIn();
+        foreach (var (supplier, reference) in new[] { (1, "AQ-OJ1"), (2, "GF-OJ1") })
+            await host.Get<ProductsService>().CreateSupplierReference(new() { ProductId = 2, SupplierId = supplier, ProductReference = reference });
+        IRenderedComponent<ProductMasterDetailsPage> Suppliers(string shown)
+        {
+            var page = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 2).Add(c => c.Product, 2));
+            Click(page, () => page.FindAll("button[role=tab]").First(b => b.TextContent == "Suppliers"));
+            page.WaitForAssertion(() => SupplierRow(page, "Gulf Foods Trading", shown), Wait);
+            return page;
+        }
+        var page = Suppliers("GF-OJ1");
+        Click(page, () => ReferenceButton(page, "GF-OJ1", "Edit"));
+        Change(page, () => page.Find(".e-dialog input[placeholder='Product Reference']"), "GF-OJ2");
+        Click(page, () => Button(page, "Save", ".e-dialog"));
+        page.WaitForAssertion(() => SupplierRow(page, "Gulf Foods Trading", "GF-OJ2"), Wait);
+
+        Click(page, () => ReferenceButton(page, "AQ-OJ1", "Delete"));
+        Click(page, () => Button(page, "Yes", ".e-dialog"));
+        page.WaitForAssertion(() => Assert.DoesNotContain("AQ-OJ1", page.Markup), Wait);
+
+        Assert.DoesNotContain("AQ-OJ1", Suppliers("GF-OJ2").Markup);
+    }
+
     [Fact]
     public async Task Product_details_show_the_product_followed_to_and_save_a_new_name_but_not_an_empty_one()
     {

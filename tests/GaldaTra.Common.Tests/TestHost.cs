@@ -2,6 +2,8 @@ using System.Globalization;
 using System.Net.Http.Json;
 using Bunit;
 using GaldaTra.Common;
+using GaldaTra.Common.Pages.InventoryQuavoto.Products;
+using GaldaTra.Common.Services.Product;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
@@ -87,6 +89,14 @@ public sealed class TestHost : IAsyncDisposable
     public void Store(string key, string value) => Context.JSInterop.Setup<string>("localStorage.getItem", key).SetResult(value);
 
     public T Get<T>() => Context.Services.GetRequiredService<T>();
+
+    /// <summary>A new product of one unit (pieces) with its barcode and its retail price in the main store's price group, as the create dialog sends it.</summary>
+    public Task<ProductDetailDto> NewProduct(string name, string barcode, decimal price) => Get<ProductsService>().NewProduct(new ProductDetailDto
+    {
+        ProductTypeId = 1, ProductTitle = name, CategoryId = 2, UnitCategoryId = 1,
+        Products = [new() { ProductName = name, ProductUnits = [new() { UnitOfMeasureId = 1, PackUnits = 1, AllowChanging = false,
+            ProductBarcodes = [new() { Barcode = barcode, ShortDescription = name }], ProductRetails = [new() { PriceGroupId = 1, Retail = price }] }] }],
+    });
 
     /// <summary>Opens the whole app at an address, as the browser does.</summary>
     public IRenderedComponent<App> Open(string uri)

@@ -269,6 +269,23 @@ public class TransactionsTests
     }
 
     [Fact]
+    public async Task A_product_created_in_the_program_goes_on_a_goods_received_note_line_by_its_barcode_in_its_unit()
+    {
+        await using var host = await SignedIn();
+        var toasts = Toasts(host);
+        var made = await host.NewProduct("Sparkling Water 330ml", "6281001000110", 3.75m);
+        var unit = Assert.Single((await host.Get<Services.Product.ProductsService>().GetProductsDetails(made.Id)).Products![0].ProductUnits!);
+        var page = host.Context.Render<GoodsRecievedNote>();
+        Partner(host, page, "Aqua Springs Co.");
+        AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
+        page.Find("#ProductCode_1").Change("6281001000110");
+        var header = page.FindComponent<StockDetailComponent>().Instance.Header;
+        // The line takes its one unit, pieces, one to a pack.
+        page.WaitForAssertion(() => Assert.Equal((made.Id, (int?)unit.Id, (byte)1, 1m), header.StockDetails.Select(l => (l.ProductId, l.ProductUnitId, l.UnitOfMeasuresId, l.PackageUnitRatio)).Single()), Wait);
+        Assert.DoesNotContain("Failed to set the pack unit", Text(host, toasts));
+    }
+
+    [Fact]
     public async Task Delivery_note_refuses_more_than_the_stock_and_saves_within_it()
     {
         await using var host = await SignedIn();
@@ -406,7 +423,7 @@ public class TransactionsTests
         var import = ImportOn(host, page);
 
         // The columns as the import maps them at first: code, packing, price, received quantity.
-        import.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Sheet(["P-1001", "CARTON", "30", "2"], ["P-1003", "PCS", "40", "4"]), "lines.xlsx"));
+        import.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Sheet(["P-1001", "Carton", "30", "2"], ["P-1003", "PCS", "40", "4"]), "lines.xlsx"));
         import.WaitForAssertion(() => Assert.Equal(2, import.Instance.ProductsList.Count), Wait);
         Button(import, "Save Products").Click();
 

@@ -4,7 +4,7 @@ using Syncfusion.Blazor.Navigations;
 
 namespace Syncfusion.Blazor.Grids
 {
-    public enum Action { None, Paging, Sorting, Filtering, BeforeFilter, FilterBeforeOpen, Searching, Add, BeginEdit, Save, BeginDelete, Delete, Cancel }
+    public enum Action { None, Paging, Sorting, Filtering, BeforeFilter, FilterBeforeOpen, Searching, Add, BeginEdit, Save, Delete, Cancel }
     public enum EditMode { Normal, Dialog, Batch }
     public enum NewRowPosition { Top, Bottom }
     public enum FilterBarMode { OnEnter, Immediate }

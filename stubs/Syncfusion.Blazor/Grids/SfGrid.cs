@@ -609,6 +609,8 @@ namespace Syncfusion.Blazor.Grids
 
         private async Task Command(int index, CommandButton button)
         {
+            // A command's click selects its row (not one in edit), as a click on the row does.
+            if (index != _editIndex && !_selected.Contains(index)) await SelectRow(index, true);
             var row = index == NewRow || index == _editIndex ? _editRow : _view[index];
             var args = new CommandClickEventArgs<TValue> { RowData = row, CommandColumn = button };
             if (_events != null) await _events.CommandClicked.InvokeAsync(args);

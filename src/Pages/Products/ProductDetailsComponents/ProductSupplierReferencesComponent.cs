@@ -129,7 +129,7 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
                     }
                 }
 
-                if (Args.RequestType == Syncfusion.Blazor.Grids.Action.BeginDelete)
+                if (Args.RequestType == Syncfusion.Blazor.Grids.Action.Delete)
                 {
                     //Cancel Event to avois inline Editing 
                     Args.Cancel = true;
@@ -290,7 +290,7 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
             if (confirmation)
             {
                 ConfirmRefDelete = true;
-                // Raises a second BeginDelete on the grid, which ActionBeginHandler now treats as
+                // Raises a second Delete on the grid, which ActionBeginHandler now treats as
                 // confirmed because the flag is set first.
                 await SuppliersGrid.DeleteRecordAsync();
             }

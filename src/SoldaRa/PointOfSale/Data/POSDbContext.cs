@@ -55,7 +55,8 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
 
     /// <summary>
     /// Keys of the rows whose id is not named Id: one offline password per user, one permission
-    /// row per user and name, templates and fonts by their own ids; an invoice's lines, payments
+    /// row per user and name, templates and fonts by their own ids, a product row per product and
+    /// barcode (the server sends one for each barcode of a product); an invoice's lines, payments
     /// and deliveries point at it through their InvoiceHeaderId; a machine's devices go with it; the
     /// profile's delivery settings point at it, as its other settings do, so they are cleared first.
     /// </summary>
@@ -66,6 +67,7 @@ public class POSDbContext(DbContextOptions<POSDbContext> options) : DbContext(op
         modelBuilder.Entity<UserPermissions>().HasKey(v => new { v.UserId, v.PermName });
         modelBuilder.Entity<PosInvoiceTemplate>().HasKey(v => v.ReportId);
         modelBuilder.Entity<PosInvoiceFont>().HasKey(v => v.FontId);
+        modelBuilder.Entity<ProductView>().HasKey(v => new { v.Id, v.Barcode });
         modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoiceDetails).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
         modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoicePayments).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
         modelBuilder.Entity<InvoiceHeaderViewModel>().HasMany(v => v.InvoiceDeliveryDetail).WithOne().HasForeignKey(v => v.InvoiceHeaderId);
