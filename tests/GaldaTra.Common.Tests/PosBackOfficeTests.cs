@@ -331,14 +331,14 @@ public class PosBackOfficeTests
     {
         var host = await TestHost.SignedIn();
         await using var _ = host;
-        await Sell(host, "admin", "Admin@123", "6281000000011", 2m, 0.30m);
-        var cashier = await Sell(host, "cashier", "Cashier@123", "6281000000028", 8m, 1.20m);
+        await Sell(host, "admin", "Admin@123", "6281001000011", 2m, 0.30m);
+        var cashier = await Sell(host, "cashier", "Cashier@123", "6281001000035", 45m, 6.75m);
 
-        // The cashier hands over 20 cents more than his 100 and 9.20 of cash, as his hand-over page saves it.
-        await host.Get<ConcilReportService>().SaveUserData([new UserReconciliation { ShiftUserId = cashier.ShiftUserId, PaymentTypeId = 1, BookValue = 109.2, ActualValue = 109.4, GainLoss = 109.4 - 109.2 }], cashier.ShiftId);
+        // The cashier hands over 20 cents more than his 100 and 51.75 of cash, as his hand-over page saves it.
+        await host.Get<ConcilReportService>().SaveUserData([new UserReconciliation { ShiftUserId = cashier.ShiftUserId, PaymentTypeId = 1, BookValue = 151.75, ActualValue = 151.95, GainLoss = 151.95 - 151.75 }], cashier.ShiftId);
         var shift = host.Context.Render<ConcilReport>(p => p.Add(c => c.ShiftID, cashier.ShiftId));
         bool Listed(string user, string sales, bool reconciled) => shift.FindAll("tr.e-row").Any(r => r.TextContent.Contains(user) && r.TextContent.Contains(sales) && (r.QuerySelector(".fa-database") != null) == reconciled);
-        shift.WaitForAssertion(() => Assert.True(Listed("cashier", "9.20", true) && Listed("admin", "2.30", false)), Wait);
+        shift.WaitForAssertion(() => Assert.True(Listed("cashier", "51.75", true) && Listed("admin", "2.30", false)), Wait);
         Assert.Single(shift.FindAll(".fa-database"));
 
         // The till's cash-handover report is the PDF itself, its amounts in cents.
