@@ -50,6 +50,7 @@
 // each: on add, an array source ("body:" or "last:"); one item is added per element (a copy of it,
 //   when it is an object); a next step's "last:" still reads the item before. The then of an entry with
 //   each runs once for each added item, which its "last:" reads.
+// keep: properties that an update leaves as they are stored, whatever its body says.
 // unique: properties ("A+B" for a combination) that an add may not repeat (400 "<value> already
 //   exists.", the value of the last one).
 // join: name -> { collection, on: { their property: source }, select, one, count, sum }, the related
@@ -90,6 +91,7 @@ public class RouteEntry
 	public JoinEntry With { get; set; }
 	public JoinEntry Without { get; set; }
 	public List<string> Unique { get; set; }
+	public List<string> Keep { get; set; }
 	public string Each { get; set; }
 	public string OrderBy { get; set; }
 	public string Wrap { get; set; }
@@ -424,6 +426,7 @@ public class Store
 					return (Answer(r, rows.OfType<JsonObject>().Select(o => Update(r.Collection, i => Match(i) && Text(i, "Id") == Text(o, "Id"), o)).OfType<JsonObject>().Select(Shape).ToList()), null);
 				var changes = r.Set is null ? body as JsonObject : Settings(body as JsonObject ?? new JsonObject());
 				if (changes is null) return (Results.Text("A JSON object is expected.", "text/plain", statusCode: 400), null);
+				foreach (var kept in r.Keep ?? []) changes.Remove(kept);
 				var updated = Update(r.Collection, Match, changes);
 				return updated is null ? (Results.NotFound(), null) : (Answer(r, Shape(updated)), updated);
 			case "replace":

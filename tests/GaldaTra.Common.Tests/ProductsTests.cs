@@ -247,7 +247,7 @@ public class ProductsTests
     }
 
     /// <summary>Fills the create dialog's required fields, the main unit's barcode and its retail price.</summary>
-    private static void FillNewProduct(IRenderedComponent<ProductsListComp> page, string name, string barcode, string price)
+    internal static void FillNewProduct(IRenderedComponent<ProductsListComp> page, string name, string barcode, string price)
     {
         Pick(page, "BV - Beverages", ".e-dialog");
         Pick(page, "WA - Water", ".e-dialog");

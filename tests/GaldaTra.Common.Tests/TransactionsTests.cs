@@ -4,6 +4,8 @@ using Blazored.Toast.Services;
 using Bunit;
 using GaldaTra.Common.Components.GridComponents.ImportExcel;
 using GaldaTra.Common.Pages.Partners;
+using GaldaTra.Common.Pages.Products.ProductDetails;
+using GaldaTra.Common.Pages.Products.ProductLists;
 using GaldaTra.Common.Pages.Transactions;
 using GaldaTra.Common.Pages.Transactions.TransactionDetail;
 using GaldaTra.Common.Pages.Transactions.TransactionDetail.Components;
@@ -259,13 +261,14 @@ public class TransactionsTests
         // The supplier's own reference for the product replaces the typed SKU.
         page.WaitForAssertion(() => Assert.Equal("AQ-500", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
         page.Find("#Qty_1").Change("10");
-        // The line's tax comes with the product's taxes, which can answer after its code shows: saved once the totals count it.
-        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr"), r => r.TextContent.Trim() == "Tax1.8 Saudi Riyal"), Wait);
+        // Its cost is the average of the posted notes (INV3-1's 1.3). The line's tax comes with the product's taxes,
+        // which can answer after its code shows: saved once the totals count it.
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr"), r => r.TextContent.Trim() == "Tax1.95 Saudi Riyal"), Wait);
         Button(page, "Save").Click();
 
         page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/8", Saved(host)), Wait);
         var line = (await Stored(host, 8)).StockDetails.Single();
-        Assert.Equal(("AQ-500", 10d, 1.2, 12d, 1.8), (line.ProductCode, line.Qty, line.UnitCost, line.Amount.Value, line.TaxAmount.Value));
+        Assert.Equal(("AQ-500", 10d, 1.3, 13d, 1.95), (line.ProductCode, line.Qty, line.UnitCost, line.Amount.Value, line.TaxAmount.Value));
     }
 
     [Fact]
@@ -328,6 +331,60 @@ public class TransactionsTests
         var saved = await Stored(host, 8);
         Assert.Equal(((byte)19, "INV3-1", (int?)1), (saved.DocumentTypeId, saved.DocumentRefNumber, saved.SupplierId));
         Assert.Equal([48d, 12d], saved.StockDetails.Select(l => l.Qty));
+    }
+
+    [Fact]
+    public async Task Created_product_received_shows_its_stock_and_a_purchase_return_moves_it_once_and_back_in_its_history()
+    {
+        await using var host = await SignedIn();
+        var products = host.Context.Render<ProductsListComp>();
+        Click(products, () => Button(products, "Create Product"));
+        ProductsTests.FillNewProduct(products, "Sparkling Water 330ml", "6281001000110", "3.75");
+        Click(products, () => products.FindAll(".e-dialog button").First(b => b.TextContent.Trim() == "Save"));
+        products.WaitForAssertion(() => Assert.EndsWith("/BO/Products/4", Saved(host)), Wait);
+
+        // 30 pieces at 2.5 on a goods received note, saved as its page saves it and posted on its page.
+        await host.Get<Services.Documents.GrnService>().CreateGrnHeader(new GrnHeader
+        {
+            DocumentTypeId = 3, SupplierId = 1, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Now,
+            StockDetails = [new() { ProductId = 4, ProductCode = "P-4", ProductName = "Sparkling Water 330ml", PackageUnitTypeId = 1, PackageUnitRatio = 1, Qty = 30, UnitCost = 2.5, Amount = 75 }],
+        });
+        var received = host.Context.Render<GoodsRecievedNote>(p => p.Add(x => x.DocumentId, 8));
+        Click(received, () => Button(received, "POST"));
+        received.WaitForAssertion(() => Assert.Contains("UnPost", received.Markup), Wait);
+
+        // The list, the details and the stock tab show the 30 pieces.
+        var list = host.Context.Render<ProductsListComp>();
+        list.WaitForAssertion(() => Assert.Matches(@"Qty:\s+30(?!\d)", list.FindAll(".product-card").Single(c => c.TextContent.Contains("Sparkling Water 330ml")).TextContent), Wait);
+        var details = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 4).Add(c => c.Product, 4));
+        details.WaitForAssertion(() => Assert.Equal("30 Piece", details.FindAll(".Property-container").Single(c => c.QuerySelector(".property-label")!.TextContent == "Stock (In Main Store)").QuerySelector(".property-value")!.TextContent), Wait);
+        Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Stock"));
+        details.WaitForAssertion(() => Assert.Contains(details.FindAll("tr.e-row"), r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).Take(2).SequenceEqual(["Main Store", "30"])), Wait);
+
+        // The return of the note, posted, takes the 30 pieces out once; unposted, brings them back.
+        var returned = host.Context.Render<PurchaseReturn>();
+        returned.WaitForAssertion(() => Assert.Contains("Retrieve from reference", returned.Markup), Wait);
+        returned.Find(".retreive-div input[type=text]").Change("INV3-8");
+        Button(returned, "Retrieve from reference").Click();
+        returned.WaitForElement("#Qty_1", Wait);
+        Button(returned, "Save").Click();
+        returned.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/9", Saved(host)), Wait);
+        var posted = host.Context.Render<PurchaseReturn>(p => p.Add(x => x.DocumentId, 9));
+        Click(posted, () => Button(posted, "POST"));
+        posted.WaitForAssertion(() => Assert.Contains("UnPost", posted.Markup), Wait);
+        Assert.Equal(0, (await Stock(host, 4)).LocationStockQty);
+
+        // The history lists both, newest first, with the balance each leaves, and sums them up.
+        Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Product History"));
+        details.WaitForAssertion(() => Assert.Equal(["INV19-9|-30.00|0.00", "INV3-8|30.00|30.00"], details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList())
+            .Where(c => c[0].StartsWith("INV")).Select(c => $"{c[0]}|{c[5]}|{c[^1]}")), Wait);
+        details.WaitForAssertion(() => Assert.Equal(["Main Store0.00", "Total In30.00", "Total Out30.00", "Balance0.00"], details.FindAll(".sup-child-div").Select(d => d.TextContent.Trim())), Wait);
+
+        Click(posted, () => Button(posted, "UnPost"));
+        posted.WaitForAssertion(() => Assert.Contains(posted.FindAll("button"), b => b.TextContent.Trim() == "POST"), Wait);
+        Assert.Equal(30, (await Stock(host, 4)).LocationStockQty);
+        var audit = await host.Get<HttpClient>().GetFromJsonAsync<List<Components.Transactions.TransactionHistory.TransactionView>>("api/Grn/getStockHeaderAudits?stockHeaderId=9");
+        Assert.Equal(["Created", "Posted", "UnPosted"], audit.Select(a => a.TypeName));
     }
 
     [Fact]

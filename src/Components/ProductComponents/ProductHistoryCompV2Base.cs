@@ -94,13 +94,15 @@ namespace GaldaTra.Common.Components.ProductComponents
 
         protected override async Task OnInitializedAsync()
         {
+            // The date range is set before the first await: the grid, drawn once the dictionary
+            // is in, reads its rows between these dates.
+            SetDateFormat();
             // Both dictionaries must be loaded before SetToolBarItems, since the toolbar labels
             // are read through TranslateTxt.
             PODictionary = await _DictionaryService.GetScreenDictionaryAsync(4);
             DocTypesDictionary = await _DictionaryService.GetScreenDictionaryAsync(170);
             await InventoryStatusesService.GetStatuses();
             SetToolBarItems();
-            SetDateFormat();
             // A null location parameter is stored as 0 so the totals query always carries a
             // number.
             LocationIdCheck = LocationId;
