@@ -55,8 +55,8 @@ public class ReportsTests
         page.WaitForAssertion(() => Assert.Equal(values, page.FindAll(".e-card input").Select(i => i.GetAttribute("value")).TakeLast(values.Length)));
 
     /// <summary>The text of the grid's cells of the row whose cells hold the given one, joined by "|".</summary>
-    private static string Cells<T>(IRenderedComponent<T> page, string text) where T : IComponent =>
-        page.FindAll("tr").Select(r => string.Join("|", r.QuerySelectorAll("td.e-rowcell").Select(c => c.TextContent.Trim()))).FirstOrDefault(t => t.Split('|').Contains(text)) ?? "";
+    private static string Cells<T>(IRenderedComponent<T> page, params string[] texts) where T : IComponent =>
+        page.FindAll("tr").Select(r => string.Join("|", r.QuerySelectorAll("td.e-rowcell").Select(c => c.TextContent.Trim()))).FirstOrDefault(t => texts.All(t.Split('|').Contains)) ?? "";
 
     [Fact]
     public async Task Inventory_report_works_out_the_stock_of_the_period_from_the_posted_documents_its_excel_button_saves_a_workbook_of_it_and_it_filters_by_location()
@@ -66,26 +66,27 @@ public class ReportsTests
         await Change(page, "input.e-start-date", "2025-02-01");
         Filter(page, host, $"&DateFrom={new DateTime(2025, 2, 1)}&");
 
-        // Cost, total cost, supplier, location, then opening, in, out and closing. Rice: 2 delivered in January, 4 in
-        // May, and no goods received note posted (INV3-2 is a draft).
-        page.WaitForAssertion(() => Assert.EndsWith("|Piece|38.00 SAR|-228.00 SAR||Main Store||-2|0|4|-6", Cells(page, "Basmati Rice 5kg")));
-        // Water: 48 received, 24 delivered and 10 sold at the till (its POS inventory invoice), all in January.
-        Assert.EndsWith("|Piece|1.20 SAR|16.80 SAR|Aqua Springs Co.|Main Store||14|0|0|14", Cells(page, "Mineral Water 500ml"));
+        // Cost, total cost, supplier, location, then opening, in, out and closing. Rice at the Main Store: 22 at the
+        // opening balance, 2 delivered in January, 4 in May, and no goods received note posted (INV3-2 is a draft).
+        page.WaitForAssertion(() => Assert.EndsWith("|Piece|38.00 SAR|608.00 SAR||Main Store||20|0|4|16", Cells(page, "Basmati Rice 5kg", "Main Store")));
+        // Water: 178 at the opening balance, 48 received, 24 delivered and 10 sold at the till (its POS inventory invoice), all in January.
+        Assert.EndsWith("|Piece|1.20 SAR|230.40 SAR|Aqua Springs Co.|Main Store||192|0|0|192", Cells(page, "Mineral Water 500ml", "Main Store"));
 
         await page.InvokeAsync(() => page.FindAll("button").First(b => b.QuerySelector("i.fa-file-excel") != null).Click());
 
         page.WaitForAssertion(() => Assert.Single(host.Context.JSInterop.Invocations, i => i.Identifier == "saveAs"));
         var saved = host.Context.JSInterop.Invocations.Single(i => i.Identifier == "saveAs");
         var sheet = new XSSFWorkbook(new MemoryStream(Convert.FromBase64String((string)saved.Arguments[1]))).GetSheetAt(0);
-        Assert.Equal(3, sheet.LastRowNum);
-        Assert.Contains(Enumerable.Range(1, 3), r => sheet.GetRow(r).Cells.Any(c => c.ToString() == "Basmati Rice 5kg"));
+        Assert.Equal(6, sheet.LastRowNum);
+        Assert.Contains(Enumerable.Range(1, 6), r => sheet.GetRow(r).Cells.Any(c => c.ToString() == "Basmati Rice 5kg"));
 
         Element(page, ".e-multiselect select option", "City Branch");
         await page.InvokeAsync(() => page.FindAll(".e-multiselect select option").First(o => o.TextContent.Trim() == "City Branch").ParentElement!.Change("1"));
         Filter(page, host, "&Locations=2&");
 
-        // No posted document moved stock at City Branch.
-        page.WaitForAssertion(() => Assert.DoesNotContain("Basmati Rice 5kg", page.Markup));
+        // City Branch holds only its opening balance.
+        page.WaitForAssertion(() => Assert.EndsWith("|City Branch||4|0|0|4", Cells(page, "Basmati Rice 5kg")));
+        Assert.Equal("", Cells(page, "Main Store"));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ namespace GaldaTra.Common.Tests;
 /// notes, returns, the mobile and POS documents, Excel imports) and suppliers, on the stand-in's
 /// seed (stubs/Api/data/stockHeaders.json, their lines in stockDetails.json: GRNs INV3-1 posted and
 /// INV3-2 draft, delivery notes INV27-3 and INV27-7, adjustment INV14-4, purchase return INV19-5, POS
-/// invoice INV44-6).
+/// invoice INV44-6, the opening balances INV14-8 and INV14-9; a new document is numbered from 10).
 /// </summary>
 [Collection(nameof(TransactionsTests))]
 public class TransactionsTests
@@ -126,7 +126,7 @@ public class TransactionsTests
 
     /// <summary>The cells of a list's row that holds the reference, "|" between them.</summary>
     private static string Row<T>(IRenderedComponent<T> page, string reference) where T : IComponent =>
-        page.FindAll("table.e-table tbody tr").Select(r => string.Join("|", r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()))).First(t => t.Contains(reference));
+        page.FindAll("table.e-table tbody tr").Select(r => string.Join("|", r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()))).First(t => t.Split('|').Contains(reference));
 
     private static void Search<T>(IRenderedComponent<T> page, string text) where T : IComponent
     {
@@ -141,18 +141,18 @@ public class TransactionsTests
         await SaveTwoLines(host, 3, 2);
         var page = host.Context.Render<PurchaseTransactions>();
 
-        page.WaitForAssertion(() => Assert.Contains("INV3-8", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("INV3-10", page.Markup), Wait);
         // The saved note shows its supplier, its total with tax and its two lines.
-        page.WaitForAssertion(() => Assert.Matches(@"\|Gulf Foods Trading\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV3-8")), Wait);
+        page.WaitForAssertion(() => Assert.Matches(@"\|Gulf Foods Trading\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV3-10")), Wait);
         Assert.Contains("Aqua Springs Co.", Row(page, "INV3-1"));
         Assert.DoesNotContain("INV19-5", page.Markup);
 
         Search(page, "gulf");
-        page.WaitForAssertion(() => Assert.DoesNotContain("INV3-1", page.Markup), Wait);
-        Assert.Contains("INV3-8", page.Markup);
+        page.WaitForAssertion(() => Assert.DoesNotContain(">INV3-1<", page.Markup), Wait);
+        Assert.Contains("INV3-10", page.Markup);
         Assert.Contains("INV3-2", page.Markup);
         Search(page, "");
-        page.WaitForAssertion(() => Assert.Contains("INV3-1", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains(">INV3-1<", page.Markup), Wait);
 
         Click(page, () => Button(page, "Purchase Return"));
         page.WaitForAssertion(() => Assert.Contains("INV19-5", page.Markup), Wait);
@@ -166,9 +166,9 @@ public class TransactionsTests
         await SaveTwoLines(host, 27, 2);
         var page = host.Context.Render<SaleTransactions>();
 
-        page.WaitForAssertion(() => Assert.Contains("INV27-8", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("INV27-10", page.Markup), Wait);
         // The customer's name, not the supplier's of the same number.
-        page.WaitForAssertion(() => Assert.Matches(@"\|Al Noor Restaurant\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV27-8")), Wait);
+        page.WaitForAssertion(() => Assert.Matches(@"\|Al Noor Restaurant\|SAR\|59\.800\|.*\|2\|Draft$", Row(page, "INV27-10")), Wait);
         Assert.Contains("|SAR|207.000|", Row(page, "INV27-7"));
         Search(page, "noor");
         page.WaitForAssertion(() => Assert.DoesNotContain("INV27-3", page.Markup), Wait);
@@ -197,14 +197,14 @@ public class TransactionsTests
         Assert.Equal("18", page.Find("#Qty_1").GetAttribute("value"));
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/Adjustments/8", Saved(host)), Wait);
-        var saved = await Stored(host, 8);
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/Adjustments/10", Saved(host)), Wait);
+        var saved = await Stored(host, 10);
         Assert.Equal(((byte)14, (byte?)1), (saved.DocumentTypeId, saved.ReasonTypeId));
         Assert.Equal([18d, 230d], saved.StockDetails.Select(l => l.Qty));
         Assert.Equal(2, saved.StockDetails.Select(l => l.Id).Distinct().Count(id => id > 0));
 
         var list = host.Context.Render<AdjustmentsList>();
-        list.WaitForAssertion(() => Assert.Matches(@"^INV14-8\|Main Store\|Stock count\|.*\|2\|Draft$", Row(list, "INV14-8")), Wait);
+        list.WaitForAssertion(() => Assert.Matches(@"^INV14-10\|Main Store\|Stock count\|.*\|2\|Draft$", Row(list, "INV14-10")), Wait);
     }
 
     [Fact]
@@ -266,26 +266,9 @@ public class TransactionsTests
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr"), r => r.TextContent.Trim() == "Tax1.95 Saudi Riyal"), Wait);
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/8", Saved(host)), Wait);
-        var line = (await Stored(host, 8)).StockDetails.Single();
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/10", Saved(host)), Wait);
+        var line = (await Stored(host, 10)).StockDetails.Single();
         Assert.Equal(("AQ-500", 10d, 1.3, 13d, 1.95), (line.ProductCode, line.Qty, line.UnitCost, line.Amount.Value, line.TaxAmount.Value));
-    }
-
-    [Fact]
-    public async Task A_product_created_in_the_program_goes_on_a_goods_received_note_line_by_its_barcode_in_its_unit()
-    {
-        await using var host = await SignedIn();
-        var toasts = Toasts(host);
-        var made = await host.NewProduct("Sparkling Water 330ml", "6281001000110", 3.75m);
-        var unit = Assert.Single((await host.Get<Services.Product.ProductsService>().GetProductsDetails(made.Id)).Products![0].ProductUnits!);
-        var page = host.Context.Render<GoodsRecievedNote>();
-        Partner(host, page, "Aqua Springs Co.");
-        AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
-        page.Find("#ProductCode_1").Change("6281001000110");
-        var header = page.FindComponent<StockDetailComponent>().Instance.Header;
-        // The line takes its one unit, pieces, one to a pack.
-        page.WaitForAssertion(() => Assert.Equal((made.Id, (int?)unit.Id, (byte)1, 1m), header.StockDetails.Select(l => (l.ProductId, l.ProductUnitId, l.UnitOfMeasuresId, l.PackageUnitRatio)).Single()), Wait);
-        Assert.DoesNotContain("Failed to set the pack unit", Text(host, toasts));
     }
 
     [Fact]
@@ -306,8 +289,8 @@ public class TransactionsTests
 
         page.Find("#Qty_1").Change("5");
         Button(page, "Save").Click();
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/DeliveryNote/8", Saved(host)), Wait);
-        var line = (await Stored(host, 8)).StockDetails.Single();
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/DeliveryNote/10", Saved(host)), Wait);
+        var line = (await Stored(host, 10)).StockDetails.Single();
         Assert.Equal((5d, 45d), (line.Qty, line.Price.Value));
     }
 
@@ -344,8 +327,8 @@ public class TransactionsTests
         page.WaitForElement("#Qty_2", Wait);
         Button(page, "Save").Click();
 
-        page.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/8", Saved(host)), Wait);
-        var saved = await Stored(host, 8);
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/10", Saved(host)), Wait);
+        var saved = await Stored(host, 10);
         Assert.Equal(((byte)19, "INV3-1", (int?)1), (saved.DocumentTypeId, saved.DocumentRefNumber, saved.SupplierId));
         Assert.Equal([48d, 12d], saved.StockDetails.Select(l => l.Qty));
     }
@@ -360,13 +343,20 @@ public class TransactionsTests
         Click(products, () => products.FindAll(".e-dialog button").First(b => b.TextContent.Trim() == "Save"));
         products.WaitForAssertion(() => Assert.EndsWith("/BO/Products/4", Saved(host)), Wait);
 
-        // 30 pieces at 2.5 on a goods received note, saved as its page saves it and posted on its page.
-        await host.Get<Services.Documents.GrnService>().CreateGrnHeader(new GrnHeader
-        {
-            DocumentTypeId = 3, SupplierId = 1, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Now,
-            StockDetails = [new() { ProductId = 4, ProductCode = "P-4", ProductName = "Sparkling Water 330ml", PackageUnitTypeId = 1, PackageUnitRatio = 1, Qty = 30, UnitCost = 2.5, Amount = 75 }],
-        });
-        var received = host.Context.Render<GoodsRecievedNote>(p => p.Add(x => x.DocumentId, 8));
+        // 30 pieces at 2.5 on a goods received note, by its barcode in its one unit (pieces, one to a pack), saved and posted.
+        var toasts = Toasts(host);
+        var page = host.Context.Render<GoodsRecievedNote>();
+        Partner(host, page, "Aqua Springs Co.");
+        AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
+        page.Find("#ProductCode_1").Change("6281001000110");
+        var header = page.FindComponent<StockDetailComponent>().Instance.Header;
+        page.WaitForAssertion(() => Assert.Equal((4, (byte)1, 1m), header.StockDetails.Select(l => (l.ProductId, l.UnitOfMeasuresId, l.PackageUnitRatio)).Single()), Wait);
+        page.Find("#Qty_1").Change("30");
+        page.Find("#UnitCost_1").Change("2.5");
+        Button(page, "Save").Click();
+        page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/10", Saved(host)), Wait);
+        Assert.DoesNotContain("Failed to set the pack unit", Text(host, toasts));
+        var received = host.Context.Render<GoodsRecievedNote>(p => p.Add(x => x.DocumentId, 10));
         Click(received, () => Button(received, "POST"));
         received.WaitForAssertion(() => Assert.Contains("UnPost", received.Markup), Wait);
 
@@ -381,26 +371,26 @@ public class TransactionsTests
         // The return of the note, posted, takes the 30 pieces out once; unposted, brings them back.
         var returned = host.Context.Render<PurchaseReturn>();
         returned.WaitForAssertion(() => Assert.Contains("Retrieve from reference", returned.Markup), Wait);
-        returned.Find(".retreive-div input[type=text]").Change("INV3-8");
+        returned.Find(".retreive-div input[type=text]").Change("INV3-10");
         Button(returned, "Retrieve from reference").Click();
         returned.WaitForElement("#Qty_1", Wait);
         Button(returned, "Save").Click();
-        returned.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/9", Saved(host)), Wait);
-        var posted = host.Context.Render<PurchaseReturn>(p => p.Add(x => x.DocumentId, 9));
+        returned.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/11", Saved(host)), Wait);
+        var posted = host.Context.Render<PurchaseReturn>(p => p.Add(x => x.DocumentId, 11));
         Click(posted, () => Button(posted, "POST"));
         posted.WaitForAssertion(() => Assert.Contains("UnPost", posted.Markup), Wait);
         Assert.Equal(0, (await Stock(host, 4)).LocationStockQty);
 
         // The history lists both, newest first, with the balance each leaves, and sums them up.
         Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Product History"));
-        details.WaitForAssertion(() => Assert.Equal(["INV19-9|-30.00|0.00", "INV3-8|30.00|30.00"], details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList())
+        details.WaitForAssertion(() => Assert.Equal(["INV19-11|-30.00|0.00", "INV3-10|30.00|30.00"], details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList())
             .Where(c => c[0].StartsWith("INV")).Select(c => $"{c[0]}|{c[5]}|{c[^1]}")), Wait);
         details.WaitForAssertion(() => Assert.Equal(["Main Store0.00", "Total In30.00", "Total Out30.00", "Balance0.00"], details.FindAll(".sup-child-div").Select(d => d.TextContent.Trim())), Wait);
 
         Click(posted, () => Button(posted, "UnPost"));
         posted.WaitForAssertion(() => Assert.Contains(posted.FindAll("button"), b => b.TextContent.Trim() == "POST"), Wait);
         Assert.Equal(30, (await Stock(host, 4)).LocationStockQty);
-        var audit = await host.Get<HttpClient>().GetFromJsonAsync<List<Components.Transactions.TransactionHistory.TransactionView>>("api/Grn/getStockHeaderAudits?stockHeaderId=9");
+        var audit = await host.Get<HttpClient>().GetFromJsonAsync<List<Components.Transactions.TransactionHistory.TransactionView>>("api/Grn/getStockHeaderAudits?stockHeaderId=11");
         Assert.Equal(["Created", "Posted", "UnPosted"], audit.Select(a => a.TypeName));
     }
 
