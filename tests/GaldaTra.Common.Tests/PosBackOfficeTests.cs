@@ -5,6 +5,7 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Pages.PointofSales;
 using GaldaTra.Common.Pages.PointofSales.Components;
 using GaldaTra.Common.Pages.PointofSales.Reports;
+using GaldaTra.Common.Pages.Transactions;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.POSServices;
 using GaldaTra.Common.ViewModels.POS;
@@ -371,6 +372,9 @@ public class PosBackOfficeTests
         string[] Cells(int row) => history.FindAll("tr.e-row")[row].QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray();
         history.WaitForAssertion(() => Assert.Equal(new[] { "SH-1/2025", "2025-06-01", "2" }, Cells(0).Take(3)), Wait);
         Assert.Equal(2, history.FindAll("tr.e-row").Count);
+        // Closing it made its POS inventory invoice, posted: the four rice of its paid bill, 150.00 with tax.
+        var sales = host.Context.Render<SaleTransactions>(p => p.Add(c => c.SetDocumentType, 44));
+        sales.WaitForAssertion(() => Assert.Matches(@"\|SAR\|150\.000\|.*Posted$", string.Join("|", sales.FindAll("tr").First(r => r.TextContent.Contains("INV44-8")).QuerySelectorAll("td").Select(c => c.TextContent.Trim()))), Wait);
     }
 
     [Fact]
