@@ -374,7 +374,7 @@ public class PosBackOfficeTests
         Assert.Equal(2, history.FindAll("tr.e-row").Count);
         // Closing it made its POS inventory invoice, posted: the four rice of its paid bill, 150.00 with tax.
         var sales = host.Context.Render<SaleTransactions>(p => p.Add(c => c.SetDocumentType, 44));
-        sales.WaitForAssertion(() => Assert.Matches(@"\|SAR\|150\.000\|.*Posted$", string.Join("|", sales.FindAll("tr").First(r => r.TextContent.Contains("INV44-8")).QuerySelectorAll("td").Select(c => c.TextContent.Trim()))), Wait);
+        sales.WaitForAssertion(() => Assert.Matches(@"\|SAR\|150\.000\|.*Posted$", string.Join("|", sales.FindAll("tr").First(r => r.TextContent.Contains("INV44-10")).QuerySelectorAll("td").Select(c => c.TextContent.Trim()))), Wait);
     }
 
     [Fact]
