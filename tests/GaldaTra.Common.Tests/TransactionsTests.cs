@@ -244,9 +244,10 @@ public class TransactionsTests
         AddLine(page, () => Editable((IRenderedComponent<IComponent>)page));
 
         page.Find("#ProductCode_1").KeyDown(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs { Key = "F9" });
-        page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Find(".e-dialog").TextContent), Wait);
-        page.FindAll(".e-dialog tr.e-row").First(r => r.TextContent.Contains("P-1002")).QuerySelector("td")!.DoubleClick();
-        page.WaitForAssertion(() => Assert.Equal("P-1002", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
+        // The rice, which does not expire (an expiring product is taken by its barcode alone).
+        page.WaitForAssertion(() => Assert.Contains("Basmati Rice 5kg", page.Find(".e-dialog").TextContent), Wait);
+        page.FindAll(".e-dialog tr.e-row").First(r => r.TextContent.Contains("P-1003")).QuerySelector("td")!.DoubleClick();
+        page.WaitForAssertion(() => Assert.Equal("P-1003", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
     }
 
     [Fact]
