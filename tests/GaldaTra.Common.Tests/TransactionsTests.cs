@@ -357,6 +357,8 @@ public class TransactionsTests
         Button(page, "Save").Click();
         page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/10", Saved(host)), Wait);
         Assert.DoesNotContain("Failed to set the pack unit", Text(host, toasts));
+        // Its taxes (none) were asked without the page leaving for the not-found page.
+        Assert.DoesNotContain(((Bunit.TestDoubles.BunitNavigationManager)host.Get<NavigationManager>()).History, h => h.Uri.EndsWith("/404"));
         var received = host.Context.Render<GoodsRecievedNote>(p => p.Add(x => x.DocumentId, 10));
         Click(received, () => Button(received, "POST"));
         received.WaitForAssertion(() => Assert.Contains("UnPost", received.Markup), Wait);
