@@ -191,9 +191,10 @@ public class BillingTests
         await Discount(2, "1", "0");
         cut.WaitForAssertion(() => Assert.Equal(42.30m, page.Total), Wait);
         Assert.Equal((35.217m, 5.28255m), (rice.Amount, rice.Tax));
-        // 0.345 with its tax typed in the amount box (the keypad would append to the line's "0.00").
-        await cut.InvokeAsync(() => { modal.ChangeDiscountType(3); modal.InputHighligted = 3; modal.HandleNumKeyClicked("2"); modal.InputHighligted = 1; modal.HandleValueChanged("0.345"); });
-        await Discount(1);
+        // The discount shown includes its tax, as the policy says: 4.70, not 4.09.
+        cut.WaitForAssertion(() => Assert.Contains("4.70", cut.Find(".discount-info").TextContent), Wait);
+        await cut.InvokeAsync(() => { modal.ChangeDiscountType(3); modal.InputHighligted = 3; modal.HandleNumKeyClicked("2"); });
+        await Discount(1, "0", ".", "3", "4", "5");
         cut.WaitForAssertion(() => Assert.Equal(1.439m, page.PosInvoice.InvoiceDetails[1].Amount), Wait);
     }
 
@@ -278,6 +279,30 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Equal(6.32m, page.Balance), Wait);
         await cut.InvokeAsync(() => page.RetrievalConfirmed(creditNote));
         cut.WaitForAssertion(() => Assert.Contains("already used", page.ErrorMessage), Wait);
+    }
+
+    [Fact]
+    public async Task A_credit_note_returns_one_of_a_paid_line_of_three_and_the_till_shows_amounts_to_the_companys_two_decimals()
+    {
+        var (host, cut, page, _) = await OpenBilling();
+        await using var _ = host;
+        Scan(cut, "3*6281001000028");
+        PayCash(cut, page, "30");
+        var paid = page.PosInvoice.Barcode;
+        await cut.InvokeAsync(page.CreateCreditNote);
+        var replacement = cut.WaitForComponent<ReplacementPage>(Wait);
+        await cut.InvokeAsync(async () => { replacement.Instance.BillCode = paid; await replacement.Instance.EnterClicked(); });
+        // The bill's line of 3 at 7.50 with 15% tax: 25.875.
+        cut.WaitForAssertion(() => Assert.Contains("25.88", replacement.Find("[id='1'] tbody tr").TextContent), Wait);
+        Fire(() => replacement.Find("[id='1'] tbody tr").Click());
+        await cut.InvokeAsync(replacement.Instance.MoveRight);
+        Press(replacement, "1", ".num");
+        cut.WaitForAssertion(() => Assert.Contains("8.63", replacement.Find(".replacement-bill .payment-info").TextContent), Wait);
+        await cut.InvokeAsync(replacement.Instance.ReplaceClicked);
+        cut.WaitForAssertion(() => Assert.Equal("Replacement Completed", replacement.Instance.Message), Wait);
+        var (shiftUserId, _) = await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync();
+        var creditNote = (await Read<List<InvoiceHeaderViewModel>>(host, $"api/PosInvoices/GetAllInvoices/{shiftUserId}")).Single(i => i.StatusId == 5);
+        Assert.Equal(("1", 8.625m), (creditNote.InvoiceDetails.Single().Quantity, creditNote.GrandTotal));
     }
 
     /// <summary>What the stand-in server holds, read as the signed-in user.</summary>
