@@ -251,6 +251,26 @@ public class AdministrationTests
     }
 
     [Fact]
+    public async Task A_machine_is_added_only_within_the_plan_which_an_unpaid_upgrade_leaves_as_it_was()
+    {
+        var (host, app) = await Open("/BO/ClientArea");
+        await using var _ = host;
+        app.WaitForAssertion(() => Assert.Contains("2/2", Body(app)), Wait);
+        var page = app.FindComponent<GaldaTra.Common.Pages.Administration.ClientArea>();
+        await page.InvokeAsync(() => { page.Instance.ShowUpgradeRequestDialogBox(); return page.Instance.SaveUpgradeRequest(); });
+        app.WaitForAssertion(() => Assert.Contains("The upgrade could not be paid for", app.Markup), Wait);
+        Go(host, "/BO/Machines");
+        app.WaitForAssertion(() => Assert.Contains("2 of 2 Used", Body(app)), Wait);
+        Assert.DoesNotContain("Add New Machine", Body(app));
+        app.WaitForAssertion(() => Row(app, "Till 2").QuerySelector("button")!.Click(), Wait);
+        Press(app, "Yes");
+        app.WaitForAssertion(() => Assert.Contains("1 of 2 Used", Body(app)), Wait);
+        Assert.Contains("Add New Machine", Body(app));
+        Go(host, "/BO/ClientArea");
+        app.WaitForAssertion(() => Assert.Contains("1/2", Body(app)), Wait);
+    }
+
+    [Fact]
     public async Task A_category_added_in_the_grid_is_listed_at_once_and_after_a_reload()
     {
         var (host, app) = await Open("/BO/UOM");
