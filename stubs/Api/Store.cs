@@ -62,8 +62,7 @@
 // with / without: { collection, on } keeps only items that have / lack a related item. A join may
 //   hold a with of its own, whose on reads the joined item as "item:" and the answered one as "outer:".
 //   A with or without on answered items is skipped when a request value its on reads is empty.
-// then: further entries run after this one on the same request (until one answers an error; a
-//   step's route only names its PDF);
+// then: further entries run after this one on the same request (until one answers an error);
 //   the last one answers, and "last:Prop" reads the item that the step before wrote or read. An
 //   add whose where source is empty adds nothing (204).
 // update with an array body updates, for each element, the matching item with the element's Id.

@@ -6,6 +6,7 @@ using GaldaTra.Common.Pages.Reports;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.Documents;
 using GaldaTra.Common.Services.General;
+using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.ViewModels.Documents;
 using Microsoft.AspNetCore.Components;
 using NPOI.XSSF.UserModel;
@@ -142,6 +143,11 @@ public class ReportsTests
     public async Task Purchase_summary_lists_the_purchases_and_a_double_click_opens_the_products_of_the_category()
     {
         await using var host = await TestHost.SignedIn();
+        // The juice's barcode, edited as its details page does.
+        var products = host.Get<ProductsService>();
+        var barcode = (await products.GetProductsDetails(2)).Products![0].ProductUnits![0].ProductBarcodes![0];
+        barcode.Barcode = "6281001000998";
+        await products.UpdateProductBarcode(barcode);
         var page = host.Context.Render<PurchaseReport>();
         page.WaitForAssertion(() => Assert.Contains("Juices", page.Markup));
         // The rice of INV3-2, a draft, is not bought yet.
@@ -151,6 +157,7 @@ public class ReportsTests
         await page.InvokeAsync(() => Row(page, "Juices").DoubleClick());
 
         page.WaitForAssertion(() => Assert.Contains("Orange Juice 1L", page.Markup));
+        Assert.Contains("6281001000998", page.Markup);
         Assert.Contains("Category Summary - Juices", page.Markup);
         Assert.Contains("IsSales=False&DateFrom=", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
         Assert.Contains("&Code=JU&", Query(host, "/api/InventoryReports/ProductWisePurchaseStockReport"));
@@ -198,6 +205,12 @@ public class ReportsTests
     public async Task Tax_declarations_list_the_declarations_and_a_new_one_is_generated_saved_and_approved()
     {
         await using var host = await TestHost.SignedIn();
+        // A created product (no tax) delivered in May: an untaxed sale, with no tax to declare.
+        var product = await host.NewProduct("Sparkling Water 330ml", "6281001000110", 3.75m);
+        var note = await host.Get<GrnService>().CreateGrnHeader(new GrnHeader { DocumentTypeId = 27, SupplierId = 1, CurrencyId = 1, TargetLocationId = 1,
+            DocumentDate = new DateTime(2025, 5, 20), StockDetails = [new() { ProductId = product.Id, Qty = 2, Price = 3.75, Amount = 7.5 }] });
+        note.DocumentStatusId = 8;
+        await host.Get<GrnService>().UpdateGrnHeaderAndDetails(note);
         var list = host.Context.Render<TaxDeclarationsList>();
         list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup));
         Button(list, "Add New").Click();
@@ -212,7 +225,7 @@ public class ReportsTests
 
         page.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/3", host.Get<NavigationManager>().Uri));
         var saved = await host.Get<TaxDeclarationService>().GetTaxDeclaration(3);
-        Assert.Equal(("TXD-3", "Draft", 75.75, 1), (saved.Code, saved.StatusName, saved.NetTax, saved.Details.Count));
+        Assert.Equal(("TXD-3", "Draft", 75.75, 1, (byte)1), (saved.Code, saved.StatusName, saved.NetTax, saved.Details.Count, saved.CompanyId));
 
         Button(page, "Approve").Click();
         page.WaitForAssertion(() => Assert.Contains("Approved", page.Markup));

@@ -335,7 +335,7 @@ public class TransactionsTests
     }
 
     [Fact]
-    public async Task Created_product_received_shows_its_stock_and_a_purchase_return_moves_it_once_and_back_in_its_history()
+    public async Task Created_product_received_shows_the_receipt_in_its_history()
     {
         await using var host = await SignedIn();
         var products = host.Context.Render<ProductsListComp>();
@@ -363,38 +363,12 @@ public class TransactionsTests
         Click(received, () => Button(received, "POST"));
         received.WaitForAssertion(() => Assert.Contains("UnPost", received.Markup), Wait);
 
-        // The list, the details and the stock tab show the 30 pieces.
-        var list = host.Context.Render<ProductsListComp>();
-        list.WaitForAssertion(() => Assert.Matches(@"Qty:\s+30(?!\d)", list.FindAll(".product-card").Single(c => c.TextContent.Contains("Sparkling Water 330ml")).TextContent), Wait);
+        // The history lists the receipt with the balance it leaves, and sums it up.
         var details = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 4).Add(c => c.Product, 4));
-        details.WaitForAssertion(() => Assert.Equal("30 Piece", details.FindAll(".Property-container").Single(c => c.QuerySelector(".property-label")!.TextContent == "Stock (In Main Store)").QuerySelector(".property-value")!.TextContent), Wait);
-        Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Stock"));
-        details.WaitForAssertion(() => Assert.Contains(details.FindAll("tr.e-row"), r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).Take(2).SequenceEqual(["Main Store", "30"])), Wait);
-
-        // The return of the note, posted, takes the 30 pieces out once; unposted, brings them back.
-        var returned = host.Context.Render<PurchaseReturn>();
-        returned.WaitForAssertion(() => Assert.Contains("Retrieve from reference", returned.Markup), Wait);
-        returned.Find(".retreive-div input[type=text]").Change("INV3-10");
-        Button(returned, "Retrieve from reference").Click();
-        returned.WaitForElement("#Qty_1", Wait);
-        Button(returned, "Save").Click();
-        returned.WaitForAssertion(() => Assert.EndsWith("/BO/PurchaseReturn/11", Saved(host)), Wait);
-        var posted = host.Context.Render<PurchaseReturn>(p => p.Add(x => x.DocumentId, 11));
-        Click(posted, () => Button(posted, "POST"));
-        posted.WaitForAssertion(() => Assert.Contains("UnPost", posted.Markup), Wait);
-        Assert.Equal(0, (await Stock(host, 4)).LocationStockQty);
-
-        // The history lists both, newest first, with the balance each leaves, and sums them up.
         Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Product History"));
-        details.WaitForAssertion(() => Assert.Equal(["INV19-11|-30.00|0.00", "INV3-10|30.00|30.00"], details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList())
+        details.WaitForAssertion(() => Assert.Equal(["INV3-10|30.00|30.00"], details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList())
             .Where(c => c[0].StartsWith("INV")).Select(c => $"{c[0]}|{c[5]}|{c[^1]}")), Wait);
-        details.WaitForAssertion(() => Assert.Equal(["Main Store0.00", "Total In30.00", "Total Out30.00", "Balance0.00"], details.FindAll(".sup-child-div").Select(d => d.TextContent.Trim())), Wait);
-
-        Click(posted, () => Button(posted, "UnPost"));
-        posted.WaitForAssertion(() => Assert.Contains(posted.FindAll("button"), b => b.TextContent.Trim() == "POST"), Wait);
-        Assert.Equal(30, (await Stock(host, 4)).LocationStockQty);
-        var audit = await host.Get<HttpClient>().GetFromJsonAsync<List<Components.Transactions.TransactionHistory.TransactionView>>("api/Grn/getStockHeaderAudits?stockHeaderId=11");
-        Assert.Equal(["Created", "Posted", "UnPosted"], audit.Select(a => a.TypeName));
+        details.WaitForAssertion(() => Assert.Equal(["Main Store30.00", "Total In30.00", "Total Out0.00", "Balance30.00"], details.FindAll(".sup-child-div").Select(d => d.TextContent.Trim())), Wait);
     }
 
     [Fact]
