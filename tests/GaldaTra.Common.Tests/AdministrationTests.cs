@@ -124,6 +124,33 @@ public class AdministrationTests
     }
 
     [Fact]
+    public async Task A_user_added_with_a_module_and_a_default_location_opens_the_back_office_at_that_location()
+    {
+        await using var host = new TestHost();
+        await host.SignIn();
+        host.Store("CompanyId", "1");
+        // As the users page, the user's modules tab and their companies page send them.
+        var user = (await host.Get<Services.Administration.UserService>().AddUser(new() { EmployeeName = "Omar Store", Phone = "0500000003", UserName = "omar", Password = "Omar@1234", Email = "omar@galdatra.test" })).User;
+        await host.Get<Services.Administration.ModuleService>().AddModuleToUser(new() { userId = user.Id, moduleCodes = ["DSBD"] });
+        var locations = host.Get<GaldaTra.Blazor.Shared.Services.UserLocationAccessService>();
+        await locations.AddUserLocatioin(new() { UserId = user.Id, LocationId = 2, LocationName = "City Branch" });
+        var location = (await locations.GetLocationsByUserId(user.Id)).Single();
+        location.IsDefault = true;
+        await locations.UpdateDefaultLocation(location);
+
+        await host.SignIn("omar", "Omar@1234");
+        var app = host.Open("/");
+        app.WaitForAssertion(() => Assert.Contains("City Branch", app.Find(".form-container").TextContent), Wait);
+        Assert.Contains("GaldaTra Trading", app.Find(".home-navbar").TextContent);
+        // The back office only: no POS user, no POS module.
+        Assert.DoesNotContain("Point of Sale", app.Find(".home-module").TextContent);
+        app.FindAll(".home-module .block").Single(b => b.TextContent.Contains("Back Office")).Click();
+        app.WaitForAssertion(() => Assert.Contains("City Branch", app.Find(".page-header").TextContent), Wait);
+        Assert.EndsWith("/BO/Dashboard", host.Get<NavigationManager>().Uri);
+        Assert.Contains("Navigate Your Data Universe", Body(app));
+    }
+
+    [Fact]
     public async Task A_location_added_to_the_user_is_listed()
     {
         var (host, app) = await Open("/BO/User/2/Locations");

@@ -110,6 +110,19 @@ public class ProductsTests
         Assert.Equal(0, Sent(host, "GET", "/api/Categories/CategoryUsage/1"));
     }
 
+    [Fact]
+    public async Task The_category_dialog_offers_the_sales_taxes_for_sales_and_the_purchase_taxes_for_purchases()
+    {
+        await using var host = await TestHost.SignedIn();
+        var page = host.Context.Render<CategoriesList>();
+        Click(page, () => Button(page, "Add New Category"));
+        // VAT is a sales and purchase tax, Zero rated a sales tax.
+        string Offered(string field) => string.Join(",", page.FindAll(".field-name").Single(n => n.TextContent.Trim() == field)
+            .NextElementSibling!.QuerySelectorAll("option:not([value=''])").Select(o => o.TextContent.Trim()));
+        page.WaitForAssertion(() => Assert.Equal("VAT,Zero rated", Offered("Sales Tax")), Wait);
+        page.WaitForAssertion(() => Assert.Equal("VAT", Offered("Purchase Tax")), Wait);
+    }
+
     private static IElement TagRow(IRenderedComponent<Tags> page, string text) =>
         page.FindAll("tr.e-row").First(r => r.TextContent.Contains(text));
 

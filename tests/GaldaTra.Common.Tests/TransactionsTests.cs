@@ -586,4 +586,29 @@ public class TransactionsTests
         page.WaitForAssertion(() => Assert.Contains("Supplier already exists", Text(host, toasts)), Wait);
         Assert.Equal(1, Posts());
     }
+
+    [Fact]
+    public async Task A_supplier_that_a_document_names_is_kept_with_the_servers_message_and_another_is_deleted()
+    {
+        await using var host = await SignedIn();
+        await host.Get<Services.General.SupplierService>().AddSupplier(new() { SupplierName = "Nile Traders", CurrencyId = 1, CountryId = 1 });
+        var toasts = Toasts(host);
+        var page = host.Context.Render<Suppliers>();
+        async Task<string> Names() => string.Join(",", (await host.Get<HttpClient>().GetFromJsonAsync<List<ViewModels.Partners.SupplierDto>>("api/Supplier/GetAllSuppliers")).Select(s => s.SupplierName));
+        async Task<string> Delete(string name)
+        {
+            var shown = toasts.Count;
+            Click(page, () => page.FindAll("tr").Last(r => r.TextContent.Contains(name)).QuerySelector("button[title=Delete]"));
+            Click(page, () => Button(page, "Yes"));
+            page.WaitForAssertion(() => Assert.Equal(shown + 1, toasts.Count), Wait);
+            // Drawn on the renderer's thread, once the page has drawn what it had to.
+            return await page.InvokeAsync(() => Text(host, toasts));
+        }
+
+        // The draft goods received note INV3-2 names Gulf Foods.
+        Assert.Contains("cannot be deleted", await Delete("Gulf Foods Trading"));
+        Assert.Contains("Gulf Foods Trading", await Names());
+        Assert.Contains("Supplier deleted", await Delete("Nile Traders"));
+        Assert.Equal("Aqua Springs Co.,Gulf Foods Trading", await Names());
+    }
 }
