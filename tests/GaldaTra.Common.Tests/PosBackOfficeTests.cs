@@ -5,9 +5,13 @@ using GaldaTra.Common.Components.Utilities;
 using GaldaTra.Common.Pages.PointofSales;
 using GaldaTra.Common.Pages.PointofSales.Components;
 using GaldaTra.Common.Pages.PointofSales.Reports;
+using GaldaTra.Common.Pages.Products.ProductLists;
 using GaldaTra.Common.Pages.Transactions;
+using GaldaTra.Common.Pages.Transactions.TransactionDetail;
 using GaldaTra.Common.Services.AuthproviderServices;
+using GaldaTra.Common.Services.Documents;
 using GaldaTra.Common.Services.POSServices;
+using GaldaTra.Common.ViewModels.Documents;
 using GaldaTra.Common.ViewModels.POS;
 using Microsoft.AspNetCore.Components;
 using SoldaRa.PointOfSale.ViewModels;
@@ -375,6 +379,28 @@ public class PosBackOfficeTests
         // Closing it made its POS inventory invoice, posted: the four rice of its paid bill, 150.00 with tax.
         var sales = host.Context.Render<SaleTransactions>(p => p.Add(c => c.SetDocumentType, 44));
         sales.WaitForAssertion(() => Assert.Matches(@"\|SAR\|150\.000\|.*Posted$", string.Join("|", sales.FindAll("tr").First(r => r.TextContent.Contains("INV44-10")).QuerySelectorAll("td").Select(c => c.TextContent.Trim()))), Wait);
+    }
+
+    [Fact]
+    public async Task A_created_products_cost_once_received_shows_in_the_product_list_and_on_the_POS_inventory_invoice_of_its_sales()
+    {
+        var host = await TestHost.SignedIn();
+        await using var _ = host;
+        var product = (await host.NewProduct("Sparkling Water 330ml", "6281001000110", 3.75m)).Products[0].Id;
+        // 30 pieces at 1.50 received and posted (INV3-10), as the goods received note page does it.
+        var notes = host.Get<GrnService>();
+        var note = await notes.CreateGrnHeader(new GrnHeader { DocumentTypeId = 3, SupplierId = 1, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Today,
+            StockDetails = [new() { ProductId = product, Qty = 30, UnitCost = 1.5, Amount = 45 }] });
+        note.DocumentStatusId = 8;
+        await notes.UpdateGrnHeaderAndDetails(note);
+
+        var list = host.Context.Render<ProductsListComp>();
+        list.WaitForAssertion(() => Assert.Matches(@"Cost:\s+1\.50 ", list.FindAll(".product-card").Single(c => c.TextContent.Contains("Sparkling Water 330ml")).TextContent), Wait);
+        // One sold at the till; closing the shift makes its POS inventory invoice (INV44-11), whose line costs 1.5.
+        var sold = await Sell(host, "admin", "Admin@123", "6281001000110", 3.75m, 0.56m);
+        await host.Get<PosShiftService>().CloseShift(sold.ShiftId);
+        var invoice = host.Context.Render<PosInventory>(p => p.Add(c => c.DocumentId, 11));
+        invoice.WaitForAssertion(() => Assert.Contains("1.5", invoice.FindAll("tr.e-row").Single(r => r.TextContent.Contains("Sparkling Water 330ml")).QuerySelectorAll("td").Select(c => c.TextContent.Trim())), Wait);
     }
 
     [Fact]

@@ -69,8 +69,9 @@ public class ReportsTests
         // Cost, total cost, supplier, location, then opening, in, out and closing. Rice at the Main Store: 22 at the
         // opening balance, 2 delivered in January, 4 in May, and no goods received note posted (INV3-2 is a draft).
         page.WaitForAssertion(() => Assert.EndsWith("|Piece|38.00 SAR|608.00 SAR||Main Store||20|0|4|16", Cells(page, "Basmati Rice 5kg", "Main Store")));
-        // Water: 178 at the opening balance, 48 received, 24 delivered and 10 sold at the till (its POS inventory invoice), all in January.
-        Assert.EndsWith("|Piece|1.20 SAR|230.40 SAR|Aqua Springs Co.|Main Store||192|0|0|192", Cells(page, "Mineral Water 500ml", "Main Store"));
+        // Water: 178 at the opening balance, 48 received, 24 delivered and 10 sold at the till (its POS inventory invoice), all in January;
+        // at its average cost, of the opening balances' 226 at 1.20 and the 48 received at 1.30.
+        Assert.EndsWith("|Piece|1.22 SAR|233.76 SAR|Aqua Springs Co.|Main Store||192|0|0|192", Cells(page, "Mineral Water 500ml", "Main Store"));
 
         await page.InvokeAsync(() => page.FindAll("button").First(b => b.QuerySelector("i.fa-file-excel") != null).Click());
 

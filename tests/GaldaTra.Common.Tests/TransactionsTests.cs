@@ -227,11 +227,11 @@ public class TransactionsTests
         var again = EditableAdjustment(host, 4);
         again.WaitForAssertion(() => Assert.Contains("55 x PCS", again.Markup), Wait);
 
-        // Posted, the count of 55 against a book of 60 is the stock, and the line, opened again, shows them.
+        // Posted, the count of 55 against the Main Store's book of 48 (the City Branch holds 12 more) is its stock, and the line, opened again, shows them.
         Click(again, () => Button(again, "POST"));
         again.WaitForAssertion(() => Assert.Contains("UnPost", again.Markup), Wait);
         var posted = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
-        posted.WaitForAssertion(() => Assert.Equal(["55 x PCS", "60 x PCS", "-5 x PCS"], posted.FindAll("table.e-table tbody td span").Select(e => e.TextContent).Where(t => t.Contains(" x "))), Wait);
+        posted.WaitForAssertion(() => Assert.Equal(["55 x PCS", "48 x PCS", "7 x PCS"], posted.FindAll("table.e-table tbody td span").Select(e => e.TextContent).Where(t => t.Contains(" x "))), Wait);
         Assert.Equal(55, (await Stock(host, 2)).LocationStockQty);
     }
 
@@ -262,14 +262,14 @@ public class TransactionsTests
         // The supplier's own reference for the product replaces the typed SKU.
         page.WaitForAssertion(() => Assert.Equal("AQ-500", page.Find("#ProductCode_1").GetAttribute("value")), Wait);
         page.Find("#Qty_1").Change("10");
-        // Its cost is the average of the posted notes (INV3-1's 1.3). The line's tax comes with the product's taxes,
+        // Its cost is the average cost: 226 at 1.2 (the opening balances) and INV3-1's 48 at 1.3. The line's tax comes with the product's taxes,
         // which can answer after its code shows: saved once the totals count it.
-        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr"), r => r.TextContent.Trim() == "Tax1.95 Saudi Riyal"), Wait);
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr"), r => r.TextContent.Trim() == "Tax1.83 Saudi Riyal"), Wait);
         Button(page, "Save").Click();
 
         page.WaitForAssertion(() => Assert.EndsWith("/BO/GoodsReceivedNote/10", Saved(host)), Wait);
         var line = (await Stored(host, 10)).StockDetails.Single();
-        Assert.Equal(("AQ-500", 10d, 1.3, 13d, 1.95), (line.ProductCode, line.Qty, line.UnitCost, line.Amount.Value, line.TaxAmount.Value));
+        Assert.Equal(("AQ-500", 10d, 1.2175, 12.175, 1.83), (line.ProductCode, line.Qty, Math.Round(line.UnitCost, 4), Math.Round(line.Amount.Value, 3), Math.Round(line.TaxAmount.Value, 2)));
     }
 
     [Fact]
@@ -283,7 +283,8 @@ public class TransactionsTests
         page.Find("#ProductCode_1").Change("P-1003");
         page.WaitForAssertion(() => Assert.True(Sent(host, HttpMethod.Get, "/api/Product/GetProductTaxes?productId=3")), Wait);
 
-        page.Find("#Qty_1").Change("25");
+        // 18 rice are more than the Main Store's 16, though the company holds 20 (4 at the City Branch).
+        page.Find("#Qty_1").Change("18");
         Button(page, "Save").Click();
         page.WaitForAssertion(() => Assert.Contains("There is no enough stock quantity", Text(host, toasts)), Wait);
         Assert.False(Sent(host, HttpMethod.Post, "/api/Grn/v2"));
@@ -307,13 +308,13 @@ public class TransactionsTests
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "POST"), Wait);
         Assert.Equal((byte)1, (await Stored(host, 1)).DocumentStatusId);
         Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Delete");
-        // Its 48 pieces leave the stock that the documents check, and come back with the posting.
-        Assert.Equal(192, (await Stock(host, 1)).LocationStockQty);
+        // Its 48 pieces leave the Main Store's stock that the documents check, and come back with the posting.
+        Assert.Equal(144, (await Stock(host, 1)).LocationStockQty);
 
         Button(page, "POST").Click();
         page.WaitForAssertion(() => Assert.Contains("UnPost", page.Markup), Wait);
         Assert.Equal((byte)8, (await Stored(host, 1)).DocumentStatusId);
-        Assert.Equal(240, (await Stock(host, 1)).LocationStockQty);
+        Assert.Equal(192, (await Stock(host, 1)).LocationStockQty);
     }
 
     [Fact]
@@ -480,8 +481,8 @@ public class TransactionsTests
         var header = page.FindComponent<StockDetailComponent>().Instance.Header;
         page.WaitForAssertion(() => Assert.Equal(2, header.StockDetails.Count(l => l.Amount > 0)), Wait);
         var carton = header.StockDetails.First();
-        // A carton holds 24 pieces: the 240 pieces in stock are 10 cartons, and the 2 cartons count 48 pieces.
-        Assert.Equal((24m, 2d, 30d, 10d, 48d), (carton.PackageUnitRatio, carton.Qty, carton.UnitCost, carton.StockQuantityConverted.Value, header.GetProductQty(1).Value));
+        // A carton holds 24 pieces: the Main Store's 192 pieces are 8 cartons, and the 2 cartons count 48 pieces.
+        Assert.Equal((24m, 2d, 30d, 8d, 48d), (carton.PackageUnitRatio, carton.Qty, carton.UnitCost, carton.StockQuantityConverted.Value, header.GetProductQty(1).Value));
         Assert.Equal((4d, 40d, 160d), (header.StockDetails[1].Qty, header.StockDetails[1].UnitCost, header.StockDetails[1].Amount.Value));
     }
 
