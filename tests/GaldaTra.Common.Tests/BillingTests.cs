@@ -258,7 +258,7 @@ public class BillingTests
         await using var _ = host;
         PayCash(cut, page, "5");
         var paid = page.PosInvoice.Barcode;
-        await cut.InvokeAsync(page.CreateCreditNote);
+        await cut.InvokeAsync(() => cut.FindComponent<ReplacementRetrievalModal>().Instance.GoToReplacementPage.InvokeAsync());
         var replacement = cut.WaitForComponent<ReplacementPage>(Wait);
         await cut.InvokeAsync(async () =>
         {
@@ -289,7 +289,7 @@ public class BillingTests
         Scan(cut, "3*6281001000028");
         PayCash(cut, page, "30");
         var paid = page.PosInvoice.Barcode;
-        await cut.InvokeAsync(page.CreateCreditNote);
+        await cut.InvokeAsync(() => cut.FindComponent<ReplacementRetrievalModal>().Instance.GoToReplacementPage.InvokeAsync());
         var replacement = cut.WaitForComponent<ReplacementPage>(Wait);
         await cut.InvokeAsync(async () => { replacement.Instance.BillCode = paid; await replacement.Instance.EnterClicked(); });
         // The bill's line of 3 at 7.50 with 15% tax: 25.875.
