@@ -303,6 +303,9 @@ public class BillingTests
         var (shiftUserId, _) = await host.Get<BillingHelperMethods>().GetShiftUserIdFromClaimsAsync();
         var creditNote = (await Read<List<InvoiceHeaderViewModel>>(host, $"api/PosInvoices/GetAllInvoices/{shiftUserId}")).Single(i => i.StatusId == 5);
         Assert.Equal(("1", 8.625m), (creditNote.InvoiceDetails.Single().Quantity, creditNote.GrandTotal));
+        // The bill, returned in part, is not offered again.
+        await cut.InvokeAsync(async () => { (replacement.Instance.SelectedInputType, replacement.Instance.BillCode) = (2, paid); await replacement.Instance.EnterClicked(); });
+        cut.WaitForAssertion(() => Assert.Equal("Invoice Has Already Been Called For Return", replacement.Instance.ErrorMessage), Wait);
     }
 
     /// <summary>What the stand-in server holds, read as the signed-in user.</summary>

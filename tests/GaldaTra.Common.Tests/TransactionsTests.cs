@@ -373,6 +373,30 @@ public class TransactionsTests
     }
 
     [Fact]
+    public async Task Rice_received_on_two_lines_from_another_supplier_shows_the_average_of_its_list_on_its_stock_tab_and_history()
+    {
+        await using var host = await SignedIn();
+        // 16 at the Main Store (22 at the opening balance at 38, 6 delivered) and 4 at the City Branch (at 38): 10 and 6 more at 40.
+        var grn = host.Get<Services.Documents.GrnService>();
+        await grn.CreateGrnHeader(new GrnHeader
+        {
+            DocumentTypeId = 3, SupplierId = 2, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Today,
+            StockDetails = [new() { ProductId = 3, Qty = 10, UnitCost = 40, Amount = 400 }, new() { ProductId = 3, Qty = 6, UnitCost = 40, Amount = 240 }],
+        });
+        await grn.UpdateGrnHeaderAndDetails(new GrnHeader { Id = 10, DocumentStatusId = 8, StockDetails = [] });
+        Assert.Equal([26d, 32d], (await Stored(host, 10)).StockDetails.Select(l => l.StockQuantity));
+
+        var details = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 3).Add(c => c.Product, 3));
+        List<List<string>> Rows() => details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList()).ToList();
+        Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Stock"));
+        details.WaitForAssertion(() => Assert.Contains(Rows(), c => (c[0], c[1], c[2][..Math.Min(5, c[2].Length)], c[3]) == ("Main Store", "32", "38.76", "Gulf Foods Trading")), Wait);
+        // Today's lines, newest first, with the average after each, opening balances included: the one the list shows after the last.
+        Click(details, () => details.FindAll("button[role=tab]").First(b => b.TextContent == "Product History"));
+        details.WaitForAssertion(() => Assert.Equal(["INV3-10|38.76", "INV3-10|38.56"],
+            Rows().Where(c => c[0].StartsWith("INV")).Select(c => $"{c[0]}|{c[^2]}")), Wait);
+    }
+
+    [Fact]
     public async Task Sale_return_refuses_more_than_was_delivered()
     {
         await using var host = await SignedIn();
