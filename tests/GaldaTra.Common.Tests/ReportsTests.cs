@@ -92,6 +92,21 @@ public class ReportsTests
     }
 
     [Fact]
+    public async Task Inventory_report_search_box_finds_a_product_by_its_barcode_SKU_or_supplier_code()
+    {
+        await using var host = await TestHost.SignedIn();
+        var page = host.Context.Render<InventoryReport>();
+        foreach (var code in new[] { "6281001000011", "P-1001", "AQ-500", "NO-SUCH-CODE" })
+        {
+            await Change(page, "input[placeholder='barcode, SKU, Supplier Code']", code);
+            Filter(page, host, $"SKU={code}&");
+            page.WaitForAssertion(() => Assert.Equal(code == "NO-SUCH-CODE" ? [] : ["Mineral Water 500ml"],
+                page.FindAll("td.e-rowcell").Select(c => c.TextContent.Trim()).Where(t => t.EndsWith("ml")).Distinct()));
+        }
+        Assert.Contains("No records to display", page.Markup);
+    }
+
+    [Fact]
     public async Task Credit_sales_list_the_invoices_of_the_company_year_and_filter_them_by_customer()
     {
         await using var host = await TestHost.SignedIn();

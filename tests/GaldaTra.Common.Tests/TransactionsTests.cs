@@ -98,6 +98,15 @@ public class TransactionsTests
     private static Task<GrnHeader> Stored(TestHost host, int id) =>
         host.Get<HttpClient>().GetFromJsonAsync<GrnHeader>($"api/Grn/Header/{id}");
 
+    /// <summary>Saves a new document (the tenth) and posts it, as its page does; answers it as stored.</summary>
+    private static async Task<GrnHeader> SavedAndPosted(TestHost host, GrnHeader header)
+    {
+        var grn = host.Get<Services.Documents.GrnService>();
+        await grn.CreateGrnHeader(header);
+        await grn.UpdateGrnHeaderAndDetails(new GrnHeader { Id = 10, DocumentStatusId = 8, StockDetails = [] });
+        return await Stored(host, 10);
+    }
+
     private static Task<SoldaRa.Application.Shared.StockSummary> Stock(TestHost host, int productId) =>
         host.Get<Services.Documents.GrnService>().GetProductStockSummary(productId, 1, null);
 
@@ -233,6 +242,25 @@ public class TransactionsTests
         var posted = host.Context.Render<Adjustment>(p => p.Add(x => x.DocumentId, 4));
         posted.WaitForAssertion(() => Assert.Equal(["55 x PCS", "48 x PCS", "7 x PCS"], posted.FindAll("table.e-table tbody td span").Select(e => e.TextContent).Where(t => t.Contains(" x "))), Wait);
         Assert.Equal(55, (await Stock(host, 2)).LocationStockQty);
+    }
+
+    [Fact]
+    public async Task A_count_of_one_product_in_cartons_and_pieces_sets_its_stock_to_their_sum_and_unposted_gives_back_the_lines_as_entered()
+    {
+        await using var host = await SignedIn();
+        // Water, 192 pieces at the Main Store, counted as 4 cartons of 24 and 3 pieces.
+        var posted = await SavedAndPosted(host, new GrnHeader
+        {
+            DocumentTypeId = 14, ReasonTypeId = 1, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Today,
+            StockDetails = [new() { ProductId = 1, ProductUnitId = 12, PackageUnitTypeId = 2, PackageUnitRatio = 24, Qty = 4, StockQuantity = 192 },
+                new() { ProductId = 1, ProductUnitId = 11, Qty = 3, StockQuantity = 192 }],
+        });
+        Assert.Equal([(-4d, 96d), (3d, 99d)], posted.StockDetails.Select(l => (l.Qty, l.StockQuantity)));
+        Assert.Equal(99, (await Stock(host, 1)).LocationStockQty);
+
+        await host.Get<Services.Documents.GrnService>().UnPostStockHeader(posted);
+        Assert.Equal([(4d, 192d), (3d, 192d)], (await Stored(host, 10)).StockDetails.Select(l => (l.Qty, l.StockQuantity)));
+        Assert.Equal(192, (await Stock(host, 1)).LocationStockQty);
     }
 
     [Fact]
@@ -377,14 +405,12 @@ public class TransactionsTests
     {
         await using var host = await SignedIn();
         // 16 at the Main Store (22 at the opening balance at 38, 6 delivered) and 4 at the City Branch (at 38): 10 and 6 more at 40.
-        var grn = host.Get<Services.Documents.GrnService>();
-        await grn.CreateGrnHeader(new GrnHeader
+        var posted = await SavedAndPosted(host, new GrnHeader
         {
             DocumentTypeId = 3, SupplierId = 2, CurrencyId = 1, TargetLocationId = 1, DocumentDate = DateTime.Today,
             StockDetails = [new() { ProductId = 3, Qty = 10, UnitCost = 40, Amount = 400 }, new() { ProductId = 3, Qty = 6, UnitCost = 40, Amount = 240 }],
         });
-        await grn.UpdateGrnHeaderAndDetails(new GrnHeader { Id = 10, DocumentStatusId = 8, StockDetails = [] });
-        Assert.Equal([26d, 32d], (await Stored(host, 10)).StockDetails.Select(l => l.StockQuantity));
+        Assert.Equal([26d, 32d], posted.StockDetails.Select(l => l.StockQuantity));
 
         var details = host.Context.Render<ProductMasterDetailsPage>(p => p.Add(c => c.ProductMasterId, 3).Add(c => c.Product, 3));
         List<List<string>> Rows() => details.FindAll("tr.e-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToList()).ToList();
