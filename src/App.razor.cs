@@ -151,12 +151,13 @@ public class App : ComponentBase, IDisposable, IAsyncDisposable
 
 
     /// <summary>
-    /// Dispose stops the logger. DisposeAsync performs no work.
+    /// Dispose stops the logger. DisposeAsync stops it the same way.
     /// </summary>
     public void Dispose () => _job.Stop();
     
     public async ValueTask DisposeAsync()
     {
+        Dispose();
         await Task.CompletedTask;
     }
 
