@@ -384,6 +384,7 @@ public partial class CustomerModal : ComponentBase
     public void CancelClicked()
     {
         RestoreActiveCustomer();
+        ReadOnly = true;
     }
 
     public async Task SaveClicked()
@@ -521,7 +522,7 @@ public partial class CustomerModal : ComponentBase
     public string CalcualteRedeemablePoints()
     {
 
-        if (!IsRender || LoyaltySettings == null)
+        if (!IsRender || LoyaltySettings == null || LoyaltySettings.MinRedeemLimit == null)
             return "";
         // Shows what MinRedeemLimit points are worth, at BasePoint / CurrencyEquivBase per point
         // rounded to 3 places. With BasePoint 1, CurrencyEquivBase 100 and a limit of 500, the
@@ -538,7 +539,7 @@ public partial class CustomerModal : ComponentBase
 
     public string CalcualteCustomerPoints(decimal customerPts)
     {
-        if (!IsRender || LoyaltySettings == null)
+        if (!IsRender || LoyaltySettings == null || LoyaltySettings.CurrencyEquivBase == 0)
             return "";
         decimal equevilentPts = Math.Round((decimal)LoyaltySettings.BasePoint / LoyaltySettings.CurrencyEquivBase, 3) * customerPts;
         return $"{equevilentPts:N3}";
