@@ -64,7 +64,7 @@ namespace GaldaTra.Common.Components.BillingComponents
         public CompanyView CompanyInfo { get; set; } = new CompanyView();
         /// <summary>
         /// Which field the keypad and text box edits go to. It changes on click or focus of a field
-        /// and is independent of the chosen discount type.
+        /// and when a discount type is chosen.
         /// </summary>
         public byte InputHighligted { get; set; } = 1; // 1=amount 2= percentage  3=invoice line
         public byte SelectedInputoption { get; set; } = 1; // 1=amount 2= percentage  3=invoice line
@@ -87,6 +87,7 @@ namespace GaldaTra.Common.Components.BillingComponents
         public void ChangeDiscountType(byte DiscountType)
         {
             SelectedInputoption = DiscountType;
+            InputHighligted = DiscountType;
         }
         /// <summary>
         /// Resets local state before telling the parent to hide the dialog through the two way
@@ -290,7 +291,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 bool success = int.TryParse(Number, out int IntNumber);
                 // A line number above the invoice's line count is refused so FindMaxAmount can
                 // index the details.
-                if (success && IntNumber <= Invoice.InvoiceDetails.Count)
+                if (success && IntNumber > 0 && IntNumber <= Invoice.InvoiceDetails.Count)
                 {
                     InvoiceDiscount.Line = IntNumber;
                     FindAmountFromPercentage();
@@ -319,7 +320,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 string Number = value;
                 bool success = decimal.TryParse(Number, out decimal DecimalNumber);
                 decimal Max = FindMaxAmount();
-                if (success && DecimalNumber <= Max)
+                if (success && DecimalNumber >= 0 && DecimalNumber <= Max)
                 {
                     InvoiceDiscount.AmountInString = Number;
                     InvoiceDiscount.Amount = DecimalNumber;
@@ -339,7 +340,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 }
                 string Number = value;
                 bool success = decimal.TryParse(Number, out decimal DecimalNumber);
-                if (success && DecimalNumber <= 100)
+                if (success && DecimalNumber >= 0 && DecimalNumber <= 100)
                 {
                     InvoiceDiscount.PercentInString = Number;
                     InvoiceDiscount.Percent = DecimalNumber;
@@ -350,7 +351,7 @@ namespace GaldaTra.Common.Components.BillingComponents
             {
                 string Number = value;
                 bool success = int.TryParse(Number, out int IntNumber);
-                if (success && IntNumber <= Invoice.InvoiceDetails.Count)
+                if (success && IntNumber > 0 && IntNumber <= Invoice.InvoiceDetails.Count)
                 {
                     InvoiceDiscount.Line = IntNumber;
                     FindAmountFromPercentage();
@@ -372,7 +373,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 {
                     // Line numbers shown to the user are 1-based, so line 1 maps to index 0. The
                     // keypad and text box only accept values up to InvoiceDetails.Count, so the
-                    // index is never past the end, but zero is not rejected there.
+                    // index is never past the end, and only positive values are accepted there.
                     var Product = Invoice.InvoiceDetails.ElementAt((int)InvoiceDiscount.Line - 1);
                     // Quantity is held as a string and decimal.Parse throws on text it cannot
                     // read, so every line needs a parseable quantity before the maximum can be
