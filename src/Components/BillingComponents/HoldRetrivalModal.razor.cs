@@ -33,6 +33,8 @@ namespace GaldaTra.Common.Components.BillingComponents
 
         public string Barcode { get; set; } = string.Empty;
 
+        private bool isRetrieving;
+
         public void CloseDialog()
         {
             // Clearing the barcode here means the next time the dialog opens, it starts with an
@@ -42,6 +44,13 @@ namespace GaldaTra.Common.Components.BillingComponents
         }
         public async void CallHoldedInvoice()
         {
+            if (isRetrieving)
+            {
+                return;
+            }
+            isRetrieving = true;
+            try
+            {
             try
             {
                 // Rejects null, empty and whitespace-only input and anything shorter than 16
@@ -60,7 +69,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 }
                 // The invoice is handed to the parent before the dialog closes and the barcode is
                 // cleared. The billing screen gets the result even though this dialog then hides.
-                InvoiceChosen.InvokeAsync(InvoceCalled);
+                await InvoiceChosen.InvokeAsync(InvoceCalled);
                 CloseDialog();
 
             }
@@ -68,8 +77,18 @@ namespace GaldaTra.Common.Components.BillingComponents
             {
                 // Only the message text goes to the parent. The dialog stays open and the typed
                 // barcode is kept so the cashier can correct it.
-                SetError.InvokeAsync(ex.Message);
+                await SetError.InvokeAsync(ex.Message);
                 return;
+            }
+            }
+            catch (Exception ex)
+            {
+                await DispatchExceptionAsync(ex);
+            }
+            finally
+            {
+                isRetrieving = false;
+                StateHasChanged();
             }
 
         }
