@@ -196,6 +196,12 @@ namespace GaldaTra.Common.Components.BillingComponents
                         ShowSyncDialog = true;
                         return true;
                     }
+                    if (SyncRequired)
+                    {
+                        _ = jSRuntime.InvokeVoidAsync("beep");
+                        ShowSyncDialog = true;
+                        return true;
+                    }
                     return false;
                 }
                 await _SyncController.ClearSyncLogs();
