@@ -203,7 +203,7 @@ namespace GaldaTra.Common.Components.BillingComponents
             decimal NetVal = Math.Round((decimal.Parse(currentAmount.ToString()) + decimal.Parse(denObj.ToString())), Decimals);
 
             // Update the Amount with the formatted result
-            Amount = NetVal.ToString(CompanyInfo.CurrencyDecimalPlaces);
+            Amount = int.TryParse(CompanyInfo.CurrencyDecimalPlaces, out _) ? NetVal.ToString("F" + Decimals) : NetVal.ToString(CompanyInfo.CurrencyDecimalPlaces);
         }
 
         /// <summary>
