@@ -200,8 +200,18 @@ namespace GaldaTra.Common.Components.BillingComponents
             // The handler receives the current credentials object. ResetState then swaps in a new
             // instance rather than clearing this one, so the object the handler got still holds
             // the values it was given.
-            await OnClick.InvokeAsync(credentials);
-            ResetState();
+            try
+            {
+                await OnClick.InvokeAsync(credentials);
+            }
+            catch (Exception ex)
+            {
+                Message = ex.Message;
+            }
+            finally
+            {
+                ResetState();
+            }
         }
 
         public async Task ConfirmAction()
@@ -216,7 +226,7 @@ namespace GaldaTra.Common.Components.BillingComponents
         /// </summary>
         private void CloseDialogs()
         {
-            _isAuthDialogVisible = _isConfirmationDialogVisible = false;
+            _isAuthDialogVisible = false;
             PosButtonService.DisableButtons = false;
         }
 
