@@ -51,11 +51,10 @@ namespace GaldaTra.Common.Components.BillingComponents
         public string DeviceInfo { get; set; } = string.Empty;
 
         /// <summary>
-        /// This starts as true, so keypad digits go to Username until the password box or its row
-        /// is clicked. Invoke later overwrites Username, so digits typed before that click are
-        /// lost.
+        /// This starts as false, so keypad digits go to Password from the first tap. Invoke
+        /// overwrites Username from the claims, so nothing typed into it would be kept.
         /// </summary>
-        public bool IdIsSelected { get; set; } = true;
+        public bool IdIsSelected { get; set; } = false;
 
         public bool ShowAuthDialog
         {
