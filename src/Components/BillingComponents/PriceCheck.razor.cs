@@ -59,12 +59,14 @@ namespace GaldaTra.Common.Components.BillingComponents
             catch (Exception)
             {
                 message = dictionaryService.ChosenDictionary["Product was not found"];
+                StateHasChanged();
                 return;
             }
 
             if (product == null) // If no product is found, display a simple error message
             {
                 message = dictionaryService.ChosenDictionary["Product was not found"];
+                StateHasChanged();
                 return;
             }
 
