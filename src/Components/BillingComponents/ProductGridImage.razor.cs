@@ -61,13 +61,14 @@ namespace GaldaTra.Common.Components.BillingComponents
             }
 
             // Only fetch if the image is not already a valid Base64 string
-            if (!string.IsNullOrEmpty(ImageSRC) && !IsBase64String(ImageSRC))
+            if (!string.IsNullOrEmpty(ImageSRC) && !IsBase64String(ImageSRC) && !IsValidBase64(ImageSRC))
             {
                 await FetchAndStoreBase64Image();
             }
 
             // Mark Base64 check as done to prevent redundant fetches
             isBase64Checked = true;
+            ShowImage = true;
             StateHasChanged();
         }
 
