@@ -304,9 +304,8 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
         SubDomainUrl = AppSettings.Value.UIFramework == "Client" ? navigationManager.GetSubdomain() : AppSettings.Value.Subdomain;
         SubDomainUrl = string.IsNullOrEmpty(SubDomainUrl) ? string.Empty : $"?subdomain={SubDomainUrl}";
 
-        // The first page count is taken with category 0 and no search text, regardless of
-        // SelectedCategoryId.
-        int productsCount = await posProductService.GetProductsCount(0, "");
+        // The first page count is taken for SelectedCategoryId with no search text.
+        int productsCount = await posProductService.GetProductsCount(SelectedCategoryId, "");
 
         // Rounds up so a partial page counts. For example, 25 products at 12 per page gives 3
         // pages, and 0 products gives 0 pages.
@@ -405,7 +404,7 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
         if (page != currentPage)
         {
             currentPage = page;
-            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
             StateHasChanged();
         }
     }
@@ -416,7 +415,7 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
         if (!IsFirstPage)
         {
             currentPage = 1;
-            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
             StateHasChanged();
         }
     }
@@ -426,7 +425,7 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
         if (!IsLastPage)
         {
             currentPage = TotalPages;
-            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
             StateHasChanged();
         }
     }
@@ -436,7 +435,7 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
         if (!IsPrevDisabled)
         {
             currentPage--;
-            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
             StateHasChanged();
         }
     }
@@ -447,7 +446,7 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
         if (!IsNextDisabled)
         {
             currentPage++;
-            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+            products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
             StateHasChanged();
         }
     }
