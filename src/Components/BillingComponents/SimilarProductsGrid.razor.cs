@@ -131,7 +131,7 @@ namespace GaldaTra.Common.Components.BillingComponents
             // initialization.
             var ProductsResult = await posProductService.GetSimilarProducts(currentPage, SelectedCategoryId, ItemsperPage, SearchString, false);
             products = ProductsResult.Products;
-            TotalPages = ProductsResult.TotalCount;
+            TotalPages = Math.Max(1, Convert.ToInt32((ProductsResult.TotalCount + ItemsperPage - 1) / ItemsperPage));
         }
 
         private async Task EnterBarcode(string Barcode, string SKU)
@@ -244,9 +244,9 @@ namespace GaldaTra.Common.Components.BillingComponents
             currentPage = 1;
             var ProductsResult = await posProductService.GetSimilarProducts(currentPage, SelectedCategoryId, ItemsperPage, SearchString, false);
             products = ProductsResult.Products;
-            // Integer division truncates the page count. For example, a TotalCount of 14 with 6
-            // items per page gives TotalPages 2.
-            TotalPages = Convert.ToInt32(ProductsResult.TotalCount / ItemsperPage);
+            // The page count rounds up, with at least one page. For example, a TotalCount of 14
+            // with 6 items per page gives TotalPages 3.
+            TotalPages = Math.Max(1, Convert.ToInt32((ProductsResult.TotalCount + ItemsperPage - 1) / ItemsperPage));
             StateHasChanged();
         }
 
