@@ -93,7 +93,7 @@ namespace GaldaTra.Common.Components.BillingComponents
                 ? await localStorageService.GetItemAsync<string>(ClientPosVersionKey) ?? CurrentPosVersion ?? ""
                 : CurrentPosVersion ?? "";
 
-            if (!keyExists)
+            if (!keyExists && !string.IsNullOrEmpty(CurrentPosVersion))
             {
                 await localStorageService.SetItemAsync<string>(ClientPosVersionKey, CurrentPosVersion);
             }
