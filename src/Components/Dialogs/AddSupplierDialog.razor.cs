@@ -172,8 +172,9 @@ public class AddSupplierDialog : ComponentBase
             // as it stands, because Translate falls back to the key.
             toastService.ShowError(Translate(ex.Message));
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            toastService.ShowError(ex.Message);
         }
     }
 
