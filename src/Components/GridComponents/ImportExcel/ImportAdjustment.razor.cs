@@ -137,7 +137,7 @@ namespace GaldaTra.Common.Components.GridComponents.ImportExcel
                     // At most ColumnsList.Count cells are read per row, so a mapped index at or
                     // beyond that count falls outside RowValues and the import stops in the catch
                     // block.
-                    for (short col = excelRow.FirstCellNum; col < MaxRow; col++)
+                    for (short col = 0; col < MaxRow; col++)
                     {
                         // A blank or missing cell is stored as an empty string so that the
                         // positions of the cells after it stay aligned.
@@ -156,8 +156,7 @@ namespace GaldaTra.Common.Components.GridComponents.ImportExcel
                             if (col.index != null && col.Field != "SKIP")
                             {
                                 // Each mapped index is a position in RowValues, which is filled
-                                // from the row's first cell onward, so the index counts from that
-                                // cell rather than from sheet column A.
+                                // from sheet column A onward, so the index counts from column A.
                                 var Value = RowValues[ColumnsList.First(c => c.Field == col.Field).index.Value];
                                 PropertyInfo pInfo = product.GetType().GetProperty(col.Field);
                                 if (pInfo != null)
