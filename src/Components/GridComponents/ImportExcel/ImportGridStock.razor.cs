@@ -180,10 +180,14 @@ public partial class ImportGridStock : ComponentBase
             for (int row = DataRow - 1; row <= sheet.LastRowNum; row++)
             {
                 var currentRow = sheet.GetRow(row);
-                // Only as many cells are read as there are fields in ColumnsList. With 8 fields
-                // and the first cell at 0, cells 0 to 7 are read and any later sheet columns are
+                if (currentRow is null)
+                {
+                    continue;
+                }
+                // Only as many cells are read as there are fields in ColumnsList. With 8 fields,
+                // cells 0 to 7 are read and any later sheet columns are
                 // ignored.
-                for (int j = currentRow.FirstCellNum; j < count; j++)
+                for (int j = 0; j < count; j++)
                 {
                     string columnValue = currentRow.GetCell(j) is null ? "" : currentRow.GetCell(j).ToString();
 
@@ -201,7 +205,7 @@ public partial class ImportGridStock : ComponentBase
                         if (col.index.HasValue && col.Field!="SKIP")
                         {
                             // The index is a position in the values collected for this row,
-                            // counted from the row's first cell. When the first cell is 0, index 2
+                            // counted from column A, so index 2
                             // reads column C.
                             var value = columns[ColumnsList.First(c => c.Field == col.Field).index.Value];
                             // The mapped value is set by property name, so only fields whose name
