@@ -86,9 +86,8 @@ namespace GaldaTra.Common.Components.GridComponents
         }
 
         /// <summary>
-        /// Returns the MinValue or MaxValue of int, double, byte or short, also for their nullable
-        /// forms. Any other type or name gives default(T), for example null for decimal? or 0 for
-        /// long.
+        /// Returns the MinValue or MaxValue of int, double, byte, short, long or decimal, also for
+        /// their nullable forms. Any other type or name gives default(T).
         /// </summary>
         public static T GetNumericValue<T>(string value)
         {
@@ -103,6 +102,10 @@ namespace GaldaTra.Common.Components.GridComponents
                     return (T)(object)byte.MinValue;
                 if (typeToUse == typeof(short))
                     return (T)(object)short.MinValue;
+                if (typeToUse == typeof(long))
+                    return (T)(object)long.MinValue;
+                if (typeToUse == typeof(decimal))
+                    return (T)(object)decimal.MinValue;
             }
             else if (string.Equals(value, "MaxValue", StringComparison.OrdinalIgnoreCase))
             {
@@ -114,6 +117,10 @@ namespace GaldaTra.Common.Components.GridComponents
                     return (T)(object)byte.MaxValue;
                 if (typeToUse == typeof(short))
                     return (T)(object)short.MaxValue;
+                if (typeToUse == typeof(long))
+                    return (T)(object)long.MaxValue;
+                if (typeToUse == typeof(decimal))
+                    return (T)(object)decimal.MaxValue;
             }
             return default(T);
         }
