@@ -32,7 +32,7 @@ namespace GaldaTra.Common.Components.Input
 		[Parameter] public RenderFragment<TValue> ChildContent { get; set; }
 		[Parameter] public EventCallback OnValidSubmit { get; set; }
 		public List<StyledInputV2> Inputs { get; set; } = new List<StyledInputV2>();
-		public void Submit()
+		public async Task Submit()
         {
             // Every input is validated before the check so each one updates its own error state,
             // not only the first invalid one.
@@ -42,7 +42,7 @@ namespace GaldaTra.Common.Components.Input
                 return;
             // This is reached only after EditForm's own validation passes and every registered
             // input is valid.
-            OnValidSubmit.InvokeAsync();
+            await OnValidSubmit.InvokeAsync();
         }
     }
 }
