@@ -33,8 +33,8 @@ public partial class SearchBar2
 			return _placeHolder;
 		}
 		set {
-			// A null value throws here, since Equals is called on it.
-			if (value.Equals(_placeHolder)) return;
+			// Setting the same value again returns early; null is compared safely.
+			if (string.Equals(value, _placeHolder)) return;
 			_placeHolder = value;
 		}
 	}
