@@ -144,10 +144,10 @@ namespace GaldaTra.Common.Components.ProductComponents
         /// The new hierarchy is loaded without the ShowSelectedCategory and HideLevel1Category
         /// filters; they are applied again only when parameters are next set.
         /// </summary>
-        public async void ChangeCategory(int CategoryId)
+        public async Task ChangeCategory(int CategoryId)
         {
-            await CategoryIdChanged.InvokeAsync(CategoryId);
             categoryHierarchies = await categoriesService.GetCategoryHierarchy(CategoryId);
+            await CategoryIdChanged.InvokeAsync(CategoryId);
         }
         #endregion
     }
