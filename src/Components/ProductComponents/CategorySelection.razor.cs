@@ -270,8 +270,9 @@ namespace GaldaTra.Common.Components.ProductComponents
                 var category = Categories.FirstOrDefault(c => c.Id == CategoryId);
                 // Walks up the ParentId chain to the root. For example, 12 → parent 5 → parent 2
                 // (root) leaves ParentCategoryId at 2. If CategoryId is itself a root, the loop
-                // never runs and ParentCategoryId keeps its previous value. First throws if a
+                // never runs and ParentCategoryId stays 0. First throws if a
                 // parent id is missing from the list.
+                ParentCategoryId = 0;
                 while (category != null && category.ParentId != null)
                 {
                     ParentCategoryId = category.ParentId ?? 0;
@@ -361,9 +362,15 @@ namespace GaldaTra.Common.Components.ProductComponents
             };
 
             await ParentCategoryComboBox.AddItemsAsync(new List<SearchCategories> { item });
-            // Only the bound field is set. ParentCategorySelected is not raised here, so the host
-            // is not told of the new parent and the sub-category filter is not updated.
+            // The new parent is selected, the sub-category filter moves to it and the host is told.
             ParentCategoryId = newparent.Id;
+            EnableSubCategory = true;
+            SubCategoryQuery = new Query().Where(new WhereFilter() { Field = "ParentId", Operator = "equal", value = newparent.Id });
+            CategoryId = 0;
+            await CategoryComboBox.ClearAsync();
+            await CategoryIdChanged.InvokeAsync(CategoryId);
+            CategoryParentId = newparent.Id;
+            await CategoryParentIdChanged.InvokeAsync(CategoryParentId);
             HidePopup();
         }
 
