@@ -28,11 +28,15 @@ namespace GaldaTra.Common.Components.ProductComponents
         }
         public void Open(ProductForSearch Product , bool allowPrevDate = false)
         {
-            // Without this flag MinDate keeps its default, so the picker and the listed barcodes
-            // are not limited by it.
+            // Without this flag MinDate is today, so the picker and the listed barcodes
+            // are limited to today and later.
             if (allowPrevDate)
             {
                 MinDate = new DateTime(1900, 1, 1);
+            }
+            else
+            {
+                MinDate = DateTime.Today;
             }
             ShowModal = true;
             this.Product = Product;
