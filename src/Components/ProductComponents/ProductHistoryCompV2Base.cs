@@ -235,7 +235,7 @@ namespace GaldaTra.Common.Components.ProductComponents
             // so totals still use the old location.
             LocationId = null;
             latestDetails = await httpClientHelper
-                .Get<IEnumerable<ProductHistory>>($"/api/Grn/getProductLocationsLatestDetail?productId={ProductId}&locationId={LocationId}", true);
+                .Get<IEnumerable<ProductHistory>>($"/api/Grn/getProductLocationsLatestDetail?productId={ProductId}&isMaster={IsMaster}&locationId={LocationId}", true);
 
             ShowDraftEntries = false;
             await Grid.ClearFilteringAsync();
