@@ -42,10 +42,10 @@ namespace GaldaTra.Common.Components.ProductComponents
         public SfComboBox<int?, SearchCategories> CategoriesComboBox { get; set; } = new SfComboBox<int?, SearchCategories>();
 
         /// <summary>
-        /// The server is asked for the CategoryName field only, 20 items per request, together with
+        /// The server is asked for the Id and CategoryName fields, 20 items per request, together with
         /// the total count that virtual scrolling needs.
         /// </summary>
-        public Query CategoriesQuery = new Query().Select(new List<string>() { "CategoryName" }).Take(20).RequiresCount();
+        public Query CategoriesQuery = new Query().Select(new List<string>() { "Id", "CategoryName" }).Take(20).RequiresCount();
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
