@@ -49,6 +49,7 @@ public class LocationMultiSelection:ComponentBase
         builder.AddComponentParameter(1, "Enabled", enable.Value);
         builder.AddComponentParameter(2, "Placeholder", Translate("Select a Locations"));
         builder.AddComponentParameter(3, "DataSource", (IEnumerable<UserLocationAccessView>)UserLocations);
+        builder.AddComponentParameter(24, "Value", Locations);
         builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
         {
             content.OpenComponent<MultiSelectFieldSettings>(5);
