@@ -127,6 +127,7 @@ namespace GaldaTra.Common.Components.SearchBoxes
             // Drops any selected id that the current FilterType does not offer, so switching
             // between sales and purchase keeps only valid ids.
             DocumentIds = documents.Where(v => this.SelectedDocumentTypes.Contains(v.Id)).Select(v => v.Id).ToList();
+            this.SelectedDocumentTypes.RemoveAll(id => !DocumentIds.Contains(id));
             SelectedDocumentTypesString = string.Join(",", DocumentIds);
         }
 
