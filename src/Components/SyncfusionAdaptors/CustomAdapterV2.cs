@@ -87,7 +87,7 @@ namespace GaldaTra.Common.Components.SyncfusionAdaptors
                     $"&PageSize={dm.Take}" +
                     $"&PageNumber={pageNumber}" +
                     $"&OrderBy={sorter}" +
-                    $"&Filter={(!UseExternalSearchString ? filter : ExternalSearchString)}{Parameter}", true
+                    $"&Filter={Uri.EscapeDataString((!UseExternalSearchString ? filter : ExternalSearchString) ?? string.Empty)}{Parameter}", true
                 );
 
                 Parameter = string.Empty;
