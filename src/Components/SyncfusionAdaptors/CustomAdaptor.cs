@@ -62,11 +62,12 @@ namespace GaldaTra.Common.Components.SyncfusionAdaptors
         {
             try
             {
-                // When ResetPageNumber is set, every read starts again from page 1, but DataList
-                // is not cleared here, so rows can still accumulate.
+                // When ResetPageNumber is set, every read starts again from page 1 with an empty
+                // DataList.
                 if (ResetPageNumber)
                 {
                     paginationParams.PageNumber = 1;
+                    DataList = new();
                 }
 
                 paginationParams.PageSize = Amount;
@@ -97,7 +98,7 @@ namespace GaldaTra.Common.Components.SyncfusionAdaptors
 
                 var data = await httpClientHelper.Get<Common.ViewModels.ResponseDto.PagedList<TItem>>(
                 $"{Url}{(!ExtraParamsIncluded ? "?" : "&")}" +
-                $"SearchString={paginationParams.SearchString}" +
+                $"SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}" +
                 $"&PageNumber={paginationParams.PageNumber}" +
                 $"&PageSize={paginationParams.PageSize}"
 
