@@ -91,11 +91,11 @@ namespace GaldaTra.Common.Components.Transactions
             DocumentsTypes = (await GrnService.getDocumentTypes()).ToList();
         }
 
-        public void OpenVoucherComp()
+        public async Task OpenVoucherComp()
         {
             try
             {
-                ValidateBeforeOpen.InvokeAsync();
+                await ValidateBeforeOpen.InvokeAsync();
             }
             catch (Exception ex)
             {
