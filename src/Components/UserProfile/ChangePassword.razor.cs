@@ -87,9 +87,9 @@ namespace GaldaTra.Common.Components.UserProfile
                     await InvokeAsync(StateHasChanged);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                toastService.ShowError(ex.Message);
             }
         }
 
