@@ -14,9 +14,8 @@ namespace GaldaTra.Common.Components.Utilities
         {
             if (Show)
             {
-                // ChildContent is nullable, so Show becoming true with no child template set
-                // throws here.
-                __builder.AddContent(0, ChildContent.Invoke(Perms));
+                // ChildContent is nullable, so nothing is rendered when no child template is set.
+                __builder.AddContent(0, ChildContent?.Invoke(Perms));
             }
         }
 
@@ -60,9 +59,8 @@ namespace GaldaTra.Common.Components.Utilities
             {
                  NavManager.NavigateTo(RedirectRoute, false);
             }
-            // Show is never reset to false, so once granted it stays true for this instance.
-            if (Perms.ContainsKey(RequiredPerm))
-                Show = true;
+            // Show is recomputed for every new ScreenCode.
+            Show = Perms.ContainsKey(RequiredPerm);
         }
     }
 }
