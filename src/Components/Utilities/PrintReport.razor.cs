@@ -183,11 +183,22 @@ public partial class PrintReport:ComponentBase
         await LoadingDialog.ShowAsync();
         // Appends with '&', so it relies on GetUrl always leaving a '?' in the url. The response
         // body is treated as the PDF in base64.
-        var data = await httpClientHelper.Get<string>($"{Url}&TemplateId={TemplateId}", true);
-        Base64 = data;
-        await checkSize();
-        PrintButton.EndLoading();
-        IsLoading = false;
+        try
+        {
+            var data = await httpClientHelper.Get<string>($"{Url}&TemplateId={TemplateId}", true);
+            Base64 = data;
+            await checkSize();
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine("Error:" + ex.Message);
+            await LoadingDialog.HideAsync();
+        }
+        finally
+        {
+            PrintButton.EndLoading();
+            IsLoading = false;
+        }
     }
     private async Task PrintByMethod()
     {
