@@ -159,8 +159,9 @@ namespace EldeLin.Blazor.Shared.Pages
                     return;
                 }
                 await roleService.DeleteRole(selectedRole.Id);
-                // After a delete the list reloads with IsRefresh, but pagination.PageNumber is
-                // left unchanged.
+                // After a delete the list reloads with IsRefresh from page 1, so scrolling
+                // loads the later pages again.
+                pagination.PageNumber = 1;
                 await GetRoles(true);
                 toastService.ShowSuccess(langDict.GetValueOrDefault("Record is deleted successfully"));
             }
