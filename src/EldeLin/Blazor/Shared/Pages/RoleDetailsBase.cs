@@ -66,7 +66,7 @@ namespace EldeLin.Blazor.Shared.Pages
             InEditMode = !InEditMode;
         }
         /// <summary>
-        /// If UpdateRole throws, isSaving stays true and edit mode stays on. Only ErrorMessage is
+        /// If UpdateRole throws, isSaving is reset and edit mode stays on. Only ErrorMessage is
         /// set.
         /// </summary>
         public async Task HandleSave()
@@ -80,6 +80,7 @@ namespace EldeLin.Blazor.Shared.Pages
             }
             catch (Exception ex)
             {
+                isSaving = false;
                 ErrorMessage = ex.Message;
             }
         }
