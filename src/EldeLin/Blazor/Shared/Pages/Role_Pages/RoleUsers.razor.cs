@@ -59,19 +59,22 @@ namespace EldeLin.Blazor.Shared.Pages.Role_Pages
         {
             try
             {
-                // Only the first selected user's id is sent. An empty list makes First throw,
-                // which the catch below turns into AddUserErrorMessage.
-                UpdateUserRoleDto updateUserRole = new UpdateUserRoleDto
+                // Each selected user's id is sent in turn; a failure is turned by the catch
+                // below into AddUserErrorMessage.
+                foreach (var user in users)
                 {
-                    RoleId = Id,
-                    UserId = users.Select(v => v.Id).First()
-                };
-                await RoleService.AddRoleToUser(updateUserRole);
-                if (Grid != null)
-                {
-                    // The grid is extended only after the service call returns, so a failed add
-                    // leaves the list unchanged. All passed users are appended.
-                    Grid.Items.AddRange(users);
+                    UpdateUserRoleDto updateUserRole = new UpdateUserRoleDto
+                    {
+                        RoleId = Id,
+                        UserId = user.Id
+                    };
+                    await RoleService.AddRoleToUser(updateUserRole);
+                    if (Grid != null)
+                    {
+                        // The grid is extended only after the service call returns, so a failed
+                        // add leaves that user out of the list.
+                        Grid.Items.Add(user);
+                    }
                 }
                 toastService.ShowSuccess(Translate("Changes have been Saved Successfully"));
             }
