@@ -75,8 +75,8 @@ namespace EldeLin.Blazor.Shared.Services.CRMServices
         }
         /// <summary>
         /// Rules are checked in order: NEW, then the last timeline entry 7 for CLOSED or 5 for
-        /// TRANSFERRED, then IN PROCESS. LastOrDefault on an empty TimeLine gives null, and reading
-        /// its TimelineStatusId then throws. Example: AgentId 0 and timeline statuses {1} gives
+        /// TRANSFERRED, then IN PROCESS. An empty TimeLine matches neither CLOSED nor
+        /// TRANSFERRED. Example: AgentId 0 and timeline statuses {1} gives
         /// NEW. AgentId 3 with the last status 7 gives CLOSED.
         /// </summary>
         public TicketStatusView CheckTicketStatus(SupportTicketView Record)
@@ -87,11 +87,11 @@ namespace EldeLin.Blazor.Shared.Services.CRMServices
                 return new TicketStatusView { Status = "NEW", Color = "color: #00b700;" };
             }
             // Check if the last element in TimeLine has TimelineStatusId of 7
-            else if (Record.TimeLine.LastOrDefault().TimelineStatusId == 7)
+            else if (Record.TimeLine.LastOrDefault()?.TimelineStatusId == 7)
             {
                 return new TicketStatusView { Status = "CLOSED", Color = "color: #0000FF;" };
             }
-            if (Record.TimeLine.LastOrDefault().TimelineStatusId == 5)
+            if (Record.TimeLine.LastOrDefault()?.TimelineStatusId == 5)
             {
                 return new TicketStatusView { Status = "TRANSFERRED", Color = "color: #008080;" };
             }
