@@ -79,18 +79,27 @@ namespace GaldaTra.Common.Extensions
         }
 
         /// <summary>
-        /// Placeholders are filled in order of appearance in the translated text, not by slot
-        /// number, and the list is consumed. A translation with more bracket pairs than the message
-        /// had throws on the empty list.
+        /// Placeholders are filled by slot number; a bracket pair that is not a known slot takes
+        /// the value at its position in the translated text. A translation with more bracket pairs
+        /// than the message had throws.
         /// </summary>
         private static string ReplacePlaceholders(string replacedTxt, List<string> placeholders, char startChar, char endChar)
         {
             var pattern = @"\" + startChar + @"(.*?)\" + endChar;
 
+            var position = 0;
             replacedTxt = Regex.Replace(replacedTxt, pattern, match =>
             {
-                var placeholder = placeholders[0];
-                placeholders.RemoveAt(0);
+                var slot = match.Groups[1].Value;
+                if (slot.Length > 1 && slot[0] == 's' && int.TryParse(slot.Substring(1), out var number)
+                    && number >= 1 && number <= placeholders.Count)
+                {
+                    position++;
+                    return placeholders[number - 1];
+                }
+
+                var placeholder = placeholders[position];
+                position++;
                 return placeholder;
             });
             return replacedTxt;
