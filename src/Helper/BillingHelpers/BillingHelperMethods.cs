@@ -280,13 +280,13 @@ namespace GaldaTra.Common.Helper.BillingHelpers
 
             if (userAuth != null && !string.IsNullOrEmpty(userAuth.Username) && !string.IsNullOrEmpty(userAuth.Password))
             {
-                queryString.Add("UserName=" + userAuth.Username);
-                queryString.Add("Password=" + userAuth.Password);
+                queryString.Add("UserName=" + Uri.EscapeDataString(userAuth.Username));
+                queryString.Add("Password=" + Uri.EscapeDataString(userAuth.Password));
             }
 
             if (!string.IsNullOrEmpty(perms))
             {
-                queryString.Add("perms=" + perms);
+                queryString.Add("perms=" + Uri.EscapeDataString(perms));
             }
 
 
