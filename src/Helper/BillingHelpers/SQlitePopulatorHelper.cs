@@ -132,6 +132,7 @@ namespace GaldaTra.Common.Helper.BillingHelpers
                 {
                     var Machines = await httpClientHelper.Get<List<PosMachineView>>("api/Machines/GetAllMachines"
                         , isMultiDomainSession: true);
+                    if (Machines == null) { return; }
                     // MachineDevices are loaded with the machines so the tracked child rows are
                     // deleted together with their parents.
                     var olddata = await dbContext.Machines.Include(v => v.MachineDevices).ToListAsync();
@@ -458,6 +459,7 @@ namespace GaldaTra.Common.Helper.BillingHelpers
                     var response = await httpClientHelper.Get<IEnumerable<UserSessionView>>("api/Shifts/Sessions",
                         isMultiDomainSession: true);
 
+                    if (response == null) { return; }
                     await dbContext.Database.ExecuteSqlRawAsync("DELETE FROM UserSessions");
                     // Downloaded sessions came from the server, so none of them count as started
                     // offline.
@@ -484,6 +486,7 @@ namespace GaldaTra.Common.Helper.BillingHelpers
                 {
                     var InvoicesReceived = await httpClientHelper.Get<IEnumerable<InvoiceHeaderViewModel>>($"api/PosInvoices/GetAllInvoices/{shiftUserId}",
                         isMultiDomainSession: true);
+                    if (InvoicesReceived == null) { throw new InvalidOperationException("No invoices were received."); }
                     // Details and payments are removed before their invoices, then customers, all
                     // in one save.
                     dbContext.InvoiceDetails.RemoveRange(await dbContext.InvoiceDetails.ToListAsync());
