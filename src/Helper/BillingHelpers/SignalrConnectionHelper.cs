@@ -194,7 +194,7 @@ namespace GaldaTra.Common.Helper.BillingHelpers
                     var response = await httpClientHelper.Update<UserSessionView>("api/Shifts/EndSession");
                     // The local row is overwritten only when a session with the same user, shift
                     // and shift user already exists locally.
-                    if (response != null && await dbContext.UserSessions.Where(v => v.UserId == response.UserId && v.ShiftId == response.ShiftId && v.ShiftUserId == response.ShiftUserId).FirstOrDefaultAsync() != null)
+                    if (response != null && await dbContext.UserSessions.AsNoTracking().Where(v => v.UserId == response.UserId && v.ShiftId == response.ShiftId && v.ShiftUserId == response.ShiftUserId).FirstOrDefaultAsync() != null)
                     {
                         dbContext.UserSessions.Update(response);
                         await dbContext.SaveChangesAsync();
