@@ -17,6 +17,7 @@ namespace GaldaTra.Common.Helper
     public class CheckServerConnectivity
     {
         HubConnection _hubConnecation;
+        private bool _disconnectRequested;
         private readonly NavigationManager navigationManager;
         private readonly HttpClient http;
         private readonly IOptions<ApplicationSettings> applicationSettings;
@@ -35,6 +36,7 @@ namespace GaldaTra.Common.Helper
             // In the "Client" UI framework the subdomain comes from the current URL; otherwise the
             // configured subdomain is sent, so the hub can tell tenants apart.
             string subDomain = applicationSettings.Value.UIFramework == "Client" ? navigationManager.GetSubdomain() : applicationSettings.Value.Subdomain;
+            _disconnectRequested = false;
 
             _hubConnecation = new HubConnectionBuilder()
                 .WithUrl($"{ApiAddress}CheckServerConnectivityHub", options =>
@@ -50,14 +52,21 @@ namespace GaldaTra.Common.Helper
             _hubConnecation.KeepAliveInterval = TimeSpan.FromSeconds(15); // Keep alive interval
 
 
-            // Every close, including one caused by DisconnectConnection, waits five seconds and
-            // then rebuilds the connection, and each rebuild adds a new handler of its own.
+            // Unless DisconnectConnection was called, a close waits five seconds and then rebuilds
+            // the connection, retrying until a start succeeds; each rebuild adds a new handler of its own.
             _hubConnecation.Closed += async (exception) =>
             {
                 // Auto-reconnect when the connection is closed
                 Console.WriteLine("Server Connection lost. Attempting to reconnect...");
-                await Task.Delay(5000); // Wait for a short period before attempting to reconnect
-                await EstablishConnection();
+                while (!_disconnectRequested)
+                {
+                    await Task.Delay(5000); // Wait for a short period before attempting to reconnect
+                    if (_disconnectRequested)
+                        break;
+                    await EstablishConnection();
+                    if (IsConnected())
+                        break;
+                }
             };
 
             try
@@ -90,6 +99,7 @@ namespace GaldaTra.Common.Helper
                 if (_hubConnecation != null)
                 {
                     Console.WriteLine("Disconnecting From CheckServerConnectivity Hub");
+                    _disconnectRequested = true;
                     await _hubConnecation!.StopAsync();
                     // The dispose task is not awaited, so it may still be running when this method
                     // returns.
