@@ -84,9 +84,9 @@ namespace GaldaTra.Common.Helper
 
             if (uri.Host.Split('.').Length <= 1 && string.IsNullOrEmpty(subdomain) == false)
             {
-                // Uri.Host does not include the port, so a non-default port such as 5000 is lost
-                // from the rebuilt address.
-                return $"{uri.Scheme}://{subdomain}.{uri.Host}{uri.PathAndQuery}";
+                // Uri.Authority includes a non-default port such as 5000, so it is kept
+                // in the rebuilt address.
+                return $"{uri.Scheme}://{subdomain}.{uri.Authority}{uri.PathAndQuery}";
             }
 
             return apiAddress;
