@@ -341,10 +341,11 @@ public class HttpClientHelper
 				HttpClient.DefaultRequestHeaders.Add("langcode", CurrentCulture);
 			}
 
-			// CompanyId is only added once. Later company changes in storage do not update it,
-			// unlike LocationId below.
-			if (!HttpClient.DefaultRequestHeaders.Contains("CompanyId") && !string.IsNullOrEmpty(SelectedCompany.ToString()))
+			// CompanyId is set again from storage on each call, so company changes in storage
+			// update it, like LocationId below.
+			if (!string.IsNullOrEmpty(SelectedCompany.ToString()))
 			{
+				HttpClient.DefaultRequestHeaders.Remove("CompanyId");
 				HttpClient.DefaultRequestHeaders.Add("CompanyId", SelectedCompany.ToString());
 			}
 
@@ -482,7 +483,8 @@ public static class JwtParser
 	private static byte[] ParseBase64WithoutPadding(string base64)
 	{
 		// JWT parts are base64url with the padding removed. A length of 2 mod 4 needs "==", and 3
-		// mod 4 needs "=". Characters like '-' and '_' are not mapped here.
+		// mod 4 needs "=". The characters '-' and '_' are mapped to '+' and '/'.
+		base64 = base64.Replace('-', '+').Replace('_', '/');
 		switch (base64.Length % 4)
 		{
 			case 2: base64 += "=="; break;
