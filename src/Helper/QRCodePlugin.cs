@@ -1,5 +1,6 @@
 using NPOI.OpenXmlFormats.Dml;
 using Stimulsoft.Base.Json.Linq;
+using System.Globalization;
 using System.Text;
 
 namespace GaldaTra.Common.Helper;
@@ -26,7 +27,7 @@ public class QrEncodingClass
 	public static string QrEncoding(string seller_name, string vat_registration_no, DateTime time_stamp, string Invoice_tot_in_vat, string vat_total)
 	{
 		// The time is formatted as it is and marked with "Z", so the caller must pass a UTC time.
-		string ttime = time_stamp.ToString("yyyy-MM-ddTHH:mm:ss") + "Z";
+		string ttime = time_stamp.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "Z";
 
 		// Unlike the other fields, this one uses the "X" format with no padding, so bytes below
 		// 0x10 come out as a single hex digit.
