@@ -124,11 +124,12 @@ namespace GaldaTra.Common.Helper
         {
             string originalFileName = RemoveMrtExtension(reportFileName);
             byte[] pdfBytes;
-            if (PosReports.Contains(originalFileName))
+            int posIndex = Array.IndexOf(PosReports, originalFileName);
+            if (posIndex >= 0 && posIndex < PosReportsPdfBytes.Length && PosReportsPdfBytes[posIndex] != null)
             {
                 // The cache index follows the order of PosReports, which must match the order in
                 // which the templates were stored.
-                pdfBytes = PosReportsPdfBytes[PosReports.ToList().IndexOf(originalFileName)];
+                pdfBytes = PosReportsPdfBytes[posIndex];
             }
             else
             {
@@ -194,9 +195,7 @@ namespace GaldaTra.Common.Helper
             {
                 foreach (var dataSource in dataSources)
                 {
-                    // The dictionary is cleared for every source, so with more than one source
-                    // only the last one stays registered.
-                    report.Dictionary.Clear();
+                    // Each source is registered alongside the template's own dictionary items.
                     report.RegData(dataSource.Key, dataSource.Value);
                     report.Dictionary.Synchronize();
                 }
