@@ -34,11 +34,10 @@ namespace GaldaTra.Common.Layouts
 			{
 				page.OpenComponent<PageTemplate>(3);
 				page.AddAttribute(4, "TopLeft", (RenderFragment)BuildTitle);
-				// BottomRight is added here and again below; both attributes reach PageTemplate,
-				// and the later one is applied last.
-				page.AddAttribute(8, "BottomRight", (RenderFragment)BuildSearchBar);
+				// BottomRight is added once and carries the search bar followed by the caller's
+				// BottomRight content.
+				page.AddAttribute(8, "BottomRight", (RenderFragment)(right => { BuildSearchBar(right); BuildBottomRight(right); }));
 				page.AddAttribute(16, "BottomLeft", (RenderFragment)(left => BuildAddButton(left, perms)));
-				page.AddAttribute(22, "BottomRight", (RenderFragment)BuildBottomRight);
 				page.AddAttribute(24, "ChildContent", (RenderFragment)(content => BuildContent(content, perms)));
 				page.CloseComponent();
 			}));
