@@ -120,7 +120,7 @@ public partial class RolePerms : RolePermsBase
 				content.OpenComponent<SfCheckBox<bool>>(21);
 				content.AddComponentParameter(22, "Checked", claim.HasPerm);
 				content.AddComponentParameter(23, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => ClaimTypePermChanged(value, claim)));
-				content.AddComponentParameter(24, "Disabled", IsCheckDisabled(ClaimsSummary.HasAllPerms, perms));
+				content.AddComponentParameter(24, "Disabled", IsCheckDisabled(claim.HasPerm, perms));
 				content.CloseComponent();
 				content.AddMarkupContent(25, "\n");
 				content.OpenComponent<Tooltip>(26);
