@@ -214,7 +214,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
         new PrinterDensity{ Density = 6 ,DensityName = "6 dpmm (152 dpi)" },
         new PrinterDensity{ Density = 8 ,DensityName = "8 dpmm (203 dpi)" },
         new PrinterDensity{ Density = 12 ,DensityName = "12 dpmm (300 dpi)" },
-        new PrinterDensity{ Density = 22 ,DensityName = "24 dpmm (600 dpi)" }
+        new PrinterDensity{ Density = 24 ,DensityName = "24 dpmm (600 dpi)" }
     };
 
 
@@ -254,6 +254,8 @@ namespace GaldaTra.Common.Pages.Administration.Settings
         }
         public async void PrintersEventHandler(ActionEventArgs<LocationPrinterViewModel> args)
         {
+            try
+            {
             if (args.RequestType.Equals(Syncfusion.Blazor.Grids.Action.Save))
             {
                 args.Cancel = true;
@@ -290,6 +292,11 @@ namespace GaldaTra.Common.Pages.Administration.Settings
             if (args.RequestType.Equals(Syncfusion.Blazor.Grids.Action.Delete))
             {
                 await PrinterService.Delete(args.Data.Id);
+            }
+            }
+            catch (Exception ex)
+            {
+                await Error.ProcessError(ex);
             }
         }
 
