@@ -174,8 +174,8 @@ public class LocationsBase : ComponentBase
     }
 
     /// <summary>
-    /// Runs as async void, so the grid does not await it. Every exception is caught and dropped, so
-    /// a failed service call gives the user no feedback.
+    /// Runs as async void, so the grid does not await it. Every exception is caught and passed to
+    /// the cascading error handler.
     /// </summary>
     public async void ActionBeginHandler(ActionEventArgs<LocationViewModel> Args)
     {
@@ -228,6 +228,7 @@ public class LocationsBase : ComponentBase
 
             if (Args.RequestType.Equals(Syncfusion.Blazor.Grids.Action.Delete))
             {   
+                Args.Cancel = true;
                
                 // A location is deleted only when the service returns no reports for it; any
                 // returned row counts as a transaction and blocks the delete.
@@ -249,11 +250,13 @@ public class LocationsBase : ComponentBase
             }
 
         }
-        catch (ApplicationException)
+        catch (ApplicationException ex)
         {
+            await Error.ProcessError(ex);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            await Error.ProcessError(ex);
         }
     }
 
