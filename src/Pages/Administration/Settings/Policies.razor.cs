@@ -64,6 +64,9 @@ namespace GaldaTra.Common.Pages.Administration.Settings
         public SfGrid<Policy> PoliciesGrid { get; set; } = new();
         public List<Policy> UpdatedPolicies { get; set; } = new();
 
+        private readonly Dictionary<PolicySetupViewModel, List<Policy>> _groupPolicies = new(ReferenceEqualityComparer.Instance);
+        private readonly Dictionary<Policy, (bool Value, double? BatchSize)> _loadedValues = new(ReferenceEqualityComparer.Instance);
+
         private const string PageStyle = "<style>\n    .e-gridheader .e-table {\n        display: none;\n    }\n\n    .page-container {\n        display: flex;\n        flex-direction: column;\n        gap: 1rem;\n        height: 100%;\n    }\n\n    .page-details {\n        height: 100%;\n        overflow: auto;\n    }\n\n    .policy-cards {\n        margin: 10px 0;\n        background: #e8e8e8;\n        padding: 5px;\n        border-radius: 6px;\n    }\n</style>";
 
         #endregion
@@ -83,6 +86,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
 
                 FilteredPoliciesList = (await PolicySetupService.GetAllPolicies()).ToList();
                 PoliciesList = FilteredPoliciesList;
+                RememberLoadedPolicies();
 
 
 
@@ -104,6 +108,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
         /// </summary>
         public void Filter(string args)
         {
+            RestoreGroupPolicies();
             FilteredPoliciesList = PoliciesList;
 
             FilteredPoliciesList = FilteredPoliciesList
@@ -160,6 +165,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
 
                 FilteredPoliciesList = (await PolicySetupService.GetAllPolicies()).ToList();
                 PoliciesList = FilteredPoliciesList;
+                RememberLoadedPolicies();
 
             }
             catch (ValidationException ex)
@@ -181,9 +187,9 @@ namespace GaldaTra.Common.Pages.Administration.Settings
 
                 ToastService.ShowWarning(message);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await Error.ProcessError(ex);
             }
         }
 
@@ -194,9 +200,42 @@ namespace GaldaTra.Common.Pages.Administration.Settings
         /// </summary>
         public void Discard()
         {
+            UpdatedPolicies.ForEach(p =>
+            {
+                if (_loadedValues.TryGetValue(p, out var v))
+                {
+                    p.PolicyValue = v.Value;
+                    p.BatchSize = v.BatchSize;
+                }
+            });
             UpdatedPolicies = new();
+            RestoreGroupPolicies();
             FilteredPoliciesList = PoliciesList;
             ShowSaveButton = false;
+        }
+
+        private void RememberLoadedPolicies()
+        {
+            _groupPolicies.Clear();
+            _loadedValues.Clear();
+            foreach (var group in PoliciesList)
+            {
+                if (group.Policies == null)
+                    continue;
+                var all = group.Policies.ToList();
+                _groupPolicies[group] = all;
+                foreach (var p in all)
+                    _loadedValues[p] = (p.PolicyValue, p.BatchSize);
+            }
+        }
+
+        private void RestoreGroupPolicies()
+        {
+            foreach (var group in PoliciesList)
+            {
+                if (_groupPolicies.TryGetValue(group, out var all))
+                    group.Policies = all;
+            }
         }
 
         /// <summary>
@@ -228,7 +267,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
             if (policy.Id == 27 && !value.Checked)
             {
                 // Get tax inclusive policy to show info message
-                Policy TAXInclusive = FilteredPoliciesList.SelectMany(f => f.Policies).FirstOrDefault(d => d.Id == 26);
+                Policy TAXInclusive = _groupPolicies.Values.SelectMany(f => f).FirstOrDefault(d => d.Id == 26);
 
                 if (TAXInclusive != null && TAXInclusive.PolicyValue)
                 {
@@ -253,7 +292,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
             // 27 off. Switching 26 off leaves 27 unchanged.
             if (policy.Id == 26 && policy.PolicyValue)
             {
-                Policy AllowReserve = FilteredPoliciesList.SelectMany(f => f.Policies).FirstOrDefault(d => d.Id == 27);
+                Policy AllowReserve = _groupPolicies.Values.SelectMany(f => f).FirstOrDefault(d => d.Id == 27);
                 if (AllowReserve != null)
                 {
                     AllowReserve.PolicyValue = value.Checked;
