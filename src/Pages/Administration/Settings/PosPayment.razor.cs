@@ -143,7 +143,7 @@ namespace GaldaTra.Common.Pages.Administration.Settings
             // A payment type typed but not found gets Id 0 and the typed text as both names; it is
             // added to the open combo and to the shared list so later filtering and other rows can
             // find it.
-            var newPayment = new PaymentType { Id = 0, PaymentTypeName = Custom };
+            var newPayment = new PaymentType { Id = 0, PaymentTypeName = Custom, ForeignName = Custom };
             // The row is marked with type id 0, so whatever runs on save receives the name text
             // alongside a zero id rather than an existing type id.
             item.PosPaymentTypeId = 0;
