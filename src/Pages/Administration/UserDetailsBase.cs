@@ -68,23 +68,28 @@ namespace GaldaTra.Common.Pages.Administration
                 object ids;
                 if (data?.TryGetValue("userId", out ids) ?? false)
                 {
-                    // int.Parse throws on a missing or non-numeric value; the catch below swallows
-                    // it, leaving the previous user shown.
+                    // int.Parse throws on a missing or non-numeric value; the catch below reports
+                    // it and clears the shown user.
                     userId = int.Parse(ids?.ToString());
                 }
                 if (PrevUserId == userId)
                 {
                     return;
                 }
-                // Recorded before the fetch, so if GetUserById fails the same id is not retried on
-                // the next parameter set.
+                // Recorded before the fetch; the catch below resets it so a failed load is retried
+                // on the next parameter set.
                 PrevUserId = userId;
                 user = await userService.GetUserById(userId);
                 IsAdmin = await authService.IsAdmin();
                 SetValues();
             }
             catch (Exception ee)
-            { }
+            {
+                PrevUserId = 0;
+                user = new UserDto();
+                SetValues();
+                toastService.ShowWarning(dictionaryService.GetDictionaryValue(ee.Message));
+            }
         }
         /// <summary>
         /// Copies the loaded user into NewDetails, discarding anything typed since the last load or
