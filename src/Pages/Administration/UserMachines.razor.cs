@@ -57,11 +57,15 @@ namespace GaldaTra.Common.Pages.Administration
             {
                 machines = new List<UserMachineView>();
             }
-            // A refresh clears the loaded rows but does not reset PageNumber, so it reloads only
-            // the current page.
+            // A refresh clears the loaded rows and reloads every page up to the current one.
             if (IsRefresh)
             {
                 machines.Clear();
+                var currentPage = pagination.PageNumber;
+                for (pagination.PageNumber = 1; pagination.PageNumber < currentPage; pagination.PageNumber++)
+                {
+                    machines.AddRange((await _UsersMachineService.GetUsersMachines(pagination)).List ?? new());
+                }
             }
             machines.AddRange(result.List ?? new());
             try
