@@ -48,7 +48,7 @@ namespace GaldaTra.Common.Pages.Administration.Users
         public int ScreenCode { get; set; } = 8;
 
 
-        protected override async void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
             await dictionaryService.PrepareScreenDictionaryAsync(ScreenCode);
         }
