@@ -80,6 +80,7 @@ namespace GaldaTra.Common.Pages.Administration.Users
 
 
             AddModuleErrorMessage = string.Empty;
+            SelectedNonUserLocations = new List<LocationsView>();
 
             Addlocation = true;
         }
