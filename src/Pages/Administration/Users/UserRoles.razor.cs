@@ -92,6 +92,7 @@ public partial class UserRoles : ComponentBase
 
         await roleService!.RemoveRoleFromUser(RoleDto);
         Roles.RemoveAll(R => R.Id == RoleToDelete.Id);
+        NonUserRoles = await roleService!.GetAllNonUserRoles(userId);
         AddRoleErrorMessage = "";
         try
         {
