@@ -237,7 +237,7 @@ public class BillingCashHandover : ComponentBase
 		}
 		else
 		{
-			(await concilReportService.SaveUserData(CashHandoverRecord, ShiftId)).UserReconciliations.Select(v => v.Clone()).ToList();
+			CashHandoverRecord = (await concilReportService.SaveUserData(CashHandoverRecord, ShiftId)).UserReconciliations.Select(v => v.Clone()).ToList();
 
 			// Keeps only the rows that belong to the cashier being reconciled.
 			CashHandoverRecord = CashHandoverRecord.Where(v => v.ShiftUserId == ShiftUserId).ToList();
