@@ -105,6 +105,7 @@ namespace GaldaTra.Common.Pages.Billing
                 // matches the one in HandleLogin and HandleReLogin, so the label shown equals the
                 // value sent.
                 credentials = new userAuth { Id = UserDetails?.Id.ToString(), DeviceInfo = string.IsNullOrEmpty(UserDetails?.MachineName) ? "GalneZa POS" : UserDetails.MachineName };
+                IdIsSelected = UserDetails == null || string.IsNullOrEmpty(credentials.Id);
                 // IsRender is set only after the awaits above complete. Until then the render
                 // shows the banner image instead of the form, so the fields never bind to the
                 // placeholder credentials object.
@@ -276,10 +277,14 @@ namespace GaldaTra.Common.Pages.Billing
         private void HandleException(Exception e)
         {
             // Only the browser's fetch failure is turned into a network message. For any other
-            // exception, Message keeps its earlier text.
+            // exception, Message shows the exception's own text.
             if (e.Message.Contains("TypeError: Failed to fetch"))
             {
                 Message = DictionaryService.GetDictionaryValue("Server is unavailable due to the absence of network connectivity.");
+            }
+            else
+            {
+                Message = e.Message;
             }
             ShowSpinnerDialogBox = false;
 
