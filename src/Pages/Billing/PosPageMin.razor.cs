@@ -277,7 +277,7 @@ namespace GaldaTra.Common.Pages.Billing
         {
             // A status above 1 means the shown invoice is already paid or closed, so the next scan
             // starts a fresh invoice and Index returns to the invoice count.
-            if (PosInvoice.StatusId > 1)
+            if (PosInvoice == null || PosInvoice.StatusId > 1)
             {
                 PosInvoice = new InvoiceHeaderViewModel();
                 Index = _HelperMethods.Invoices.Count; // Return index to count of invoices value after invoice clear
