@@ -464,11 +464,12 @@ namespace GaldaTra.Common.Pages.Billing
                 qty = decimal.Parse(detail.Quantity);
             }
 
-            // The discount is spread per unit over the original quantity and then scaled to the
-            // new one. For example, a discount of 6 on 3 units is 2 per unit, so 2 units get a
-            // discount of 4. When the original quantity is 0 the discount becomes null and is
-            // treated as 0 in the amount.
-            decimal? Amount = detail.OriginalQuantity == 0 ? null : (detail.DiscountAmount / detail.OriginalQuantity);
+            // The discount is spread per unit over the quantity it was last worked out for, found
+            // from the undiscounted amount, and then scaled to the new one. For example, a
+            // discount of 6 on 3 units is 2 per unit, so 2 units get a discount of 4. When the
+            // undiscounted amount is 0 the discount becomes null and is treated as 0 in the amount.
+            decimal gross = detail.Amount + detail.DiscountAmount.GetValueOrDefault();
+            decimal? Amount = gross == 0 ? null : (detail.DiscountAmount * detail.Price / gross);
 
             detail.Quantity = Num.ToString();
             detail.DiscountAmount = Amount * Num;
@@ -559,10 +560,9 @@ namespace GaldaTra.Common.Pages.Billing
                             }
                             else
                             {
-                                // This branch runs only when response is null, so the list holds a
-                                // single null entry.
-                                InvoicesList = [.. new List<InvoiceHeaderViewModel>() { response }];
-                                ShowInvoicesListDialog = true;
+                                // This branch runs only when response is null, so the bill was not
+                                // found.
+                                throw new Exception(DictionaryService.ChosenDictionary.GetValueOrDefault("Invoice was not found") ?? "Invoice was not found");
                             }
                         }
                         break;
@@ -649,6 +649,7 @@ namespace GaldaTra.Common.Pages.Billing
                 // loses the typed reason.
                 ReplacementBill.Comment = Reason;
                 Reason = string.Empty;
+                PosCustomerPtsView? pointDto = null;
                 if (ReplacementBill.PosCustomer is not null)
                 {
                     if (!string.IsNullOrEmpty(ReplacementBill.PosCustomer.Barcode))
@@ -658,7 +659,7 @@ namespace GaldaTra.Common.Pages.Billing
                         decimal netAmount = ReplacementBill.InvoiceDetails.Where(v => !v.IsVoided).Sum(v => v.Amount);
                         decimal royaltyPtsReceived = ReplacementBill.InvoiceDetails.Where(v => !v.IsVoided).Sum(v => v.RoyaltyPts ?? 0);
 
-                        var pointDto = new PosCustomerPtsView
+                        pointDto = new PosCustomerPtsView
                         {
                             Id = 0,
                             PosCustomersId = ReplacementBill.PosCustomer.Id,
@@ -667,9 +668,7 @@ namespace GaldaTra.Common.Pages.Billing
                             InvoiceHeaderGuid = string.Empty,
                             TransactionDate = DateTime.Now
                         };
-                        // Points are posted before the replacement is created. If
-                        // CreateReplacement then fails, this adjustment is not reversed.
-                        await posCustomerService.AddCustomerPoints(pointDto);
+                        // Points are posted only after the replacement has been created.
                     }
                 }
 
@@ -682,6 +681,10 @@ namespace GaldaTra.Common.Pages.Billing
 
                 var response = await PosInvoiceService.CreateReplacement(ReplacementBill);
                 response.PosCustomer = ReplacementBill.PosCustomer;
+                if (pointDto is not null)
+                {
+                    await posCustomerService.AddCustomerPoints(pointDto);
+                }
 
                 // The credit note barcode is kept in session storage so that BackClicked can pass
                 // it to the billing screen. CancelGoingToBilling removes it.
@@ -770,7 +773,7 @@ namespace GaldaTra.Common.Pages.Billing
 
         public void MoveLeft()
         {
-            if (SelectedInputType != 5)
+            if (SelectedInputType != 5 || SelectedLine is null)
                 return;
 
             SelectedInputType = 4;
@@ -955,6 +958,8 @@ namespace GaldaTra.Common.Pages.Billing
             // Fires every 90 ms while the button is held, scrolling the replacement list (target
             // "2") when a replacement line is selected and the original list (target "1")
             // otherwise.
+            aTimer?.Stop();
+            aTimer?.Dispose();
             aTimer = new System.Timers.Timer();
             aTimer.Interval = 90;
             aTimer.Elapsed += (id == 1) ? new ElapsedEventHandler(ScrollUp) : ScrollDown;
@@ -964,13 +969,13 @@ namespace GaldaTra.Common.Pages.Billing
 
         public void mouseup()
         {
-            aTimer.Stop();
-            aTimer.Dispose();
+            aTimer?.Stop();
+            aTimer?.Dispose();
         }
         /// <summary>
-        /// This field is static, so the timer is shared across every instance of this page.
+        /// Each instance of this page holds its own scroll timer.
         /// </summary>
-        private static System.Timers.Timer aTimer;
+        private System.Timers.Timer aTimer;
 
         public async void ScrollUp(Object source, ElapsedEventArgs e)
         {
@@ -1066,14 +1071,21 @@ namespace GaldaTra.Common.Pages.Billing
 
         private async void CheckIdle(object? state)
         {
-            var lastActivity = await sessionStorage.GetItemAsync<DateTime>("LastActivity");
-            // The session ends after two hours without recorded activity. Activity is recorded on
-            // key presses and mouse movement inside the main screen.
-            if (lastActivity.AddHours(2) < DateTime.Now)
+            try
             {
-                await PosShiftService.EndUserSession();
-                _timer.Dispose();
-                NavigationManager.NavigateTo("/");
+                var lastActivity = await sessionStorage.GetItemAsync<DateTime>("LastActivity");
+                // The session ends after two hours without recorded activity. Activity is recorded on
+                // key presses and mouse movement inside the main screen.
+                if (lastActivity.AddHours(2) < DateTime.Now)
+                {
+                    await PosShiftService.EndUserSession();
+                    _timer.Dispose();
+                    NavigationManager.NavigateTo("/");
+                }
+            }
+            catch (Exception)
+            {
+                // The page connection may already be closed.
             }
         }
 
