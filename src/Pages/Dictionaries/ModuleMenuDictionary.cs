@@ -160,10 +160,10 @@ namespace GaldaTra.Common.Pages.Dictionaries
             }));
             builder.CloseComponent();
 
-            // Batch mode with editing turned off. Cell changes are still handled through
+            // Batch mode with editing turned on. Cell changes are handled through
             // CellSaved, which calls SaveCell.
             builder.OpenComponent<TreeGridEditSettings>(46);
-            builder.AddComponentParameter(47, "AllowEditing", false);
+            builder.AddComponentParameter(47, "AllowEditing", true);
             builder.AddComponentParameter(48, "AllowAdding", true);
             builder.AddComponentParameter(49, "AllowDeleting", true);
             builder.AddComponentParameter(50, "Mode", Syncfusion.Blazor.TreeGrid.EditMode.Batch);
