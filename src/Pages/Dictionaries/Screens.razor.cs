@@ -117,6 +117,8 @@ public class Screens : ComponentBase
                 // placeholder Id.
                 args.Data.Id = 0;
                 AddedScreen = await moduleDictionaryService.AddNewScreen(args.Data);
+                // Later cell saves of this row then update the stored screen.
+                args.Data.Id = AddedScreen.Id;
 
 
                 // Every new screen gets exactly four claims with type ids 1 to 4; a screen named
