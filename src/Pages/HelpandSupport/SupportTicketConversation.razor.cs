@@ -182,17 +182,18 @@ namespace GaldaTra.Common.Pages.HelpandSupport
             supportTicketTimelineOrdered = CheckTicketTimeline(SupportTicketInfo.TimeLine);
         }
         /// <summary>
-        /// TempPriorityId holds the saved priority. Picking that same value again is ignored; any
-        /// other pick is stored in OrginalPriorityId and shows Discard/Update.
+        /// TempPriorityId holds the saved priority. Picking that same value again clears any
+        /// pending pick; any other pick is stored in OrginalPriorityId and shows Discard/Update.
         /// </summary>
         public void AssignPriority(ChangeEventArgs<byte, SupportTicketPriorityStatusView> args)
         {
             if (this.TempPriorityId == args.Value)
             {
+                this.OrginalPriorityId = args.Value;
+                this.ChangeHasOccured = false;
                 return;
             }
-            // When the user picks back the saved value, ChangeHasOccured stays true from the
-            // earlier change.
+            // Any other pick stays pending until the user discards or updates it.
             this.OrginalPriorityId = args.Value;
             this.ChangeHasOccured = true;
         }
