@@ -166,6 +166,8 @@ namespace GaldaTra.Common.Pages.HelpandSupport
         {
             try
             {
+                langDictionary = await dictionaryService.GetScreenDictionaryAsync(312);
+
                 // Use Task.WhenAll to parallelize initialization tasks
                 var authTask = AuthService.GetUserScreenPerms(ScreenCode);
                 var userTask = AuthStat;
@@ -226,20 +228,18 @@ namespace GaldaTra.Common.Pages.HelpandSupport
                 // GridUrl is read by the data adaptor during rendering, so it must hold a value
                 // before IsRender lets the grid be built.
                 GridUrl = $"api/SupportTickets/GetAllUserTicketsPaged/{SelectedSupportTicketFilter}/{encodedDateValue}/TKT";
-
-                langDictionary = await dictionaryService.GetScreenDictionaryAsync(312);
             }
             catch (Exception e)
             {
                 Console.WriteLine("Error during initialization: " + e.Message);
                 ShowSpinnerDialogBox = false;
-                toastService.ShowError(langDictionary.GetValueOrDefault("An Unexpected Error has Occurred. Please Try Again Later."));
+                toastService.ShowError(langDictionary?.GetValueOrDefault("An Unexpected Error has Occurred. Please Try Again Later.") ?? "An Unexpected Error has Occurred. Please Try Again Later.");
             }
             finally
             {
-                // IsRender is set whether or not loading succeeded, so the page always swaps the
-                // spinner for the real content once initialization ends.
-                IsRender = true;
+                // IsRender is set whether or not the other loading succeeded, as long as the
+                // dictionary the content reads from was loaded.
+                IsRender = langDictionary is not null;
                 ShowSpinnerDialogBox = false;
                 // The grid reference exists only after the page content has rendered once. On
                 // first load it is usually still null here, and the grid then loads its own data
