@@ -224,9 +224,9 @@ namespace GaldaTra.Common.Pages.Partners
                     DeleteConfirmation.Show();
                 }
             }
-            catch (HttpRequestException)
+            catch (HttpRequestException ex)
             {
-                return;
+                await Error.ProcessError(ex);
             }
             catch (Exception ex)
             {
@@ -339,7 +339,7 @@ namespace GaldaTra.Common.Pages.Partners
                 // permission key is present.
                 grid.AddComponentParameter(5, "AllowAdding", perms.ContainsKey("ADD"));
                 grid.AddComponentParameter(6, "AllowEditing", perms.ContainsKey("EDIT"));
-                grid.AddComponentParameter(7, "AllowDeleting", perms.ContainsKey("EDIT"));
+                grid.AddComponentParameter(7, "AllowDeleting", perms.ContainsKey("DELETE"));
                 grid.AddAttribute(8, "HeaderTemplate", (RenderFragment<object>)(context => header =>
                 {
                     header.OpenElement(0, "span");
