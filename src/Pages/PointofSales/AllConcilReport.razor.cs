@@ -104,6 +104,8 @@ namespace GaldaTra.Common.Pages.PointofSales
             // values. Only the history grid refreshes; the active-shift grid uses a fixed URL and
             // ignores these filters.
             Parameter = getParameters(ReportParameters);
+            StateHasChanged();
+            await Task.Yield();
             await ShiftHistoryGrid.Refresh();  
         }
 
@@ -147,6 +149,8 @@ namespace GaldaTra.Common.Pages.PointofSales
             ReportParameters.FilterBy = 1;
             // Same order as Filter: rebuild the query string first, then refresh the grid.
             Parameter = getParameters(ReportParameters);
+            StateHasChanged();
+            await Task.Yield();
             await ShiftHistoryGrid.Refresh();
         }
 
