@@ -144,9 +144,15 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             SelectedCurrency.PosCurrencyDenominations = SelectedCurrency.PosCurrencyDenominations?
                 .Where(v => v.DenominationValue > 0).ToList();
             var ret = await currencyDenominationService.AddorUpdateDenominations(SelectedCurrency, SelectedCurrency.Id);
-            // On a null result the grid row is left as it was, yet the dialog still closes and the
-            // success toast is still shown.
-            if (ret != null)
+            // On a null result the grid row is left as it was and the dialog stays open with an
+            // error toast.
+            if (ret == null)
+            {
+                StateHasChanged();
+                toastService.ShowError(dictionaryService.GetDictionaryValue("Changes Could Not Be Saved"));
+                return;
+            }
+            else
             {
                 var tCurrency = PosCurrencies.FirstOrDefault(v => v.Id == SelectedCurrency.Id);
                 // The saved list replaces the row's list in the order returned by the service; the
