@@ -129,7 +129,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
 				DialogContent = Translate("Loading Invoice.. Please wait!");
 				// The PDF arrives as a Base64 string, which the invoice dialog passes to
 				// ViewPdfBase64.
-				var result = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(false);
+				var result = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(true);
 				InvoiceBase64 = result;
 				// The progress box is closed before the invoice dialog opens, so the two modals
 				// never show together.
