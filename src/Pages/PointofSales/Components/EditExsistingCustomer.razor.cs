@@ -83,6 +83,8 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
 
             Currencies = await CurrencyService.GetCurrencies();
 
+            ViewOnly = false;
+
             ActiveCustomer = await posCustomersService.GetMinimalCustomerDetails(Id);
             (ActiveCustomer.CountryCode, ActiveCustomer.Contact) = countryService.GetCountryCodeAndNumber(ActiveCustomer.Contact ?? string.Empty);
 
