@@ -148,6 +148,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
                 // 0 matches no radio button, so nothing starts checked. The Confirm button stays
                 // hidden until a reason from 1 to 5 is picked, or 6 with text.
                 reasonChecked = 0;
+                PrintButton.EndLoading();
                 ShowReasonBox = true;
             }
             else
@@ -195,16 +196,22 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             PrintButton.StartLoading();
 
             IsLoading = true;
-            Base64 = await httpClient.Get<string>(Url, true);
+            try
+            {
+                Base64 = await httpClient.Get<string>(Url, true);
 
-            // The dialog opens only after Base64 is set, so the PDF viewer has content when it
-            // appears.
-            await Dialog.ShowAsync();
-            PrintButton.EndLoading();
+                // The dialog opens only after Base64 is set, so the PDF viewer has content when it
+                // appears.
+                await Dialog.ShowAsync();
+            }
+            finally
+            {
+                PrintButton.EndLoading();
 
-            IsLoading = false;
-            ShowReasonBox = false;
-            reasonChecked = 7;
+                IsLoading = false;
+                ShowReasonBox = false;
+                reasonChecked = 7;
+            }
 
         }
 
