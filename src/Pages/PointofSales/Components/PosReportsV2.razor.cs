@@ -172,7 +172,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             // The date is sent as yyyyMMdd, so 5 March 2024 becomes "20240305"; the same value
             // serves day, week, month and from-date filters, and the server decides how to read
             // it.
-            string escapedDate = Uri.EscapeDataString(DateSelectionValue.ToString("yyyyMMdd"));
+            string escapedDate = Uri.EscapeDataString(DateSelectionValue.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
             string escapedTextValue = Uri.EscapeDataString(textValue);
 
             // Unmatched report or invoice-detail values keep the previous header text rather than
