@@ -108,6 +108,8 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
 
         protected override async Task OnParametersSetAsync()
         {
+            // Edits that have not been saved are kept when the same parameters are set again.
+            if (ChangeOccured) return;
             if (IsEditPage)
             {
                 printer = await PrinterService.GetPrinter(Id);
