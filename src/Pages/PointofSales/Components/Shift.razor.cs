@@ -374,6 +374,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
                 // to 0, so the server links the copies to the session when it saves.
                 if (OpeningBalnaceBydenomination)
                 {
+                    Session.OpeningBalaceByDenomination.Clear();
                     foreach (var denominiation in DenominationCount)
                     {
                         var newItem = new ShiftUsersOpeningBalanceView()
@@ -411,6 +412,10 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
                 }
 
                 await Grid.EndEditAsync();
+
+                // The total follows the reset counts only once the edit has ended, as the edit
+                // template copies it onto the session while it is shown.
+                TotalOpeningBalance = DenominationCount.Sum(v => v.Count * v.DenominationValue);
 
                 Reset();
             }
@@ -491,8 +496,10 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
 
                 ShowConfirmationDialog = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ShowSpinnerDialogBox = false;
+                toastService.ShowWarning(ex.Message);
             }
         }
 
@@ -557,9 +564,18 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
 
             ShowPDFDialog2 = false;
 
-            Base64 = await httpClient.Get<string>(ChosenUrl, true);
+            try
+            {
+                Base64 = await httpClient.Get<string>(ChosenUrl, true);
 
-            ShowPDFDialog = true;
+                ShowPDFDialog = true;
+            }
+            catch (Exception ex)
+            {
+                toastService.ShowWarning(ex.Message);
+            }
+
+            await InvokeAsync(StateHasChanged);
 
 
         }
