@@ -273,6 +273,9 @@ public class XReports : ComponentBase
         // the next data request at the new filter.
         Url = BuildApiUrl(data);
         ShowResult = true;
+        // Let the page re-render first so the adaptor holds the new Url before the grid refreshes.
+        StateHasChanged();
+        await Task.Yield();
 
         try
         {
