@@ -6,6 +6,7 @@ using Syncfusion.Blazor.Data;
 using Syncfusion.Blazor.Grids;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using GaldaTra.Common.Components.SyncfusionAdaptors;
@@ -310,7 +311,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             // The date is formatted with a fixed yyyyMMdd pattern rather than the current culture,
             // so the route segment stays the same whatever the user's locale or calendar is.
             string dateParam = Uri.EscapeDataString(
-                data.DateSelectionValue.ToString("yyyyMMdd")
+                data.DateSelectionValue.ToString("yyyyMMdd", CultureInfo.InvariantCulture)
             );
 
             // Builds a path of the form api/Shifts/History/{filter}/{text}/{yyyyMMdd}. With filter
