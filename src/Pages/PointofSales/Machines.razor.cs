@@ -59,11 +59,24 @@ public partial class Machines : ComponentBase
     private bool _ShowMachineInfo = false;
     public bool IsRendered { get; set; } = false;
     /// <summary>
-    /// On closing the info dialog after the first render, step back one page (not below 1) and
-    /// reload with a cleared list, so the current page is fetched again and edits show without
+    /// On closing the info dialog after the first render, reload every page loaded so far into a
+    /// cleared list, so the current page is fetched again and edits show without
     /// duplicate rows.
     /// </summary>
-    public bool ShowMachineInfo { get => _ShowMachineInfo; set { if (_ShowMachineInfo == value) return; _ShowMachineInfo = value; if (value == false && IsRendered) { pagination.PageNumber = pagination.PageNumber > 1 ? pagination.PageNumber - 1 : pagination.PageNumber; RefreshGrid(true); } } }
+    public bool ShowMachineInfo { get => _ShowMachineInfo; set { if (_ShowMachineInfo == value) return; _ShowMachineInfo = value; if (value == false && IsRendered) { _ = ReloadLoadedPages(); } } }
+
+    private async Task ReloadLoadedPages()
+    {
+        var lastPage = pagination.PageNumber;
+        pagination.PageNumber = 1;
+        await GetMachines(true);
+        while (pagination.PageNumber < lastPage && metaData.HasNext)
+        {
+            pagination.PageNumber += 1;
+            await GetMachines();
+        }
+        StateHasChanged();
+    }
     public AllowedMachinesView AllowedMachines { get; set; } = new AllowedMachinesView();
 
     #endregion
