@@ -150,6 +150,7 @@ namespace GaldaTra.Common.Pages.PointofSales
         public void ViewCategory(PosCategory Category)
         {
             ChangeOccured = false;
+            ErrorMessage = string.Empty;
             // The dialog edits a clone, so the grid row is untouched until Update saves and
             // reloads the list. Cancel therefore only has to drop the clone.
             SelectedCategory = Category.Clone();
@@ -170,6 +171,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             ShowCancelConfirmation = false;
             ShowCategoryInfo = false;
             SelectedRoyalitypts = string.Empty;
+            ErrorMessage = string.Empty;
         }
         public void AddPoints(string Points)
         {
@@ -178,6 +180,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             if (string.IsNullOrEmpty(Points))
             {
                 SelectedCategory.RoyalityPtsPercentage = null;
+                ErrorMessage = string.Empty;
                 return;
             }
             // Non-empty input that parses is clamped to a maximum of 10 before it is stored, so
@@ -193,6 +196,7 @@ namespace GaldaTra.Common.Pages.PointofSales
                     StateHasChanged();
                 }
                 SelectedCategory.RoyalityPtsPercentage = parsedValue;
+                ErrorMessage = string.Empty;
                 ChangeHasOccured();
             }
             else
