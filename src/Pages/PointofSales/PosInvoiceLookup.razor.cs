@@ -64,7 +64,14 @@ namespace GaldaTra.Common.Pages.PointofSales
             // When pressing Enter key, handle the search logic here.
             if (e.Code == "Enter" || e.Code == "NumpadEnter")
             {
-                await GetA4Invoice();
+                try
+                {
+                    await GetA4Invoice();
+                }
+                finally
+                {
+                    await InvokeAsync(StateHasChanged);
+                }
             }
         }
         public bool IsNumeric16Digits(string input)
@@ -205,6 +212,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             // Unlike the print dialog, this one is driven by ShowAllinvoices, which the "All
             // Invoices" button sets to true.
             builder.AddComponentParameter(96, "Visible", ShowAllinvoices);
+            builder.AddComponentParameter(105, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => { ShowAllinvoices = value; }));
             builder.AddAttribute(97, "ChildContent", (RenderFragment)BuildAllInvoicesDialogTemplates);
             builder.CloseComponent();
         }
