@@ -59,11 +59,13 @@ public partial class PosPassBookSetup: ComponentBase
             // the values fetched from the server.
             CopySettings();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            toastService.ShowError(ex.Message);
+            return;
         }
-        // This is set even when loading fails, so the page still renders with whatever values were
-        // loaded before the failure.
+        // This is set only when loading succeeds, so the page never renders or saves partly loaded
+        // values.
         IsRender = true;
     }
     public void CopySettings()
