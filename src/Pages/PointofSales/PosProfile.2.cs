@@ -95,7 +95,7 @@ namespace GaldaTra.Common.Pages.PointofSales
                     // Policy 35's switch is locked only when the page is disabled and policy 33 is
                     // off. While policy 33 is on, policy 35 stays editable even on a disabled
                     // page. The single & evaluates both operands.
-                    RenderPolicyRow(199, policyNo35, PolicyTitle(policyNo35), !policyNo33.IsActive & skb.IsDisabled);
+                    RenderPolicyRow(199, policyNo35, PolicyTitle(policyNo35), !(policyNo33?.IsActive ?? false) & skb.IsDisabled);
                 }
                 if (policyNo36 != null)
                 {
