@@ -472,9 +472,10 @@ namespace GaldaTra.Common.Pages.PointofSales
         private void AddChosenUser(UserDto employeeView)
         {
             ErrorMessage = string.Empty;
-            // The search covers only roles loaded so far. The edited copy's new users are in
-            // SelectedPosRole, not in posRoles.
-            if (posRoles.Any(record => record.RoleUsers.Any(roleUser => roleUser.UserId == employeeView.Id)))
+            // The search covers the roles loaded so far and the edited copy, whose new users are
+            // in SelectedPosRole, not in posRoles.
+            if (posRoles.Any(record => record.RoleUsers.Any(roleUser => roleUser.UserId == employeeView.Id))
+                || SelectedPosRole.RoleUsers.Any(roleUser => roleUser.UserId == employeeView.Id))
             {
                 ErrorMessage = Translate("The User Already Possesses a Role");
                 return;
@@ -1001,13 +1002,16 @@ namespace GaldaTra.Common.Pages.PointofSales
             content.OpenElement(28, "div");
             content.AddAttribute(29, "class", "d-flex justify-content-start gap-3");
             content.AddAttribute(30, "style", "padding: 5px;");
-            content.OpenComponent<MdButton>(31);
-            content.AddAttribute(32, "FontSize", 1.5);
-            content.AddAttribute(33, "OnClick", EventCallback.Factory.Create(this, HandleAddExistingUser));
-            content.AddAttribute(34, "Color", MdButton.Colors.Blue);
-            content.AddAttribute(35, "IconClass", "fa-solid fa-plus");
-            content.AddAttribute(36, "ChildContent", (RenderFragment)(text => text.AddContent(0, langDictionary["Add Existing User"])));
-            content.CloseComponent();
+            if (canEdit)
+            {
+                content.OpenComponent<MdButton>(31);
+                content.AddAttribute(32, "FontSize", 1.5);
+                content.AddAttribute(33, "OnClick", EventCallback.Factory.Create(this, HandleAddExistingUser));
+                content.AddAttribute(34, "Color", MdButton.Colors.Blue);
+                content.AddAttribute(35, "IconClass", "fa-solid fa-plus");
+                content.AddAttribute(36, "ChildContent", (RenderFragment)(text => text.AddContent(0, langDictionary["Add Existing User"])));
+                content.CloseComponent();
+            }
             // Creating brand-new users needs ADD on the user-administration screen, not on this
             // page.
             if (AdminPermissions.ContainsKey("ADD"))
