@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Reflection;
 using Blazored.Toast.Services;
@@ -312,7 +313,7 @@ public class UserReconcilationReport : ComponentBase, IDisposable
                 parameters += "&";
             }
 
-            parameters += $"{property.Name}={Uri.EscapeDataString(Convert.ToString(property.GetValue(ObjectParameter, null)) ?? string.Empty)}";
+            parameters += $"{property.Name}={Uri.EscapeDataString(Convert.ToString(property.GetValue(ObjectParameter, null), CultureInfo.InvariantCulture) ?? string.Empty)}";
         }
 
         return parameters;
