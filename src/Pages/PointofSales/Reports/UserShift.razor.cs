@@ -130,7 +130,7 @@ public class UserShift : ComponentBase
             // has started.
             DialogContent = Translate("Loading Invoice.. Please wait!");
 
-            var invoice = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(false);
+            var invoice = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(true);
             InvoiceBase64 = invoice;
 
 
