@@ -154,8 +154,10 @@ public class WhatsAppConnection : ComponentBase
             await RefreshPageValues();
             toastService.ShowSuccess(Translate("Logout Successfull"));
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            Console.Error.WriteLine(ex);
+            toastService.ShowError("Logout failed");
         }
     }
 
