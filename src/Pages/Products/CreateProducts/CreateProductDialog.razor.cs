@@ -187,9 +187,8 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
                             AllowChanging = mainunit.AllowChanging,
                         };
 
-                        // Units are appended to the current list, not a fresh one, so any rows
-                        // left from before remain.
-                        ProductUnits.Add(recreatedUnit);
+                        // Units start from a fresh list, so no rows from before remain.
+                        ProductUnits = new() { recreatedUnit };
 
                         foreach (var item in product.ProductUnits.Where(u => u.PackUnits != 1))
                         {
@@ -235,7 +234,7 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
             }
             ProductUnits.Add(new ProductUnitsDto
             {
-                Id = ProductUnits.Count() + 1,
+                Id = ProductUnits.Select(u => u.Id).DefaultIfEmpty(0).Max() + 1,
                 UnitOfMeasureId = 0,
                 PackUnits = 0,
                 AllowChanging = true
@@ -490,6 +489,9 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
             }
             categorySelectionComp.Dispose();
             DialogOpened = false;
+            AddProductRef = false;
+            ProductSupplierReference = new();
+            AllowSupplierChange = true;
 
         }
 
