@@ -134,23 +134,32 @@ namespace GaldaTra.Common.Pages.Products.ProductDetails
         }
         public async void OkClick()
         {
-            // The product is reloaded after the delete so the list and the selection no longer
-            // show the removed image.
-            await ProductsService.DeleteProductImage(this.SelectedImageId);
-
-            var res = await ProductsService.GetProductsDetails(Convert.ToInt32(ProductDetails?.ProductMasterId));
-            UpdatedProductDetails = res.Products!.ToList();
-            ImagesList = UpdatedProductDetails.FirstOrDefault(x => x.Id == ProductDetails.Id)?.ProductImages?.ToList() ?? new List<ProductImagesDto>();
-            foreach (var item in ImagesList)
+            try
             {
-                SelectedImage = item.ImageBase64;
-                SelectedImageId = item.Id;
-                break;
+                // The product is reloaded after the delete so the list and the selection no longer
+                // show the removed image.
+                await ProductsService.DeleteProductImage(this.SelectedImageId);
+
+                var res = await ProductsService.GetProductsDetails(Convert.ToInt32(ProductDetails?.ProductMasterId));
+                UpdatedProductDetails = res.Products!.ToList();
+                ImagesList = UpdatedProductDetails.FirstOrDefault(x => x.Id == ProductDetails.Id)?.ProductImages?.ToList() ?? new List<ProductImagesDto>();
+                SelectedImage = null;
+                SelectedImageId = 0;
+                foreach (var item in ImagesList)
+                {
+                    SelectedImage = item.ImageBase64;
+                    SelectedImageId = item.Id;
+                    break;
+                }
+                await InvokeAsync(StateHasChanged);
+                // The dialog is hidden only after the list is refreshed; if the delete or the reload
+                // throws, it stays open.
+                await this.DeleteDialog.HideAsync();
             }
-            await InvokeAsync(StateHasChanged);
-            // The dialog is hidden only after the list is refreshed; if the delete or the reload
-            // throws, it stays open.
-            await this.DeleteDialog.HideAsync();
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
 
         }
         public void CancelClick()
