@@ -298,9 +298,10 @@ namespace GaldaTra.Common.Pages.Products.ProductDetails
                     }
                     else
                     {
-                        // Cancel is cleared before the delete call so the grid removes the row.
-                        args.Cancel = false;
+                        // Cancel is cleared after the delete call, so the grid removes the row only
+                        // once the server has deleted it.
                         await ProductsService.DeleteProductUnit(args.Data.Id, false);
+                        args.Cancel = false;
                         ToastService.ShowSuccess(" \" " + args.Data.UoMName + "\" " + TranslateTxt("Deleted Successfully"));
                     }
 
@@ -314,7 +315,7 @@ namespace GaldaTra.Common.Pages.Products.ProductDetails
             }
             catch (Exception ex)
             {
-
+                await Error.ProcessError(ex);
             }
 
         }
@@ -494,6 +495,15 @@ namespace GaldaTra.Common.Pages.Products.ProductDetails
                     return;
                 }
 
+            }
+            else if (EditBarcode.BarcodeTypeId == 2)
+            {
+                if (!CheckScaleBarcodeLength(EditBarcode.Barcode ?? "") || !ScaleBarcodeNumbersOnly(EditBarcode.Barcode ?? ""))
+                {
+                    await BarcodeTextBox.FocusAsync();
+                    BarcodeLengthRestriction = TranslateTxt("Scale Barcodes Must Be 5 digits");
+                    return;
+                }
             }
             if (EditBarcode.Id != 0)
             {
