@@ -190,10 +190,10 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
                                 CompanyId = SharedAuthService.ActiveCompany.Id,
                                 ProductId = Product.Id
                             };
-                            // Only StockQuantity is updated here; Product.Cost is left as it was.
-                            // A later save therefore compares the cost against the old
-                            // Product.Cost.
+                            // StockQuantity and Product.Cost are both updated here, so a later
+                            // save compares against the values just saved.
                             Product.StockQuantity = stock;
+                            Product.Cost = cost;
                         }
                     }
                 }
