@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Text.Json;
 using System.Threading.Tasks;
 using SoldaRa.Shared.Extensions;
 using GaldaTra.Common.Components.ProductComponents;
@@ -123,8 +124,8 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
                     else
                     {
                         // Assigned before opening the dialog because the header text is built from
-                        // this object; the dialog then edits the grid's own row instance.
-                        EditSupplierRef = Args.Data;
+                        // this object; the dialog edits a copy of the grid's row instance.
+                        EditSupplierRef = JsonSerializer.Deserialize<SupplierReferenceDto>(JsonSerializer.Serialize(Args.Data));
                         OpenProductRefDialog(EditSupplierRef.Id);
                     }
                 }
@@ -139,6 +140,7 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
                     if (await ProductsService.ReferenceHasTransactions(Args.Data.Id))
                     {
                         ToastService.ShowWarning(Translate("Cannot Delete This Reference Since it is already Used in Transactions"));
+                        ConfirmRefDelete = false;
                         return;
                     }
 
