@@ -225,14 +225,14 @@ namespace GaldaTra.Common.Pages.Products.ProductLists
                 card.CloseElement();
             }
 
-            // A barcode is drawn only when one is present; it is always rendered as UPC-E, so
-            // values that do not fit that symbology may not be drawn.
+            // A barcode is drawn only when one is present; it is rendered as Code 128, which
+            // accepts numeric and alphanumeric values of any length.
             if (!string.IsNullOrEmpty(product.Barcode))
             {
                 card.OpenComponent<SfBarcodeGenerator>(132);
                 card.AddComponentParameter(133, "Width", "185");
                 card.AddComponentParameter(134, "Height", "55");
-                card.AddComponentParameter(135, "Type", BarcodeType.UpcE);
+                card.AddComponentParameter(135, "Type", BarcodeType.Code128);
                 card.AddComponentParameter(136, "Value", product.Barcode);
                 card.CloseComponent();
             }
