@@ -308,6 +308,7 @@ namespace GaldaTra.Common.Pages.Products.ProductLists
 
             if (TableView)
             {
+                ProductsGrid.DataManager.Url = AdaptorUrl;
                 await ProductsGrid.Refresh();
 
             }
@@ -324,8 +325,8 @@ namespace GaldaTra.Common.Pages.Products.ProductLists
             // tagsArray and the multi-select are cleared separately. The array is what Filter
             // reads, and the control shows the selection.
             tagsArray = Array.Empty<string>();
-            await tagsMultiSelect.ClearAsync();
             AdaptorUrl = MainAdaptorUrl;
+            await tagsMultiSelect.ClearAsync();
 
             StateHasChanged();
         }
@@ -878,7 +879,7 @@ namespace GaldaTra.Common.Pages.Products.ProductLists
                 templatesBuilder.OpenComponent<QueryBuilderTemplates>(123);
                 templatesBuilder.AddAttribute(124, "ValueTemplate", (RenderFragment<RuleModel>)(rule => valueBuilder =>
                 {
-                    byte? productTypeId = (byte?)rule.Value;
+                    byte? productTypeId = rule.Value == null ? null : Convert.ToByte(rule.Value);
                     // Types are listed from ProductTypes. In Arabic that list already shows the
                     // foreign names.
                     valueBuilder.OpenComponent<SfDropDownList<byte?, ProductTypeDto>>(125);
