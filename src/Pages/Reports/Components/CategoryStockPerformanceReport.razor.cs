@@ -165,11 +165,10 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         {
                             var grossAmount = data.PriceTaxinclusive;
                             var discountAmount = data.DiscountAmount;
-                            // Nullable arithmetic makes the difference null whenever
-                            // DiscountAmount is null, and the fallback then shows 0 rather than
+                            // A null DiscountAmount counts as no discount, so the subtotal is then
                             // the gross amount. For example, gross 100 with a null discount shows
-                            // a subtotal of 0, while gross 100 with a discount of 0 shows 100.
-                            var subtotal = (grossAmount - discountAmount) ?? 0;
+                            // a subtotal of 100, as does gross 100 with a discount of 0.
+                            var subtotal = grossAmount - (discountAmount ?? 0);
                             __builder4.OpenElement(82, "span");
                             __builder4.AddAttribute(83, "b-xch6q1wy3p");
                             __builder4.AddContent(84, subtotal.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
@@ -223,9 +222,8 @@ namespace GaldaTra.Common.Pages.Reports.Components
                                 var grossAmount = data.PriceTaxinclusive;
                                 var discountAmount = data.DiscountAmount;
                                 // This follows the same rule as the Subtotal column. A null
-                                // discount gives a subtotal of 0, so the profit shown becomes the
-                                // negative of the cost.
-                                var subtotal = (grossAmount - discountAmount) ?? 0;
+                                // discount leaves the subtotal at the gross amount.
+                                var subtotal = grossAmount - (discountAmount ?? 0);
                                 var profit = subtotal - costOfGoodsSold;
                                 __builder4.OpenElement(104, "span");
                                 __builder4.AddAttribute(105, "b-xch6q1wy3p");
@@ -247,7 +245,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                                 {
                                     var grossAmount = data.PriceTaxinclusive;
                                     var discountAmount = data.DiscountAmount;
-                                    var subtotal = (grossAmount - discountAmount) ?? 0;
+                                    var subtotal = grossAmount - (discountAmount ?? 0);
                                     // The percentage is taken against cost, not against the
                                     // subtotal. For example, a subtotal of 150 and a cost of 100
                                     // give (150 - 100) / 100 * 100 = 50 %. The guard above keeps
@@ -535,11 +533,10 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         {
                             var grossAmount = v.PriceTaxinclusive;
                             var discountAmount = v.DiscountAmount;
-                            // Enumerable.Sum over double? skips nulls, so a row with a null
-                            // discount adds nothing to this total. This differs from the Subtotal
-                            // column, which shows 0 for such a row. For example, rows (100,
-                            // discount 10) and (50, null) total 90, not 140.
-                            return discountAmount.HasValue ? grossAmount - discountAmount.Value : (double?)null;
+                            // A null discount counts as no discount, so such a row adds its gross
+                            // amount, as in the Subtotal column. For example, rows (100,
+                            // discount 10) and (50, null) total 140.
+                            return (double?)(grossAmount - (discountAmount ?? 0));
                         }));
                         __builder4.AddComponentParameter(265, "Format", decimalPlacesString);
                         __builder4.AddComponentParameter(266, "Decimals", (int?)decimalPlaces);
