@@ -138,15 +138,15 @@ public class PosCategorySalesPerformanceReport : PosCategorySalesPerformanceRepo
                 {
                     var item = context as GaldaTra.Common.ViewModels.Reports.PosCategorySalesPerformanceView;
                     __builder4.OpenElement(71, "span");
-                    // This column reads ActiveCompany.DecimalPlaces directly, unlike the other
-                    // columns, so it depends on ActiveCompany being set when the row renders.
-                    __builder4.AddContent(72, item?.TotalDiscount.ToString($"N{ActiveCompany.DecimalPlaces}"));
+                    // Like the other columns, this falls back to 3 decimal places when no
+                    // company is set.
+                    __builder4.AddContent(72, item?.TotalDiscount.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
                     __builder4.CloseElement();
                 }));
                 __builder3.CloseComponent();
                 // The Subtotal and Tax columns exist only for VAT-registered companies. Without
                 // them, Net Amount still adds TotalTax, which is expected to be zero in that case.
-                if (ActiveCompany.VATApplicable)
+                if (ActiveCompany?.VATApplicable ?? true)
                 {
                     __builder3.OpenComponent<Syncfusion.Blazor.Grids.GridColumn>(74);
                     __builder3.AddComponentParameter(75, "HeaderText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Translate("Subtotal")));
@@ -334,8 +334,7 @@ public class PosCategorySalesPerformanceReport : PosCategorySalesPerformanceRepo
                 }));
                 __builder3.CloseComponent();
                 // When ActiveCompany is null the card still shows Subtotal and Tax, because the
-                // null case defaults to true here. The grid columns instead read VATApplicable
-                // directly.
+                // null case defaults to true here. The grid columns use the same default.
                 if (ActiveCompany?.VATApplicable ?? true)
                 {
                     __builder3.OpenComponent<GaldaTra.Common.UIComponents.GridItem>(162);
