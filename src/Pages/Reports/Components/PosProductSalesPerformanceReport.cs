@@ -176,7 +176,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                             // currency name after the number. If the row is not a
                             // PosSalesPerformanceView, the span is still emitted, with only the
                             // space and currency name.
-                            __builder4.AddContent(84, product?.TotalDiscount.ToString($"N{ActiveCompany.DecimalPlaces}"));
+                            __builder4.AddContent(84, product?.TotalDiscount.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
                             __builder4.AddContent(85, " ");
                             // When there is no active company, the currency name adds nothing
                             // after the space.
@@ -207,7 +207,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         // The Tax column exists only for companies with VATApplicable set. Its
                         // absence shifts later columns left, so the column chooser and widths
                         // should be checked after changing this condition.
-                        if (ActiveCompany.VATApplicable)
+                        if (ActiveCompany?.VATApplicable == true)
                         {
                             __builder3.OpenComponent<Syncfusion.Blazor.Grids.GridColumn>(94);
                             __builder3.AddComponentParameter(95, "HeaderText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Translate("Tax")));
