@@ -65,10 +65,10 @@ namespace GaldaTra.Common.Pages.Reports.Componets
         public bool ShowCategorySummary { get; set; }
         public string SubDomainUrl { get; set; } = string.Empty;
         /// <summary>
-        /// Declared async void, so the caller does not wait for the load below and an exception
-        /// from it is not observed by the component.
+        /// Returns a Task, so the framework awaits the load below and observes an exception
+        /// from it.
         /// </summary>
-        protected override async void OnInitialized()
+        protected override async Task OnInitializedAsync()
         {
             SubDomainUrl = AppSettings.Value.UIFramework == "Client" ? NavigationManager.GetSubdomain() : AppSettings.Value.Subdomain;
             // An empty subdomain yields no query string at all; otherwise it becomes a
@@ -129,10 +129,10 @@ namespace GaldaTra.Common.Pages.Reports.Componets
                     StateHasChanged();
                 });
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // A failed load leaves the previous GridData in place and shows nothing to the
-                // user.
+                // A failed load leaves the previous GridData in place and tells the user it failed.
+                toastService.ShowError(ex.Message);
                 return;
             }
             finally
