@@ -98,9 +98,10 @@ namespace GaldaTra.Common.Pages.Reports.Componets
                     StateHasChanged();
                 });
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-               // Errors are swallowed; the grid keeps its previous rows.
+               // Errors are reported; the grid keeps its previous rows.
+               await InvokeAsync(() => toastService.ShowError(ex.Message));
                return;
             }
             finally
