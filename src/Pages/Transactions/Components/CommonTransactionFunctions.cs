@@ -441,7 +441,17 @@ namespace GaldaTra.Common.Pages.Transactions.Components
         {
             if (RetrievedDocId.HasValue)
             {
-                NavigationManager.NavigateTo($"{DocTypeUrl((DocTypes)documentTypeId)}/{RetrievedDocId}");
+                string docUrl;
+                try
+                {
+                    docUrl = DocTypeUrl((DocTypes)documentTypeId);
+                }
+                catch (Exception)
+                {
+                    _ToastService.ShowError("document url not found");
+                    return;
+                }
+                NavigationManager.NavigateTo($"{docUrl}/{RetrievedDocId}");
             }
             else
             {
