@@ -949,6 +949,7 @@ namespace GaldaTra.Common.Pages.Transactions.Components
                 {
                     // Several matches open the search dialog, filled with the candidates, instead
                     // of guessing one.
+                    PODetailToEdit = PODetail;
                     await SearchModal.ShowModal();
                     SearchModal.ChangeProduct(response);
 
@@ -1468,10 +1469,9 @@ namespace GaldaTra.Common.Pages.Transactions.Components
             {
                 foreach (var detail in Header.StockDetails)
                 {
-                    // The loop stops at the first line without a product. Lines after it are not
-                    // given a tax.
+                    // Lines without a product are skipped and are not given a tax.
                     if (detail.ProductId == 0)
-                        break;
+                        continue;
                     var tax = await GetProductTax(detail.ProductId);
                     if (tax != null)
                     {
