@@ -37,7 +37,7 @@ namespace GaldaTra.Common.Pages.Transactions
         /// <summary>
         /// ChangeDocumentType replaces this with a value that has a leading slash.
         /// </summary>
-        public string BaseRoute { get; set; } = "BO/GoodsReceivedNote";
+        public string BaseRoute { get; set; } = "/BO/GoodsReceivedNote";
         public string Translate(string key) => DictionarySrv.GetDictionaryValue(key, ScreenDictCode);
 
         public InventoryStockHeaders HeadersListComponent { get; set; }
