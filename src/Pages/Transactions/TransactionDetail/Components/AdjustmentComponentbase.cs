@@ -287,6 +287,15 @@ public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, Grn
                 await GrnService.UpdateAdjustments(Header);
                 var gh = await GrnService.getSingleGrnHeader(Header.Id);
                 Header = gh;
+                foreach (var details in Header.StockDetails)
+                {
+                    details.OldStockQuantity = details.StockQuantity - details.Qty;
+
+                    if (details.OldStockQuantity < 0)
+                    {
+                        details.OldStockQuantity = 0.0;
+                    }
+                }
             }
 
             if (DetailsGrid != null)
