@@ -85,8 +85,8 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
 					
                     // New rows (Id 0) are attached to the current header before the data manager
                     // posts them.
-                    if (args.RowData.Id == 0)
-						args.RowData.StockHeaderId = Header.Id;
+                    if (args.Data.Id == 0)
+						args.Data.StockHeaderId = Header.Id;
 
 
 				}
