@@ -178,6 +178,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             }
             catch (Exception e)
             {
+                ShowErrorMsg(e.Message ?? "");
                 return false;
             }
 
@@ -210,7 +211,17 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
         {
             Header.DocumentStatusId = (byte)eDocumentStatus.Posted;
             Header.PostingDate = DateTime.Now;
-            if (await SaveBatchHandler())
+            bool saved;
+            try
+            {
+                saved = await SaveBatchHandler();
+            }
+            catch (Exception e)
+            {
+                ShowErrorMsg(e.Message ?? "");
+                saved = false;
+            }
+            if (saved)
             {
                 IsApproved = true;
                 StateHasChanged();
@@ -283,8 +294,8 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
                 // Withholding tax is charged on top of the net. Example: net 90 with tax 9 gives
                 // 10%, and 10% of 90 gives 9.
                 case (int)eTaxType.WhTax:
-                    // When Amount is not positive, the existing percentage is kept.
-                    detail.TaxPercentage = (detail.Amount > 0) ? detail.TaxAmount / (detail.Amount - (detail.DiscountAmount ?? 0)) * 100 : detail.TaxPercentage;
+                    // When Amount is not positive or the net is zero, the existing percentage is kept.
+                    detail.TaxPercentage = (detail.Amount > 0 && (detail.Amount - (detail.DiscountAmount ?? 0)) != 0) ? detail.TaxAmount / (detail.Amount - (detail.DiscountAmount ?? 0)) * 100 : detail.TaxPercentage;
                     detail.TaxAmount = ((detail.TaxPercentage * (detail.Amount - detail.DiscountAmount)) / 100);
                     break;
             }
