@@ -372,11 +372,11 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
 			var elemntId = GRNDetail.GetElementId(nameof(GRNDetail.DiscountPercentage));
 
 			__builder2.OpenComponent<InvalidDataIndicator>(0);
-			// The discount is invalid when the percentage is negative, or when the net after
-			// discount is within 0.001 of the amount or above it. For example, with an amount of
-			// 100 and a net of 99.9995, the sum 99.9995 + 0.001 = 100.0005 exceeds 100, so the row
+			// The discount is invalid when the percentage is negative, or when the discount
+			// amount is within 0.001 of the amount or above it. For example, with an amount of
+			// 100 and a discount of 99.9995, the sum 99.9995 + 0.001 = 100.0005 exceeds 100, so the row
 			// is flagged. The small margin absorbs floating-point error.
-			__builder2.AddComponentParameter(1, "Invalid", (!GRNDetail.ProductCode?.IsNullOrEmpty() ?? false) && (GRNDetail.DiscountPercentage < 0 || GRNDetail.FxNetAfterDiscount + 0.001 > GRNDetail.Amount));
+			__builder2.AddComponentParameter(1, "Invalid", (!GRNDetail.ProductCode?.IsNullOrEmpty() ?? false) && (GRNDetail.DiscountPercentage < 0 || GRNDetail.DiscountAmount + 0.001 > GRNDetail.Amount));
 			__builder2.AddComponentParameter(2, "ChildContent", (RenderFragment)(__builder3 =>
 			{
 				__builder3.OpenComponent<MdNumericTextBox<double?>>(3);
