@@ -133,7 +133,7 @@ public class InvoiceBitmapHelper
             CustomerName = InvoiceHeader.PosCustomer != null ? InvoiceHeader.PosCustomer.Name : string.Empty,
             PhoneNumber = InvoiceHeader.PosCustomer?.Contact ?? string.Empty,
             Barcode = InvoiceHeader.PosCustomer != null ? InvoiceHeader.PosCustomer.Barcode : string.Empty,
-            PointsReceived = InvoiceHeader.InvoiceDetails != null ? (double)InvoiceHeader.InvoiceDetails.Sum(v => v.RoyaltyPts) : 0
+            PointsReceived = InvoiceHeader.InvoiceDetails != null ? (double)InvoiceHeader.InvoiceDetails.Where(v => !v.IsVoided).Sum(v => v.RoyaltyPts) : 0
         };
 
         // The logo is darkened only when the caller asks for it, the company has a logo and the
@@ -222,7 +222,7 @@ public class InvoiceBitmapHelper
             CustomerName = InvoiceHeader.PosCustomer != null ? InvoiceHeader.PosCustomer.Name : string.Empty,
             PhoneNumber = InvoiceHeader.PosCustomer?.Contact ?? string.Empty,
             Barcode = InvoiceHeader.PosCustomer != null ? InvoiceHeader.PosCustomer.Barcode : string.Empty,
-            PointsReceived = InvoiceHeader.InvoiceDetails != null ? (double)InvoiceHeader.InvoiceDetails.Sum(v => v.RoyaltyPts) : 0
+            PointsReceived = InvoiceHeader.InvoiceDetails != null ? (double)InvoiceHeader.InvoiceDetails.Where(v => !v.IsVoided).Sum(v => v.RoyaltyPts) : 0
         };
 
         // Same data set as the regular receipt except root10; the logo is never darkened on this
@@ -308,8 +308,8 @@ public class InvoiceBitmapHelper
         // Standard numeric format "N" plus the company's decimal places; for example,
         // DecimalPlaces 2 gives "N2", so 1234.5 is written as "1,234.50".
         string Rounding = "N" + data.DecimalPlaces.ToString();
-        // Totals here include voided lines, because the QR code is built from InvoiceInfo before
-        // FilterInvoiceDetails runs.
+        // The QR code is built from InvoiceInfo before FilterInvoiceDetails runs, so its totals
+        // skip voided lines themselves.
         data.InvoiceQRCode = GenerateQrCode(data, InvoiceInfo, Rounding);
         data.UserPrinted = Clerk;
         var InvoiceDetails = FilterInvoiceDetails(InvoiceInfo, profile);
@@ -458,8 +458,8 @@ public class InvoiceBitmapHelper
                                       CompanyInfo.CompanyName,
                                       CompanyInfo.TRN ?? string.Empty,
                                       InvoiceInfo.InvoiceDate,
-                                      InvoiceInfo.InvoiceDetails.Sum(v => v.Tax + v.Amount).ToString(Rounding),
-                                      Math.Round(InvoiceInfo.InvoiceDetails.Sum(v => v.Tax), (int)CompanyInfo.DecimalPlaces).ToString(Rounding));
+                                      InvoiceInfo.InvoiceDetails.Where(v => !v.IsVoided).Sum(v => v.Tax + v.Amount).ToString(Rounding),
+                                      Math.Round(InvoiceInfo.InvoiceDetails.Where(v => !v.IsVoided).Sum(v => v.Tax), (int)CompanyInfo.DecimalPlaces).ToString(Rounding));
     }
     IEnumerable<InvoiceDetailViewModel> FilterInvoiceDetails(InvoiceHeaderViewModel InvoiceInfo, PosProfileView profile)
     {
