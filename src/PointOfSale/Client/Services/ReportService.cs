@@ -39,13 +39,15 @@ namespace PointOfSale.Client.Services
         /// </summary>
         byte[][] PosReportsPdfBytes = [Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>(), Array.Empty<byte>()];
 
+        private readonly Task _populateReportsTask;
+
         public ReportService(HttpClientHelper httpClient, SQlitePopulatorHelper _SQlitePopulatorHelper)
         {
             HttpClient = httpClient;
             this._SQlitePopulatorHelper = _SQlitePopulatorHelper;
-            // Not awaited, so a report can be requested before the fonts and templates have been
-            // stored. The cached arrays stay empty until then.
-            PopulateReports();
+            // Started here and awaited before a preloaded template is read. The cached arrays stay
+            // empty until then.
+            _populateReportsTask = PopulateReports();
         }
         private async Task PopulateReports()
         {
@@ -107,10 +109,11 @@ namespace PointOfSale.Client.Services
         private async Task<StiReport> LoadStiReport(string reportFileName, bool IsLandscape = false)
         {
             var RemovedMrtExt = RemoveMrtExtension(reportFileName);
-            // Templates in the list are read from the preloaded store, which can still be empty if
-            // PopulateReports has not finished.
+            // Templates in the list are read from the preloaded store once PopulateReports has
+            // finished.
             if (PosReports.Contains(RemovedMrtExt))
             {
+                await _populateReportsTask;
                 PdfBytes = PosReportsPdfBytes[PosReports.IndexOf(RemovedMrtExt)];
             }
             else
