@@ -74,8 +74,8 @@ namespace GaldaTra.Common.Services.Administration
             }
         }
         /// <summary>
-        /// Every change method in this class swallows all exceptions, so callers cannot tell if a
-        /// change failed and must reload to check.
+        /// Every change method in this class rethrows exceptions, so callers can tell if a
+        /// change failed.
         /// </summary>
         public async Task AddPermToRole(int RoleId, int ClaimId)
         {
@@ -85,6 +85,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         public async Task RemovePermFromRole(int RoleId, int ClaimId)
@@ -95,6 +96,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -109,6 +111,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -122,6 +125,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         public async Task AddPermToUser(int UserId, int ClaimId)
@@ -132,6 +136,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         public async Task AddAllPermsToUser(int UserId, string ModuleCode = null, byte? ClaimTypeId = null)
@@ -142,6 +147,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         public async Task RemoveAllPermsFromUser(int UserId, string ModuleCode = null, byte? ClaimTypeId = null)
@@ -152,6 +158,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         /// <summary>
@@ -165,6 +172,7 @@ namespace GaldaTra.Common.Services.Administration
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
     }
