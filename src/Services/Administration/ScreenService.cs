@@ -42,10 +42,10 @@ namespace GaldaTra.Common.Services.Administration
         {
             try
             {
-                // This call goes straight through HttpClient, not the helper, so a non-success
-                // status code is not thrown here and the response is discarded; callers learn of a
-                // failure only if the request itself throws.
-                await httpClient.PutAsJsonAsync("api/Screen/REmoveScreenFromRole", updateRoleScreenDto);
+                // This call goes straight through HttpClient, not the helper, so the status code
+                // is checked here and a non-success status throws to the caller; the response body
+                // is discarded.
+                (await httpClient.PutAsJsonAsync("api/Screen/REmoveScreenFromRole", updateRoleScreenDto)).EnsureSuccessStatusCode();
             }
             catch (Exception)
             {
@@ -84,8 +84,8 @@ namespace GaldaTra.Common.Services.Administration
             try
             {
                 // Like the role removal, this uses HttpClient directly, so an error status from
-                // the server passes silently and nothing is returned.
-                await httpClient.PutAsJsonAsync("/api/Screen/RemoveScreenFromUser", updateUserScreenCodeRequestDto);
+                // the server is checked here and thrown; nothing is returned.
+                (await httpClient.PutAsJsonAsync("/api/Screen/RemoveScreenFromUser", updateUserScreenCodeRequestDto)).EnsureSuccessStatusCode();
             }
             catch (Exception)
             {
