@@ -231,9 +231,10 @@ namespace GaldaTra.Common.Services.AuthproviderServices
         {
             try
             {
-                // The HTTP status is never checked; only a thrown exception gives the failure
-                // response.
-                await httpClient.PostAsJsonAsync("api/Auth/ForgotPassword?fullUri="+urifromheader, Email);
+                // A non-success HTTP status or a thrown exception gives the failure response.
+                var response = await httpClient.PostAsJsonAsync("api/Auth/ForgotPassword?fullUri="+urifromheader, Email);
+                if (!response.IsSuccessStatusCode)
+                    return new ResponseDto() { IsSuccessfull = false, Code = "500", Message = "Coudn't Reset The Password! Please Try Again" };
                 return new ResponseDto() { IsSuccessfull = true, Code = "200", Message = "Password Reset Successfull" };
             }
             catch (Exception)
