@@ -146,7 +146,7 @@ public class CountryService
             CountryName = "Morocco",
             CallingCode = "+212",
             CallingCodeWithZeros = "+00212",
-            PhoneNumberLength = 8,
+            PhoneNumberLength = 9,
         },
         ["MY"] = new PhoneNumberInfo
         {
@@ -202,14 +202,14 @@ public class CountryService
             CountryName = "Saudi Arabia",
             CallingCode = "+966",
             CallingCodeWithZeros = "+00966",
-            PhoneNumberLength = 12,
+            PhoneNumberLength = 9,
         },
         ["RU"] = new PhoneNumberInfo
         {
             CountryName = "Russia",
             CallingCode = "+7",
             CallingCodeWithZeros = "+007",
-            PhoneNumberLength = 11,
+            PhoneNumberLength = 10,
         },
         ["PT"] = new PhoneNumberInfo
         {
