@@ -111,11 +111,19 @@ namespace GaldaTra.Common.Services.BillingServices
                         if (remoteProduct != null)
                         {
                             using var dbContext = await _POSDbContext.CreateDbContextAsync();
-                            // Same insert as for the default service: a duplicate key makes
-                            // SaveChangesAsync throw, and the catch returns null even though the
-                            // server answered.
-                            await dbContext.PosProducts.AddAsync(remoteProduct);
-                            await dbContext.SaveChangesAsync();
+                            // Inserts the fetched row; if a row with the same key is already
+                            // stored, that row is updated with the fetched values instead.
+                            try
+                            {
+                                await dbContext.PosProducts.AddAsync(remoteProduct);
+                                await dbContext.SaveChangesAsync();
+                            }
+                            catch (DbUpdateException)
+                            {
+                                dbContext.ChangeTracker.Clear();
+                                dbContext.PosProducts.Update(remoteProduct);
+                                await dbContext.SaveChangesAsync();
+                            }
                         }
                         return remoteProduct;
                     }
@@ -294,12 +302,14 @@ namespace GaldaTra.Common.Services.BillingServices
 
             IQueryable<ProductView>? ProductListQueryable = dbcontext.PosProducts.AsQueryable();
 
-            // Unlike GetProducts, this count matches only the exact category and not its children,
-            // and applies no BarcodeTypeId filter, so it can differ from the number of items
-            // GetProducts pages through.
+            // Like GetProducts with its defaults, this count includes the category and its
+            // children and only BarcodeTypeId 1 products.
+            ProductListQueryable = ProductListQueryable.Where(v => v.BarcodeTypeId == 1);
             if (categoryId != 0)
             {
-                ProductListQueryable = ProductListQueryable.Where(x => x.CategoryId == categoryId);
+                var AllCategories = await GetListOfCategories();
+                var categoryIds = GetCategoryWithChildren(categoryId, AllCategories.ToList()).Select(b => b.Id).ToList();
+                ProductListQueryable = ProductListQueryable.Where(x => categoryIds.Contains(x.CategoryId));
             }
 
 
