@@ -68,7 +68,7 @@ namespace GaldaTra.Common.Services.BillingServices
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
         public async Task EndUserSession()
@@ -103,7 +103,7 @@ namespace GaldaTra.Common.Services.BillingServices
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -137,10 +137,10 @@ namespace GaldaTra.Common.Services.BillingServices
             var entry = await dbContext.ShiftUsers.FirstOrDefaultAsync(v => v.UserId == userId && v.ShiftId == shiftId);
             if (entry != null)
             {
-                // Only the tracked entity's status changes here; nothing in this method calls
-                // SaveChangesAsync and the context is disposed on return, so the new status is not
-                // written to the local database.
+                // The tracked entity's status changes here and is saved before the context is
+                // disposed on return, so the new status is written to the local database.
                 entry.StatusId = (byte)(ReconcilationRequired == true ? PosShiftUserStatusEnum.OfflineReconsilationRequired : PosShiftUserStatusEnum.Offline);
+                await dbContext.SaveChangesAsync();
                 return entry;
             }
             else
