@@ -1100,8 +1100,8 @@ public class DictionaryService
         ClearModuleMenus();
         var newCultureCode = IsEnglish ? "ar" : "en";
         var newCulture = new CultureInfo(newCultureCode);
-        CultureInfo.CurrentCulture = newCulture;
         SetCultureInfo(newCultureCode);
+        CultureInfo.CurrentCulture = _LanguageHelper.Culture;
         // Both the memory cache and the stored per-screen dictionaries are cleared, since they
         // hold texts for the language being left; ChosenDictionary is swapped last, after the
         // stored culture is written.
