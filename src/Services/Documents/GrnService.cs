@@ -1,4 +1,5 @@
 using Microsoft.IdentityModel.Tokens;
+using System.Globalization;
 using System.Net.Http.Json;
 using SoldaRa.Application.Shared;
 using SoldaRa.Application.Shared.Custom_Exceptions;
@@ -105,11 +106,12 @@ public class GrnService
     {
         try
         {
-            // Any failure is swallowed, so callers cannot tell whether the document was deleted.
+            // Any failure is passed on to the caller, so the caller can tell the document was not deleted.
             await httpClientHelper.Delete<object>($"api/Grn/v2/{Id}", true);
         }
         catch (Exception)
         {
+            throw;
         }
     }
 
@@ -147,7 +149,8 @@ public class GrnService
 
     public async Task<GrnHeader> ChangeDocumentHeaderInfo(GrnHeader header, DateTime? NewDate = null, short? LocationId = null)
     {
-        return await httpClientHelper.Update<GrnHeader, GrnHeader>($"api/Grn/V2/ChangeDocumentHeaderInfo?newDate={NewDate}&LocationId={LocationId}", header, true);
+        var newDate = Uri.EscapeDataString(NewDate?.ToString("s", CultureInfo.InvariantCulture) ?? string.Empty);
+        return await httpClientHelper.Update<GrnHeader, GrnHeader>($"api/Grn/V2/ChangeDocumentHeaderInfo?newDate={newDate}&LocationId={LocationId}", header, true);
     }
 
     public async Task<IEnumerable<DocumentTypeViewModel>> getDocumentTypes()
