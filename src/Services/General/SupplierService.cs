@@ -83,9 +83,14 @@ public class SupplierService
 
     public async Task<SupplierDto> UpdateSupplier(SupplierDto Supplier)
     {
-        // The response body is read without checking the status code, so a failed update still
-        // goes to deserialization.
+        // A failed update throws with the status code and message; otherwise the body is
+        // deserialized.
         var response = await _httpClient.PutAsJsonAsync($"/api/Supplier/{Supplier.Id}", Supplier);
+        if (!response.IsSuccessStatusCode)
+        {
+            string message = await response.Content.ReadAsStringAsync();
+            throw new Exception($"Http status code: {response.StatusCode} message: {message}");
+        }
         return await response.Content.ReadFromJsonAsync<SupplierDto>();
     }
 
