@@ -1,3 +1,4 @@
+using System.Globalization;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.Reports;
@@ -17,12 +18,12 @@ public class TaxDeclarationService
         this.httpClientHelper = httpClientHelper;
     }
     /// <summary>
-    /// A null Id renders as an empty Id= parameter. The dates are formatted with the current
-    /// culture, so the server must parse that format.
+    /// A null Id renders as an empty Id= parameter. The dates are formatted with the invariant
+    /// culture in sortable form and escaped.
     /// </summary>
     public async Task<List<TaxDeclarationDetailDto>?> GenerateTaxDeclarationDetails(DateTime From, DateTime To, int? Id = null)
     {
-        return await httpClientHelper.Get<List<TaxDeclarationDetailDto>?>($"api/TaxDeclaration/Generate?From={From}&To={To}&Id={Id}", true);
+        return await httpClientHelper.Get<List<TaxDeclarationDetailDto>?>($"api/TaxDeclaration/Generate?From={Uri.EscapeDataString(From.ToString("s", CultureInfo.InvariantCulture))}&To={Uri.EscapeDataString(To.ToString("s", CultureInfo.InvariantCulture))}&Id={Id}", true);
     }
 
     public async Task<TaxDeclarationHeaderDto?> GetTaxDeclaration(int Id)
