@@ -329,7 +329,7 @@ namespace GaldaTra.Common.Services.POSServices;
         { "SA", new PhoneNumberInfo {
             CountryName = "Saudi Arabia",
             CallingCode = "+966",
-            CallingCodeWithZeros = "0966",
+            CallingCodeWithZeros = "00966",
             PhoneNumberLength = 9
         } },
         { "KR", new PhoneNumberInfo {
@@ -341,7 +341,7 @@ namespace GaldaTra.Common.Services.POSServices;
         { "AE", new PhoneNumberInfo {
             CountryName = "United Arab Emirates",
             CallingCode = "+971",
-            CallingCodeWithZeros = "0971",
+            CallingCodeWithZeros = "00971",
             PhoneNumberLength = 9
         } },
         { "EG", new PhoneNumberInfo {
