@@ -47,7 +47,7 @@ namespace GaldaTra.Common.Services.POSServices
         /// </summary>
         public async Task<ResponseDto> CheckIfCustomerExsists(string ContactInfo,string Email = "",int ?Id = null)
         {
-            return await httpClientHelper.Get<ResponseDto>($"api/PosCustomer/CheckCustomer?ContactInfo={ContactInfo}&Email={Email}&Id={Id}", true);
+            return await httpClientHelper.Get<ResponseDto>($"api/PosCustomer/CheckCustomer?ContactInfo={Uri.EscapeDataString(ContactInfo ?? "")}&Email={Uri.EscapeDataString(Email ?? "")}&Id={Id}", true);
         }
         /// <summary>
         /// CustomerName becomes a path segment, so a name containing a slash changes the route.
