@@ -149,9 +149,9 @@ namespace GaldaTra.Common.Services.POSServices
                 dbContext.Database.EnsureCreated();
                 var (ShiftId, userId) = await _helperMethods.GetShiftIdAndUserIdFromClaimsAsync();
                 if (!string.IsNullOrEmpty(perms))
-                {
                     if (!await _helperMethods.CheckUserPerms(perms, userId))
                         throw new Exception("User Doesn't Have Permission!");
+                {
                     if (await dbContext.Invoices.AnyAsync(i => i.Id == invoiceDetail.InvoiceHeaderId && i.StatusId == (byte)InvoiceStatusesEnum.Paid))
                         throw new Exception("Invoice is Paid Already! Please Double Check the Invoice");
                     var LineEdit = await dbContext.InvoiceDetails.FindAsync(invoiceDetail.Id);
@@ -273,6 +273,11 @@ namespace GaldaTra.Common.Services.POSServices
                     .Include(v => v.InvoicePayments).FirstOrDefaultAsync(v => v.Id == invoiceHeader.Id);
                 if (Invoice == null)
                     throw new Exception("Invoice Coudn't Be Found! Please Try Again");
+                if (!perms.IsNullOrEmpty())
+                    if (!await _helperMethods.CheckUserPerms(perms ?? string.Empty, int.TryParse(userAuth?.Username, out var authorizedBy) ? authorizedBy : null))
+                        throw new Exception("User Doesn't Have Permission!");
+                if (Invoice.StatusId == (byte)InvoiceStatusesEnum.Paid)
+                    throw new Exception("Invoice is Paid Already! Please Double Check the Invoice");
                 if (!Invoice.InvoiceDetails.IsNullOrEmpty())
                     foreach (var DiscountedInvoiceDetail in invoiceHeader.InvoiceDetails)
                     {
@@ -328,6 +333,9 @@ namespace GaldaTra.Common.Services.POSServices
                 dbContext.Database.EnsureCreated();
                 if (!dbContext.PosProfilePolicies.Any(policy => policy.PolicyId == (int)PosProfilePoliciesEnum.VoidInvoice && policy.IsActive == true))
                     throw new Exception("Can't peform Void Action");
+                if (!perms.IsNullOrEmpty())
+                    if (!await _helperMethods.CheckUserPerms(perms ?? string.Empty, int.TryParse(userAuth?.Username, out var authorizedBy) ? authorizedBy : null))
+                        throw new Exception("User Doesn't Have Permission!");
                 var LineEdit = await dbContext.InvoiceDetails.FindAsync(invoiceDetail.Id);
                 if (LineEdit == null)
                     throw new Exception("Invoice Detail Couldn't be Voided Successfully");
@@ -393,7 +401,7 @@ namespace GaldaTra.Common.Services.POSServices
                     InvoiceHeaderId = ReqDetail.Id,
                     ReturnInvoiceBarcode = Invoice.InvoiceGuid,
                     PaymentTypeId = (byte)SoldaRa.Shared.Enums.PaymentTypes.CreditNote,
-                    Amount = Invoice.InvoiceDetails.Sum(x => x.Amount + x.Tax)
+                    Amount = Invoice.InvoiceDetails.Where(x => !x.IsVoided).Sum(x => x.Amount + x.Tax)
                 };
                 if (ReqDetail.Id != 0)
                 {
