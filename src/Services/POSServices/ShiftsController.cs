@@ -25,8 +25,8 @@ namespace GaldaTra.Common.Services.POSServices
                 using var dbContext = await _pOSDbContext.CreateDbContextAsync();
                 (int ShiftId, int userId) = await _helperMethods.GetShiftIdAndUserIdFromClaimsAsync();
                 // Takes the first row for this user whose StatusId is anything but 3; it matches
-                // on user and status only, not on ShiftId.
-                var shiftUser = dbContext.ShiftUsers.FirstOrDefault(v => v.UserId == userId && v.StatusId != 3);
+                // on user, status and the claimed ShiftId.
+                var shiftUser = dbContext.ShiftUsers.FirstOrDefault(v => v.UserId == userId && v.ShiftId == ShiftId && v.StatusId != 3);
                 // Without such a row no session is created and the caller gets the exception.
                 if (shiftUser == null)
                 {
