@@ -161,9 +161,8 @@ public class ProductsService
 
     public async Task CreateNewProductStock(int productId, double stock, double cost)
     {
-        // The doubles are formatted with the current culture. In a culture with a decimal comma,
-        // 1.5 is sent as "1,5".
-        await _httpClientHelper.Post($"api/Product/NewProductStock?productId={productId}&stock={stock}&cost={cost}", true);
+        // The doubles are formatted with the invariant culture, so 1.5 is always sent as "1.5".
+        await _httpClientHelper.Post($"api/Product/NewProductStock?productId={productId}&stock={stock.ToString(System.Globalization.CultureInfo.InvariantCulture)}&cost={cost.ToString(System.Globalization.CultureInfo.InvariantCulture)}", true);
     }
 
     public async Task<ProductDetailDto> UpdateProductDetails(int id, ProductDetailDto productDto)
