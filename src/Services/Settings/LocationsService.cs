@@ -29,9 +29,9 @@ public class LocationsService
     }
     public async Task CreateLocation(LocationViewModel location)
     {
-        // The response status is not checked, so the cache is reloaded even when the server
-        // rejects the new location.
+        // A rejected location throws here, so the cache is only reloaded after a successful create.
         var response = await httpClient.PostAsJsonAsync("api/Location/NewLocation", location);
+        response.EnsureSuccessStatusCode();
         // Refreshes the cache so pages that bind to locations see the new entry without having to
         // fetch it themselves.
         await StoreCompanyLocations();
@@ -301,6 +301,7 @@ public class LocationsService
             // The leading slash makes this path resolve from the host root instead of from any
             // path segment in the client's base address.
             HttpResponseMessage response = await httpClient.PostAsJsonAsync("/api/Locations", locationsView);
+            response.EnsureSuccessStatusCode();
             return await response.Content.ReadFromJsonAsync<LocationsView>();
 
         }
@@ -314,6 +315,7 @@ public class LocationsService
         try
         {
             HttpResponseMessage response = await httpClient.PutAsJsonAsync("api/Locations/" + locationsView.Id.ToString(), locationsView);
+            response.EnsureSuccessStatusCode();
             return await response.Content.ReadFromJsonAsync<LocationsView>();
 
         }
@@ -326,8 +328,11 @@ public class LocationsService
     {
         HttpResponseMessage response = await httpClient.DeleteAsync($"api/Locations/{id}");
 
-        // The body is read as a LocationsView without checking the status, so the returned value
-        // depends entirely on what the server sends back.
+        // A non-success status throws with the status and body; a 204 answer returns null.
+        if (!response.IsSuccessStatusCode)
+            throw new Exception($"Http status code: {response.StatusCode} message: {await response.Content.ReadAsStringAsync()}");
+        if (response.StatusCode == HttpStatusCode.NoContent)
+            return null;
         return await response.Content.ReadFromJsonAsync<LocationsView>();
     }
     public async Task<IEnumerable<DocumentHeaderForReportsViewModel>> getAllReports(short id)
