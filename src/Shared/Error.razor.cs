@@ -73,7 +73,7 @@ namespace GaldaTra.Common.Shared
             LogMessage log = new()
             {
                 LogLevel = LogLevel.Error.ToString(),
-                UserId = int.Parse(User.Claims.FirstOrDefault(C => C.Type == "id").Value),
+                UserId = Convert.ToInt32(User.Claims.FirstOrDefault(C => C.Type == "id")?.Value),
                 ExceptionMessage= innerException,
                 StackTrace = ex?.StackTrace ?? string.Empty,
                 Source="Lite",
