@@ -21,7 +21,7 @@ namespace GaldaTra.Common.Pages.HelpandSupport
         [Parameter] public string TextColor { get; set; } = "white";
         [Parameter] public bool HaveMore { get; set; } = false;
         [Parameter] public string ButtonTitle { get; set; } = string.Empty;
-        [CascadingParameter] public bool IsRTL { get; set; }
+        [CascadingParameter(Name = "IsRTL")] public bool IsRTL { get; set; }
         [Parameter] public string SubTitle { get; set; } = string.Empty;
         [Parameter] public bool FigureIsBold { get; set; } = true;
         [Parameter] public string SubtitleFontSize { get; set; } = "2.3rem";

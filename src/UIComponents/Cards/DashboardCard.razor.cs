@@ -18,7 +18,7 @@ namespace GaldaTra.Common.UIComponents.Cards
         [Parameter] public string TextColor { get; set; } = "white";
         [Parameter] public string ButtonTitle { get; set; } = string.Empty;
         [Parameter] public string SubTitle { get; set; } = string.Empty;
-        [CascadingParameter] public bool IsRTL { get; set; }
+        [CascadingParameter(Name = "IsRTL")] public bool IsRTL { get; set; }
         /// <summary>
         /// Starts false, so the amount shows as asterisks until the eye button is clicked. This
         /// state is local and is not reset by the parent.

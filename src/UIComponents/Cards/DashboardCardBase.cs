@@ -23,8 +23,9 @@ public class DashboardCardBase : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        // Cascades a plain bool, so any descendant with a bool cascading parameter receives it.
+        // Cascades a named bool, so only descendants with a cascading parameter named "IsRTL" receive it.
         builder.OpenComponent<CascadingValue<bool>>(0);
+        builder.AddComponentParameter(1, "Name", "IsRTL");
         builder.AddComponentParameter(1, "Value", IsRTL);
         builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(rowBuilder =>
         {
