@@ -40,10 +40,9 @@ namespace GaldaTra.Common.UIComponents
         [Parameter] public LoadingTypes LoadingType { get; set; } = LoadingTypes.Button;
 
         /// <summary>
-        /// Because it is also a cascading parameter, an ancestor can switch every nested button to
-        /// the reason flow without setting it on each one.
+        /// Switches this button to the reason flow.
         /// </summary>
-        [CascadingParameter] [Parameter] public bool SpecifyReason { get; set; } = false;
+        [Parameter] public bool SpecifyReason { get; set; } = false;
         [Parameter] public EventCallback<string> OnReasonSpecefied { get; set; }
         [Parameter] public int TabIndex { get; set; }
         public bool ShowConfirmationDialog { get; set; } = false;
