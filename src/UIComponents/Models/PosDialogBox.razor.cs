@@ -251,8 +251,8 @@ public class PosDialogBox : ComponentBase
         }));
         builder.CloseComponent();
 
-        // These styles are emitted with every render and apply page-wide. The bare h6 rule
-        // restyles every h6 on the page while this dialog is present.
+        // These styles are emitted with every render and apply page-wide. The h6 rule is
+        // scoped to the dialog so other headings on the page keep their own styling.
         builder.AddMarkupContent(53, """
             <style>
                 div#PosDialogeBox_dialog-header {
@@ -282,7 +282,7 @@ public class PosDialogBox : ComponentBase
                     color: #606060;
                 }
 
-                h6 {
+                div#PosDialogeBox h6 {
                     font-weight: bold !important;
                     font-size: 2rem !important;
                     color: white !important;
