@@ -49,15 +49,15 @@ public class NumPad : ComponentBase
 
             builder.OpenElement(6, "div");
             builder.AddAttribute(7, "class", "Numpadbutton");
-            // The backspace and clear buttons only raise their callbacks and leave Value
-            // unchanged; HandleBackSpaceClicked and HandleClearClicked also edit Value.
-            builder.AddAttribute(8, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => BackSpaceClicked.InvokeAsync()));
+            // The backspace and clear buttons call HandleBackSpaceClicked and HandleClearClicked,
+            // which raise their callbacks and also edit Value.
+            builder.AddAttribute(8, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandleBackSpaceClicked()));
             builder.AddMarkupContent(9, "<i class=\"fa-solid fa-delete-left\"></i>");
             builder.CloseElement();
 
             builder.OpenElement(10, "div");
             builder.AddAttribute(11, "class", "Numpadbutton");
-            builder.AddAttribute(12, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ClearClicked.InvokeAsync()));
+            builder.AddAttribute(12, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => HandleClearClicked()));
             builder.AddMarkupContent(13, "<i class=\"fa-solid fa-broom\"></i>");
             builder.CloseElement();
 
