@@ -130,7 +130,7 @@ namespace GaldaTra.Common.ViewModels.BarcodePrinting
         }
         /// <summary>
         /// Builds one ZPL text field using a scalable font stored on the printer. ^FH turns on hex
-        /// escapes inside the data, so an underscore in the text is read as an escape lead-in. Null
+        /// escapes inside the data, so each underscore in the text is written as its hex escape. Null
         /// margins or font sizes are written as empty parameters.
         /// </summary>
         public string GetTextZpl(ZplTextWrite textWrite, string text)
@@ -139,18 +139,19 @@ namespace GaldaTra.Common.ViewModels.BarcodePrinting
                 $"^A@N,{textWrite.FontHeight},{textWrite.FontWidth},F:TT0003M_.FNT" +
                 $"^PA1,1,1,1" +
                 $"^FH" +
-                $"^FD{text}" +
+                $"^FD{text?.Replace("_", "_5F")}" +
                 $"^FS";
             return zpl;
         }
         /// <summary>
         /// Assembles a full label between ^XA and ^XZ, stacking the fields from top to bottom in
-        /// the order returned by the API. stickerSetting.Id is read for the request before the null
-        /// check. The check therefore only gates output if a null stickerSetting gets past that
+        /// the order returned by the API. A null stickerSetting returns an empty string without a
         /// request.
         /// </summary>
         public async  Task<string> GetFullZpl(BarcodeFields printDetails, BarcodeStickerSettings stickerSetting)
         {
+            if (stickerSetting == null)
+                return string.Empty;
             var fields = await  _httpClientHelper.Get<IEnumerable<BarcodeStickerFieldsOrderView>>($"api/BarcodeSetup/GetStickerFieldsOrder/{stickerSetting.Id}", true);
 
             string zpl = string.Empty;
