@@ -43,8 +43,8 @@ namespace GaldaTra.Common.ViewModels.Documents
             double amountAfterDiscount = lineTotalAmount - DiscountAmount;
             TaxPercentage = taxPercentage;
 
-            // The None check tests the header argument, not the line's resolved type.
-            TaxAmount = TaxType == (byte)ServiceTaxTypes.Type.None ? 0 : GetTaxAmount(amountAfterDiscount, TaxPercentage, headerTaxType);
+            // The None check tests the line's resolved type.
+            TaxAmount = headerTaxType == (byte)ServiceTaxTypes.Type.None ? 0 : GetTaxAmount(amountAfterDiscount, TaxPercentage, headerTaxType);
             // Only exclusive tax is added on top; inclusive tax is already inside the amount.
             TotalAmount = amountAfterDiscount + (headerTaxType == (byte)ServiceTaxTypes.Type.Exclusive ? TaxAmount : 0);
 
