@@ -23,10 +23,10 @@ namespace GaldaTra.Common.ViewModels.Reports
         public double PriceTaxinclusive { get; set; }
 
         /// <summary>
-        /// A null DiscountAmount makes the difference null, and GetValueOrDefault then gives 0, not
-        /// the price. For example 110 - 10 gives 100, but 110 - null gives 0.
+        /// A null DiscountAmount counts as 0, so the subtotal is then
+        /// the price. For example 110 - 10 gives 100, and 110 - null gives 110.
         /// </summary>
-        public double Subtotal { get => (PriceTaxinclusive - DiscountAmount).GetValueOrDefault(); }
+        public double Subtotal { get => PriceTaxinclusive - DiscountAmount.GetValueOrDefault(); }
     }
 
     /// <summary>
