@@ -256,7 +256,7 @@ namespace GaldaTra.Common.Components.BillingComponents
 
             var ProductsResult = await posProductService.GetSimilarProducts(currentPage, SelectedCategoryId, ItemsperPage, SearchString, false);
             products = ProductsResult.Products;
-            TotalPages = Convert.ToInt32(ProductsResult.TotalCount / ItemsperPage);
+            TotalPages = Math.Max(1, Convert.ToInt32((ProductsResult.TotalCount + ItemsperPage - 1) / ItemsperPage));
 
             StateHasChanged();
         }
@@ -272,7 +272,7 @@ namespace GaldaTra.Common.Components.BillingComponents
             {
                 var ProductsResult = await posProductService.GetSimilarProducts(currentPage, SelectedCategoryId, ItemsperPage, SearchString, false);
                 products = ProductsResult.Products;
-                TotalPages = Convert.ToInt32(ProductsResult.TotalCount / ItemsperPage);
+                TotalPages = Math.Max(1, Convert.ToInt32((ProductsResult.TotalCount + ItemsperPage - 1) / ItemsperPage));
             }
             else
             {
