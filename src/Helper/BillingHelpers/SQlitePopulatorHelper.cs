@@ -294,8 +294,8 @@ namespace GaldaTra.Common.Helper.BillingHelpers
 
                     var response = await httpClientHelper.Get<IEnumerable<PaymentType>>("api/PosProfile/PaymentTypes"
                         , isMultiDomainSession: true);
-                    // Unlike most methods here, the table is cleared before checking the response.
-                    // A null or empty download therefore leaves no payment types cached.
+                    // A null download keeps the cached payment types; an empty one clears them.
+                    if (response == null) { return; }
                     await dbContext.Database.ExecuteSqlRawAsync("DELETE FROM PosPaymentTypes");
                     if (!response.IsNullOrEmpty())
                     {
@@ -322,6 +322,7 @@ namespace GaldaTra.Common.Helper.BillingHelpers
                     dbContext.Database.EnsureCreated();
                     var response = await httpClientHelper.Get<IEnumerable<Currency>>("api/PosCurrency"
                         , isMultiDomainSession: true);
+                    if (response == null) { return; }
                     // Denominations are deleted before currencies because they belong to a
                     // currency and are re-inserted with it.
                     await dbContext.Database.ExecuteSqlRawAsync("DELETE FROM PosCurrencyDenominations");
