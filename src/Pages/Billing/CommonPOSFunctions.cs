@@ -1513,14 +1513,20 @@ namespace GaldaTra.Common.Pages.Billing
         /// </summary>
         public async void CheckIdle(object? state)
         {
-            var dateTime = await sessionStorage.GetItemAsync<DateTime>("LastActivity");
-
-            if (dateTime.AddHours(2) < DateTime.Now)
+            try
             {
-                await PosShiftService.EndUserSession();
-                _timer?.Dispose();
-                ProductsGridComponent?.DisposeAsync();
-                NavigationManager.NavigateTo($"/", false, false);
+                var dateTime = await sessionStorage.GetItemAsync<DateTime>("LastActivity");
+
+                if (dateTime.AddHours(2) < DateTime.Now)
+                {
+                    await PosShiftService.EndUserSession();
+                    _timer?.Dispose();
+                    ProductsGridComponent?.DisposeAsync();
+                    NavigationManager.NavigateTo($"/", false, false);
+                }
+            }
+            catch (Exception)
+            {
             }
         }
         public async void RecordActivity()
