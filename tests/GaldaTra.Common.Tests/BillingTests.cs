@@ -308,6 +308,40 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Equal("Invoice Has Already Been Called For Return", replacement.Instance.ErrorMessage), Wait);
     }
 
+    [Fact]
+    public async Task A_line_discounted_by_percent_keeps_its_discount_per_unit_when_its_return_quantity_is_lowered_twice()
+    {
+        var (host, cut, page, _) = await OpenBilling();
+        await using var _ = host;
+        Scan(cut, "3*6281001000028");
+        var modal = cut.WaitForComponent<DiscountModal>(Wait).Instance;
+        await cut.InvokeAsync(() => { modal.ChangeDiscountType(2); modal.HandleNumKeyClicked("1"); modal.HandleNumKeyClicked("0"); modal.DiscountConfirmed(); });
+        // 10% of the line of 3 at 7.50 with 15% tax: 2.25 before tax.
+        cut.WaitForAssertion(() => Assert.Equal(20.25m, page.PosInvoice.InvoiceDetails.Single().Amount), Wait);
+        PayCash(cut, page, "30");
+        var paid = page.PosInvoice.Barcode;
+        await cut.InvokeAsync(() => cut.FindComponent<ReplacementRetrievalModal>().Instance.GoToReplacementPage.InvokeAsync());
+        var replacement = cut.WaitForComponent<ReplacementPage>(Wait).Instance;
+        await cut.InvokeAsync(async () => { (replacement.SelectedInputType, replacement.BillCode) = (2, paid); await replacement.EnterClicked(); });
+        cut.WaitForAssertion(() => Assert.Single(replacement.OriginalBill.InvoiceDetails), Wait);
+        var line = replacement.OriginalBill.InvoiceDetails.Single();
+        await cut.InvokeAsync(() => { replacement.MoveAllRight(); replacement.LineIsSelected(line, 5); replacement.QtyOperationClicked(-1); replacement.QtyOperationClicked(-1); });
+        Assert.Equal(("1", 0.75m, 6.75m), (line.Quantity, line.DiscountAmount, line.Amount));
+    }
+
+    [Fact]
+    public async Task The_keypads_backspace_and_clear_buttons_edit_the_code_typed_on_it()
+    {
+        await using var context = new BunitContext();
+        var code = "";
+        var pad = context.Render<UIComponents.NumPad>(p => p.Add(n => n.ValueChanged, v => code = v));
+        foreach (var key in new[] { "1", "2" }) pad.FindAll(".num").First(k => k.TextContent == key).Click();
+        pad.FindAll(".Numpadbutton")[0].Click();
+        Assert.Equal("1", code);
+        pad.FindAll(".Numpadbutton")[1].Click();
+        Assert.Equal("", code);
+    }
+
     /// <summary>What the stand-in server holds, read as the signed-in user.</summary>
     private static Task<T> Read<T>(TestHost host, string route) => host.Get<HttpClient>().GetFromJsonAsync<T>(route);
 
