@@ -452,24 +452,24 @@ public class ProductsGrid : ComponentBase, IAsyncDisposable
     }
 
     /// <summary>
-    /// Resets to page 1 and recomputes TotalPages for the selected category, ignoring any search
+    /// Resets to page 1 and recomputes TotalPages for the selected category and the current search
     /// text.
     /// </summary>
     private async Task GetCategoryProducts()
     {
         currentPage = 1;
-        int count = await posProductService.GetProductsCount(SelectedCategoryId, "");
+        int count = await posProductService.GetProductsCount(SelectedCategoryId, _SearchString ?? string.Empty);
         TotalPages = Convert.ToInt32(Math.Ceiling((double)count / ItemsperPage));
-        this.products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+        this.products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
         StateHasChanged();
     }
 
     private async Task ResetProducts()
     {
         currentPage = 1;
-        int count = await posProductService.GetProductsCount(SelectedCategoryId, "");
+        int count = await posProductService.GetProductsCount(SelectedCategoryId, _SearchString ?? string.Empty);
         TotalPages = Convert.ToInt32(Math.Ceiling((double)count / ItemsperPage));
-        this.products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, "", false);
+        this.products = await posProductService.GetProducts(currentPage, SelectedCategoryId, ItemsperPage, _SearchString ?? string.Empty, false);
         StateHasChanged();
     }
 
