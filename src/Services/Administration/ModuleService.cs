@@ -69,7 +69,7 @@ namespace GaldaTra.Common.Services.Administration
             {
                 // The search string goes into the query as it is, with no escaping, so a value
                 // holding & or # changes the query.
-                return await httpClientHelper.Get<PagedList<Module>>($"api/Module?SearchString={paginationParams.SearchString}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}",true);
+                return await httpClientHelper.Get<PagedList<Module>>($"api/Module?SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}",true);
             
             }
             catch (Exception ex)

@@ -81,7 +81,7 @@ namespace GaldaTra.Common.Services.Administration
             {
                 // Values go into the query unescaped, so a search string holding & or # breaks the
                 // request.
-                return await httpClientHelper.Get<PagedList<DetailedRoleDto>>($"api/Role/DetailedRoles?SearchString={RoleParams.SearchString}&PageNumber={RoleParams.PageNumber}&PageSize={RoleParams.PageSize}",true);
+                return await httpClientHelper.Get<PagedList<DetailedRoleDto>>($"api/Role/DetailedRoles?SearchString={Uri.EscapeDataString(RoleParams.SearchString ?? string.Empty)}&PageNumber={RoleParams.PageNumber}&PageSize={RoleParams.PageSize}",true);
             }
             catch (Exception ex)
             {
@@ -92,7 +92,7 @@ namespace GaldaTra.Common.Services.Administration
         {
             try
             {
-                return await httpClientHelper.Get<PagedList<RoleDto>>($"api/Role?SearchString={RoleParams.SearchString}&PageNumber={RoleParams.PageNumber}&PageSize={RoleParams.PageSize}",true);
+                return await httpClientHelper.Get<PagedList<RoleDto>>($"api/Role?SearchString={Uri.EscapeDataString(RoleParams.SearchString ?? string.Empty)}&PageNumber={RoleParams.PageNumber}&PageSize={RoleParams.PageSize}",true);
             }
             catch (Exception ex)
             {

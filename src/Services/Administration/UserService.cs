@@ -76,7 +76,7 @@ namespace GaldaTra.Common.Services.Administration
             {
                 // SearchString is placed into the URL without escaping, so spaces or & in a search
                 // term change the query.
-                return await httpClientHelper.Get<PagedList<SoldaRa.PointOfSale.ViewModels.UserDto>>($"api/User?SearchString={userParams.SearchString}&PageNumber={userParams.PageNumber}&PageSize={userParams.PageSize}", true);
+                return await httpClientHelper.Get<PagedList<SoldaRa.PointOfSale.ViewModels.UserDto>>($"api/User?SearchString={Uri.EscapeDataString(userParams.SearchString ?? string.Empty)}&PageNumber={userParams.PageNumber}&PageSize={userParams.PageSize}", true);
             }
             catch (Exception)
             {

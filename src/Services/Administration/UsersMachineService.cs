@@ -18,7 +18,7 @@ namespace GaldaTra.Common.Services.Administration
         public async Task<PagedList<UserMachineView>> GetUsersMachines(PaginationParams paginationParams)
         {
             // Search, page number and page size all go into the query string unescaped.
-            return await httpClientHelper.Get<PagedList<UserMachineView>>($"api/UserMachine?SearchString={paginationParams.SearchString}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
+            return await httpClientHelper.Get<PagedList<UserMachineView>>($"api/UserMachine?SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
         }
 
         public async Task<UserMachineView> AddMachine(UserMachineView userMachineView)

@@ -39,7 +39,7 @@ namespace GaldaTra.Common.Services.POSServices
         {
             // Query values are interpolated raw; a null SearchString yields "SearchString=" and
             // spaces or '&' in it are not escaped.
-            return await httpClientHelper.Get<PagedList<MachineView>>($"api/Machines?SearchString={paginationParams.SearchString}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
+            return await httpClientHelper.Get<PagedList<MachineView>>($"api/Machines?SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
         }
 
         /// <summary>

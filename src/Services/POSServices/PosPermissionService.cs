@@ -36,7 +36,7 @@ namespace GaldaTra.Common.Services.POSServices
         {
             return await httpClientHelper.Get<PagedList<PosPermissionView>>(
                                         $"api/PosPermission?SearchString=" +
-                                        $"{paginationParams.SearchString}&" +
+                                        $"{Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&" +
                                         $"PageNumber={paginationParams.PageNumber}&" +
                                         $"PagSize={paginationParams.PageSize}", true);
         }

@@ -21,7 +21,7 @@ namespace GaldaTra.Common.Services.POSServices
         {
             return await httpClientHelper.Get<PagedList<PosRoleView>>(
                 $"api/PosRole?SearchString="+
-                $"{paginationParams.SearchString}&"+
+                $"{Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&"+
                 $"PageNumber={paginationParams.PageNumber}&"+
                 $"PagSize={paginationParams.PageSize}", true);
         }

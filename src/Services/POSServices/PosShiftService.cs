@@ -56,7 +56,7 @@ namespace GaldaTra.Common.Services.POSServices
         {
             // Query values are inserted without URL encoding, so a search string holding '&', '#'
             // or spaces changes the query the server receives.
-            return await httpClientHelper.Get<PagedList<DetailedUserShiftView>>($"api/Shifts/AllShifts?SearchString={paginationParams.SearchString}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
+            return await httpClientHelper.Get<PagedList<DetailedUserShiftView>>($"api/Shifts/AllShifts?SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
         }
 
         public async Task<ShiftView> GetShift(int Id)

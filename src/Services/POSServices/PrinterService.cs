@@ -34,7 +34,7 @@ namespace GaldaTra.Common.Services.POSServices
         {
             // Search and paging values go into the query string without encoding, as in the shift
             // listing.
-            return await httpClientHelper.Get<PagedList<PrinterView>>($"api/Printers?SearchString={paginationParams.SearchString}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
+            return await httpClientHelper.Get<PagedList<PrinterView>>($"api/Printers?SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
         }
 
         public async Task<PrinterView> AddPrinter(PrinterView printer)

@@ -161,7 +161,7 @@ namespace GaldaTra.Common.UIComponents.Tables
 
             // Url must already hold a query string, because the paging parameters are appended
             // with "&".
-            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={paginationParams.SearchString}");
+            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}");
 
 
             if (this.Items == null)

@@ -98,7 +98,7 @@ namespace GaldaTra.Common.UIComponents.Tables
             if (metaData != null && !metaData.HasNext)
                 return;
 
-            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={paginationParams.SearchString}");
+            var result = await this.httpClientHelper.Get<PagedList<TItem>?>($"{Url}&PageNumber={paginationParams.PageNumber}&PageSize={PageSize}&SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}");
 
 
             if (this.Items == null)
