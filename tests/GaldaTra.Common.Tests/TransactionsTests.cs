@@ -470,9 +470,11 @@ public class TransactionsTests
         var sheet = book.CreateSheet("Lines");
         for (var r = 0; r < rows.Length; r++)
         {
+            // A null row or cell is left blank, as Excel leaves an empty one out of the file.
+            if (rows[r] == null) continue;
             var row = sheet.CreateRow(r);
             for (var c = 0; c < rows[r].Length; c++)
-                row.CreateCell(c).SetCellValue(rows[r][c].ToString());
+                if (rows[r][c] != null) row.CreateCell(c).SetCellValue(rows[r][c].ToString());
         }
         using var stream = new MemoryStream();
         book.Write(stream, true);
@@ -508,6 +510,20 @@ public class TransactionsTests
         // A carton holds 24 pieces: the Main Store's 192 pieces are 8 cartons, and the 2 cartons count 48 pieces.
         Assert.Equal((24m, 2d, 30d, 8d, 48d), (carton.PackageUnitRatio, carton.Qty, carton.UnitCost, carton.StockQuantityConverted.Value, header.GetProductQty(1).Value));
         Assert.Equal((4d, 40d, 160d), (header.StockDetails[1].Qty, header.StockDetails[1].UnitCost, header.StockDetails[1].Amount.Value));
+    }
+
+    [Fact]
+    public async Task Excel_import_passes_over_a_blank_row_and_reads_each_row_from_column_A()
+    {
+        await using var host = await SignedIn();
+        var page = host.Context.Render<GoodsRecievedNote>();
+        var import = ImportOn(host, page);
+
+        // The second row is blank, and the third has nothing in column A.
+        import.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(Sheet(["P-1001", "Carton", "30", "2"], null, [null, "PCS", "40", "4"]), "lines.xlsx"));
+        import.WaitForAssertion(() => Assert.Equal(2, import.Instance.ProductsList.Count), Wait);
+        var row = import.Instance.ProductsList[1];
+        Assert.Equal(("", "PCS", "40", "4"), (row.ProductCode, row.Packing, row.Price, row.RecievedQty));
     }
 
     [Fact]
