@@ -150,10 +150,8 @@ public class UserPerms : UserPermsBase
                         // captures its own claim, not the last one in the loop.
                         __builder4.AddComponentParameter(70, "CheckedChanged", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<bool>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>((object)this, new System.Func<bool, System.Threading.Tasks.Task>((bool e) => ClaimTypePermChanged(e, claim)))));
                         // Turning a type off needs claim.HasPerm, DELETE and a user id other than
-                        // 1. Turning on depends on the summary, not the single type: it needs ADD
-                        // and ClaimsSummary.HasAllPerms to be false. So once everything is
-                        // granted, an unchecked type cannot be enabled from here.
-                        __builder4.AddComponentParameter(71, "Disabled", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>((!claim.HasPerm || !Perms.ContainsKey("DELETE") || userId == 1) && (ClaimsSummary.HasAllPerms || !Perms.ContainsKey("ADD"))));
+                        // 1. Turning it on needs ADD and the type not yet granted.
+                        __builder4.AddComponentParameter(71, "Disabled", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>((!claim.HasPerm || !Perms.ContainsKey("DELETE") || userId == 1) && (claim.HasPerm || !Perms.ContainsKey("ADD"))));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(72, "\n                            ");
                         __builder4.OpenComponent<GaldaTra.Common.Components.Utilities.Tooltip>(73);
