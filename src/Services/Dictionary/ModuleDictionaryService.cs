@@ -118,21 +118,21 @@ namespace GaldaTra.Common.Services.Dictionary
             return await httpClientHelper.Update<ScreenViewModel, ScreenViewModel>($"api/Dictionaries/updateScreen/{UpdateScreen.Id}", UpdateScreen, true);
         }
         /// <summary>
-        /// DeleteAsync does not throw on an error status and the response is dropped, so a failed
-        /// delete looks the same to callers as a successful one.
+        /// DeleteAsync does not throw on an error status, so the status is checked here and a
+        /// failed delete throws to the caller.
         /// </summary>
         public async Task DeleteScreenDictionary(int Id)
         {
-            await httpClient.DeleteAsync($"api/Dictionaries/DeleteScreenDictionary/{Id}");
+            (await httpClient.DeleteAsync($"api/Dictionaries/DeleteScreenDictionary/{Id}")).EnsureSuccessStatusCode();
         }
         public async Task DeleteScreenClaim(int Id)
         {
-            await httpClient.DeleteAsync($"api/Dictionaries/DeleteScreenClaim/{Id}");
+            (await httpClient.DeleteAsync($"api/Dictionaries/DeleteScreenClaim/{Id}")).EnsureSuccessStatusCode();
 
         }
         public async Task DeleteModuleMenuDictionary(int Id)
         {
-            await httpClient.DeleteAsync($"api/Dictionaries/DeleteModuleMenuDictionary/{Id}");
+            (await httpClient.DeleteAsync($"api/Dictionaries/DeleteModuleMenuDictionary/{Id}")).EnsureSuccessStatusCode();
         }
     }
 }
