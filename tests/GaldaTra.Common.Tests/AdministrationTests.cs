@@ -235,6 +235,18 @@ public class AdministrationTests
     }
 
     [Fact]
+    public async Task Policies_hidden_by_a_search_are_listed_again_once_it_is_cleared()
+    {
+        var (host, app) = await Open("/BO/Policies");
+        await using var _ = host;
+        void Search(string text) { var search = app.Find("input[placeholder='Search Policies']"); search.Input(text); search.Change(text); }
+        app.WaitForAssertion(() => Search("batches"), Wait);
+        app.WaitForAssertion(() => Assert.DoesNotContain("Retail price includes tax", Body(app)), Wait);
+        Search("");
+        app.WaitForAssertion(() => Assert.Contains("Retail price includes tax", Body(app)), Wait);
+    }
+
+    [Fact]
     public async Task A_payment_type_is_added_and_one_without_a_name_is_refused()
     {
         var (host, app) = await Open("/BO/PaymentTypeManagement");

@@ -1,4 +1,5 @@
 using GaldaTra.Common;
+using GaldaTra.Common.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using SoldaRa.PointOfSale.Data;
 using SoldaRa.Shared.ViewModels;
@@ -19,5 +20,12 @@ public class ServicesTests
                 : type;
             Assert.NotNull(host.Context.Services.GetRequiredService(service));
         }
+    }
+
+    [Fact]
+    public void A_translation_puts_each_value_in_its_own_numbered_slot()
+    {
+        var arabic = new Dictionary<string, string> { ["Please check ([s1]) at row: [s2]"] = "السطر [s2]: تحقق من ([s1])" };
+        Assert.Equal("السطر 3: تحقق من (Cost)", arabic.ReplaceAndTranslateTxt2("Please check ([Cost]) at row: [3]"));
     }
 }

@@ -196,6 +196,10 @@ public class SupportTests
     }
 
     [Fact]
+    public void An_assigned_ticket_without_timeline_entries_is_in_process() =>
+        Assert.Equal("IN PROCESS", new SupportTicketService(null).CheckTicketStatus(new SupportTicketView { AgentId = 3, TimeLine = [] }).Status);
+
+    [Fact]
     public async Task Closing_a_ticket_ends_replies_and_locks_its_priority()
     {
         await using var host = await SignedIn();
