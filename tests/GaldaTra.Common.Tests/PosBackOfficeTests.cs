@@ -209,6 +209,11 @@ public class PosBackOfficeTests
     {
         var (host, page) = await Shows<Shift>(p => p.Add(c => c.Id, 1), "Funds Reconciliation Pending");
         await using var _ = host;
+        await OpenAddUserDialog(host, page);
+    }
+
+    private static async Task OpenAddUserDialog(TestHost host, IRenderedComponent<Shift> page)
+    {
         // The page's connection check reads the logins once on its timer and refreshes the grid,
         // which closes an edit dialog opened before it.
         page.WaitForAssertion(() => Assert.True(host.Sent.Count(r => r.RequestUri!.AbsolutePath == "/api/Shifts/PosLogins") >= 2), Wait);
@@ -218,6 +223,28 @@ public class PosBackOfficeTests
             try { page.WaitForAssertion(() => Assert.Contains("Only employees with POS-related roles can be added here.", page.Markup), TimeSpan.FromSeconds(3)); }
             catch (Bunit.Extensions.WaitForHelpers.WaitForFailedException) when (tries < 10) { }
         }
+    }
+
+    [Fact]
+    public async Task A_session_opened_with_counted_notes_keeps_its_balance_and_the_next_starts_from_the_default_counts()
+    {
+        var (host, page) = await Shows<Shift>(p => p.Add(c => c.Id, 1), "Funds Reconciliation Pending");
+        await using var _ = host;
+        page.WaitForState(() => page.Instance.DenominationCount.Count > 0, Wait);
+        await OpenAddUserDialog(host, page);
+        var users = page.FindComponent<SearchPosUsers>().Instance;
+        await page.InvokeAsync(() => users.EmployeeIdValueChanged.InvokeAsync(2));
+        await page.InvokeAsync(() => users.EmployeeChosen.InvokeAsync(new UserDto { Id = 2, UserName = "cashier", MachineId = 1, MachineName = "GalneZa POS" }));
+        await page.InvokeAsync(() => page.Instance.MinusorPlusCurrencyCount(page.Instance.DenominationCount.Single(d => d.DenominationValue == 100), 3));
+        page.FindAll("button").Last(b => b.TextContent.Trim() == "Save").Click();
+        page.WaitForAssertion(() => Assert.DoesNotContain("Only employees with POS-related roles", page.Markup), Wait);
+
+        // The session saved is the one the dialog edited, as the grid now holds it.
+        var sent = host.Sent.Single(r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/Shifts");
+        var session = Assert.IsType<ShiftUserView>(((JsonContent)sent.Content!).Value);
+        Assert.Equal(300, session.OpeningBalance);
+        Assert.Single(session.OpeningBalaceByDenomination, d => d.Count == 3);
+        page.WaitForAssertion(() => Assert.Equal(0, page.Instance.TotalOpeningBalance), Wait);
     }
 
     [Fact]
