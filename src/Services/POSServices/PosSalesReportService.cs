@@ -28,11 +28,11 @@ namespace GaldaTra.Common.Services.POSServices
                                         $"ShiftIdValue=" +
                                         $"{ReportParameters.ShiftIdValue}&" +
                                         $"DateFrom=" +
-                                        $"{ReportParameters.DateFrom.ToString("yyyyMMdd")}&" +
+                                        $"{ReportParameters.DateFrom.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture)}&" +
                                         $"DateTo=" +
-                                        $"{ReportParameters.DateTo.ToString("yyyyMMdd")}&" +
+                                        $"{ReportParameters.DateTo.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture)}&" +
                                         $"Date=" +
-                                        $"{ReportParameters.Date.ToString("yyyyMMdd")}", true);
+                                        $"{ReportParameters.Date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture)}", true);
         }
     }
 }

@@ -253,7 +253,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             string ShiftCode = string.IsNullOrEmpty(TextboxValue) ? "SH" : TextboxValue;
             // The date travels as a compact yyyyMMdd path segment, for example 2024-03-05 becomes
             // 20240305, so culture settings never change the route.
-            string encodedDate = Uri.EscapeDataString(DateSelectionValue.ToString("yyyyMMdd"));
+            string encodedDate = Uri.EscapeDataString(DateSelectionValue.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
             // Shift codes are typed freely, so they are escaped before going into the path; a
             // slash or space would otherwise split or break the route.
             string encodedValue = Uri.EscapeDataString(ShiftCode);

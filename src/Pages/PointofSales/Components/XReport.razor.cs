@@ -306,7 +306,7 @@ public class XReports : ComponentBase
         var textboxEncoded = Uri.EscapeDataString(string.IsNullOrWhiteSpace(data.TextboxValue) ? "SH" : data.TextboxValue);
         // The date travels as a compact yyyyMMdd path segment, so the route never carries slashes
         // from a culture-specific date format.
-        var dateEncoded = Uri.EscapeDataString(data.DateSelectionValue.ToString("yyyyMMdd"));
+        var dateEncoded = Uri.EscapeDataString(data.DateSelectionValue.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
 
         return $"api/Shifts/AllShiftRecords/{data.SelectReportFilterValue}/{textboxEncoded}/{dateEncoded}";
     }

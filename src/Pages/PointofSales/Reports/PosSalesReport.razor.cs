@@ -407,8 +407,8 @@ public class PosSalesReport : ComponentBase {
             SelectedFilterValue = ReportParameters.SelectedFilterValue,
             SelectedSubFilterValue = subFilterValue,
             InvoiceDetailsReportType = ReportParameters.InvoiceDetailsReportType,
-            DateFrom = ReportParameters.DateFrom.ToString("yyyyMMdd"),
-            DateTo = ReportParameters.DateTo.ToString("yyyyMMdd"),
+            DateFrom = ReportParameters.DateFrom.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
+            DateTo = ReportParameters.DateTo.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture),
             UserId = userId,
             ShiftId = ReportParameters.ShiftIdValue
         };
