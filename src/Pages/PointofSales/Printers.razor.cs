@@ -64,14 +64,26 @@ public partial class Printers
                 // first page.
                 if (value == false && IsRendered == true)
                 {
-                    // Closing the dialog steps back one page so the refresh below re-fetches the
-                    // last page already shown instead of skipping ahead. RefreshGrid is not
-                    // awaited from this setter, so the reload runs after the setter returns.
-                    pagination.PageNumber = pagination.PageNumber > 1 ? pagination.PageNumber - 1 : pagination.PageNumber;
-                    RefreshGrid(true);
+                    // Closing the dialog reloads every page shown so far into a cleared list, so
+                    // edits show and no row is dropped or repeated. The reload is not awaited
+                    // from this setter, so it runs after the setter returns.
+                    _ = ReloadLoadedPages();
                 }
             }
         }
+    }
+
+    private async Task ReloadLoadedPages()
+    {
+        var lastPage = pagination.PageNumber;
+        pagination.PageNumber = 1;
+        await GetPrinters(true);
+        while (pagination.PageNumber < lastPage && metaData.HasNext)
+        {
+            pagination.PageNumber += 1;
+            await GetPrinters();
+        }
+        StateHasChanged();
     }
     public byte TempId { get; set; } = 0;
     public int SelectedPrinter { get; set; }
