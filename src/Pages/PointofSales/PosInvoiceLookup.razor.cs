@@ -106,9 +106,9 @@ namespace GaldaTra.Common.Pages.PointofSales
 
                 // The service check comes before the fetch. A barcode with a valid format that the
                 // service rejects gets the same message as a malformed one.
-                if (await posInvoiceLookupService.CheckBarcode(Barcode).ConfigureAwait(false))
+                if (await posInvoiceLookupService.CheckBarcode(Barcode).ConfigureAwait(true))
                 {
-                    string invoice = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(false);
+                    string invoice = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(true);
                     InvoiceBase64 = invoice;
                     await Dialog.ShowAsync();
 

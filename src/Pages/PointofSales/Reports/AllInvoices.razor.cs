@@ -95,7 +95,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Reports
                 // throws skips the fetch.
                 await posInvoiceLookupService.CheckBarcode(Barcode).ConfigureAwait(true);
                 DialogContent = dictionaryService.GetDictionaryValue("Loading Invoice.. Please wait!");
-               string? result = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(false);
+               string? result = await posInvoiceLookupService.GetInvoice(Barcode).ConfigureAwait(true);
                 InvoiceBase64 = result;
                 // Hide the spinner before opening the dialog so the two do not overlap.
                 ShowProgressBox = false;
