@@ -180,12 +180,12 @@ namespace GaldaTra.Common.Components.Utilities
             foreach (var item in Propertes)
             {
                 // The first property gets '?' and each later one gets '&'. Values are inserted
-                // with ToString and are not URL-encoded.
+                // in the invariant culture's form and are not URL-encoded.
                 if (Parameter == string.Empty)
                     Parameter += "?";
                 else
                     Parameter += "&";
-                Parameter += $"{item.Name}={item.GetValue(ObjectPatameter, null)}";
+                Parameter += $"{item.Name}={Convert.ToString(item.GetValue(ObjectPatameter, null), System.Globalization.CultureInfo.InvariantCulture)}";
             }
             // With no properties, '?' starts the query. Otherwise '&' joins the grid filter onto
             // it.

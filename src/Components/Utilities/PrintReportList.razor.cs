@@ -144,9 +144,9 @@ namespace GaldaTra.Common.Components.Utilities
                 {
                     Parameter += "&";
                 }
-                // Values are inserted as their ToString output without URL encoding; a null value
+                // Values are inserted in the invariant culture's form without URL encoding; a null value
                 // yields an empty value.
-                Parameter += $"{p.Name}={p.GetValue(ObjectPatameter, null)}";
+                Parameter += $"{p.Name}={Convert.ToString(p.GetValue(ObjectPatameter, null), System.Globalization.CultureInfo.InvariantCulture)}";
 
             }
             // After the loop Parameter holds "?" plus pairs, so a trailing "&" separates the

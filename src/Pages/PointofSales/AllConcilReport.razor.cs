@@ -113,8 +113,8 @@ namespace GaldaTra.Common.Pages.PointofSales
         /// Builds a query string from every public property of the object, in reflection order: "?"
         /// before the first pair and "&amp;" before each later one. With FilterBy = 1 and Shift =
         /// "S12" it yields something like
-        /// "?DateFrom=...&amp;DateTo=...&amp;FilterBy=1&amp;Shift=S12". Values are written in their
-        /// default ToString form and are not escaped, and a null property gives an empty value such
+        /// "?DateFrom=...&amp;DateTo=...&amp;FilterBy=1&amp;Shift=S12". Values are written in the
+        /// invariant culture's form and are not escaped, and a null property gives an empty value such
         /// as "Shift=". An object with no public properties yields an empty string, so the bare URL
         /// is used.
         /// </summary>
@@ -134,7 +134,7 @@ namespace GaldaTra.Common.Pages.PointofSales
                 }
                 // The property name is the query key, so renaming a property on
                 // PosReportParametersView changes what the history endpoint receives.
-                Output+= $"{prop.Name}={prop.GetValue(ObjectParameter)}";
+                Output+= $"{prop.Name}={Convert.ToString(prop.GetValue(ObjectParameter), System.Globalization.CultureInfo.InvariantCulture)}";
             }
 
             return Output;
