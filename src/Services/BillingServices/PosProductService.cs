@@ -43,11 +43,19 @@ namespace GaldaTra.Common.Services.BillingServices
                         if (remoteService != null)
                         {
                             using var dbContext = await _POSDbContext.CreateDbContextAsync();
-                            // AddAsync inserts the fetched row; if a row with the same key is
-                            // already stored, SaveChangesAsync throws and the catch below returns
-                            // null instead of the fetched item.
-                            await dbContext.PosProducts.AddAsync(remoteService);
-                            await dbContext.SaveChangesAsync();
+                            // Inserts the fetched row; if a row with the same key is already
+                            // stored, that row is updated with the fetched values instead.
+                            try
+                            {
+                                await dbContext.PosProducts.AddAsync(remoteService);
+                                await dbContext.SaveChangesAsync();
+                            }
+                            catch (DbUpdateException)
+                            {
+                                dbContext.ChangeTracker.Clear();
+                                dbContext.PosProducts.Update(remoteService);
+                                await dbContext.SaveChangesAsync();
+                            }
                         }
                         return remoteService;
                     }
