@@ -703,6 +703,7 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
             }
             catch (Exception ex)
             {
+                ShowSpinnerDialogBox = false;
                 toastService.ShowWarning(ex.Message);
             }
         }
