@@ -96,6 +96,16 @@ public class BillingTests
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
     [Fact]
+    public void The_customer_dialog_takes_Saudi_Moroccan_and_Russian_numbers_of_their_national_length()
+    {
+        var countries = new CountryService();
+        Assert.True(countries.IsValidPhoneNumber("+966 55 111 2233", "SA"));
+        Assert.True(countries.IsValidPhoneNumber("612345678", "MA"));
+        Assert.True(countries.IsValidPhoneNumber("+7 912 345 6789", "RU"));
+        Assert.Equal("+966551112233", countries.FormatPhoneNumber("551112233", "SA"));
+    }
+
+    [Fact]
     public async Task Two_items_scanned_and_paid_by_card_and_cash_make_a_paid_invoice_its_change_and_its_receipt()
     {
         var (host, cut, page, js) = await OpenBilling();

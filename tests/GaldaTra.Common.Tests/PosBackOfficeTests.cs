@@ -189,6 +189,20 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task The_shift_history_follows_its_filter_once_applied_and_once_cleared()
+    {
+        var (host, page) = await Shows<AllConcilReport>("SH-2/2025");
+        await using var _ = host;
+        page.Instance.ReportParameters.FilterBy = 2;
+        page.Instance.ReportParameters.Shift = "SH-9";
+        await page.InvokeAsync(page.Instance.Filter);
+        page.WaitForAssertion(() => Assert.DoesNotContain("SH-2/2025", page.Markup), Wait);
+
+        await page.InvokeAsync(page.Instance.ClearFilter);
+        page.WaitForAssertion(() => Assert.Contains("SH-2/2025", page.Markup), Wait);
+    }
+
+    [Fact]
     public async Task Sales_report_finds_the_shift_of_the_number_typed()
     {
         var (host, page) = await Shows<InvoiceReportsPage>("Voided Items Report");
