@@ -20,8 +20,9 @@ namespace PointOfSale.Client.Helpers
 
         private static byte[] ParseBase64WithoutPadding(string base64)
         {
-            // Restores the padding the token format strips; a length of 1 mod 4 is left as is, and
-            // decoding then throws.
+            // Restores the padding the token format strips and maps '-' and '_' to '+' and '/'; a
+            // length of 1 mod 4 is left as is, and decoding then throws.
+            base64 = base64.Replace('-', '+').Replace('_', '/');
             switch (base64.Length % 4)
             {
                 case 2: base64 += "=="; break;
