@@ -31,7 +31,7 @@ namespace GaldaTra.Common.Extensions
                 if (column.Value is DateTime)
                 {
                     var date = (DateTime)column.Value;
-                    var dateInUTC = date.AddDays(-1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+                    var dateInUTC = date.AddDays(-1).ToString("yyyy-MM-ddTHH:mm:ss.fffZ", System.Globalization.CultureInfo.InvariantCulture);
                     column.Value = $"datetime\\ {dateInUTC} \\";
                 }
 

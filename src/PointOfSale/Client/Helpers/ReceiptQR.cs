@@ -18,7 +18,7 @@ namespace PointOfSale.Client.Helpers
         {
             // The "Z" is appended as text, so the time is not converted; a local time goes out
             // labelled as UTC.
-            string str_time_stamp = time_stamp.ToString("yyyy-MM-ddTHH:mm:ss") + "Z";
+            string str_time_stamp = time_stamp.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "Z";
 
             Tuple<string, int> hex_seller_name = ToHexString(seller_name);
             Tuple<string, int> hex_vat_registration_no = ToHexString2(vat_registration_no);
