@@ -93,12 +93,12 @@ namespace EldeLin.Blazor.Shared.Services
         }
 
         /// <summary>
-        /// The status code is not checked. An error response whose body is not a DepartmentView
-        /// fails in ReadFromJsonAsync instead.
+        /// A non-success status throws before the body is read as a DepartmentView.
         /// </summary>
         public async Task<DepartmentView> AddDepartment(DepartmentView departments)
         {
             var result = await httpClient.PostAsJsonAsync("/api/Department", departments);
+            result.EnsureSuccessStatusCode();
             return await result.Content.ReadFromJsonAsync<DepartmentView>();
         }
 
@@ -109,6 +109,7 @@ namespace EldeLin.Blazor.Shared.Services
         public async Task<DepartmentView> UpdateDepartment(DepartmentView departments)
         {
             var result = await httpClient.PutAsJsonAsync("/api/Department/" + departments.Id.ToString(), departments);
+            result.EnsureSuccessStatusCode();
             return await result.Content.ReadFromJsonAsync<DepartmentView>();
         }
 
