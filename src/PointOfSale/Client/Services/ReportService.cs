@@ -184,9 +184,7 @@ namespace PointOfSale.Client.Services
             if (dataSources != null)
                 foreach (var keyValue in dataSources)
                 {
-                    // The dictionary is cleared on every pass, so only the last data source stays
-                    // registered when there are several.
-                    report.Dictionary.Clear();
+                    // Each source is registered alongside the template's own dictionary items.
                     report.RegData(keyValue.Key, keyValue.Value);
                     report.Dictionary.Synchronize();
                 }

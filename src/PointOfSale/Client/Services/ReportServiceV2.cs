@@ -92,8 +92,7 @@ namespace PointOfSale.Client.Services
         }
 
         /// <summary>
-        /// Each data source clears the dictionary before it registers, so only the last one stays
-        /// bound.
+        /// Each data source is registered alongside the template's own dictionary items.
         /// </summary>
         private async Task<StiReport> GetStiReportFromJson(string reportFileName, Dictionary<string, object>? dataSources = null, Dictionary<string, object>? variables = null, bool isDraft = false, bool isLandscape = false)
         {
@@ -104,7 +103,6 @@ namespace PointOfSale.Client.Services
             {
                 foreach (KeyValuePair<string, object> keyValue in dataSources)
                 {
-                    report.Dictionary.Clear();
                     report.RegData(keyValue.Key, keyValue.Value);
                     report.Dictionary.Synchronize();
                 }
