@@ -29,6 +29,34 @@ public class HttpClientHelperTests
         Assert.Equal("ar", Header(sent, "langcode"));
     }
 
+    [Fact]
+    public async Task A_company_switched_in_storage_goes_out_with_the_next_request()
+    {
+        await using var host = new TestHost();
+        await host.SignIn();
+        var helper = host.Get<HttpClientHelper>();
+        host.Store("CompanyId", "1");
+        await helper.Get<UserDto>("api/User/UserDetails");
+
+        host.Store("CompanyId", "2");
+        await helper.Get<UserDto>("api/User/UserDetails");
+
+        Assert.Equal("2", Header(host.Sent.Last(), "CompanyId"));
+    }
+
+    [Fact]
+    public async Task A_token_whose_payload_has_base64url_characters_is_read()
+    {
+        await using var host = new TestHost();
+        // "~~~" encodes to base64's '+', which base64url writes as '-'.
+        var json = $"{{\"note\":\"~~~\",\"id\":\"1\",\"exp\":{DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeSeconds()}}}";
+        host.Store("token", $"e30.{Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_')}.");
+
+        var user = await host.Get<HttpClientHelper>().Get<UserDto>("api/User/UserDetails");
+
+        Assert.Equal(1, user.Id);
+    }
+
     [Theory]
     [InlineData(1, true)]
     [InlineData(30, false)]
