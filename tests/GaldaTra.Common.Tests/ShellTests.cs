@@ -220,6 +220,19 @@ public class ShellTests
     }
 
     [Fact]
+    public async Task The_pages_buttons_still_act_with_the_sidebar_collapsed()
+    {
+        await using var host = await TestHost.SignedIn();
+        var app = host.Open("/BO/TaxDeclarationReport");
+        app.WaitForAssertion(() => Assert.Contains("TXD-2", app.Markup), Wait);
+        await app.InvokeAsync(() => host.Get<Services.BillingServices.SidebarService>().ChangeSidebarCollapse(true));
+
+        app.FindAll("button").Single(b => b.TextContent.Contains("Add New")).Click();
+
+        app.WaitForAssertion(() => Assert.EndsWith("/BO/TaxDeclarationReport/New", host.Get<NavigationManager>().Uri), Wait);
+    }
+
+    [Fact]
     public async Task An_unknown_address_shows_the_not_found_page()
     {
         await using var host = new TestHost();
