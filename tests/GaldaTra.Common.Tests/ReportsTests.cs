@@ -248,6 +248,32 @@ public class ReportsTests
         Assert.Equal(2, (await host.Get<TaxDeclarationService>().GetTaxDeclaration(3)).StatusId);
     }
 
+    [Fact]
+    public async Task Tax_declarations_list_is_searched_from_its_search_bar()
+    {
+        await using var host = await TestHost.SignedIn();
+        var list = host.Context.Render<TaxDeclarationsList>();
+        list.WaitForAssertion(() => Assert.Contains("TXD-2", list.Markup));
+
+        list.Find(".search-local input").Input("TXD-1");
+        list.Find(".search-local input").KeyUp();
+
+        list.WaitForAssertion(() => Assert.Contains("SearchString=TXD-1", Query(host, "/api/TaxDeclaration")));
+    }
+
+    [Fact]
+    public async Task A_declarations_period_is_the_same_in_arabic()
+    {
+        await using var host = await TestHost.SignedIn();
+        var service = host.Get<TaxDeclarationService>();
+        var may = await service.GenerateTaxDeclarationDetails(new DateTime(2025, 5, 1), new DateTime(2025, 5, 31));
+
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ar");
+        var arabic = await service.GenerateTaxDeclarationDetails(new DateTime(2025, 5, 1), new DateTime(2025, 5, 31));
+
+        Assert.Equal(may.Select(d => d.TaxAmount), arabic.Select(d => d.TaxAmount));
+    }
+
     [Theory]
     [InlineData(9, 48.75)]
     [InlineData(4, 0)]
