@@ -31,7 +31,7 @@ namespace GaldaTra.Common.Services.Administration
         {
             try
             {
-                return await httpClientHelper.Get<List<ScreenDto>>($"api/Permission/RolePerms?Id={RoleId}&SearchString={paginationParams.SearchString}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}",true);
+                return await httpClientHelper.Get<List<ScreenDto>>($"api/Permission/RolePerms?Id={RoleId}&SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}",true);
             }
             catch (Exception ex)
             {

@@ -37,12 +37,11 @@ public class TaxDeclarationService
     }
 
     /// <summary>
-    /// SearchString is interpolated unescaped, so spaces, ampersands or equals signs in it change
-    /// the query string.
+    /// SearchString is escaped, so spaces, ampersands or equals signs in it stay part of the search.
     /// </summary>
     public async Task<PagedList<TaxDeclarationDto>?> GetTaxDeclaration(PaginationParams paginationParams)
     {
-        return await httpClientHelper.Get<PagedList<TaxDeclarationDto>?>($"api/TaxDeclaration?PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}&SearchString={paginationParams.SearchString}", true);
+        return await httpClientHelper.Get<PagedList<TaxDeclarationDto>?>($"api/TaxDeclaration?PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}&SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}", true);
     }
 
     public async Task<TaxDeclarationHeaderDto?> CreateTaxDeclaration(TaxDeclarationHeaderDto taxDeclarationHeaderDto)
