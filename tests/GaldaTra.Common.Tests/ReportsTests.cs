@@ -65,7 +65,7 @@ public class ReportsTests
         await using var host = await TestHost.SignedIn();
         var page = host.Context.Render<InventoryReport>();
         await Change(page, "input.e-start-date", "2025-02-01");
-        Filter(page, host, $"&DateFrom={new DateTime(2025, 2, 1)}&");
+        Filter(page, host, $"&DateFrom={new DateTime(2025, 2, 1).ToString(System.Globalization.CultureInfo.InvariantCulture)}&");
 
         // Cost, total cost, supplier, location, then opening, in, out and closing. Rice at the Main Store: 22 at the
         // opening balance, 2 delivered in January, 4 in May, and no goods received note posted (INV3-2 is a draft).

@@ -71,7 +71,7 @@ namespace GaldaTra.Common.Components.SyncfusionAdaptors
                 // object like new { BranchId = 5 } adds "&BranchId=5".
                 foreach (var prop in ObjectPatameter.GetType().GetProperties())
                 {
-                    Parameter += $"&{prop.Name}={prop.GetValue(ObjectPatameter, null)}";
+                    Parameter += $"&{prop.Name}={Convert.ToString(prop.GetValue(ObjectPatameter, null), System.Globalization.CultureInfo.InvariantCulture)}";
                 }
 
                 int pageNumber = 0;

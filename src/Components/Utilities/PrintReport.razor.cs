@@ -148,7 +148,7 @@ public partial class PrintReport:ComponentBase
             {
                 Parameter += "&";
             }
-            Parameter += $"{prop.Name}={prop.GetValue(ObjectPatameter)}";
+            Parameter += $"{prop.Name}={Convert.ToString(prop.GetValue(ObjectPatameter), System.Globalization.CultureInfo.InvariantCulture)}";
         }
 
         if (!string.IsNullOrEmpty(SetGridFilter?.Invoke()))
