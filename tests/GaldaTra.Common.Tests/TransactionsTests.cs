@@ -245,6 +245,26 @@ public class TransactionsTests
     }
 
     [Fact]
+    public async Task A_line_added_to_a_saved_adjustment_is_stored_under_it()
+    {
+        await using var host = await SignedIn();
+        var page = EditableAdjustment(host, 4);
+        page.WaitForAssertion(() => Assert.Contains("P-1002", page.Markup), Wait);
+        Click(page, () => Tool(page, "Add"));
+        page.WaitForElement("tr.e-editedrow input[id^=ProductCode_]", Wait).Change("P-1003");
+        // Its cost comes with its stock summary.
+        page.WaitForAssertion(() => Assert.NotEqual("0", page.Find("tr.e-editedrow input[id^=UnitCost_]").GetAttribute("value")), Wait);
+        await page.InvokeAsync(() => page.Find("tr.e-editedrow input[id^=Qty_]").Change("20"));
+        await page.InvokeAsync(() => page.Find("tr.e-editedrow button:has(.e-save)").Click());
+
+        // The line is posted as the grid saves it.
+        var lines = new List<GrnDetail>();
+        for (var tries = 0; tries < 30 && lines.Count < 2; tries++, await Task.Delay(500))
+            lines = (await Stored(host, 4)).StockDetails;
+        Assert.Equal([("P-1002", 58d), ("P-1003", 20d)], lines.Select(l => (l.ProductCode, l.Qty)));
+    }
+
+    [Fact]
     public async Task A_count_of_one_product_in_cartons_and_pieces_sets_its_stock_to_their_sum_and_unposted_gives_back_the_lines_as_entered()
     {
         await using var host = await SignedIn();
