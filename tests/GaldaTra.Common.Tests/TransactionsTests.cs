@@ -321,6 +321,18 @@ public class TransactionsTests
     }
 
     [Fact]
+    public async Task A_new_date_of_a_goods_received_note_with_lines_is_stored_whatever_the_culture()
+    {
+        await using var host = await SignedIn();
+        var note = await SaveTwoLines(host, 3, 1);
+        // Day first, as in en-GB.
+        System.Globalization.CultureInfo.CurrentCulture = new("en-GB");
+        var changed = await host.Get<Services.Documents.GrnService>().ChangeDocumentHeaderInfo(note, new DateTime(2025, 6, 12), 1);
+        Assert.Equal(new DateTime(2025, 6, 12), changed.DocumentDate);
+        Assert.Equal(new DateTime(2025, 6, 12), (await Stored(host, note.Id)).DocumentDate);
+    }
+
+    [Fact]
     public async Task Delivery_note_refuses_more_than_the_stock_and_saves_within_it()
     {
         await using var host = await SignedIn();
