@@ -353,6 +353,18 @@ public class ProductsTests
         ShowsCard(host.Context.Render<ProductsListComp>(), "6281001000028", "8.25");
     }
 
+    [Fact]
+    public async Task An_opening_balance_in_fractions_is_stored_as_entered_in_a_decimal_comma_culture()
+    {
+        await using var host = await TestHost.SignedIn();
+        var products = host.Get<ProductsService>();
+        var id = (await host.NewProduct("Sparkling Water 330ml", "6281001000110", 3.75m)).Products![0].Id;
+        System.Globalization.CultureInfo.CurrentCulture = new("de-DE");
+        await products.CreateNewProductStock(id, 1.5, 2.25);
+        var stock = await products.CompanyProductStock(id);
+        Assert.Equal((1.5, 2.25), (stock.StockQty, stock.AvgCost));
+    }
+
     /// <summary>A button of the supplier reference row that shows the reference.</summary>
     private static IElement ReferenceButton(IRenderedComponent<ProductMasterDetailsPage> page, string reference, string title) =>
         page.FindAll("tr.e-row").First(r => r.TextContent.Contains(reference)).QuerySelector($"button[title={title}]")!;
