@@ -158,11 +158,9 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         if (item != null)
                         {
                             cell.OpenElement(85, "span");
-                            // The ?? applies to the result of the subtraction, not to
-                            // DiscountAmount alone. If DiscountAmount is null the whole subtotal
-                            // becomes 0 rather than the gross amount, so a row with no discount
-                            // shows a subtotal of 0 here.
-                            cell.AddContent(87, (item.PriceTaxinclusive - item.DiscountAmount ?? 0d).ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
+                            // A null DiscountAmount counts as no discount, so a row with no
+                            // discount shows its gross amount as the subtotal.
+                            cell.AddContent(87, (item.PriceTaxinclusive - (item.DiscountAmount ?? 0d)).ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
                             cell.CloseElement();
                         }
                     }));
@@ -210,7 +208,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                             // Profit is the subtotal minus AvgCost, with a missing cost taken as
                             // zero. Example: gross 120, discount 20, cost 70 gives (120 - 20) - 70
                             // = 30.
-                            cell.AddContent(110, (((item.PriceTaxinclusive - item.DiscountAmount ?? 0d) - PurchasePrice)).ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
+                            cell.AddContent(110, (((item.PriceTaxinclusive - (item.DiscountAmount ?? 0d)) - PurchasePrice)).ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
                             cell.CloseElement();
                         }
                     }));
@@ -230,7 +228,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                             {
                                 // Profit % is a markup on cost, not a margin on sales. Example:
                                 // subtotal 100 and cost 80 give (100 - 80) / 80 * 100 = 25 %.
-                                double profit = (((item.PriceTaxinclusive - item.DiscountAmount ?? 0d) - PurchasePrice)) / PurchasePrice * 100d;
+                                double profit = (((item.PriceTaxinclusive - (item.DiscountAmount ?? 0d)) - PurchasePrice)) / PurchasePrice * 100d;
                                 cell.OpenElement(115, "span");
                                 cell.AddContent(117, profit.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
                                 cell.AddContent(118, " %");
@@ -503,10 +501,9 @@ namespace GaldaTra.Common.Pages.Reports.Components
                     cardContent.AddAttribute(277, "ChildContent", (RenderFragment)(value =>
                     {
                         value.OpenComponent<SfNumericTextBox<double?>>(278);
-                        // Here a null DiscountAmount makes that row's subtotal null, and Sum over
-                        // nullable values skips nulls. Such a row therefore adds nothing, which
-                        // matches the grid cell showing 0 for it.
-                        value.AddComponentParameter(279, "Value", GridData.Sum(v => v.PriceTaxinclusive - v.DiscountAmount));
+                        // A null DiscountAmount counts as no discount, so such a row adds its
+                        // gross amount, as the grid cell shows it.
+                        value.AddComponentParameter(279, "Value", (double?)GridData.Sum(v => v.PriceTaxinclusive - (v.DiscountAmount ?? 0)));
                         value.AddComponentParameter(280, "Format", decimalPlacesString);
                         value.AddComponentParameter(281, "Decimals", (int?)decimalPlaces);
                         value.AddComponentParameter(282, "Enabled", false);

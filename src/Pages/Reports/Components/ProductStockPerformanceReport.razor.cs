@@ -253,7 +253,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                         var item = context as SalesStockReportView;
                         if (item != null)
                         {
-                            var value = (item.PriceTaxinclusive - item.DiscountAmount) ?? 0;
+                            var value = item.PriceTaxinclusive - (item.DiscountAmount ?? 0);
                             __builder4.OpenElement(110, "span");
                             __builder4.AddAttribute(111, "b-o0rxdujt21");
                             __builder4.AddContent(112, value.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
@@ -310,7 +310,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                                 // Profit is the subtotal minus average cost, with each null read
                                 // as zero. For example, (100 - 10) - 60 = 30. Because the cost is
                                 // subtracted once, the value is not multiplied by quantity.
-                                var value = ((item.PriceTaxinclusive - item.DiscountAmount) ?? 0) - (item.AvgCost ?? 0);
+                                var value = (item.PriceTaxinclusive - (item.DiscountAmount ?? 0)) - (item.AvgCost ?? 0);
                                 __builder4.OpenElement(132, "span");
                                 __builder4.AddAttribute(133, "b-o0rxdujt21");
                                 __builder4.AddContent(134, value.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
@@ -332,7 +332,7 @@ namespace GaldaTra.Common.Pages.Reports.Components
                                     // The margin is taken over cost, not over price. For example,
                                     // with subtotal 90 and cost 60: (90 - 60) / 60 * 100 = 50,
                                     // shown as "50.000 %" with three decimals.
-                                    var profitpercentage = (((pr.PriceTaxinclusive - pr.DiscountAmount) ?? 0) - (double)pr.AvgCost) / (double)pr.AvgCost * 100;
+                                    var profitpercentage = ((pr.PriceTaxinclusive - (pr.DiscountAmount ?? 0)) - (double)pr.AvgCost) / (double)pr.AvgCost * 100;
                                     __builder4.OpenElement(138, "span");
                                     __builder4.AddAttribute(139, "b-o0rxdujt21");
                                     __builder4.AddContent(140, profitpercentage.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
