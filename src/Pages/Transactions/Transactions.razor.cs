@@ -36,7 +36,7 @@ namespace GaldaTra.Common.Pages.Transactions
         /// <summary>
         /// ChangeDocumentType replaces this with a value that has a leading slash.
         /// </summary>
-        public string BaseRoute { get; set; } = "BO/DeliveryNote";
+        public string BaseRoute { get; set; } = "/BO/DeliveryNote";
 
         public string Translate(string key) => DictionarySrv.GetDictionaryValue(key, ScreenDictCode);
 
