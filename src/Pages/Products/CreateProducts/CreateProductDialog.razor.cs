@@ -220,6 +220,7 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
             DialogOpened = false;
             AddProductRef = false;
             ProductSupplierReference = new();
+            AllowSupplierChange = true;
             ProductUnits = new();
             categorySelectionComp.Dispose();
         }
