@@ -4,12 +4,13 @@ using GaldaTra.Common.ViewModels.POS;
 namespace GaldaTra.Common.Pages.PointofSales;
 
 /// <summary>
-/// What joins the render pieces of the page (PosProfile.cs, .2.cs, .4.razor.cs to .6.razor.cs):
+/// What joins the render pieces of the page (PosProfile.cs, .ShiftPolicies.cs, .GridsAndPaymentTypes.cs,
+/// .TechnicalSettings.cs, .SettingsFragments.cs):
 /// the policy grids' contents, the policy name cell, and the scope that bhy's pieces read.
 /// </summary>
 public partial class PosProfile
 {
-    // What DataBoundPaymentType (PosProfile.4.razor.cs) sets.
+    // What DataBoundPaymentType (PosProfile.GridsAndPaymentTypes.cs) sets.
     private bool spinnerVisible;
     private bool ButtonDisable;
 
