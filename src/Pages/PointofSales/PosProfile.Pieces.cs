@@ -54,6 +54,6 @@ public partial class PosProfile
         private int decimalPlaces => skb.siu.sis.decimalPlaces;
         private string decimalPlacesString => skb.siu.sis.decimalPlacesString;
 
-        private void sko(RenderTreeBuilder builder) => skb.siu.sis.RenderCurrencies(EDIT, skb.IsDisabled)(builder);
+        private void BuildCurrencies(RenderTreeBuilder builder) => skb.siu.sis.RenderCurrencies(EDIT, skb.IsDisabled)(builder);
     }
 }

@@ -16,7 +16,7 @@ public partial class PosProfile : PosProfileBase
     {
         private const string RowBorderStyle = "border-bottom: 1px solid #e0e0e0;";
 
-        internal void skl(RenderTreeBuilder builder)
+        internal void BuildTechnicalSettingsCard(RenderTreeBuilder builder)
         {
             AddCard(builder, "Technical Settings", RenderTechnicalSettings);
         }
@@ -118,9 +118,9 @@ public partial class PosProfile : PosProfileBase
             builder.CloseElement();
         }
 
-        internal void skn(RenderTreeBuilder builder)
+        internal void BuildForeignCurrenciesCard(RenderTreeBuilder builder)
         {
-            AddCard(builder, "Accepted Foreign Currencies at the Point of Sale", sko);
+            AddCard(builder, "Accepted Foreign Currencies at the Point of Sale", BuildCurrencies);
         }
 
         /// <summary>

@@ -97,7 +97,7 @@ public partial class PosProfile : PosProfileBase
         builder.OpenComponent<SfCard>(322);
         builder.AddComponentParameter(323, "ID", "BasicCard");
         builder.AddComponentParameter(324, "CssClass", "tech-settings");
-        builder.AddAttribute(325, "ChildContent", (RenderFragment)Pieces.skl);
+        builder.AddAttribute(325, "ChildContent", (RenderFragment)Pieces.BuildTechnicalSettingsCard);
         builder.CloseComponent();
 
         builder.OpenComponent<SfCard>(478);
@@ -227,7 +227,7 @@ public partial class PosProfile : PosProfileBase
         builder.OpenElement(574, "div");
         builder.OpenComponent<SfCard>(575);
         builder.AddComponentParameter(576, "ID", "BasicCard");
-        builder.AddAttribute(577, "ChildContent", (RenderFragment)Pieces.skn);
+        builder.AddAttribute(577, "ChildContent", (RenderFragment)Pieces.BuildForeignCurrenciesCard);
         builder.CloseComponent();
         builder.CloseElement();
 
