@@ -240,10 +240,10 @@ public class DetailsGrid<DetailType> : ComponentBase {
 	}
 
 
-	private string string1() => LtrRtlTxt("New Cost: ", "التكلفة الجديدة: ");
-	private string string2() => LtrRtlTxt("Latest cost: ", "آخر سعر توريد: ");
+	private string NewCostLabel() => LtrRtlTxt("New Cost: ", "التكلفة الجديدة: ");
+	private string LatestCostLabel() => LtrRtlTxt("Latest cost: ", "آخر سعر توريد: ");
 
-	private string string3() => LtrRtlTxt("Difference: ", "الفرق: ");
+	private string DifferenceLabel() => LtrRtlTxt("Difference: ", "الفرق: ");
 
 	protected override void OnParametersSet() {
 		// This snapshot is taken before any items are added, so on the first pass summaryItems is
@@ -261,9 +261,9 @@ public class DetailsGrid<DetailType> : ComponentBase {
 			if (NewCost.HasValue) {
 				var item = summaryItems.ElementAtOrDefault(0);
 				if (item is null) {
-					ToolbarItems.Add(new ItemModel { Text = string1() + Math.Round(NewCost ?? 0, 2), Id = "SummaryItems", Align = ItemAlign.Center });
+					ToolbarItems.Add(new ItemModel { Text = NewCostLabel() + Math.Round(NewCost ?? 0, 2), Id = "SummaryItems", Align = ItemAlign.Center });
 				} else {
-					item.Text = string1() + Math.Round(NewCost ?? 0, 2);
+					item.Text = NewCostLabel() + Math.Round(NewCost ?? 0, 2);
 				}
 
 
@@ -275,16 +275,16 @@ public class DetailsGrid<DetailType> : ComponentBase {
 				if (item2 is null) {
 					// The difference is NewCost minus LatestCost, rounded to two places. For
 					// example, a NewCost of 12.5 and a LatestCost of 10.257 gives 2.24.
-					ToolbarItems.Add(new ItemModel { Text = string3() + Math.Round((NewCost ?? 0) - LatestCost.GetValueOrDefault(), 2), Id = "SummaryItems", Align = ItemAlign.Center });
+					ToolbarItems.Add(new ItemModel { Text = DifferenceLabel() + Math.Round((NewCost ?? 0) - LatestCost.GetValueOrDefault(), 2), Id = "SummaryItems", Align = ItemAlign.Center });
 				} else {
-					item2.Text = string3() + Math.Round((NewCost ?? 0) - LatestCost.GetValueOrDefault(), 2);
+					item2.Text = DifferenceLabel() + Math.Round((NewCost ?? 0) - LatestCost.GetValueOrDefault(), 2);
 				}
 
 				var item3 = summaryItems.ElementAtOrDefault(1);
 				if (item3 is null) {
-					ToolbarItems.Add(new ItemModel { Text = string2() + Math.Round(LatestCost ?? 0, 2), Id = "SummaryItems", Align = ItemAlign.Center });
+					ToolbarItems.Add(new ItemModel { Text = LatestCostLabel() + Math.Round(LatestCost ?? 0, 2), Id = "SummaryItems", Align = ItemAlign.Center });
 				} else {
-					item3.Text = string2() + Math.Round(LatestCost ?? 0, 2);
+					item3.Text = LatestCostLabel() + Math.Round(LatestCost ?? 0, 2);
 				}
 			} else {
 				// When NewCost has no value, only the first SummaryItems entry is updated. Items
@@ -293,9 +293,9 @@ public class DetailsGrid<DetailType> : ComponentBase {
 				var item = summaryItems.ElementAtOrDefault(0);
 
 				if (item is null) {
-					ToolbarItems.Add(new ItemModel { Text = string2() + Math.Round(LatestCost ?? 0, 2), Id = "SummaryItems", Align = ItemAlign.Center });
+					ToolbarItems.Add(new ItemModel { Text = LatestCostLabel() + Math.Round(LatestCost ?? 0, 2), Id = "SummaryItems", Align = ItemAlign.Center });
 				} else {
-					item.Text = string2() + Math.Round(LatestCost ?? 0, 2);
+					item.Text = LatestCostLabel() + Math.Round(LatestCost ?? 0, 2);
 				}
 			}
 		}
