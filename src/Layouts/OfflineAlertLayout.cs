@@ -21,17 +21,17 @@ namespace GaldaTra.Common.Layouts
             __builder.AddContent(0, Body);
             __builder.AddMarkupContent(1, "\n\n");
             __builder.OpenComponent<Blazored.Toast.BlazoredToasts>(2);
-            __builder.AddComponentParameter(3, "Position", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Blazored.Toast.Configuration.ToastPosition>((Blazored.Toast.Configuration.ToastPosition)2));
-            __builder.AddComponentParameter(4, "Timeout", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(8));
-            __builder.AddComponentParameter(5, "IconType", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Blazored.Toast.Configuration.IconType>((Blazored.Toast.Configuration.IconType)3));
-            __builder.AddComponentParameter(6, "SuccessClass", (object)"success-toast-override");
-            __builder.AddComponentParameter(7, "SuccessIcon", (object)"fa fa-thumbs-up");
-            __builder.AddComponentParameter(8, "WarningIcon", (object)"fa fa-exclamation-triangle");
-            __builder.AddComponentParameter(9, "InfoIcon", (object)"fa fa-info-circle");
-            __builder.AddComponentParameter(10, "ErrorIcon", (object)"fa fa-bug");
-            __builder.AddComponentParameter(11, "ShowCloseButton", (object)true);
-            __builder.AddComponentParameter(12, "ShowProgressBar", (object)true);
-            __builder.AddComponentParameter(13, "PauseProgressOnHover", (object)true);
+            __builder.AddComponentParameter(3, "Position", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Blazored.Toast.Configuration.ToastPosition>(Blazored.Toast.Configuration.ToastPosition.TopCenter));
+            __builder.AddComponentParameter(4, "Timeout", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Int32>(8));
+            __builder.AddComponentParameter(5, "IconType", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Blazored.Toast.Configuration.IconType>(Blazored.Toast.Configuration.IconType.FontAwesome));
+            __builder.AddComponentParameter(6, "SuccessClass", "success-toast-override");
+            __builder.AddComponentParameter(7, "SuccessIcon", "fa fa-thumbs-up");
+            __builder.AddComponentParameter(8, "WarningIcon", "fa fa-exclamation-triangle");
+            __builder.AddComponentParameter(9, "InfoIcon", "fa fa-info-circle");
+            __builder.AddComponentParameter(10, "ErrorIcon", "fa fa-bug");
+            __builder.AddComponentParameter(11, "ShowCloseButton", true);
+            __builder.AddComponentParameter(12, "ShowProgressBar", true);
+            __builder.AddComponentParameter(13, "PauseProgressOnHover", true);
             __builder.CloseComponent();
         }
         protected override async Task OnInitializedAsync()
