@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Syncfusion.Blazor.Popups;
 using GaldaTra.Common.Pages.Transactions.TransactionDetail.Components;
+using SoldaRa.Shared.Helpers;
 
 namespace GaldaTra.Common.Components.Dialogs
 {
@@ -63,20 +64,20 @@ namespace GaldaTra.Common.Components.Dialogs
             // Any other document type renders an empty dialog body instead of throwing.
             switch (DocumentTypeId)
             {
-                case 3:
+                case DocumentTypes.GRN:
                     // Each branch takes a block of five sequence numbers (11-15, 16-20, 21-25,
                     // 26-30). A new case must start at 31 or above so no two branches share a
                     // number, which the renderer uses to match frames between renders.
-                    AddStockDetail(builder, 11, 3, "PGRN", "BO/Grns");
+                    AddStockDetail(builder, 11, DocumentTypes.GRN, "PGRN", "BO/Grns");
                     break;
-                case 27:
-                    AddStockDetail(builder, 16, 27, "DLVN", "BO/DeliveryNote");
+                case DocumentTypes.DeliveryNote:
+                    AddStockDetail(builder, 16, DocumentTypes.DeliveryNote, "DLVN", "BO/DeliveryNote");
                     break;
-                case 19:
-                    AddStockDetail(builder, 21, 19, "PPR", "BO/PurchaseReturn");
+                case DocumentTypes.PurchaseReturn:
+                    AddStockDetail(builder, 21, DocumentTypes.PurchaseReturn, "PPR", "BO/PurchaseReturn");
                     break;
-                case 30:
-                    AddStockDetail(builder, 26, 30, "SRTN", "BO/SReturns");
+                case DocumentTypes.SaleReturnFromPos:
+                    AddStockDetail(builder, 26, DocumentTypes.SaleReturnFromPos, "SRTN", "BO/SReturns");
                     break;
             }
         }
