@@ -109,9 +109,8 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
                     machine.MachineDevices = new List<MachineDeviceView>();
                     // A new machine starts with the device list from the service, so each device
                     // type gets its card.
-                    List<MachineDeviceView> temp = await machineService.GetMachineDevices();
                     machine.MachineDevices.Clear();
-                    machine.MachineDevices.AddRange(temp);
+                    machine.MachineDevices.AddRange(await machineService.GetMachineDevices());
                 }
                 IsRender = true;
                 // The snapshot is taken only after loading, so Discard returns to the loaded
