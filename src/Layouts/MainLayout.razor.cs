@@ -50,10 +50,10 @@ namespace GaldaTra.Common.Layouts
                     __builder3.OpenElement(5, "section");
                     // The class is "layout-wrapper collapse" when collapsed and "layout-wrapper "
                     // otherwise.
-                    __builder3.AddAttribute(6, "class", (string)("layout-wrapper " + SideBarClass));
+                    __builder3.AddAttribute(6, "class", "layout-wrapper " + SideBarClass);
                     // Direction comes from the dictionary service, so the whole shell flips for
                     // right-to-left languages.
-                    __builder3.AddAttribute(7, "style", (string)("direction: " + dictionaryService.Dir + ";"));
+                    __builder3.AddAttribute(7, "style", "direction: " + dictionaryService.Dir + ";");
                     // <Sidebar IsCollapsed="@IsCollapsed" IsExpanded="@IsExpanded" />
                     __builder3.OpenComponent(9, typeof(GaldaTra.Common.Layouts.Sidebar));
                     __builder3.AddAttribute(10, "IsCollapsed", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Boolean>(IsCollapsed));

@@ -60,7 +60,7 @@ public class RoleUsers : RoleUsersBase
                 __builder2.AddComponentParameter(13, "PageSize", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>(10));
                 // The Id in the route scopes the table's request to this role's users; the
                 // trailing "extra=" is sent with an empty value.
-                __builder2.AddComponentParameter(14, "Url", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)($"api/Role/{Id}/Users?extra=")));
+                __builder2.AddComponentParameter(14, "Url", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>($"api/Role/{Id}/Users?extra="));
                 __builder2.AddComponentParameter(15, "Scrollable", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                 __builder2.AddAttribute(16, "TableHeader", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                 {

@@ -337,7 +337,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
                     __builder3.OpenComponent<GaldaTra.Common.Components.Utilities.PrintReport>(116);
                     // The print URL is built from Header.Id, which is why printing is offered only
                     // inside the !isNew branch, where the header has been saved and has an id.
-                    __builder3.AddAttribute(117, "URL", (string)($"api/Grn/Header/{Header.Id}"));
+                    __builder3.AddAttribute(117, "URL", $"api/Grn/Header/{Header.Id}");
                     // The report is chosen by the component's DocumentTypeId, not by
                     // Header.DocumentTypeId, so both must refer to the same kind of document for
                     // the right layout to print.
@@ -360,7 +360,7 @@ namespace GaldaTra.Common.Pages.Transactions.TransactionDetail.Components
             {
                 __builder3.AddContent(122, Header.ReferenceNumber);
                 __builder3.OpenComponent<GaldaTra.Common.Components.Transactions.TransactionHistory>(123);
-                __builder3.AddAttribute(124, "Route", (string)($"api/Grn/getStockHeaderAudits?stockHeaderId={Header.Id}"));
+                __builder3.AddAttribute(124, "Route", $"api/Grn/getStockHeaderAudits?stockHeaderId={Header.Id}");
                 __builder3.CloseComponent();
                 __builder3.AddMarkupContent(125, "\n                    ");
                 __builder3.OpenComponent<GaldaTra.Common.Components.Utilities.AttachmentFile>(126);
