@@ -105,7 +105,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             __builder.AddComponentParameter(1, "Title", DictionaryService.GetDictionaryValue("Shift Policies", ScreenCode));
             __builder.CloseComponent();
             __builder.OpenComponent<CardContent>(2);
-            __builder.AddAttribute(3, "ChildContent", (RenderFragment)Pieces.skk);
+            __builder.AddAttribute(3, "ChildContent", (RenderFragment)Pieces.BuildShiftPolicies);
             __builder.CloseComponent();
         }
 

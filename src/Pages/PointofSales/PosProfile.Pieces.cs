@@ -6,7 +6,7 @@ namespace GaldaTra.Common.Pages.PointofSales;
 /// <summary>
 /// What joins the render pieces of the page (PosProfile.cs, .ShiftPolicies.cs, .GridsAndPaymentTypes.cs,
 /// .TechnicalSettings.cs, .SettingsFragments.cs):
-/// the policy grids' contents, the policy name cell, and the scope that bhy's pieces read.
+/// the policy grids' contents, the policy name cell, and the scope that the PolicyPieces read.
 /// </summary>
 public partial class PosProfile
 {
@@ -39,21 +39,21 @@ public partial class PosProfile
         builder.CloseElement();
     };
 
-    /// <summary>bhy's pieces for this render: the markup's IsDisabled (not EDIT) and the page.</summary>
-    private bhy Pieces => new() { skb = new(new(this), !EDIT) };
+    /// <summary>The PolicyPieces for this render: the markup's IsDisabled (not EDIT) and the page.</summary>
+    private PolicyPieces Pieces => new() { Markup = new(new(this), !EDIT) };
 
-    private sealed record PageScope(PosProfile sis);
+    private sealed record PageScope(PosProfile Page);
 
-    private sealed record MarkupScope(PageScope siu, bool IsDisabled);
+    private sealed record MarkupScope(PageScope PageScope, bool IsDisabled);
 
-    private sealed partial class bhy
+    private sealed partial class PolicyPieces
     {
-        internal MarkupScope skb { get; init; } = default!;
+        internal MarkupScope Markup { get; init; } = default!;
 
-        private bool EDIT => skb.siu.sis.EDIT;
-        private int decimalPlaces => skb.siu.sis.decimalPlaces;
-        private string decimalPlacesString => skb.siu.sis.decimalPlacesString;
+        private bool EDIT => Markup.PageScope.Page.EDIT;
+        private int decimalPlaces => Markup.PageScope.Page.decimalPlaces;
+        private string decimalPlacesString => Markup.PageScope.Page.decimalPlacesString;
 
-        private void BuildCurrencies(RenderTreeBuilder builder) => skb.siu.sis.RenderCurrencies(EDIT, skb.IsDisabled)(builder);
+        private void BuildCurrencies(RenderTreeBuilder builder) => Markup.PageScope.Page.RenderCurrencies(EDIT, Markup.IsDisabled)(builder);
     }
 }

@@ -21,11 +21,11 @@ namespace GaldaTra.Common.Pages.PointofSales
 {
     public partial class PosProfile : PosProfileBase
     {
-        private sealed partial class bhy
+        private sealed partial class PolicyPieces
         {
-            internal void skk(RenderTreeBuilder __builder5)
+            internal void BuildShiftPolicies(RenderTreeBuilder builder)
             {
-                var page = skb.siu.sis;
+                var page = Markup.PageScope.Page;
                 var policies = page.posProfile.PosProfilePolicies;
 
                 // Returns null when the profile has no policy with this id. If there are
@@ -46,36 +46,36 @@ namespace GaldaTra.Common.Pages.PointofSales
                 // every start value and the numbers after them.
                 void RenderPolicyRow(int seq, PosProfilePolicyView policy, string title, bool disabled)
                 {
-                    __builder5.OpenElement(seq, "div");
-                    __builder5.AddAttribute(seq + 1, "class", "d-flex justify-content-between row-highlight");
-                    __builder5.AddAttribute(seq + 2, "style", "border-bottom: 1px solid #e0e0e0;");
-                    __builder5.OpenElement(seq + 3, "div");
-                    __builder5.AddAttribute(seq + 4, "class", "d-flex gap-3");
-                    __builder5.OpenElement(seq + 5, "h4");
-                    __builder5.AddAttribute(seq + 6, "style", "color: black;");
-                    __builder5.AddContent(seq + 7, title);
-                    __builder5.CloseElement();
-                    __builder5.CloseElement();
-                    __builder5.AddMarkupContent(seq + 8, "\n                                    ");
-                    __builder5.OpenElement(seq + 9, "div");
-                    __builder5.OpenComponent<Syncfusion.Blazor.Buttons.SfSwitch<bool>>(seq + 10);
-                    __builder5.AddComponentParameter(seq + 11, "id", "toggle");
-                    __builder5.AddComponentParameter(seq + 12, "Disabled", disabled);
-                    __builder5.AddComponentParameter(seq + 13, "OffLabel", page.DictionaryService.GetDictionaryValue("NO", page.ScreenCode));
-                    __builder5.AddComponentParameter(seq + 14, "OnLabel", page.DictionaryService.GetDictionaryValue("YES", page.ScreenCode));
+                    builder.OpenElement(seq, "div");
+                    builder.AddAttribute(seq + 1, "class", "d-flex justify-content-between row-highlight");
+                    builder.AddAttribute(seq + 2, "style", "border-bottom: 1px solid #e0e0e0;");
+                    builder.OpenElement(seq + 3, "div");
+                    builder.AddAttribute(seq + 4, "class", "d-flex gap-3");
+                    builder.OpenElement(seq + 5, "h4");
+                    builder.AddAttribute(seq + 6, "style", "color: black;");
+                    builder.AddContent(seq + 7, title);
+                    builder.CloseElement();
+                    builder.CloseElement();
+                    builder.AddMarkupContent(seq + 8, "\n                                    ");
+                    builder.OpenElement(seq + 9, "div");
+                    builder.OpenComponent<Syncfusion.Blazor.Buttons.SfSwitch<bool>>(seq + 10);
+                    builder.AddComponentParameter(seq + 11, "id", "toggle");
+                    builder.AddComponentParameter(seq + 12, "Disabled", disabled);
+                    builder.AddComponentParameter(seq + 13, "OffLabel", page.DictionaryService.GetDictionaryValue("NO", page.ScreenCode));
+                    builder.AddComponentParameter(seq + 14, "OnLabel", page.DictionaryService.GetDictionaryValue("YES", page.ScreenCode));
                     // ValueChange only marks the page as changed. The new value itself is stored
                     // by CheckedChanged, which writes straight into the policy view.
-                    __builder5.AddComponentParameter(seq + 15, "ValueChange",
+                    builder.AddComponentParameter(seq + 15, "ValueChange",
                         EventCallback.Factory.Create<Syncfusion.Blazor.Buttons.ChangeEventArgs<bool>>(page, () => page.ChangeHasOccured()));
-                    __builder5.AddComponentParameter(seq + 16, "Checked", policy.IsActive);
-                    __builder5.AddComponentParameter(seq + 17, "CheckedChanged",
+                    builder.AddComponentParameter(seq + 16, "Checked", policy.IsActive);
+                    builder.AddComponentParameter(seq + 17, "CheckedChanged",
                         EventCallback.Factory.Create<bool>(page, (bool value) => policy.IsActive = value));
                     // Checked, CheckedChanged and CheckedExpression together form the two-way
                     // binding to policy.IsActive.
-                    __builder5.AddComponentParameter(seq + 18, "CheckedExpression", (Expression<Func<bool>>)(() => policy.IsActive));
-                    __builder5.CloseComponent();
-                    __builder5.CloseElement();
-                    __builder5.CloseElement();
+                    builder.AddComponentParameter(seq + 18, "CheckedExpression", (Expression<Func<bool>>)(() => policy.IsActive));
+                    builder.CloseComponent();
+                    builder.CloseElement();
+                    builder.CloseElement();
                 }
 
                 var policyNo22 = FindPolicy(22);
@@ -88,22 +88,22 @@ namespace GaldaTra.Common.Pages.PointofSales
                 // policy missing from the profile is simply left out.
                 if (policyNo33 != null)
                 {
-                    RenderPolicyRow(180, policyNo33, PolicyTitle(policyNo33), skb.IsDisabled);
+                    RenderPolicyRow(180, policyNo33, PolicyTitle(policyNo33), Markup.IsDisabled);
                 }
                 if (policyNo35 != null)
                 {
                     // Policy 35's switch is locked only when the page is disabled and policy 33 is
                     // off. While policy 33 is on, policy 35 stays editable even on a disabled
                     // page. The single & evaluates both operands.
-                    RenderPolicyRow(199, policyNo35, PolicyTitle(policyNo35), !(policyNo33?.IsActive ?? false) & skb.IsDisabled);
+                    RenderPolicyRow(199, policyNo35, PolicyTitle(policyNo35), !(policyNo33?.IsActive ?? false) & Markup.IsDisabled);
                 }
                 if (policyNo36 != null)
                 {
-                    RenderPolicyRow(218, policyNo36, PolicyTitle(policyNo36), skb.IsDisabled);
+                    RenderPolicyRow(218, policyNo36, PolicyTitle(policyNo36), Markup.IsDisabled);
                 }
                 if (policyNo22 != null)
                 {
-                    RenderPolicyRow(237, policyNo22, PolicyTitle(policyNo22), skb.IsDisabled);
+                    RenderPolicyRow(237, policyNo22, PolicyTitle(policyNo22), Markup.IsDisabled);
                 }
                 // Without policy 30 the opening-balance section is not rendered at all. The rows
                 // above still appear.
@@ -112,90 +112,90 @@ namespace GaldaTra.Common.Pages.PointofSales
                     return;
                 }
 
-                RenderPolicyRow(256, policyNo30, PolicyTitle(policyNo30), skb.IsDisabled);
+                RenderPolicyRow(256, policyNo30, PolicyTitle(policyNo30), Markup.IsDisabled);
 
                 // Policy 30 chooses how the opening balance is set. When it is off, the balance is
                 // typed straight into DefaultOpeningBalance. When it is on, a read-only total is
                 // shown and changed only through the denominations dialog.
                 if (!policyNo30.IsActive)
                 {
-                    __builder5.OpenElement(275, "div");
-                    __builder5.AddAttribute(276, "class", "d-flex flex-column gap-1 row-highlight");
-                    __builder5.AddAttribute(277, "style", "border-bottom: 1px solid #e0e0e0; padding-left: 20px;");
-                    __builder5.OpenElement(278, "div");
-                    __builder5.AddAttribute(279, "class", "d-flex align-items-center gap-3 justify-content-start");
-                    __builder5.OpenElement(280, "h4");
-                    __builder5.AddAttribute(281, "style", "margin-bottom: 0;");
-                    __builder5.AddContent(282, page.DictionaryService.GetDictionaryValue("Default Opening Balance For Cashiers in Native Currency", page.ScreenCode));
-                    __builder5.CloseElement();
-                    __builder5.AddMarkupContent(283, "\n                                            ");
+                    builder.OpenElement(275, "div");
+                    builder.AddAttribute(276, "class", "d-flex flex-column gap-1 row-highlight");
+                    builder.AddAttribute(277, "style", "border-bottom: 1px solid #e0e0e0; padding-left: 20px;");
+                    builder.OpenElement(278, "div");
+                    builder.AddAttribute(279, "class", "d-flex align-items-center gap-3 justify-content-start");
+                    builder.OpenElement(280, "h4");
+                    builder.AddAttribute(281, "style", "margin-bottom: 0;");
+                    builder.AddContent(282, page.DictionaryService.GetDictionaryValue("Default Opening Balance For Cashiers in Native Currency", page.ScreenCode));
+                    builder.CloseElement();
+                    builder.AddMarkupContent(283, "\n                                            ");
                     // The box is enabled only in edit mode, and it is read-only whenever the page
                     // is disabled.
-                    __builder5.OpenComponent<SfNumericTextBox<double>>(284);
-                    __builder5.AddComponentParameter(285, "Enabled", EDIT);
-                    __builder5.AddComponentParameter(286, "Readonly", skb.IsDisabled);
-                    __builder5.AddComponentParameter(287, "OnChange",
+                    builder.OpenComponent<SfNumericTextBox<double>>(284);
+                    builder.AddComponentParameter(285, "Enabled", EDIT);
+                    builder.AddComponentParameter(286, "Readonly", Markup.IsDisabled);
+                    builder.AddComponentParameter(287, "OnChange",
                         EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(page, () => page.ChangeHasOccured()));
-                    __builder5.AddComponentParameter(288, "ValidateDecimalOnType", true);
-                    __builder5.AddComponentParameter(289, "Format", decimalPlacesString);
-                    __builder5.AddComponentParameter(290, "Decimals", (int?)decimalPlaces);
-                    __builder5.AddComponentParameter(291, "Width", "200px");
+                    builder.AddComponentParameter(288, "ValidateDecimalOnType", true);
+                    builder.AddComponentParameter(289, "Format", decimalPlacesString);
+                    builder.AddComponentParameter(290, "Decimals", (int?)decimalPlaces);
+                    builder.AddComponentParameter(291, "Width", "200px");
                     // Min 0 keeps the opening balance from going negative. Decimals and Format
                     // follow the shared decimal-place settings.
-                    __builder5.AddComponentParameter(292, "Min", 0d);
-                    __builder5.AddComponentParameter(293, "Value", page.posProfile.DefaultOpeningBalance);
-                    __builder5.AddComponentParameter(294, "ValueChanged",
+                    builder.AddComponentParameter(292, "Min", 0d);
+                    builder.AddComponentParameter(293, "Value", page.posProfile.DefaultOpeningBalance);
+                    builder.AddComponentParameter(294, "ValueChanged",
                         EventCallback.Factory.Create<double>(page, (double value) => page.posProfile.DefaultOpeningBalance = value));
-                    __builder5.AddComponentParameter(295, "ValueExpression", (Expression<Func<double>>)(() => page.posProfile.DefaultOpeningBalance));
-                    __builder5.CloseComponent();
-                    __builder5.CloseElement();
-                    __builder5.CloseElement();
+                    builder.AddComponentParameter(295, "ValueExpression", (Expression<Func<double>>)(() => page.posProfile.DefaultOpeningBalance));
+                    builder.CloseComponent();
+                    builder.CloseElement();
+                    builder.CloseElement();
                 }
                 else
                 {
-                    __builder5.OpenElement(296, "div");
-                    __builder5.AddAttribute(297, "class", "d-flex flex-column gap-1 row-highlight");
-                    __builder5.AddAttribute(298, "style", "border-bottom: 1px solid #e0e0e0; padding-left: 20px;");
-                    __builder5.OpenElement(299, "div");
-                    __builder5.AddAttribute(300, "class", "d-flex align-items-center gap-3 justify-content-start");
-                    __builder5.OpenElement(301, "h4");
-                    __builder5.AddAttribute(302, "style", "margin-bottom: 0;");
-                    __builder5.AddContent(303, page.DictionaryService.GetDictionaryValue("Default Opening Balance for Cashiers in Native Currency Segmented by Currency Denomination", page.ScreenCode));
-                    __builder5.CloseElement();
+                    builder.OpenElement(296, "div");
+                    builder.AddAttribute(297, "class", "d-flex flex-column gap-1 row-highlight");
+                    builder.AddAttribute(298, "style", "border-bottom: 1px solid #e0e0e0; padding-left: 20px;");
+                    builder.OpenElement(299, "div");
+                    builder.AddAttribute(300, "class", "d-flex align-items-center gap-3 justify-content-start");
+                    builder.OpenElement(301, "h4");
+                    builder.AddAttribute(302, "style", "margin-bottom: 0;");
+                    builder.AddContent(303, page.DictionaryService.GetDictionaryValue("Default Opening Balance for Cashiers in Native Currency Segmented by Currency Denomination", page.ScreenCode));
+                    builder.CloseElement();
                     // The markup strings are whitespace only. They give separate sequence numbers
                     // for the text between elements.
-                    __builder5.AddMarkupContent(304, "\n\n                                            ");
-                    __builder5.OpenComponent<SfNumericTextBox<double>>(305);
-                    __builder5.AddComponentParameter(306, "OnChange",
+                    builder.AddMarkupContent(304, "\n\n                                            ");
+                    builder.OpenComponent<SfNumericTextBox<double>>(305);
+                    builder.AddComponentParameter(306, "OnChange",
                         EventCallback.Factory.Create<Microsoft.AspNetCore.Components.ChangeEventArgs>(page, () => page.ChangeHasOccured()));
                     // This box is always read-only. TotalOpeningBalance is filled from the
                     // denominations, not typed in.
-                    __builder5.AddComponentParameter(307, "Readonly", true);
-                    __builder5.AddComponentParameter(308, "ValidateDecimalOnType", true);
-                    __builder5.AddComponentParameter(309, "Format", decimalPlacesString);
-                    __builder5.AddComponentParameter(310, "Decimals", (int?)decimalPlaces);
-                    __builder5.AddComponentParameter(311, "Width", "200px");
-                    __builder5.AddComponentParameter(312, "Min", 0d);
-                    __builder5.AddComponentParameter(313, "Value", page.TotalOpeningBalance);
-                    __builder5.AddComponentParameter(314, "ValueChanged",
+                    builder.AddComponentParameter(307, "Readonly", true);
+                    builder.AddComponentParameter(308, "ValidateDecimalOnType", true);
+                    builder.AddComponentParameter(309, "Format", decimalPlacesString);
+                    builder.AddComponentParameter(310, "Decimals", (int?)decimalPlaces);
+                    builder.AddComponentParameter(311, "Width", "200px");
+                    builder.AddComponentParameter(312, "Min", 0d);
+                    builder.AddComponentParameter(313, "Value", page.TotalOpeningBalance);
+                    builder.AddComponentParameter(314, "ValueChanged",
                         EventCallback.Factory.Create<double>(page, (double value) => page.TotalOpeningBalance = value));
-                    __builder5.AddComponentParameter(315, "ValueExpression", (Expression<Func<double>>)(() => page.TotalOpeningBalance));
-                    __builder5.CloseComponent();
+                    builder.AddComponentParameter(315, "ValueExpression", (Expression<Func<double>>)(() => page.TotalOpeningBalance));
+                    builder.CloseComponent();
                     // The Update button, which opens the denominations, appears only in edit mode.
                     // Outside edit mode the total can only be viewed.
                     if (EDIT)
                     {
-                        __builder5.OpenComponent<MdButton>(316);
-                        __builder5.AddComponentParameter(317, "OnClick", EventCallback.Factory.Create(page, () => page.ShowDenominations()));
-                        __builder5.AddAttribute(318, "ChildContent", (RenderFragment)(__builder6 =>
+                        builder.OpenComponent<MdButton>(316);
+                        builder.AddComponentParameter(317, "OnClick", EventCallback.Factory.Create(page, () => page.ShowDenominations()));
+                        builder.AddAttribute(318, "ChildContent", (RenderFragment)(__builder6 =>
                         {
                             __builder6.AddMarkupContent(319, "<i class=\"fa-solid fa-edit\" aria-hidden=\"true\"></i> ");
                             __builder6.AddContent(320, page.DictionaryService.GetDictionaryValue("Update", page.ScreenCode));
                         }));
-                        __builder5.CloseComponent();
+                        builder.CloseComponent();
                     }
-                    __builder5.CloseElement();
-                    __builder5.CloseElement();
+                    builder.CloseElement();
+                    builder.CloseElement();
                 }
             }
         }

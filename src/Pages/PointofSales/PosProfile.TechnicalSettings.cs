@@ -12,7 +12,7 @@ namespace GaldaTra.Common.Pages.PointofSales;
 /// </summary>
 public partial class PosProfile : PosProfileBase
 {
-    private sealed partial class bhy
+    private sealed partial class PolicyPieces
     {
         private const string RowBorderStyle = "border-bottom: 1px solid #e0e0e0;";
 
@@ -23,7 +23,7 @@ public partial class PosProfile : PosProfileBase
 
         internal void RenderTechnicalSettings(RenderTreeBuilder builder)
         {
-            var page = skb.siu.sis;
+            var page = Markup.PageScope.Page;
 
             // Sequence numbers here are hard-coded and increase in source order. Each must stay a
             // constant literal, or the renderer cannot match elements between renders.
@@ -129,7 +129,7 @@ public partial class PosProfile : PosProfileBase
         /// </summary>
         private void AddCard(RenderTreeBuilder builder, string title, RenderFragment content)
         {
-            var page = skb.siu.sis;
+            var page = Markup.PageScope.Page;
             builder.OpenComponent<CardHeader>(0);
             // The English title is the dictionary lookup key for this screen, so rewording it
             // changes which translation is found.
@@ -142,7 +142,7 @@ public partial class PosProfile : PosProfileBase
 
         private void AddHeading(RenderTreeBuilder builder, int sequence, string text)
         {
-            var page = skb.siu.sis;
+            var page = Markup.PageScope.Page;
             // The region gives the heading its own sequence numbering, so the inner 0–2 cannot
             // clash with the caller's numbers. The caller's sequence must be a fixed literal that
             // is unique within its parent.
@@ -157,7 +157,7 @@ public partial class PosProfile : PosProfileBase
 
         private void AddNote(RenderTreeBuilder builder, int sequence, string text)
         {
-            var page = skb.siu.sis;
+            var page = Markup.PageScope.Page;
             builder.OpenRegion(sequence);
             builder.OpenElement(0, "div");
             builder.OpenElement(1, "p");
@@ -174,14 +174,14 @@ public partial class PosProfile : PosProfileBase
             TValue? min = null, TValue? max = null, string? format = null)
             where TValue : struct
         {
-            var page = skb.siu.sis;
+            var page = Markup.PageScope.Page;
             // The region lets this box's parameters restart at 0 however many boxes a parent adds.
             // The numbers stay fixed even when Min, Max or Format are skipped, so the renderer's
             // diff lines up between renders.
             builder.OpenRegion(sequence);
             builder.OpenComponent<SfNumericTextBox<TValue>>(0);
             builder.AddComponentParameter(1, "Enabled", EDIT);
-            builder.AddComponentParameter(2, "Readonly", skb.IsDisabled);
+            builder.AddComponentParameter(2, "Readonly", Markup.IsDisabled);
             // Any edit flags the page as changed through ChangeHasOccured, separately from the
             // value written back by ValueChanged.
             builder.AddComponentParameter(3, "OnChange", EventCallback.Factory.Create<ChangeEventArgs>(page, () => page.ChangeHasOccured()));
