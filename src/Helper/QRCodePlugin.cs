@@ -27,19 +27,19 @@ public class QrEncodingClass
 	public static string QrEncoding(string seller_name, string vat_registration_no, DateTime time_stamp, string Invoice_tot_in_vat, string vat_total)
 	{
 		// The time is formatted as it is and marked with "Z", so the caller must pass a UTC time.
-		string ttime = time_stamp.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "Z";
+		string timestamp = time_stamp.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "Z";
 
 		// Unlike the other fields, this one uses the "X" format with no padding, so bytes below
 		// 0x10 come out as a single hex digit.
-		NewStruct htmlstr = ToHexString(seller_name);
-		NewStruct htmlstr2 = ToHexString2(vat_registration_no);
-		NewStruct htmlstr3 = ToHexString2(ttime);
-		NewStruct htmlstr4 = ToHexString2(Invoice_tot_in_vat);
-		NewStruct htmlstr5 = ToHexString2(vat_total);
+		NewStruct sellerField = ToHexString(seller_name);
+		NewStruct vatNumberField = ToHexString2(vat_registration_no);
+		NewStruct timestampField = ToHexString2(timestamp);
+		NewStruct totalWithVatField = ToHexString2(Invoice_tot_in_vat);
+		NewStruct vatTotalField = ToHexString2(vat_total);
 
-		string resf = $"{1:X2}{htmlstr.Length:X2}{htmlstr.Value}{2:X2}{htmlstr2.Length:X2}{htmlstr2.Value}{3:X2}{htmlstr3.Length:X2}{htmlstr3.Value}{4:X2}{htmlstr4.Length:X2}{htmlstr4.Value}{5:X2}{htmlstr5.Length:X2}{htmlstr5.Value}";
+		string tlvHex = $"{1:X2}{sellerField.Length:X2}{sellerField.Value}{2:X2}{vatNumberField.Length:X2}{vatNumberField.Value}{3:X2}{timestampField.Length:X2}{timestampField.Value}{4:X2}{totalWithVatField.Length:X2}{totalWithVatField.Value}{5:X2}{vatTotalField.Length:X2}{vatTotalField.Value}";
 
-		return Convert.ToBase64String(HexStringToHex(resf.ToLower()));
+		return Convert.ToBase64String(HexStringToHex(tlvHex.ToLower()));
 	}
 
 	
