@@ -259,8 +259,7 @@ public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, Grn
                 Header.StockDetails = newid.StockDetails;
                 Header.Id = newid.Id;
                 Header.ReferenceNumber = newid.ReferenceNumber;
-                var gh = await GrnService.getSingleGrnHeader(newid.Id);
-                Header = gh;
+                Header = await GrnService.getSingleGrnHeader(newid.Id);
                 foreach (var details in Header.StockDetails)
                 {
                     // The same reconstruction as on load, because the header reloaded after
@@ -285,8 +284,7 @@ public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, Grn
 
 
                 await GrnService.UpdateAdjustments(Header);
-                var gh = await GrnService.getSingleGrnHeader(Header.Id);
-                Header = gh;
+                Header = await GrnService.getSingleGrnHeader(Header.Id);
                 foreach (var details in Header.StockDetails)
                 {
                     details.OldStockQuantity = details.StockQuantity - details.Qty;
@@ -392,8 +390,7 @@ public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, Grn
             // the screen does not show a posted state that never happened.
             Header.DocumentStatusId = Enums.DocumentStatuses.Approved.ToInt();
             var response = await GrnService.UpdateGrnHeaderAndDetails(Header);
-            var rgh = await GrnService.getSingleGrnHeader(response.Id);
-            Header = rgh;
+            Header = await GrnService.getSingleGrnHeader(response.Id);
             EnableDetailsEdit = false;
             EnableHeaderEdit = false;
             IsApproved = true;
@@ -959,9 +956,9 @@ public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, Grn
     {
         // Moving goes to the line numbered one above or below. Moving down past the last line adds
         // a new line. Moving up past the first does nothing.
-        var kt = Header.StockDetails.FirstOrDefault(x => x.LineNumber == prevDetail.LineNumber + (isDown ? 1 : -1))?.TempKey;
+        var targetTempKey = Header.StockDetails.FirstOrDefault(x => x.LineNumber == prevDetail.LineNumber + (isDown ? 1 : -1))?.TempKey;
 
-        if (kt == null)
+        if (targetTempKey == null)
         {
             if (isDown)
             {
