@@ -58,7 +58,7 @@ namespace GaldaTra.Common.Components.Transactions
                 if (PartnerId == null || PartnerId == 0)
                     return null;
 
-                var temp = new WhereFilter
+                var supplierFilter = new WhereFilter
                 {
                     Condition = "or",
                     Field = "SupplierId",
@@ -67,7 +67,7 @@ namespace GaldaTra.Common.Components.Transactions
                 };
                 return new List<WhereFilter>
                 {
-                    temp
+                    supplierFilter
                 };
             }
         }
