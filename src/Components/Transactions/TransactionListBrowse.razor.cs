@@ -153,11 +153,11 @@ namespace GaldaTra.Common.Components.Transactions
 
             switch (typeId)
             {
-                case 19:
-                    docTypes.Add(3);
+                case DocumentTypes.PurchaseReturn:
+                    docTypes.Add(DocumentTypes.GRN);
                     break;
-                case 30:
-                    docTypes.Add(27);
+                case DocumentTypes.SaleReturnFromPos:
+                    docTypes.Add(DocumentTypes.DeliveryNote);
                     break;
             }
              return docTypes;
