@@ -9,6 +9,7 @@ using GaldaTra.Common.Services.Documents;
 using GaldaTra.Common.Shared;
 using GaldaTra.Common.ViewModels.Documents;
 using Blazored.Toast.Services;
+using SoldaRa.Shared.Helpers;
 
 namespace GaldaTra.Common.Components.GridComponents.ImportExcel;
 
@@ -89,23 +90,23 @@ public partial class ImportGridStock : ComponentBase
             ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "Id"));
             // Each document type keeps only its own quantity field: RecievedQty for 3, ReturnedQty
             // for 19 and 30, OutgoingQty for 27. ExactQty stays only for 3 and 19.
-            if (DocumentTypeId == 3)
+            if (DocumentTypeId == DocumentTypes.GRN)
             {
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "OutgoingQty"));
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "ReturnedQty"));
             }
-            else if (DocumentTypeId == 19)
+            else if (DocumentTypeId == DocumentTypes.PurchaseReturn)
             {
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "OutgoingQty"));
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "RecievedQty"));
             }
-            else if (DocumentTypeId == 27)
+            else if (DocumentTypeId == DocumentTypes.DeliveryNote)
             {
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "ExactQty"));
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "RecievedQty"));
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "ReturnedQty"));
             }
-            else if (DocumentTypeId == 30)
+            else if (DocumentTypeId == DocumentTypes.SaleReturnFromPos)
             {
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "ExactQty"));
                 ColumnsList.Remove(ColumnsList.FirstOrDefault(c => c.Field == "OutgoingQty"));
@@ -133,11 +134,11 @@ public partial class ImportGridStock : ComponentBase
     {
         // The tooltip names the party that must be chosen: a supplier for purchase documents 3 and
         // 19, a customer for sales documents 27 and 30.
-        if (DocumentTypeId == 3 || DocumentTypeId == 19)
+        if (DocumentTypeId == DocumentTypes.GRN || DocumentTypeId == DocumentTypes.PurchaseReturn)
         {
             ToolTipText = TranslateTxt("Select supplier to enable importing from Excel");
         }
-        if (DocumentTypeId == 27 || DocumentTypeId == 30)
+        if (DocumentTypeId == DocumentTypes.DeliveryNote || DocumentTypeId == DocumentTypes.SaleReturnFromPos)
         {
             ToolTipText = TranslateTxt("Select Customer to enable importing from Excel");
         }
@@ -261,7 +262,7 @@ public partial class ImportGridStock : ComponentBase
             return;
         }
 
-        if (DocumentTypeId == 3)
+        if (DocumentTypeId == DocumentTypes.GRN)
         {
             if (ColumnsList.FirstOrDefault(x => x.Field == "RecievedQty").index is null)
             {
@@ -270,7 +271,7 @@ public partial class ImportGridStock : ComponentBase
             }
         }
 
-        if (DocumentTypeId == 27)
+        if (DocumentTypeId == DocumentTypes.DeliveryNote)
         {
             if (ColumnsList.FirstOrDefault(x => x.Field == "OutgoingQty").index is null)
             {
@@ -279,7 +280,7 @@ public partial class ImportGridStock : ComponentBase
             }
         }
 
-        if (DocumentTypeId == 19 || DocumentTypeId == 30)
+        if (DocumentTypeId == DocumentTypes.PurchaseReturn || DocumentTypeId == DocumentTypes.SaleReturnFromPos)
         {
             if (ColumnsList.FirstOrDefault(x => x.Field == "ReturnedQty").index is null)
             {
@@ -329,7 +330,7 @@ public partial class ImportGridStock : ComponentBase
                 item.DiscountAmount = discount;
             }
 
-            if (DocumentTypeId == 27)//Sales outgoing Document
+            if (DocumentTypeId == DocumentTypes.DeliveryNote)//Sales outgoing Document
             {
                 double outgoingQty;
                 double.TryParse(product.OutgoingQty, out outgoingQty);
@@ -340,7 +341,7 @@ public partial class ImportGridStock : ComponentBase
 
             // Purchase documents carry the price as UnitCost and also take ExactQty. Sales
             // documents put it in Price and take no ExactQty.
-            if (DocumentTypeId == 3)
+            if (DocumentTypeId == DocumentTypes.GRN)
             {
                 double recievedQty;
                 double.TryParse(product.RecievedQty, out recievedQty);
@@ -350,7 +351,7 @@ public partial class ImportGridStock : ComponentBase
                 item.UnitCost = price;
             }
 
-            if (DocumentTypeId == 30)//Sales Return Incoming Document
+            if (DocumentTypeId == DocumentTypes.SaleReturnFromPos)//Sales Return Incoming Document
             {
                 double returnedQty;
                 double.TryParse(product.ReturnedQty, out returnedQty);
@@ -359,7 +360,7 @@ public partial class ImportGridStock : ComponentBase
                 item.Price = price;
             }
 
-            if (DocumentTypeId == 19)//Purchase Return Outgoing Document
+            if (DocumentTypeId == DocumentTypes.PurchaseReturn)//Purchase Return Outgoing Document
             {
                 double returnedQty;
                 double.TryParse(product.ReturnedQty, out returnedQty);
