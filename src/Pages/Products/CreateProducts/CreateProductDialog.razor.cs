@@ -71,8 +71,8 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
         public string UnitsErrorMessage { get; set; } = string.Empty;
         public SfTooltip RefTooltip { get; set; } = new();
 
-        string cssclass1 { get; set; } = "e-custom2";
-        string cssclass2 { get; set; } = "e-custom";
+        string ProductNameCssClass { get; set; } = "e-custom2";
+        string ForeignNameCssClass { get; set; } = "e-custom";
         public SearchProductsByReference ProductRefModal { get; set; } = new();
         public SfDropDownList<byte, UnitOfMeasureDto> UnitOfMeasure { get; set; } = new();
         public SfDropDownList<byte, UnitCategoryDto> UnitOfMeasureCategory { get; set; }
@@ -88,8 +88,8 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
                 // style.
                 if (_languageHelper.LangCode == "ar")
                 {
-                    cssclass1 = "e-custom";
-                    cssclass2 = "e-custom2";
+                    ProductNameCssClass = "e-custom";
+                    ForeignNameCssClass = "e-custom2";
                 }
                 DictionaryInitialized = true;
                 DialogOpened = true;
@@ -206,8 +206,8 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
             }
             if (_languageHelper.LangCode == "ar")
             {
-                cssclass1 = "e-custom";
-                cssclass2 = "e-custom2";
+                ProductNameCssClass = "e-custom";
+                ForeignNameCssClass = "e-custom2";
             }
             DictionaryInitialized = true;
             DialogOpened = true;
