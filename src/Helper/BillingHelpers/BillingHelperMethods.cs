@@ -212,9 +212,7 @@ namespace GaldaTra.Common.Helper.BillingHelpers
         }
         public async Task<MachineDeviceView> GetUserMachineDisplayInfo()
         {
-            var res1 = await GetShiftIdAndUserIdFromClaimsAsync();
-            int shiftId = res1.shiftId;
-            int userId = res1.userId;
+            var (shiftId, userId) = await GetShiftIdAndUserIdFromClaimsAsync();
             await using POSDbContext dbContext = await _POSDbContext.CreateDbContextAsync();
             var userInfo = await dbContext.ShiftUsers
                 .Where(v => v.UserId == userId && v.ShiftId == shiftId)
