@@ -130,8 +130,7 @@ namespace GaldaTra.Common.Pages.Billing
                 // lookup throws, OnlineWork keeps whatever the helper already returned, and
                 // CompanyInfo is reset to an empty object rather than left null.
                 OnlineWork = await _HelperMethods.IsConnectedToInternetAsync();
-                CompanyView cobj = await CompanyService.GetCompanyInfo();
-                CompanyInfo = cobj;
+                CompanyInfo = await CompanyService.GetCompanyInfo();
             }
             catch (Exception)
             {
