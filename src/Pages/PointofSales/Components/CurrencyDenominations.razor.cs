@@ -190,15 +190,15 @@ namespace GaldaTra.Common.Pages.PointofSales.Components
         public string FormatCurrencyDenominations(List<PosCurrencyDenominationView> currencyDenominations, int DecimalPlaces)
         {
             var format = $"N{DecimalPlaces}";
-            var tempList = new List<string>();
-            foreach (var list in currencyDenominations)
+            var formattedValues = new List<string>();
+            foreach (var denomination in currencyDenominations)
             {
-                var denominationValue = list.DenominationValue.ToString(format);
-                tempList.Add(denominationValue);
+                var denominationValue = denomination.DenominationValue.ToString(format);
+                formattedValues.Add(denominationValue);
             }
-            var string1 = string.Join(", ", tempList);
-            string1 = "[" + string1 + "]";
-            return string1;
+            var formattedList = string.Join(", ", formattedValues);
+            formattedList = "[" + formattedList + "]";
+            return formattedList;
         }
 
         /// <summary>
