@@ -151,8 +151,8 @@ namespace GaldaTra.Common.Components.BillingComponents
         {
             // The foreign name is used only in the two shown pairings of UI language and company
             // language, and only when it is not empty. Otherwise the primary name is shown.
-            if ((DictionaryService.IsEnglish && (int?)CompanyInfo.LanguageId == (int?)LanguageIds.LatinArabic
-               || (!DictionaryService.IsEnglish && (int?)CompanyInfo.LanguageId == (int?)LanguageIds.Arabic)
+            if ((DictionaryService.IsEnglish && CompanyInfo.LanguageId == (byte)LanguageIds.LatinArabic
+               || (!DictionaryService.IsEnglish && CompanyInfo.LanguageId == (byte)LanguageIds.Arabic)
                )
                && !string.IsNullOrEmpty(ForeignName))
             {
