@@ -120,9 +120,9 @@ namespace GaldaTra.Common.Pages.Products.CreateProducts
                     HasPricegroup = true;
                 }
 
-                var pt = await ProductsService.GetProductTypes();
+                var allProductTypes = await ProductsService.GetProductTypes();
                 // Only types marked for direct creation can be picked in the dropdown.
-                ProductTypes = pt.Where(t => t.CreateDirectly == true).ToList();
+                ProductTypes = allProductTypes.Where(t => t.CreateDirectly == true).ToList();
                 UOMCategorylist = (await UOMService.GetCategories()).ToList();
                 UnitsList = (await UOMService.GetUnits()).ToList();
             }
