@@ -255,11 +255,11 @@ public class AdjustmentComponentbase : CommonTransactionFunctions<GrnHeader, Grn
             {
                 // The created header is reloaded by id, so details come back with server-filled
                 // stock before the old quantity is rebuilt.
-                var newid = await GrnService.CreateGrnHeader(Header);
-                Header.StockDetails = newid.StockDetails;
-                Header.Id = newid.Id;
-                Header.ReferenceNumber = newid.ReferenceNumber;
-                Header = await GrnService.getSingleGrnHeader(newid.Id);
+                var createdHeader = await GrnService.CreateGrnHeader(Header);
+                Header.StockDetails = createdHeader.StockDetails;
+                Header.Id = createdHeader.Id;
+                Header.ReferenceNumber = createdHeader.ReferenceNumber;
+                Header = await GrnService.getSingleGrnHeader(createdHeader.Id);
                 foreach (var details in Header.StockDetails)
                 {
                     // The same reconstruction as on load, because the header reloaded after
