@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using System.Text.Json;
 using GaldaTra.Common.LogViewModels;
 
 namespace GaldaTra.Common.Logging;
@@ -35,8 +34,8 @@ public class DatabaseLogger : ILogger
     public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
     {
         if (!IsEnabled(logLevel)) return;
-        // The formatted text is parsed as a JSON LogMessage, so callers must log that shape. Log
-        // returns without waiting for the queue write.
-        Task.Run(async () => await _logWriter.Write(JsonSerializer.Deserialize<LogMessage>(formatter(state, exception))));
+        // A LogMessage state is queued as it is; any other state becomes an entry holding the
+        // formatted text. Log returns without waiting for the queue write.
+        Task.Run(async () => await _logWriter.Write(state as LogMessage ?? new LogMessage { LogLevel = logLevel.ToString(), ExceptionMessage = formatter(state, exception), StackTrace = exception?.StackTrace ?? string.Empty, CreatedDate = DateTime.Now.ToString() }));
     }
 }
