@@ -218,6 +218,19 @@ public class SupportTests
     }
 
     [Fact]
+    public async Task A_ticket_numbered_above_255_opens_on_its_conversation()
+    {
+        await using var host = await SignedIn();
+        var helper = host.Get<HttpClientHelper>();
+        await helper.Update<object, object>("api/SupportTickets/AddSupportTicket", new { Id = 300, Subject = "Scale shows no weight", SupportTypeId = 2 });
+        await helper.Update<object, object>("api/SupportTickets/AddSupportTicketTimeline", new { Id = 300, SupportTicketid = 300, TimelineStatusId = 4, CommentRecord = new { Description = "Please restart the scale." } });
+
+        var page = await Ticket(host, 300);
+        Assert.Equal("Scale shows no weight", page.Find("h3.Subject").TextContent);
+        Assert.Contains("Please restart the scale.", page.Markup);
+    }
+
+    [Fact]
     public async Task A_new_ticket_has_no_replies_and_a_fixed_priority()
     {
         await using var host = await SignedIn();

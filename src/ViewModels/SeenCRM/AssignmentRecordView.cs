@@ -8,13 +8,13 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class AssignmentRecordView
     {
-        public byte Id { get; set; }
+        public int Id { get; set; }
         public int AgentId { get; set; }
         public string AgentName { get; set; } = string.Empty;
         public string AgentEmail { get; set; } = string.Empty;
         public bool IsTransferred { get; set; }
-        public byte SupportTicketTimelineId { get; set; }    
-        public byte SupportTicketid { get; set; }
+        public int SupportTicketTimelineId { get; set; }    
+        public int SupportTicketid { get; set; }
         public byte TimelineStatusId { get; set; }
 
         public DateTime? CreationDate { get; set; }

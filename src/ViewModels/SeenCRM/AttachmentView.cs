@@ -6,11 +6,11 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class AttachmentView
     {
-        public byte Id { get; set; }
+        public int Id { get; set; }
 
-        public byte SupportTicketId { get; set; }
+        public int SupportTicketId { get; set; }
 
-        public byte? CommentId { get; set; }
+        public int? CommentId { get; set; }
 
         public string? AttachmentPath { get; set; }
 

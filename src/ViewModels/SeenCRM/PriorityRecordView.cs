@@ -7,15 +7,15 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class PriorityRecordView
     {
-        public byte Id { get; set; }
+        public int Id { get; set; }
         public int AgentId { get; set; }
         public string AgentName { get; set; } = string.Empty;
-        public byte SupportTicketTimelineId { get; set; }
+        public int SupportTicketTimelineId { get; set; }
 
         public byte OldPriorityId { get; set; }
 
         public byte NewPriorityId { get; set; }
-        public byte SupportTicketid { get; set; }
+        public int SupportTicketid { get; set; }
         public byte TimelineStatusId { get; set; }
 
         public DateTime? CreationDate { get; set; }

@@ -5,8 +5,8 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class SupportAgentRatingView
     {
-        public byte Id { get; set; }
-        public byte SupportTicketId { get; set; }
+        public int Id { get; set; }
+        public int SupportTicketId { get; set; }
         public int Agentid { get; set; }
         public string AgentName { get; set; } = string.Empty;
         /// <summary>

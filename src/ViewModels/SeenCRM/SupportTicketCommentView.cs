@@ -8,7 +8,7 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class SupportTicketCommentView
     {
-        public byte Id { get; set; }
+        public int Id { get; set; }
         public string? Title { get; set; }
         public string Description { get; set; } = string.Empty;
         public bool? CommentByAgent { get; set; }
@@ -16,7 +16,7 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
 
         public string AgentName { get; set; } = string.Empty;
 
-        public byte SupportTicketTimelineId { get; set; }
+        public int SupportTicketTimelineId { get; set; }
         public bool HasAttachment { get; set; }
         /// <summary>
         /// Can be null; SupportTicketView.CommentsTimeLine reads it with null checks.

@@ -8,8 +8,8 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class SupportTicketTimelineCommentView
     {
-        public byte Id { get; set; }
-        public byte SupportTicketid { get; set; }
+        public int Id { get; set; }
+        public int SupportTicketid { get; set; }
         public byte TimelineStatusId { get; set; }
         public string TimelineStatusName { get; set; } = string.Empty;
 

@@ -8,8 +8,8 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class SupportTicketTimelineView
     {
-        public byte Id { get; set; }
-        public byte SupportTicketid { get; set; }
+        public int Id { get; set; }
+        public int SupportTicketid { get; set; }
         public byte TimelineStatusId { get; set; }
         public string TimelineStatusName { get; set; } = string.Empty;
 
@@ -28,7 +28,7 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     /// </summary>
     public class SupportTicketTimelineV2
     {
-        public byte Id { get; set; }
+        public int Id { get; set; }
         public byte TimelineStatusId { get; set; }
 
         public string TimelineStatusName { get; set; } = string.Empty;

@@ -9,7 +9,7 @@ namespace GaldaTra.Common.ViewModels.SeenCRM
     public class SupportTicketView
     {
 
-        public byte Id { get; set; }
+        public int Id { get; set; }
         public string? ReferenceId { get; set; }
         public int Userid { get; set; }
 
