@@ -226,6 +226,16 @@ public class PosBackOfficeTests
         await OpenAddUserDialog(host, page);
     }
 
+    [Fact]
+    public async Task Once_its_shift_is_closed_the_location_shift_page_offers_to_start_a_new_one()
+    {
+        var (host, _) = await Shows<LocationShift>("Funds Reconciliation Pending");
+        await using var __ = host;
+        await host.Get<PosShiftService>().CloseShift(1);
+        var again = host.Context.Render<LocationShift>();
+        again.WaitForAssertion(() => Assert.Contains("No active shift found! Would you like to start a new shift?", again.Markup), Wait);
+    }
+
     private static async Task OpenAddUserDialog(TestHost host, IRenderedComponent<Shift> page)
     {
         // The page's connection check reads the logins once on its timer and refreshes the grid,

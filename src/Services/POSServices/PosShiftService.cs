@@ -27,8 +27,8 @@ namespace GaldaTra.Common.Services.POSServices
         }
         public async Task<ShiftView> GetShifts()
         {
-            // Cached under the fixed key "Shifts", so a shift created or closed through this
-            // service is not seen here until that cache entry is replaced.
+            // Cached under the fixed key "Shifts"; creating or closing a shift through this service
+            // drops that entry, so the next call asks the server again.
             return await _cacheService.GetOrAddAsync("Shifts", async () =>
             {
                 return await httpClientHelper.Get<ShiftView>($"api/Shifts", true);
@@ -54,8 +54,7 @@ namespace GaldaTra.Common.Services.POSServices
 
         public async Task<PagedList<DetailedUserShiftView>> GetAllShifts(PaginationParams paginationParams)
         {
-            // Query values are inserted without URL encoding, so a search string holding '&', '#'
-            // or spaces changes the query the server receives.
+            // The search string is URL-encoded, so '&', '#' or spaces in it reach the server as text.
             return await httpClientHelper.Get<PagedList<DetailedUserShiftView>>($"api/Shifts/AllShifts?SearchString={Uri.EscapeDataString(paginationParams.SearchString ?? string.Empty)}&PageNumber={paginationParams.PageNumber}&PageSize={paginationParams.PageSize}", true);
         }
 
@@ -87,11 +86,13 @@ namespace GaldaTra.Common.Services.POSServices
         {
             // Creates a shift with no request body, so the server alone decides the shift's
             // details.
+            _cacheService.Remove("Shifts");
             return await httpClientHelper.Add<ShiftView>($"api/Shifts", true);
         }
 
         public async Task<ShiftView> CloseShift(int Id)
         {
+            _cacheService.Remove("Shifts");
             return await httpClientHelper.Update<ShiftView>($"api/Shifts/{Id}", true);
         }
 
