@@ -151,6 +151,22 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task A_label_whose_save_failed_is_put_back_to_the_stored_one_by_discard()
+    {
+        var (host, page) = await Shows<PosInvoiceDesigner>("Reference No.");
+        await using var _ = host;
+        host.BeforeSend = r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/PosInvoiceDesigner/UpdateDesign" ? throw new HttpRequestException("The server is unreachable.") : Task.CompletedTask;
+        page.Find("input[placeholder=Paid]").Input("Amount Paid");
+        page.Find("input[placeholder=Paid]").Change("Amount Paid");
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => page.InvokeAsync(page.Instance.ConfirmSave));
+        Click(page, "Discard");
+        Click(page, "Yes");
+
+        page.WaitForAssertion(() => Assert.Equal("Paid", page.Find("input[placeholder=Paid]").GetAttribute("value")), Wait);
+    }
+
+    [Fact]
     public async Task WhatsApp_link_shows_the_session_state()
     {
         var (host, _) = await Shows<WhatsAppConnection>("Not connected");

@@ -96,13 +96,12 @@ namespace GaldaTra.Common.Pages.PointofSales
         }
         public async Task ConfirmSave()
         {
-            // The snapshot is refreshed before the server call, so a later Discard reverts to
-            // these saved values even if the update fails; the toast still shows because no result
-            // is checked.
+            await posInvoicedesignerService.UpdateDesignProfile(PosInvoiceDesign);
+            // The snapshot is refreshed only once the update has returned, so when it fails a
+            // later Discard still reverts to the values last stored.
             CopyDesignProfile();
 
             ChangeOccured = false;
-            await posInvoicedesignerService.UpdateDesignProfile(PosInvoiceDesign);
 
             ToastService.ShowSuccess(Translate("Changes Have Been Saved Successfully"));
         }
