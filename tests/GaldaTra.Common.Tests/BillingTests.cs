@@ -234,6 +234,23 @@ public class BillingTests
         cut.WaitForAssertion(() => Assert.Contains("No Holded Invoice is Found", page.ErrorMessage), Wait);
     }
 
+    [Fact]
+    public async Task A_hold_by_a_cashier_without_the_hold_permission_is_refused_and_the_invoice_stays_open()
+    {
+        var (host, cut, page) = await OfflineSale("6281001000011");
+        await using var _ = host;
+        var store = host.Get<ISqliteWasmDbContextFactory<POSDbContext>>();
+        await using (var db = await store.CreateDbContextAsync())
+        {
+            db.UserPermissins.RemoveRange(db.UserPermissins.Where(p => p.UserId == 1 && p.PermName == "Get hold receipt"));
+            await db.SaveChangesAsync();
+        }
+        Press(cut, "HOLD");
+        cut.WaitForAssertion(() => Assert.Contains("Permission", page.ErrorMessage), Wait);
+        await using (var db = await store.CreateDbContextAsync())
+            Assert.Equal(1, db.Invoices.Single().StatusId);
+    }
+
     private static void PayCash(IRenderedComponent<BillingLoading> cut, PosPageMin page, string amount)
     {
         Press(cut, "PAY");

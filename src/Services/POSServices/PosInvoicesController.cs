@@ -220,6 +220,9 @@ namespace GaldaTra.Common.Services.POSServices
                 dbContext.Database.EnsureCreated();
                 if (!dbContext.PosProfilePolicies.Any(policy => policy.PolicyId == (int)PosProfilePoliciesEnum.HoldingSale && policy.IsActive == true))
                     throw new Exception("Can't perform Hold Action");
+                if (!perms.IsNullOrEmpty())
+                    if (!await _helperMethods.CheckUserPerms(perms ?? string.Empty, int.TryParse(userAuth?.Username, out var authorizedBy) ? authorizedBy : null))
+                        throw new Exception("User Doesn't Have Permission!");
                 var InvoiceToUpdate = await dbContext.Invoices.FirstOrDefaultAsync(p => p.Id == invoice.Id);
                 if (InvoiceToUpdate == null)
                     throw new Exception("Invoice Couldn't be Holded Successfully");
