@@ -592,6 +592,14 @@ public class TransactionsTests
     }
 
     [Fact]
+    public void An_adjustment_import_row_takes_a_cost_in_fractions()
+    {
+        // The import grid checks an edited row by these attributes.
+        var row = new ImportAdjustVM { ProductCode = "P-1001", QtyDifference = "2", PhysicalQty = "10", Cost = "2.75" };
+        Assert.True(System.ComponentModel.DataAnnotations.Validator.TryValidateObject(row, new(row), null, true));
+    }
+
+    [Fact]
     public async Task Line_amounts_follow_the_tax_type_and_the_line_or_invoice_discount()
     {
         await using var host = await SignedIn();

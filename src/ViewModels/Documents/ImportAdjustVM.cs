@@ -3,7 +3,7 @@ using GaldaTra.Common.Validation;
 namespace GaldaTra.Common.ViewModels.Documents
 {
     /// <summary>
-    /// Adjustment import row; all three figures, including Cost, are marked for integer validation.
+    /// Adjustment import row; the two quantities must be whole numbers and Cost any number.
     /// </summary>
     public class ImportAdjustVM
     {
@@ -16,7 +16,7 @@ namespace GaldaTra.Common.ViewModels.Documents
         public string QtyDifference { get; set; } = string.Empty;
         [IntValueExcel]
         public string PhysicalQty { get; set; } = string.Empty;
-        [IntValueExcel]
+        [DoubleValueExcel]
         public string Cost { get; set; } = string.Empty;
     }
 }
