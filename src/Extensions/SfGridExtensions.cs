@@ -66,17 +66,17 @@ namespace GaldaTra.Common.Extensions
 
                 if (column.Operator.ToString() == "StartsWith" || column.Operator.ToString() == "EndsWith")
                 {
-                    filterString += $"({column.Operator.ToString().ToLower()}(tolower({column.Field}),'{column.Value?.ToString()?.ToLower()}'))";
+                    filterString += $"({column.Operator.ToString().ToLower()}(tolower({column.Field}),'{Uri.EscapeDataString(column.Value?.ToString()?.ToLower().Replace("'", "''") ?? string.Empty)}'))";
                 }
                 else if (column.Operator.ToString() == "Contains")
                 {
-                    filterString += $"(substringof('{column.Value?.ToString()?.ToLower()}',tolower({column.Field})))";
+                    filterString += $"(substringof('{Uri.EscapeDataString(column.Value?.ToString()?.ToLower().Replace("'", "''") ?? string.Empty)}',tolower({column.Field})))";
                 }
                 else
                 {
                     // Operators not in the switch keep their enum name, and the value is
-                    // lower-cased without quoting.
-                    filterString += $"({column.Field} {filterOperator} {column.Value?.ToString()?.ToLower()})";
+                    // lower-cased and escaped for the query string without quoting.
+                    filterString += $"({column.Field} {filterOperator} {Uri.EscapeDataString(column.Value?.ToString()?.ToLower() ?? string.Empty)})";
                 }
             }
 

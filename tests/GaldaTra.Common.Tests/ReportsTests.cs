@@ -92,6 +92,15 @@ public class ReportsTests
     }
 
     [Fact]
+    public void A_text_filter_with_an_apostrophe_and_an_ampersand_reaches_the_print_and_excel_query_whole()
+    {
+        var grid = new Syncfusion.Blazor.Grids.SfGrid<object>();
+        grid.FilterSettings.Columns.Add(new() { Field = "SupplierName", Operator = Syncfusion.Blazor.Operator.Contains, Predicate = "and", Value = "O'Brien & Sons" });
+        var query = System.Web.HttpUtility.ParseQueryString(Extensions.SfGridExtensions.GetFilterString(() => grid));
+        Assert.Equal("(substringof('o''brien & sons',tolower(SupplierName)))", query["$filter"]);
+    }
+
+    [Fact]
     public async Task Inventory_report_search_box_finds_a_product_by_its_barcode_SKU_or_supplier_code()
     {
         await using var host = await TestHost.SignedIn();
