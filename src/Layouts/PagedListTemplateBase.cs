@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using GaldaTra.Common.Helper;
 using GaldaTra.Common.Services;
+using GaldaTra.Common.Shared;
 using GaldaTra.Common.ViewModels.RequestViewModel;
 using GaldaTra.Common.ViewModels.ResponseDto;
 
@@ -29,6 +30,7 @@ namespace GaldaTra.Common.Layouts
         public NavigationManager navManager { get; set; }
         [Inject]
         public ConfirmationService confirmationService { get; set; }
+        [CascadingParameter] public Error Error { get; set; }
 
         [Inject] public LanguageHelper _languageHelper { get; set; }
         [Parameter] public RenderFragment<Dictionary<string, string>>? PlGridColumns { get; set; }
@@ -231,7 +233,12 @@ namespace GaldaTra.Common.Layouts
                     await Grid.Refresh();
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex)
+            {
+                // Steps back, so the next GetNextSet fetches the failed page again.
+                Params.PageNumber--;
+                await Error.ProcessError(ex);
+            }
         }
 
         /// <summary>

@@ -2,12 +2,14 @@ using AngleSharp.Dom;
 using Blazored.Toast.Services;
 using Bunit;
 using Bunit.Extensions.WaitForHelpers;
+using GaldaTra.Common.Layouts;
 using GaldaTra.Common.Pages.Reports;
 using GaldaTra.Common.Services.AuthproviderServices;
 using GaldaTra.Common.Services.Documents;
 using GaldaTra.Common.Services.General;
 using GaldaTra.Common.Services.Product;
 using GaldaTra.Common.ViewModels.Documents;
+using GaldaTra.Common.ViewModels.Reports;
 using Microsoft.AspNetCore.Components;
 using NPOI.XSSF.UserModel;
 
@@ -268,6 +270,25 @@ public class ReportsTests
         list.Find(".search-local input").KeyUp();
 
         list.WaitForAssertion(() => Assert.Contains("SearchString=TXD-1", Query(host, "/api/TaxDeclaration")));
+    }
+
+    [Fact]
+    public async Task A_tax_declarations_page_that_fails_to_load_is_asked_again_by_the_next_scroll()
+    {
+        await using var host = await TestHost.SignedIn();
+        // With the two seeded, 32 declarations: two pages of 30.
+        for (var i = 0; i < 30; i++)
+            await host.Get<TaxDeclarationService>().CreateTaxDeclaration(new() { StatusId = 4 });
+        var app = host.Open("/BO/TaxDeclarationReport");
+        app.WaitForAssertion(() => Assert.Contains("TXD-2", app.Markup));
+        var list = app.FindComponent<PagedListTemplate<TaxDeclarationDto>>();
+        var failed = false;
+        host.BeforeSend = r => r.RequestUri!.Query.Contains("PageNumber=2") && !failed && (failed = true) ? throw new HttpRequestException("offline") : Task.CompletedTask;
+
+        await list.InvokeAsync(list.Instance.GetNextSet);
+        await list.InvokeAsync(list.Instance.GetNextSet);
+
+        Assert.Contains("PageNumber=2&", Query(host, "/api/TaxDeclaration"));
     }
 
     [Fact]
