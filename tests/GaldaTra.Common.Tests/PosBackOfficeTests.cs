@@ -307,6 +307,27 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task The_opening_balance_policy_put_back_for_missing_denominations_is_still_guarded_during_the_active_shift()
+    {
+        var host = await TestHost.SignedIn();
+        await using var _ = host;
+        // The dollar's notes have been removed on the denominations page.
+        var currencies = host.Get<CurrencyDenominationService>();
+        var dollar = (await currencies.GetPosCurrencies()).Single(c => c.CurrencyName == "USD");
+        dollar.PosCurrencyDenominations = new();
+        await currencies.AddorUpdateDenominations(dollar, dollar.Id);
+        var page = host.Context.Render<PosProfile>(p => p.Add(c => c.Id, 1));
+        page.WaitForAssertion(() => Assert.Contains("Pos Profile / Main Store", page.Markup), Wait);
+
+        Click(page, "Update");
+        page.FindAll(".row-highlight").First(r => r.TextContent.Contains("Opening Balance by Currency Denomination")).QuerySelector("input[type=checkbox]")!.Change(false);
+        await page.InvokeAsync(page.Instance.ConfirmSave);
+
+        Assert.Equal("Shift Policies Can't Be Updated During An Active Shift", page.Instance.AlertMessage);
+        Assert.DoesNotContain(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/PosProfile");
+    }
+
+    [Fact]
     public async Task Cashier_reconciliation_loads_the_shift_counts_and_totals_each_edited_difference()
     {
         var host = await TestHost.SignedIn();

@@ -498,7 +498,7 @@ namespace GaldaTra.Common.Pages.PointofSales
             var posCurrenciesWithMissingDenominations = PosDenominations.Any(v => v.PosCurrencyDenominations?.Count == 0);
 
             // Opening the dialog is refused when denominations are incomplete; the opening-balance
-            // policy is then put back to its snapshot object so its toggle reverts.
+            // policy is then put back to a copy of its snapshot so its toggle reverts.
             if (posCurrenciesWithMissingDenominations || DenominationCount == null || !DenominationCount.Any())
             {
                 AlertMessage = DictionaryService.GetDictionaryValue("Please provide the currency denominations for the POS currencies that are missing entries in the system");
@@ -512,9 +512,8 @@ namespace GaldaTra.Common.Pages.PointofSales
                     {
                         // Update the policy in posProfile with the values from TempPolicyIndex
                         int index = posProfile.PosProfilePolicies.IndexOf(policyToUpdate);
-                        // This puts the snapshot instance itself into posProfile, so further edits
-                        // to this policy also change the snapshot.
-                        posProfile.PosProfilePolicies[index] = TempPolicyIndex;
+                        // A clone goes in, so further edits to this policy leave the snapshot as it is.
+                        posProfile.PosProfilePolicies[index] = TempPolicyIndex.Clone();
                     }
                 }
                 return;
