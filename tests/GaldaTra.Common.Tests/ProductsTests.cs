@@ -415,4 +415,22 @@ public class ProductsTests
         Click(page, () => Button(page, "Save"));
         page.WaitForAssertion(() => Assert.Equal(1, Sent(host, "PUT", "/api/Product/UpdateProductDetails/2")), Wait);
     }
+
+    [Fact]
+    public async Task A_product_whose_delete_fails_stays_open_shows_the_error_and_draws_again()
+    {
+        await using var host = await TestHost.SignedIn();
+        var toasts = Toasts(host);
+        host.BeforeSend = r => r.Method == HttpMethod.Delete ? throw new HttpRequestException("The server cannot be reached") : Task.CompletedTask;
+        var app = host.Open("/ProductDetails/1");
+        Click(app, () => Button(app, "Edit"));
+        Click(app, () => Button(app, "Delete"));
+        Click(app, () => Button(app, "Yes", ".e-dialog"));
+        app.WaitForAssertion(() => Assert.Contains("Oops, something has gone wrong", toasts()), Wait);
+        // The page still draws: Cancel leaves edit mode.
+        Click(app, () => Button(app, "Cancel"));
+        app.WaitForAssertion(() => Button(app, "Edit"), Wait);
+        Assert.Equal(1, Sent(host, "DELETE", "/api/Product/DeleteProductMaster/1"));
+        Assert.EndsWith("/ProductDetails/1", host.Get<NavigationManager>().Uri);
+    }
 }

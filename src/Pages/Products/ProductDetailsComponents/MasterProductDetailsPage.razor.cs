@@ -86,8 +86,8 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
 		#endregion
 		#region RenderMethods
 		/// <summary>
-		/// Rendering is gated by shouldRender, which only the delete flow turns off and only
-		/// SaveChanges turns back on.
+		/// Rendering is gated by shouldRender, which only the delete flow turns off and a failed
+		/// delete or SaveChanges turns back on.
 		/// </summary>
 		protected override bool ShouldRender() => shouldRender;
 		public bool shouldRender { get; set; } = true;
@@ -234,8 +234,8 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
 				if (deletConfirmed)
 				{
 					// Rendering stays off from here on, so nothing redraws while the master is
-					// deleted and the page navigates away. If the delete throws, the catch leaves
-					// shouldRender false and the page stops updating.
+					// deleted and the page navigates away. If the delete throws, the catch turns
+					// rendering back on and reports the error.
 					shouldRender = false;
 					await ProductsService.DeleteProductMaster(ProductMasterId);
 					// The navigation is relative to the base URI and is not a forced reload.
@@ -244,6 +244,8 @@ namespace GaldaTra.Common.Pages.Products.ProductDetailsComponents
 			}
 			catch (Exception ex)
 			{
+				shouldRender = true;
+				await Error.ProcessError(ex);
 			}
 		}
 		public string TranslateTxt(string key)
