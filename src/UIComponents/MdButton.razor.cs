@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
+using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Popups;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -195,6 +196,42 @@ namespace GaldaTra.Common.UIComponents
                     buttons.AddComponentParameter(46, "IsPrimary", true);
                     buttons.AddComponentParameter(47, "Content", Ok);
                     buttons.AddComponentParameter(48, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleInvoke));
+                    buttons.CloseComponent();
+                }));
+                dialog.CloseComponent();
+            }));
+            builder.CloseComponent();
+            // The reason prompt: what is typed goes to Reason, which HandleInvoke passes to
+            // OnReasonSpecefied.
+            builder.OpenComponent<SfDialog>(49);
+            builder.AddComponentParameter(50, "Width", "380px");
+            builder.AddComponentParameter(51, "IsModal", true);
+            builder.AddComponentParameter(52, "AllowDragging", true);
+            builder.AddComponentParameter(53, "ShowCloseIcon", true);
+            builder.AddComponentParameter(54, "Visible", ShowReasonDialog);
+            builder.AddComponentParameter(55, "VisibleChanged", EventCallback.Factory.Create<bool>(this, (bool value) => { ShowReasonDialog = value; }));
+            builder.AddComponentParameter(56, "ChildContent", (RenderFragment)(dialog =>
+            {
+                dialog.OpenComponent<DialogTemplates>(57);
+                dialog.AddComponentParameter(58, "Header", (RenderFragment)(header => header.AddContent(59, Header)));
+                dialog.AddComponentParameter(60, "Content", (RenderFragment)(content =>
+                {
+                    content.OpenComponent<SfTextBox>(61);
+                    content.AddComponentParameter(62, "Placeholder", Label);
+                    content.AddComponentParameter(63, "Value", Reason);
+                    content.AddComponentParameter(64, "ValueChanged", EventCallback.Factory.Create<string>(this, value => Reason = value));
+                    content.CloseComponent();
+                }));
+                dialog.CloseComponent();
+                dialog.OpenComponent<DialogButtons>(65);
+                dialog.AddComponentParameter(66, "ChildContent", (RenderFragment)(buttons =>
+                {
+                    buttons.OpenComponent<DialogButton>(67);
+                    buttons.AddComponentParameter(68, "CssClass", "default-button");
+                    buttons.AddComponentParameter(69, "IconCss", "fa-solid fa-check fa-solid-white");
+                    buttons.AddComponentParameter(70, "IsPrimary", true);
+                    buttons.AddComponentParameter(71, "Content", Ok);
+                    buttons.AddComponentParameter(72, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, HandleInvoke));
                     buttons.CloseComponent();
                 }));
                 dialog.CloseComponent();

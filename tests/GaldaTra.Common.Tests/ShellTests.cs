@@ -233,6 +233,20 @@ public class ShellTests
     }
 
     [Fact]
+    public async Task A_button_that_asks_for_a_reason_passes_the_typed_reason_on()
+    {
+        await using var host = new TestHost();
+        string reason = null;
+        var button = host.Context.Render<UIComponents.MdButton>(p => p.Add(b => b.SpecifyReason, true).Add(b => b.OnReasonSpecefied, r => reason = r).AddChildContent("Void"));
+
+        button.Find("button").Click();
+        button.WaitForElement(".e-dialog input[placeholder=Reason]").Change("Wrong item");
+        button.FindAll(".e-dialog button").Single(b => b.TextContent.Trim() == "Yes").Click();
+
+        Assert.Equal("Wrong item", reason);
+    }
+
+    [Fact]
     public async Task An_unknown_address_shows_the_not_found_page()
     {
         await using var host = new TestHost();
