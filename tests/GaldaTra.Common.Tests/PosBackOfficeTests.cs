@@ -307,6 +307,24 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task A_payment_type_added_and_removed_again_is_not_saved_with_the_profile()
+    {
+        var (host, page) = await Shows<PosProfile>(p => p.Add(c => c.Id, 1), "Pos Profile / Main Store");
+        await using var _ = host;
+        var profile = page.Instance;
+        var wallet = profile.paymentTypes.Single(t => t.PaymentTypeName == "Mobile Wallet");
+        await page.InvokeAsync(() =>
+        {
+            profile.HandleAddPaymentType(new() { ItemData = wallet });
+            profile.HandleRemovePaymentType(new() { ItemData = wallet });
+        });
+        await page.InvokeAsync(profile.ConfirmSave);
+
+        var sent = host.Sent.Single(r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/PosProfile");
+        Assert.Equal(new[] { "Cash", "Card" }, Assert.IsType<GaldaTra.Common.ViewModels.POS.PosProfileView>(((JsonContent)sent.Content!).Value).PosProfilePayments.Select(p => p.PaymentTypeName));
+    }
+
+    [Fact]
     public async Task The_opening_balance_policy_put_back_for_missing_denominations_is_still_guarded_during_the_active_shift()
     {
         var host = await TestHost.SignedIn();

@@ -391,9 +391,9 @@ namespace GaldaTra.Common.Pages.PointofSales
         public void HandleRemovePaymentType(RemoveEventArgs<PaymentType> args)
         {
             ChangeHasOccured();
-            // A type added in this session has PaymentTypeId 0 (see HandleAddPaymentType), so it
-            // can only be matched by name.
-            if (args.ItemData.Id == 0)
+            // A type added in this session has PaymentTypeId 0 (see HandleAddPaymentType) whatever
+            // the item's own Id, so it can only be matched by name.
+            if (args.ItemData.Id == 0 || posProfile.PosProfilePayments.Any(a => a.PaymentTypeId == 0 && a.PaymentTypeName == args.ItemData.PaymentTypeName))
             {
                 posProfile.PosProfilePayments.RemoveAll(a => a.PaymentTypeName == args.ItemData.PaymentTypeName);
                 return;
