@@ -307,6 +307,23 @@ public class PosBackOfficeTests
     }
 
     [Fact]
+    public async Task Discarded_denomination_counts_are_put_back_and_not_written_by_the_next_save()
+    {
+        var (host, page) = await Shows<PosProfile>(p => p.Add(c => c.Id, 1), "Pos Profile / Main Store");
+        await using var _ = host;
+        var profile = page.Instance;
+        await page.InvokeAsync(() => profile.MinusorPlusCurrencyCount(profile.DenominationCount.Single(d => d.DenominationValue == 100), 3));
+
+        await page.InvokeAsync(profile.ConfirmDiscard);
+        Assert.Equal(0, profile.TotalOpeningBalance);
+        Assert.All(profile.DenominationCount, d => Assert.Equal(0, d.Count));
+        await page.InvokeAsync(profile.ConfirmSave);
+
+        Assert.Contains(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath == "/api/PosProfile");
+        Assert.DoesNotContain(host.Sent, r => r.Method == HttpMethod.Put && r.RequestUri!.AbsolutePath.StartsWith("/api/PosCurrency/AddOpeningBalanceDenomination"));
+    }
+
+    [Fact]
     public async Task A_payment_type_added_and_removed_again_is_not_saved_with_the_profile()
     {
         var (host, page) = await Shows<PosProfile>(p => p.Add(c => c.Id, 1), "Pos Profile / Main Store");

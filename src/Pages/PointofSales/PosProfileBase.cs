@@ -339,6 +339,11 @@ namespace GaldaTra.Common.Pages.PointofSales
             // Must use the same 15-minute shift as the initial load so the slider shows the
             // restored delivery hours consistently.
             SliderValues = new[] { (int)TempPosDeliveryProfile.DeliveryStartDate.AddMinutes(15).TimeOfDay.TotalMilliseconds, (int)TempPosDeliveryProfile.DeliveryEndDate.AddMinutes(15).TimeOfDay.TotalMilliseconds };
+            // The denomination counts have no snapshot, so they are read again as stored for the
+            // restored profile, and the total is recounted from them.
+            await LoadOpeningBalanceData();
+            TotalOpeningBalance = DenominationCount.Sum(v => v.Count * v.DenominationValue);
+            DenominationChangeOccured = false;
             ChangeOccured = false;
 
             // The grid and slider keep their own rendered state, so they are refreshed explicitly
