@@ -221,6 +221,8 @@ public class ReportsTests
         Totals(page, "430.43", "0.00", "430.43", "64.57", "495.00");
         Assert.Equal(["/", "/BO/PosLiveSalesReport"], page.FindAll(".e-breadcrumb-item a").Select(a => a.GetAttribute("href")));
         Assert.Contains("342.00", page.Markup);
+        // Profit % leaves tax out, as the Profit column does: 88.43 on a cost of 342.00.
+        Assert.Contains("25.86 %", Row(page, "Rice").ParentElement!.TextContent);
 
         await page.InvokeAsync(() => Row(page, "Rice").DoubleClick());
 

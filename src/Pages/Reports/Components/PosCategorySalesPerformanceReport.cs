@@ -214,9 +214,10 @@ public class PosCategorySalesPerformanceReport : PosCategorySalesPerformanceRepo
                         // ratio, so those rows show N/A.
                         if (cost > 0)
                         {
-                            // This margin is measured against cost and includes tax. For example,
-                            // amount 90, tax 10 and cost 80 give (90 + 10 - 80) / 80 * 100 = 25 %.
-                            var profitPercent = ((item.TotalAmount + item.TotalTax - cost) / cost) * 100;
+                            // This margin is the Profit column measured against cost, so it
+                            // leaves tax out too. For example, amount 90 and cost 80 give
+                            // (90 - 80) / 80 * 100 = 12.5 %.
+                            var profitPercent = ((item.TotalAmount - cost) / cost) * 100;
                             __builder4.OpenElement(101, "span");
                             __builder4.AddContent(102, profitPercent.ToString($"N{ActiveCompany?.DecimalPlaces ?? 3}"));
                             __builder4.AddContent(103, " %");
